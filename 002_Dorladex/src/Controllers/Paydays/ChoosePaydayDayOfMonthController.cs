@@ -1,0 +1,27 @@
+using Android.App;
+using Android.Content.PM;
+using Dorladex.Data;
+using Dorladex.Models;
+using Dorladex.Resources;
+using Dorladex.ViewModels.Paydays;
+
+namespace Dorladex.Controllers.Paydays
+{
+    [Activity(Name = "com.dorladex.android.paydays.ChoosePaydayDayOfMonthActivity", ScreenOrientation = ScreenOrientation.Portrait)]
+    internal class ChoosePaydayDayOfMonthController : SimplePickerController
+    {
+        public ChoosePaydayDayOfMonthController() : base(new ChoosePaydayDayOfMonthViewModel())
+		{
+        }
+
+        protected override void OnInitialized()
+		{
+			// The picker is set up before the base initializer runs, because the base needs the
+			// view model, converter and title already in place.
+			InitializePicker(GetViewModel<ChoosePaydayDayOfMonthViewModel>(), new PaydayDayOfMonthToStringConverter(), 
+                Strings.PaydayDayOfMonth);
+            base.OnInitialized();
+		}
+    }
+
+}

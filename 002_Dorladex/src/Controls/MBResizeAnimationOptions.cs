@@ -1,0 +1,15 @@
+using System;
+
+namespace Dorladex.Controls {
+  /// <summary>
+  /// Flags for a resize animation. Redraw is 5, MoveSiblingsVertical|ResizeBottomChild.
+  /// </summary>
+  [Flags]
+  internal enum MBResizeAnimationOptions {
+    None = 0,
+    MoveSiblingsVertical = 1,
+    MoveSiblingsHorizontal = 2,
+    ResizeBottomChild = 4,
+    Redraw = 5
+  }
+}

@@ -1,0 +1,10 @@
+namespace Dorladex.Controls {
+  /// <summary>
+  /// How far a table cell's separator border extends.
+  /// </summary>
+  internal enum MBTableViewCellBorderStyle {
+    Default,
+    Full,
+    None
+  }
+}

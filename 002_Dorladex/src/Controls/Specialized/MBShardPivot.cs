@@ -1,0 +1,579 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Dorladex.Views;
+
+namespace Dorladex.Controls.Specialized
+{
+	/// <summary>
+	/// Sideways selector of text pills. Item rects are laid out once around the selected item, and
+	/// panningX is the scroll offset added to them when drawing and hit testing.
+	/// </summary>
+	internal class MBShardPivot : MBView, IMBGestureDetectorListener
+	{
+		public static readonly float PivotHeight = MBMetrics.Scale(45);
+
+		public object SelectedItem
+		{
+			get
+			{
+				return this.selectedItem;
+			}
+			set
+			{
+				if (this.selectedItem != value)
+				{
+					this.SetSelectedItem(value);
+				}
+			}
+		}
+
+		public event EventHandler SelectedItemChanged;
+
+		/// <summary>
+		/// The list is kept as given, not copied. Selection comes from the first item flagged
+		/// IsSelected; if none is flagged, selectedItem keeps its old value.
+		/// </summary>
+		public void SetItems(List<MBShardPivotItem> items)
+		{
+			this.items = items;
+			MBShardPivotItem mbshardPivotItem = this.items.FirstOrDefault((MBShardPivotItem i) => i.IsSelected);
+			if (mbshardPivotItem != null)
+			{
+				this.selectedItem = mbshardPivotItem.Value;
+			}
+			this.UpdateCache();
+			this.SetNeedsDisplay();
+		}
+
+		bool IMBGestureDetectorListener.OnTouchCancel(float x, float y)
+		{
+			return true;
+		}
+
+		bool IMBGestureDetectorListener.OnTouchDown(float x, float y)
+		{
+			// A touch during a fling only stops it and starts no press, so catching a fling never
+			// selects an item.
+			if (this.flinging)
+			{
+				this.flinging = false;
+				this.fling.Cancel();
+			}
+			else if (!this.faded)
+			{
+				this.pressed = true;
+				this.pressedX = (int)x;
+				this.SetNeedsDisplay();
+			}
+			return true;
+		}
+
+		bool IMBGestureDetectorListener.OnTouchUp(float x, float y)
+		{
+			if (this.pressed)
+			{
+				// Counts as a tap only if this gesture's drag stayed under TapSlop.
+				if (Math.Abs(this.panningCurrentX) < MBShardPivot.TapSlop)
+				{
+					((IMBGestureDetectorListener)this).OnTouchTap(x, y);
+				}
+				this.pressed = false;
+			}
+			// panningCurrentX measures the current gesture only; panningX keeps the total offset.
+			this.panningCurrentX = 0f;
+			return true;
+		}
+
+		bool IMBGestureDetectorListener.OnTouchFling(float velocityX, float velocityY)
+		{
+			if (!this.faded)
+			{
+				MBRectangleF relativeFrame = this.GetRelativeFrame();
+				MBRectangleF rect = this.items[0].Rect;
+				MBRectangleF rect2 = this.items[this.items.Count - 1].Rect;
+				float value = relativeFrame.Width.Center(rect.Width);
+				float num = relativeFrame.Width.Center(rect2.Width) + rect2.Width;
+				// The fling may travel at most 1.5 frame widths either way, and never past the
+				// offset that centers the first item (upper bound) or the last item (lower bound).
+				float xa = Math.Min(this.panningX + relativeFrame.Width * 1.5f, -rect.X + value);
+				float xb = Math.Max(this.panningX - relativeFrame.Width * 1.5f, -rect2.Right + num);
+				this.flinging = true;
+				this.fling = MBAnimation.Fling(this, (int)this.panningX, (int)velocityX, (int)xb, (int)xa, delegate(int offset)
+				{
+					this.panningX = (float)offset;
+					this.SetNeedsDisplay();
+				});
+				// Touches keep arriving during the fling; OnTouchDown needs them to stop it.
+				this.fling.IsUserInteractionDisabled = false;
+				this.fling.Execute(delegate
+				{
+					this.flinging = false;
+					this.fling = null;
+				}, null);
+			}
+			return true;
+		}
+
+		bool IMBGestureDetectorListener.OnTouchScroll(float x, float y, float distanceX, float distanceY)
+		{
+			if (!this.faded)
+			{
+				distanceX = -distanceX;
+				MBRectangleF relativeFrame = this.GetRelativeFrame();
+				MBRectangleF rect = this.items[0].Rect;
+				rect.X += (int)this.panningX;
+				float num = relativeFrame.Width.Center(rect.Width);
+				// Clamp the drag so the first item can't go right of its centered spot and the
+				// last item can't go left of its centered spot. Both offsets move by the same
+				// amount.
+				if (rect.X + distanceX > num)
+				{
+					this.panningX -= rect.X - num;
+					this.panningCurrentX -= rect.X - num;
+				}
+				else
+				{
+					MBRectangleF rect2 = this.items[this.items.Count - 1].Rect;
+					float num2 = relativeFrame.Width.Center(rect2.Width) + rect2.Width;
+					float num3 = rect2.Right + this.panningX + distanceX;
+					if (num3 < num2)
+					{
+						float num4 = -rect2.Right + num2;
+						this.panningX = num4;
+						this.panningCurrentX = num4;
+					}
+					else
+					{
+						this.panningX += distanceX;
+						this.panningCurrentX += distanceX;
+					}
+				}
+				// Past TapSlop the press is dropped, so release won't tap and the press highlight
+				// goes away.
+				if (this.pressed && Math.Abs(this.panningCurrentX) > MBShardPivot.TapSlop)
+				{
+					this.pressed = false;
+				}
+				this.SetNeedsDisplay();
+			}
+			return true;
+		}
+
+		bool IMBGestureDetectorListener.OnTouchTap(float x, float y)
+		{
+			if (this.pressed)
+			{
+				this.pressed = false;
+				if (!this.faded)
+				{
+					// Hit testing uses the touch-down x, not the tap position. Tapping the already
+					// selected item only redraws.
+					foreach (MBShardPivot.MBShardPivotItem mbshardPivotItem in this.items)
+					{
+						if (mbshardPivotItem.IsPressed(this.pressedX, (int)this.panningX))
+						{
+							if (this.selectedItem != mbshardPivotItem.Value)
+							{
+								// Only user taps play the sound and raise SelectedItemChanged; the
+								// SelectedItem setter and SetItems do neither.
+								this.SetSelectedItem(mbshardPivotItem.Value);
+								this.OnSelectedItemChanged();
+								break;
+							}
+							break;
+						}
+					}
+				}
+				this.SetNeedsDisplay();
+			}
+			return true;
+		}
+
+		public void SetIsFaded(bool faded)
+		{
+			if (this.faded != faded)
+			{
+				this.faded = faded;
+				if (this.faded)
+				{
+					this.animationFade.AnimateOut();
+					return;
+				}
+				this.animationFade.AnimateIn();
+			}
+		}
+
+		public bool OnTouch(MBTouchEvent e)
+		{
+			// Touches are ignored entirely while faded.
+			return !this.faded && this.detector != null && this.detector.OnTouchEvent(e);
+		}
+
+		protected override void OnDisposed()
+		{
+			if (this.detector != null)
+			{
+				this.detector.Dispose();
+				this.detector = null;
+			}
+			if (this.fling != null)
+			{
+				this.fling.Cancel();
+				this.fling = null;
+			}
+			this.flinging = false;
+			base.OnDisposed();
+		}
+
+		protected override MBSizeF OnMeasure(MBSizeF size)
+		{
+			return new MBSizeF(size.Width, MBShardPivot.PivotHeight);
+		}
+
+		protected override void OnLayout(bool changed)
+		{
+			if (this.items.Count == 0)
+			{
+				return;
+			}
+			// The map can still be empty because UpdateCache gives up at zero width or with no
+			// selected item; layout retries it.
+			if (this.itemsMap.Count == 0)
+			{
+				this.UpdateCache();
+			}
+			// Centering waits for a non-zero width; CenterSelectedItem and AnimateToSelectedItem
+			// set the flag when the width was zero.
+			if (this.GetRelativeFrame().Width > 0f && this.centerSelectedItemOnLayout)
+			{
+				this.centerSelectedItemOnLayout = false;
+				this.CenterSelectedItem();
+			}
+			base.OnLayout(changed);
+		}
+
+		protected override void OnDraw(MBCanvas canvas)
+		{
+			MBRectangleF relativeFrame = this.GetRelativeFrame();
+			int num = (int)this.panningX;
+			foreach (MBShardPivot.MBShardPivotItem item in this.items)
+			{
+				if (item.IsInView(relativeFrame, num))
+				{
+					this.DrawItem(canvas, item);
+				}
+			}
+			base.OnDraw(canvas);
+		}
+
+		private void DrawItem(MBCanvas canvas, MBShardPivot.MBShardPivotItem item)
+		{
+			MBRectangleF rect = item.Rect;
+			rect.X += (int)this.panningX;
+			MBColor value = Colors.ShardPivotText;
+			MBFont value2 = Fonts.FontSmall;
+			if (item.IsSelected)
+			{
+				this.DrawItemBackground(canvas, rect, Colors.ShardPivotSelectedBackground);
+				value = Colors.ShardPivotSelectedText;
+				value2 = Fonts.FontSmallBold;
+			}
+			else if (this.pressed && item.IsPressed(this.pressedX, (int)this.panningX))
+			{
+				this.DrawItemBackground(canvas, rect, Colors.ShardPivotPressBackground);
+			}
+			// Text is centered vertically in the full pivot height; the background uses the fixed
+			// ItemHeight below the top padding.
+			rect.Y = MBShardPivot.PivotHeight.Center(rect.Height);
+			this.DrawText(canvas, item.Text, value2, value, rect, MBTextAlignment.Center, MBTextFlow.Truncate);
+		}
+
+		private void DrawItemBackground(MBCanvas canvas, MBRectangleF rect, MBColor color)
+		{
+			rect.Height = MBShardPivot.ItemHeight;
+			rect.Y = MBShardPivot.PivotPaddingHeight;
+			Android.Graphics.Path path = canvas.CreateRoundedPath(rect, MBShardPivot.ItemCornerRadius, MBCorners.All, true);
+			canvas.SetFillColor(color);
+			canvas.AddPath(path);
+			canvas.FillPath();
+		}
+
+		private void SetSelectedItem(object item)
+		{
+			if (this.selectedItem != null)
+			{
+				MBShardPivotItem mbshardPivotItem = this.items.FirstOrDefault((MBShardPivotItem i) => i.Value.Equals(this.selectedItem));
+				if (mbshardPivotItem != null)
+				{
+					mbshardPivotItem.IsSelected = false;
+				}
+			}
+			this.selectedItem = item;
+			MBShardPivotItem mbshardPivotItem2 = this.items.FirstOrDefault((MBShardPivotItem i) => i.Value.Equals(item));
+			if (mbshardPivotItem2 != null)
+			{
+				mbshardPivotItem2.IsSelected = true;
+			}
+			// Once rects exist they are not rebuilt; a new selection only scrolls panningX to it.
+			if (this.itemsMap.Count > 0)
+			{
+				this.AnimateToSelectedItem();
+				return;
+			}
+			this.UpdateCache();
+			this.SetNeedsDisplay();
+		}
+
+		private void OnSelectedItemChanged()
+		{
+			this.PlaySound();
+			EventHandler selectedItemChanged = this.SelectedItemChanged;
+			if (selectedItemChanged == null)
+			{
+				return;
+			}
+			selectedItemChanged(this, EventArgs.Empty);
+		}
+
+		private MBTextSizeF GetButtonSize(string text)
+		{
+			MBTextSizeF result = this.MeasureText(text, Fonts.FontSmallBold);
+			// Every item is measured in the bold font, so widths stay the same when the selection
+			// moves.
+			result.Width += MBShardPivot.ItemPaddingWidth * 2f;
+			return result;
+		}
+
+		private void PlaySound()
+		{
+			this.sound.Play();
+		}
+
+		/// <summary>
+		/// Places the selected pill centered at zero offset, later items to its right and earlier
+		/// ones to its left, ItemSpacing apart. With frame width 300 and pills 100, 80, 80
+		/// (selected in the middle), the rects start at 12, 100 and 208.
+		/// </summary>
+		private void UpdateCache()
+		{
+			this.itemsMap.Clear();
+			if (this.items.Count == 0)
+			{
+				return;
+			}
+			MBRectangleF relativeFrame = this.GetRelativeFrame();
+			if (relativeFrame.Width <= 0f)
+			{
+				return;
+			}
+			MBShardPivotItem mbshardPivotItem = this.items.FirstOrDefault((MBShardPivotItem p) => p.IsSelected);
+			if (mbshardPivotItem == null)
+			{
+				return;
+			}
+			MBTextSizeF buttonSize = this.GetButtonSize(mbshardPivotItem.Text);
+			float num = relativeFrame.Width.Center(buttonSize.Width);
+			float num2 = num;
+			int num3 = this.items.IndexOf(mbshardPivotItem);
+			int i = num3;
+			int count = this.items.Count;
+			while (i < count)
+			{
+				MBShardPivotItem mbshardPivotItem2 = this.items[i];
+				MBTextSizeF buttonSize2 = this.GetButtonSize(mbshardPivotItem2.Text);
+				mbshardPivotItem2.Rect = new MBRectangleF(num2, MBShardPivot.PivotPaddingHeight, buttonSize2.Width, buttonSize2.Height);
+				this.itemsMap[mbshardPivotItem2.Value] = mbshardPivotItem2;
+				num2 += buttonSize2.Width;
+				num2 += MBShardPivot.ItemSpacing;
+				i++;
+			}
+			num2 = num;
+			for (int j = num3 - 1; j >= 0; j--)
+			{
+				MBShardPivotItem mbshardPivotItem3 = this.items[j];
+				MBTextSizeF buttonSize3 = this.GetButtonSize(mbshardPivotItem3.Text);
+				num2 -= buttonSize3.Width;
+				num2 -= MBShardPivot.ItemSpacing;
+				mbshardPivotItem3.Rect = new MBRectangleF(num2, MBShardPivot.PivotPaddingHeight, buttonSize3.Width, buttonSize3.Height);
+				this.itemsMap[mbshardPivotItem3.Value] = mbshardPivotItem3;
+			}
+		}
+
+		private void CenterSelectedItem()
+		{
+			if (this.GetRelativeFrame().Width <= 0f)
+			{
+				this.centerSelectedItemOnLayout = true;
+				return;
+			}
+			if (this.items.Count == 0)
+			{
+				return;
+			}
+			this.panningX += this.GetDeltaForSelectedItem();
+		}
+
+		private void AnimateToSelectedItem()
+		{
+			MBRectangleF relativeFrame = this.GetRelativeFrame();
+			if (relativeFrame.Width <= 0f)
+			{
+				this.centerSelectedItemOnLayout = true;
+				return;
+			}
+			if (this.items.Count == 0)
+			{
+				return;
+			}
+			float deltaForSelectedItem = this.GetDeltaForSelectedItem();
+			float num = Math.Abs(deltaForSelectedItem);
+			if (num > 0f)
+			{
+				// Scroll takes 1 ms per physical pixel of travel.
+				TimeSpan duration = TimeSpan.FromMilliseconds((double)MBMetrics.GetPhysicalPixels(num));
+				MBAnimation.Scroll(this, (int)this.panningX, deltaForSelectedItem, delegate(int offset)
+				{
+					this.panningX = (float)offset;
+					this.SetNeedsDisplay();
+				}, duration).Execute(null, null);
+				return;
+			}
+			this.SetNeedsDisplay();
+		}
+
+		/// <summary>
+		/// Returns the change in panningX that centers the selected item, clamped between centering
+		/// the last item and centering the first. Returns 0 if the selection has no laid-out item.
+		/// </summary>
+		private float GetDeltaForSelectedItem()
+		{
+			if (!this.itemsMap.ContainsKey(this.selectedItem))
+			{
+				return 0f;
+			}
+			MBRectangleF relativeFrame = this.GetRelativeFrame();
+			MBRectangleF rect = this.itemsMap[this.selectedItem].Rect;
+			rect.X += (int)this.panningX;
+			float value = relativeFrame.Width.Center(rect.Width);
+			MBRectangleF rect2 = this.items[0].Rect;
+			MBRectangleF rect3 = this.items[this.items.Count - 1].Rect;
+			float num = relativeFrame.Width.Center(rect2.Width);
+			float num2 = relativeFrame.Width.Center(rect3.Width) + rect3.Width;
+			float num3 = -rect2.X + num;
+			float num4 = -rect3.Right + num2;
+			float num5 = value - rect.X;
+			float num6 = (int)this.panningX + num5;
+			if (num6 > num3)
+			{
+				num5 += num3 - num6;
+			}
+			else if (num6 < num4)
+			{
+				num5 -= num6 - num4;
+			}
+			return num5;
+		}
+
+		private void InitializeTheme()
+		{
+			this.SetBackground(Colors.AppBackground);
+			this.SetDrawingEnabled(true);
+			this.sound = Sounds.Button;
+			this.items = new List<MBShardPivotItem>();
+			this.itemsMap = new Dictionary<object, MBShardPivotItem>();
+			this.detector = new MBGestureDetector(this);
+			// Fade in and out both take 250 ms.
+			this.animationFade = new MBAnimationInOut(() => MBAnimation.FadeInView(this, TimeSpan.FromMilliseconds(250.0)), () => MBAnimation.FadeOutView(this, 0.5f, TimeSpan.FromMilliseconds(250.0)));
+		}
+
+		public MBShardPivot()
+		{
+			this.InitializeTheme();
+		}
+
+		public MBShardPivot(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership)
+		{
+		}
+
+		private static readonly float PivotPaddingHeight = MBMetrics.Scale(10);
+
+		private static readonly float ItemCornerRadius = MBMetrics.Scale(10);
+
+		private static readonly float ItemSpacing = MBMetrics.Scale(8);
+
+		/// <summary>
+		/// Pill background height: the pivot height minus top and bottom padding, 45 - 20 = 25
+		/// before scaling.
+		/// </summary>
+		private static readonly float ItemHeight = MBShardPivot.PivotHeight - MBShardPivot.PivotPaddingHeight * 2f;
+
+		private static readonly float ItemPaddingWidth = MBMetrics.Scale(8);
+
+		private static readonly float TapSlop = MBMetrics.Scale(10);
+
+		private bool faded;
+
+		private bool flinging;
+
+		private MBAnimation fling;
+
+		private bool pressed;
+
+		private int pressedX;
+
+		private float panningX;
+
+		private float panningCurrentX;
+
+		private List<MBShardPivotItem> items;
+
+		private Dictionary<object, MBShardPivotItem> itemsMap;
+
+		private MBGestureDetector detector;
+
+		private MBAnimationInOut animationFade;
+
+		private bool centerSelectedItemOnLayout;
+
+		private object selectedItem;
+
+		private MBSound sound;
+
+		internal class MBShardPivotItem
+		{
+			public MBShardPivotItem(object value, string text, bool isSelected)
+			{
+				this.IsSelected = isSelected;
+				this.Text = text;
+				this.Value = value;
+			}
+
+			/// <summary>
+			/// Both edges count as a hit; offset is the current panningX.
+			/// </summary>
+			public bool IsPressed(float pressX, float offset)
+			{
+				float x = this.Rect.X + offset;
+				float width = this.Rect.Width;
+				return pressX >= x && pressX <= x + width;
+			}
+
+			public bool IsInView(MBRectangleF rect, float offset)
+			{
+				float x = this.Rect.X + offset;
+				float width = this.Rect.Width;
+				// An item counts as in view when any part of it overlaps the frame.
+				return x + width >= rect.X && x < rect.Right;
+			}
+
+			public MBRectangleF Rect;
+
+			public string Text;
+
+			public object Value;
+
+			public bool IsSelected;
+		}
+	}
+}

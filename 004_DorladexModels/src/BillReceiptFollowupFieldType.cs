@@ -1,0 +1,22 @@
+namespace Dorladex.Models
+{
+    public enum BillReceiptFollowupFieldType : int
+    {
+        Text,
+        CardNumber,
+        Currency,
+        Email,
+        ExpirationDate,
+        PhoneNumber,
+        RoutingNumber,
+        SecurityCode,
+        ZipCode,
+        /// <summary>
+        /// Picker values are pinned explicitly; plain field types run implicitly from Text as 0
+        /// through ZipCode as 8.
+        /// </summary>
+        BillAccountPicker = 100,
+        BillAmountPicker = 101,
+        BillDatePicker = 102
+    }
+}

@@ -1,0 +1,12 @@
+namespace Dorladex.Models
+{
+    public enum ContactType
+    {
+        CallCustomerSupport,
+        EmailCustomerSupport,
+        ViewWebsite,
+        ResetPassword,
+        CreateAccount,
+        Login
+    }
+}

@@ -1,0 +1,11 @@
+namespace Dorladex.Models
+{
+    public enum CouponStatus
+    {
+        None,
+        Active,
+        Canceled,
+        Pending,
+        Redeemed,
+    }
+}

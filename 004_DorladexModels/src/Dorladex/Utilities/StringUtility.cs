@@ -1,0 +1,20 @@
+namespace Dorladex.Utilities
+{
+    public static class StringUtility
+    {
+
+#region Public methods
+
+        /// <summary>
+        /// Null becomes an empty string, so callers always get a trimmed, non-null result.
+        /// </summary>
+        public static string TrimSafe(string value)
+        {
+            value = value ?? string.Empty;
+            value = value.Trim();
+            return value;
+        }
+
+#endregion Public methods
+    }
+}

@@ -1,0 +1,14 @@
+namespace Dorladex.Models
+{
+    public enum FeeType
+    {
+        Convenience,
+        Tax,
+        Late,
+        InsufficientFunds,
+        Other,
+        Card,
+        Prism,
+        SmallBiller
+    }
+}

@@ -1,0 +1,12 @@
+namespace Dorladex.Models
+{
+    public enum FeedbackType
+    {
+        None,
+        Suggestion,
+        Problem,
+        MissingService,
+        Other,
+        Reply,
+    }
+}

@@ -1,0 +1,14 @@
+namespace Dorladex.Models
+{
+    public enum FirstRunStep
+    {
+        None,
+        PickBillers,
+        AddPayday,
+        AddPaymentAccount,
+        Demo,
+        AddPaymentAccountBalance,
+        SyncBillers,
+        AskIntent
+    }
+}

@@ -1,0 +1,17 @@
+namespace Dorladex.Models
+{
+    public enum FollowUpType
+    {
+        None,
+        Message,
+        Confirmation,
+        Error,
+        Dismiss,
+        PrismPlus,
+        InputNumeric,
+        InputText,
+        SearchResults,
+        HelpTopic,
+        Profile
+    }
+}

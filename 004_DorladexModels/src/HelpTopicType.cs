@@ -1,0 +1,15 @@
+namespace Dorladex.Models
+{
+    public enum HelpTopicType
+    {
+        None,
+        GetStarted,
+        CommonQuestions,
+        NewFeatures,
+        KnownIssues,
+        About,
+        InApp,
+        Other,
+        AskPrism
+    }
+}

@@ -1,0 +1,12 @@
+namespace Dorladex.Models
+{
+    public enum HomeScreenView
+    {
+        Bills,
+        Balances,
+        Today,
+        Notifications,
+        Account,
+        Calendar
+    }
+}

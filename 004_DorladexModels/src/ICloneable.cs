@@ -1,0 +1,9 @@
+using System;
+
+namespace Dorladex.Models
+{
+    public interface ICloneable<T>
+    {
+        T Clone();
+    }
+}

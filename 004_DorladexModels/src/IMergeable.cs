@@ -1,0 +1,7 @@
+namespace Dorladex.Models
+{
+    public interface IMergeable<T>
+    {
+        bool Merge(T other);
+    }
+}

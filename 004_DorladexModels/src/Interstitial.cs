@@ -1,0 +1,34 @@
+namespace Dorladex.Models
+{
+    /// <summary>
+    /// Values are implicit, so inserting a member in the middle shifts the numbers of all those
+    /// after it.
+    /// </summary>
+    public enum Interstitial
+    {
+        None,
+
+        PayBill_PayBills,
+        PayBill_PeaceOfMind,
+        PayBill_SameDay,
+        PayBill_ReadySet,
+        PayBill_KeepFree,
+        PaymentAccount_AddPaymentAccount,
+        SyncBiller_DontMissBills,
+        SyncBiller_WorriedAboutSecurity,
+        SyncBiller_AccurateBalance,
+        PayBill_PayBillOrPayMonthly,
+
+        // lifestyle interstitials
+        Lifestyle_WomanPointing,
+        Lifestyle_GuyPlayingGuitar,
+        Lifestyle_ManOnBus,
+        Lifestyle_WomanOnPhone,
+        Lifestyle_WomanLaughing,
+        Netflix,
+        Timeline,
+        LifestyleNetflix,
+        MustPayBillOrPayMonthly,
+        Theme
+    }
+}

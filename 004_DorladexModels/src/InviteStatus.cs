@@ -1,0 +1,10 @@
+namespace Dorladex.Models
+{
+    public enum InviteStatus
+    {
+        None,
+        Invited,
+        Accepted,
+        Viewed
+    }
+}

@@ -1,0 +1,10 @@
+namespace Dorladex.Models
+{
+    public enum InviteType
+    {
+        Service,
+        Text,
+        Email,
+        External
+    }
+}

@@ -1,0 +1,11 @@
+namespace Dorladex.Models
+{
+    public enum MessageActionIcon
+    {
+        None,
+        Info,
+        Star,
+        Share,
+        Attachment
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dorladex.Models
+{
+    public enum MessageSource
+    {
+        None,
+        Review,
+        Removal,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Dorladex.Models
+{
+    public enum NoticeLevel
+    {
+        Normal,
+        Success,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,10 @@
+namespace Dorladex.Models
+{
+    public enum NoticePriority
+    {
+        Low,
+        Medium,
+        High,
+        Urgent
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Dorladex.Models
+{
+    public enum NoticeType
+    {
+        Uri,
+        Text,
+        Progress
+    }
+}

@@ -1,0 +1,11 @@
+namespace Dorladex.Models
+{
+    public enum NotificationLevel
+    {
+        Normal,
+        Warning,
+        Error,
+        Success,
+        Passive
+    }
+}

@@ -1,0 +1,10 @@
+namespace Dorladex.Models
+{
+    public enum PayableAccountType
+    {
+        Account,
+        Biller,
+        Coupon,
+        New,
+    }
+}

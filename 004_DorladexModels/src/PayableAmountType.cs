@@ -1,0 +1,16 @@
+namespace Dorladex.Models
+{
+    public enum PayableAmountType
+    {
+        AmountDue,
+        MinimumDue,
+        PastDue,
+        Planned,
+        RemainingAmountDue,
+        RemainingMinimumDue,
+        Balance,
+        Maximum,
+        Coupon,
+        Other,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Dorladex.Models
+{
+    public enum PayableDateType
+    {
+        Today,
+        Tomorrow,
+        ThreeDaysBefore,
+        OneDayBefore,
+        Other,
+    }
+}

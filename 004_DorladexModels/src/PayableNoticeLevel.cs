@@ -1,0 +1,11 @@
+namespace Dorladex.Models
+{
+    public enum PayableNoticeLevel
+    {
+        None,
+        Success,
+        Warning,
+        Error,
+        ErrorTextOnly,
+    }
+}

@@ -1,0 +1,14 @@
+namespace Dorladex.Models
+{
+    public enum PaydayDayOfMonth
+    {
+        SpecificDay,
+        FirstBusinessDay,
+        LastBusinessDay,
+        FirstFriday,
+        LastFriday,
+        SecondWednesday,
+        ThirdWednesday,
+        FourthWednesday
+    }
+}

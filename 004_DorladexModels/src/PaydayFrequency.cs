@@ -1,0 +1,12 @@
+namespace Dorladex.Models
+{
+    public enum PaydayFrequency
+    {
+        None,
+        Weekly,
+        Biweekly,
+        Semimonthly,
+        Monthly,
+        OneTime
+    }
+}

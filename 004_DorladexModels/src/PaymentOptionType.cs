@@ -1,0 +1,15 @@
+namespace Dorladex.Models
+{
+    public enum PaymentOptionType
+    {
+        None,
+        Biller,
+        CardPayment,
+        Coupon,
+        ApplePay,
+        GooglePay,
+        PayPal,
+        CardOnly,
+        BankOnly
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dorladex.Models
+{
+    public enum PaystubStatus
+    {
+        None,
+        Unpaid,
+        Paid
+    }
+}

@@ -1,0 +1,11 @@
+namespace Dorladex.Models
+{
+    public enum ProofStatus
+    {
+        None,
+        Unverified,
+        Invalid,
+        Missing,
+        Valid,
+    }
+}

@@ -1,0 +1,18 @@
+namespace Dorladex.Models
+{
+    public enum ProofType
+    {
+        None,
+        Username,
+        Password,
+        QuestionAnswer,
+        Text,
+        Date,
+        Choice,
+        Text2,
+        Text3,
+        Text4,
+        QuestionAnswerChoice,
+        ReverseCode,
+    }
+}

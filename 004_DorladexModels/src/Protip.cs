@@ -1,0 +1,13 @@
+namespace Dorladex.Models
+{
+    public enum Protip
+    {
+    	None,
+    	PinToStart,
+    	ReviewApp,
+    	Invite,
+    	Facebook,
+    	Twitter,
+        LockScreen
+    }
+}

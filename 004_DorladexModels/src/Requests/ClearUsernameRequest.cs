@@ -1,0 +1,9 @@
+namespace Dorladex.Models.Requests
+{
+    /// <summary>
+    /// No fields; clears the username.
+    /// </summary>
+    public class ClearUsernameRequest
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace Dorladex.Models
+{
+	public enum SupportCaseMessageStatus
+	{
+		/// <summary>
+		/// Unread is zero, so a default value shows as unread.
+		/// </summary>
+		Unread = 0,
+		Read = 1,
+		UserSentLast = 2,
+	}
+}
