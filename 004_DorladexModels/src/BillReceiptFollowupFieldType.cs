@@ -1,6 +1,6 @@
 namespace Dorladex.Models
 {
-    public enum BillReceiptFollowupFieldType : int
+    public enum BillReceiptFollowUpFieldType : int
     {
         Text,
         CardNumber,
@@ -17,6 +17,15 @@ namespace Dorladex.Models
         /// </summary>
         BillAccountPicker = 100,
         BillAmountPicker = 101,
-        BillDatePicker = 102
+        BillDatePicker = 102,
+        AccountNumber = 103,
+        BankAccount = 104,
+        Custom = 105,
+        Bill1 = 106,
+        Bill2 = 107,
+        Bill3 = 108,
+        EmailAddress = Email,
+        PickAccount = BillAccountPicker,
+        PickAmount = BillAmountPicker,
     }
 }

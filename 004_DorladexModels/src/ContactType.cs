@@ -7,6 +7,15 @@ namespace Dorladex.Models
         ViewWebsite,
         ResetPassword,
         CreateAccount,
-        Login
+        Login,
+        About,
+        Browser,
+        Email,
+        Payment,
+        Phone,
+        Support,
+        Url,
+        Web,
+        Website,
     }
 }

@@ -7,5 +7,6 @@ namespace Dorladex.Models
         Canceled,
         Pending,
         Redeemed,
+        Utilized,
     }
 }

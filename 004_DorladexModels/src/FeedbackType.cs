@@ -8,5 +8,6 @@ namespace Dorladex.Models
         MissingService,
         Other,
         Reply,
+        AccountSyncHelp,
     }
 }

@@ -22,6 +22,18 @@ namespace Dorladex.Models
 
         // Do never change this.
         // Android part might be assuming this value.
-        Completed = 255
+        Completed = 255,
+        AddAccount = 256,
+        AddBiller = 257,
+        AddReminder = 258,
+        BillersFeature = 259,
+        Complete = Completed,
+        CompleteBillers = 260,
+        CompleteNotificationChannels = 261,
+        CompleteNotifications = 262,
+        Finished = 263,
+        FinishedLoading = 264,
+        Payday = 265,
+        Start = 266,
     }
 }

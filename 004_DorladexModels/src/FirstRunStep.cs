@@ -9,6 +9,11 @@ namespace Dorladex.Models
         Demo,
         AddPaymentAccountBalance,
         SyncBillers,
-        AskIntent
+        AskIntent,
+        AddAccount = AddPaymentAccount,
+        ConfigureNotifications,
+        LinkBillers = SyncBillers,
+        Notifications = AskIntent,
+        SyncInfo = AddPaymentAccountBalance,
     }
 }

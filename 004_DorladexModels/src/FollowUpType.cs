@@ -12,6 +12,13 @@ namespace Dorladex.Models
         InputText,
         SearchResults,
         HelpTopic,
-        Profile
+        Profile,
+        EmailAddress,
+        Input,
+        NumericInput,
+        ProfileInformation,
+        Rebar,
+        Syncing,
+        TextPhoneNumber,
     }
 }

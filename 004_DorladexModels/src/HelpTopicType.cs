@@ -10,6 +10,14 @@ namespace Dorladex.Models
         About,
         InApp,
         Other,
-        AskPrism
+        AskPrism,
+        Billers,
+        Category,
+        Faq,
+        GettingStarted = GetStarted,
+        Help,
+        NewFeature = NewFeatures,
+        Payments,
+        Popular,
     }
 }

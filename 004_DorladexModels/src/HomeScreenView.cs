@@ -7,6 +7,16 @@ namespace Dorladex.Models
         Today,
         Notifications,
         Account,
-        Calendar
+        Calendar,
+        Default,
+        Home,
+        Invites,
+        Money,
+        More,
+        Pay,
+        PayingBills,
+        Payments,
+        Timeline,
+        Upcoming,
     }
 }

@@ -5,6 +5,7 @@ namespace Dorladex.Models
         Service,
         Text,
         Email,
-        External
+        External,
+        Sms,
     }
 }

@@ -5,5 +5,8 @@ namespace Dorladex.Models
         None,
         Review,
         Removal,
+        Main,
+        RequestInfo,
+        VoidActivity,
     }
 }

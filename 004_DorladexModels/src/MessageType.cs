@@ -14,5 +14,8 @@ namespace Dorladex.Models
         Voice,
         UserText,
         Screenshot,
+        Agent,
+        Incoming,
+        Outgoing,
     }
 }

@@ -26,6 +26,21 @@ namespace Dorladex.Models
         /// </summary>
         PinTouchId = 20,
         AddAccount,
-        Emails
+        Emails,
+        AddAccountsNotice = 23,
+        AddEmail = 24,
+        AddPaydayNotice = 25,
+        FacebookNotice = 26,
+        InviteNotice = 27,
+        MagazineNotice = 28,
+        ManualAccountsNotice = 29,
+        NotificationBase = 30,
+        PinTouchNotice = 31,
+        RegisterNotice = 32,
+        ServiceMessage = 33,
+        SurveyNotice = 34,
+        ThemeNotice = 35,
+        TwitterNotice = 36,
+        VerifyNotice = 37,
     }
 }

@@ -5,6 +5,9 @@ namespace Dorladex.Models
         Normal,
         Success,
         Warning,
-        Error
+        Error,
+        Critical,
+        High,
+        Low,
     }
 }

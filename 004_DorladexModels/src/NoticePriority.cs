@@ -5,6 +5,8 @@ namespace Dorladex.Models
         Low,
         Medium,
         High,
-        Urgent
+        Urgent,
+        Background,
+        Critical,
     }
 }

@@ -6,6 +6,11 @@ namespace Dorladex.Models
     {
         Uri,
         Text,
-        Progress
+        Progress,
+        AmountDue,
+        InProgress,
+        Ok,
+        Other,
+        WealthGenerator,
     }
 }

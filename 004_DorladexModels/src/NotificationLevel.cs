@@ -6,6 +6,9 @@ namespace Dorladex.Models
         Warning,
         Error,
         Success,
-        Passive
+        Passive,
+        High,
+        Information,
+        Silent,
     }
 }

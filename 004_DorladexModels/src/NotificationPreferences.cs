@@ -11,6 +11,9 @@ namespace Dorladex.Models
         None = 0,
         TwoWeeksBefore = 1,
         OneWeekBefore = 2,
-        ThreeDaysBefore = 4
+        ThreeDaysBefore = 4,
+        OneWeek = OneWeekBefore,
+        ThreeDays = ThreeDaysBefore,
+        TwoWeeks = TwoWeeksBefore,
     }
 }

@@ -34,6 +34,22 @@ namespace Dorladex.Models
         Test,
         AutoPayScheduledBill,
         ReminderScheduledBill,
-        AutoPayUpdate
+        AutoPayUpdate,
+        BillDidPostLate,
+        BillDidPostLater,
+        BillDidPostNextDay,
+        BillDidPostOnTime,
+        BillDueSoon,
+        BillDueToday,
+        BillPaymentCompleted,
+        BillPaymentPending,
+        DevelopmentTest,
+        ManualAccounts,
+        PaydayToday,
+        Primary,
+        ReceiptSent,
+        ScheduledPayment,
+        SupportCallingHome,
+        SupportOwnerReclassify,
     }
 }

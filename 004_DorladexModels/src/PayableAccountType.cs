@@ -6,5 +6,8 @@ namespace Dorladex.Models
         Biller,
         Coupon,
         New,
+        BankAccount,
+        Personal,
+        Standard,
     }
 }

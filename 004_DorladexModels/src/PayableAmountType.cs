@@ -12,5 +12,7 @@ namespace Dorladex.Models
         Maximum,
         Coupon,
         Other,
+        Custom,
+        Minimum,
     }
 }

@@ -7,5 +7,6 @@ namespace Dorladex.Models
         ThreeDaysBefore,
         OneDayBefore,
         Other,
+        Manual,
     }
 }

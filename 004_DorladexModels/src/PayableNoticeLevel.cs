@@ -7,5 +7,9 @@ namespace Dorladex.Models
         Warning,
         Error,
         ErrorTextOnly,
+        Exipiring,
+        Prime,
+        Required,
+        Unknown,
     }
 }

@@ -9,6 +9,18 @@ namespace Dorladex.Models
         LastFriday,
         SecondWednesday,
         ThirdWednesday,
-        FourthWednesday
+        FourthWednesday,
+        FirstBusinessDayOfMonth = FirstBusinessDay,
+        FirstFridayOfTheMonth = FirstFriday,
+        FourthWednesdayOfTheMonth = FourthWednesday,
+        InvalidValue,
+        LastBusinessDayOfMonth = LastBusinessDay,
+        LastFridayOfTheMonth = LastFriday,
+        None,
+        Other,
+        SecondWednesdayOfTheMonth = SecondWednesday,
+        Specified = SpecificDay,
+        ThirdWednesdayOfTheMonth = ThirdWednesday,
+        Unknown,
     }
 }

@@ -7,6 +7,11 @@ namespace Dorladex.Models
         Biweekly,
         Semimonthly,
         Monthly,
-        OneTime
+        OneTime,
+        BiWeekly = Biweekly,
+        DoNotUse,
+        SemiMonthly = Semimonthly,
+        Varied,
+        VariesOrUnknown,
     }
 }

@@ -4,6 +4,8 @@ namespace Dorladex.Models
     {
         None,
         Unpaid,
-        Paid
+        Paid,
+        Confirmed,
+        NeedsUpdate,
     }
 }

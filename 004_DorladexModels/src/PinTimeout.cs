@@ -9,6 +9,7 @@ namespace Dorladex.Models
         /// Pinned to 4, so 3 is unused and SixtyMinutes is 5; the members are not in time order.
         /// </summary>
         ThirtyMinutes = 4,
-        SixtyMinutes
+        SixtyMinutes,
+        FiveSeconds = 6,
     }
 }

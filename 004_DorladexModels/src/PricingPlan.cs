@@ -48,5 +48,7 @@ namespace Dorladex.Models
         BillOrMonthly499,
         BillOrMonthly099,
         BillOrMonthly199,
+        Personal,
+        Pro,
     }
 }

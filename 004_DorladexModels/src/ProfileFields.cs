@@ -14,6 +14,9 @@ namespace Dorladex.Models
         Address = 4,
         FirstName = 8,
         LastName = 16,
-        SocialSecurityNumber = 32
+        SocialSecurityNumber = 32,
+        NameFirst = FirstName,
+        NameLast = LastName,
+        NameVerification = 64,
     }
 }

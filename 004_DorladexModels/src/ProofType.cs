@@ -14,5 +14,14 @@ namespace Dorladex.Models
         Text4,
         QuestionAnswerChoice,
         ReverseCode,
+        AccountNumber,
+        ChoiceAccountType,
+        ClaimNumber,
+        Email,
+        Message,
+        PhoneNumber,
+        ServiceProvided,
+        SingleChoice,
+        SocialSecurityNumber,
     }
 }

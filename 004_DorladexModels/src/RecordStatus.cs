@@ -61,5 +61,6 @@ namespace Dorladex.Models
 		/// int.MinValue and would make combined values negative.
 		/// </summary>
 		ResourceCacheEnabled = 1073741824,
+		Inactive = int.MinValue,
 	}
 }

@@ -23,5 +23,13 @@ namespace Dorladex.Models
 		/// The next type must be 8, not 5, to stay a single bit.
 		/// </summary>
 		Reminders = 4,
+		All = 8,
+		Bill = 16,
+		MyAccount = 32,
+		Payment = 64,
+		Refund = 128,
+		Service = 256,
+		Undefined = 512,
+		Unknown = 1024,
 	}
 }

@@ -9,5 +9,6 @@ namespace Dorladex.Models
 		OneWeek = 1,
 		TwoWeeks = 2,
 		ThreeWeeks = 3,
+		LessThanAWeek = 4,
 	}
 }

@@ -11,5 +11,10 @@ namespace Dorladex.Models
 		/// </summary>
 		Text = 0,
 		Voice = 1,
+		Call = 2,
+		SMS = 3,
+		Standard = 4,
+		ViaSMS = 5,
+		ViaVoice = 6,
 	}
 }

@@ -50,6 +50,7 @@ namespace Dorladex.Models
 		public const string NameVerificationNeeded = "NameVerificationNeeded";
 		public const string Timeout = "Timeout";
 		public const string ProofInvalid = "ProofInvalid";
+		public const string SecureChannelFailure = "SecureChannelFailure";
 		/// <summary>
 		/// Matching an existing constant lets callers compare by reference to these names instead
 		/// of retyping the literal.

@@ -1,4 +1,3 @@
-using Dorladex.Core;
 using Dorladex.Models.Core;
 using Dorladex.Models.Resources;
 using System;

@@ -10,5 +10,7 @@ namespace Dorladex.Models
 		/// </summary>
 		ByName = 0,
 		ByType = 1,
+		Name = ByName,
+		Type = ByType,
 	}
 }

@@ -90,5 +90,6 @@ namespace Dorladex.Models
 		/// Bit 30; the next group here would have to take the sign bit.
 		/// </summary>
 		EarlyNotificationsControl = 1073741824,
+		SpreadTheBillersAcrossMoreScreensForNewUsers = int.MinValue,
 	}
 }

@@ -10,7 +10,7 @@ namespace Dorladex.Models
 	/// A/B split test groups. This should possibly be replaced by User.SplitTestGroup at some point.
 	/// </summary>
 	[Flags]
-	public enum SplitTestGroups4
+	public enum SplitTestGroups4 : long
 	{
 		/// <summary>
 		/// One bit per group, with pairs of variant and control per experiment.
@@ -111,10 +111,22 @@ namespace Dorladex.Models
 		/// <summary>
 		/// PD-6882
 		/// </summary>
-		HomescreenV2 = 1073741824,
+		HomeScreenV2 = 1073741824,
 		/// <summary>
-		/// Sign bit, so any set holding this group reads as a negative int.
+		/// The top bit of the first 32; the type is long so that later groups fit above it.
 		/// </summary>
-		HomescreenV2Control = int.MinValue,
+		HomeScreenV2Control = 2147483648,
+		B = 4294967296,
+		BillInterval = 8589934592,
+		D = 17179869184,
+		NewLegacyFirstRun = 68719476736,
+		NotificationUpsellPopover = 137438953472,
+		Now20 = 274877906944,
+		Now30 = 549755813888,
+		QuarterHalfQuarter_Group3 = 1099511627776,
+		QuarterHalfQuarter_Group4 = 2199023255552,
+		ReminderUI = 4398046511104,
+		SplitTestNewStartScreensMask = 8796093022208,
+		Tutorial = 17592186044416,
 	}
 }

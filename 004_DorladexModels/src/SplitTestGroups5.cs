@@ -10,7 +10,7 @@ namespace Dorladex.Models
 	/// A/B split test groups.
 	/// </summary>
 	[Flags]
-	public enum SplitTestGroups5
+	public enum SplitTestGroups5 : long
 	{
 		/// <summary>
 		/// Starts its own bit numbering and also uses the sign bit at the end.
@@ -63,5 +63,21 @@ namespace Dorladex.Models
 		/// Sign bit; a set including AutoPay is negative as an int.
 		/// </summary>
 		AutoPay = int.MinValue,
+		GivingTuesday2020 = 2147483648,
+		GroupSSN = 4294967296,
+		Herc2PaydayHorizontal = 8589934592,
+		PayNowButtonPerYear = 17179869184,
+		PeoplePerceptionTipJar = 34359738368,
+		PeoplePerceptionTipJarReturn = 68719476736,
+		PeoplePerceptionTipJarReturnCommunity = 137438953472,
+		SplitFiftyEighteenToTwentyFive = 274877906944,
+		SsnPrompt = 549755813888,
+		T12MotifNoBillersFirstRunExperience = 1099511627776,
+		TippingUpsellAnimalHumaneSocietyGroup = 2199023255552,
+		TippingUpsellCharityGroup1 = 4398046511104,
+		TippingUpsellCharityGroup2 = 8796093022208,
+		TippingUpsellCharityGroup3 = 17592186044416,
+		TippingUpsellCharityGroup4 = 35184372088832,
+		YearlySubscription = 70368744177664,
 	}
 }

@@ -10,5 +10,6 @@ namespace Dorladex.Models
 		/// </summary>
 		None = 0,
 		StatementsEnabled = 1,
+		PaperlessStatements = 2,
 	}
 }

@@ -37,6 +37,8 @@ namespace Dorladex.Models {
     private AutoPayDateType autoPayDateType;
     private string autoPayAccountId;
     private bool showAutoPayUpsell;
+    private SyncStatus syncStatus;
+    private DateTime? syncInProgress;
 
     public SubService() {
     }
@@ -198,6 +200,19 @@ namespace Dorladex.Models {
       get { return showAutoPayUpsell; }
       set { if (showAutoPayUpsell != value) { showAutoPayUpsell = value; OnPropertyChanged("ShowAutoPayUpsell"); } }
     }
+    public SyncStatus SyncStatus {
+      get { return syncStatus; }
+      set { if (syncStatus != value) { syncStatus = value; OnPropertyChanged("SyncStatus"); } }
+    }
+
+    /// <summary>
+    /// When a sync of this entry was asked for, null when none is pending.
+    /// </summary>
+    public DateTime? SyncInProgress {
+      get { return syncInProgress; }
+      set { if (syncInProgress != value) { syncInProgress = value; OnPropertyChanged("SyncInProgress"); } }
+    }
+
     public BillCategory BillCategory {
       get { return billCategory; }
       set { if (billCategory != value) { billCategory = value; OnPropertyChanged("Category"); } }
@@ -312,6 +327,8 @@ namespace Dorladex.Models {
         AutoPayAccountId = update.AutoPayAccountId;
 
         ShowAutoPayUpsell = update.ShowAutoPayUpsell;
+        SyncStatus = update.SyncStatus;
+        SyncInProgress = update.SyncInProgress;
 
         // Read before the tracker is disposed so the count covers every assignment above.
         isChanged = isChanged || tracker.ChangeCount > 0;

@@ -10,5 +10,16 @@ namespace Dorladex.Models
 		Balance = 2,
 		Root = 3,
 		BillBalance = 4,
+		Agent = 5,
+		BalanceEcheck = 6,
+		Billable = 7,
+		ChangeTracking = 8,
+		CreditCard = 9,
+		CreditCardDynamicPayment = 10,
+		MerchantBill = 11,
+		MerchantService = 12,
+		OnlineBill = 13,
+		Payment = 14,
+		Previous = 15,
 	}
 }

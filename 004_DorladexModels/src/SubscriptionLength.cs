@@ -9,5 +9,7 @@ namespace Dorladex.Models
 		OneMonth = 0,
 		OneYear = 1,
 		TwoMonths = 2,
+		Monthly = OneMonth,
+		Yearly = OneYear,
 	}
 }

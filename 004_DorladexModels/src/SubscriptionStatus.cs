@@ -21,5 +21,8 @@ namespace Dorladex.Models
 		/// The user has a promotional expiration of service.
 		/// </summary>
 		Free = 3,
+		NotEnrolled = Unenrolled,
+		Prism = 4,
+		Waived = 5,
 	}
 }

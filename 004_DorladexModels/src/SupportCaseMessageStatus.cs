@@ -8,5 +8,10 @@ namespace Dorladex.Models
 		Unread = 0,
 		Read = 1,
 		UserSentLast = 2,
+		Answered = 3,
+		New = 4,
+		Sent = 5,
+		SentByMe = 6,
+		Unanswered = 7,
 	}
 }

@@ -12,5 +12,11 @@ namespace Dorladex.Models
 		Resolved = 4,
 		ResponseNeeded = 5,
 		WontFix = 6,
+		CustomerResponse = 7,
+		GotDataResolved = 8,
+		InvestigatingFixInProgress = 9,
+		NonResponsive = 10,
+		NotAssigned = 11,
+		Opened = 12,
 	}
 }

@@ -22,5 +22,9 @@ namespace Dorladex.Models
 		/// submitted to the server from the service.
 		/// </summary>
 		IdentificationCodeRequired = 1,
+		IdentificationCode = 2,
+		IdentificationCodeUpdated = 3,
+		SyncIdRequired = 4,
+		TextIdentificationCode = 5,
 	}
 }

@@ -13,5 +13,10 @@ namespace Dorladex.Models
 		Error = 2, // Replaced by extended status
 		TimeOut = 3, // Replaced by extended status
 		Outage = 4, // Replaced by extended status
+		Failed = 5,
+		InQueue = 6,
+		InUse = 7,
+		LoginFailed = 8,
+		NetworkError = 9,
 	}
 }

@@ -19,5 +19,21 @@ namespace Dorladex.Models
 		Color11 = 11, // Blue
 		Color12 = 12, // Red
 		Color13 = 13,
+		Blueberry = 14,
+		ButternutBisque = 15,
+		DorladexGreen = 16,
+		JazzberryJam = 17,
+		KiwiKraze = 18,
+		Light = 19,
+		MarigoldMaize = 20,
+		MidnightMadness = 21,
+		PineapplePilsner = 22,
+		RhubarbRose = 23,
+		SapphireSky = 24,
+		SystemDefault = 25,
+		TangeloTart = 26,
+		TortugaTeal = 27,
+		WildWonka = 28,
+		ZestyZaffre = 29,
 	}
 }

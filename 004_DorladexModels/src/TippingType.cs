@@ -9,5 +9,9 @@ namespace Dorladex.Models
 		Normal = 1,
 		FeedingAmerica = 2,
 		AnimalHumaneSociety = 3,
+		CannotTip = 4,
+		Charity = 5,
+		FeedMe = 6,
+		Traditional = 7,
 	}
 }

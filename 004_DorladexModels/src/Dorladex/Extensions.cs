@@ -140,7 +140,7 @@ namespace Dorladex
     {
         public static TypeInfo GetTypeInfo(this Type type)
         {
-            return new TypeInfo(type);
+            return IntrospectionExtensions.GetTypeInfo(type);
         }
 
         public static string GetName(this Type type)
@@ -199,7 +199,7 @@ namespace Dorladex
         /// <summary>
         /// Shallow copy: reference elements are shared between the source and the copy.
         /// </summary>
-        public static T[] ClonePrimitive<T>(T[] data)
+        public static T[] ClonePrimitive<T>(this T[] data)
         {
             if (data == null)
             {

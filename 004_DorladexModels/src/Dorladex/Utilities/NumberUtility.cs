@@ -10,7 +10,7 @@ namespace Dorladex.Utilities
         /// <summary>
         /// Invariant culture keeps the result the same whatever the device's regional settings.
         /// </summary>
-        public static int ParseInvariant(string value)
+        public static int ParseInvariant(this string value)
         {
             return int.Parse(value, CultureInfo.InvariantCulture);
         }

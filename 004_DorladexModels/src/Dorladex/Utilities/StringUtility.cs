@@ -8,7 +8,7 @@ namespace Dorladex.Utilities
         /// <summary>
         /// Null becomes an empty string, so callers always get a trimmed, non-null result.
         /// </summary>
-        public static string TrimSafe(string value)
+        public static string TrimSafe(this string value)
         {
             value = value ?? string.Empty;
             value = value.Trim();

@@ -1,0 +1,11 @@
+namespace Dorladex.Models
+{
+    public enum AccountFundingType
+    {
+        None,
+        Credit,
+        Debit,
+        Prepaid,
+        Virtual,
+    }
+}

@@ -1,0 +1,17 @@
+namespace Dorladex.Models
+{
+    public enum AccountOwnerType
+    {
+        Unknown,
+        BankConsumerChecking,
+        Business,
+        Corporate,
+        Firm,
+        Joint,
+        None,
+        NotFound,
+        Personal,
+        Unspecified,
+        User,
+    }
+}

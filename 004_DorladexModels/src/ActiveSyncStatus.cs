@@ -1,0 +1,10 @@
+namespace Dorladex.Models
+{
+    public enum ActiveSyncStatus
+    {
+        InProgress,
+        Completed,
+        Removed,
+        TimedOut,
+    }
+}

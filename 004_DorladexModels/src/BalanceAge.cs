@@ -1,0 +1,14 @@
+namespace Dorladex.Models
+{
+    public enum BalanceAge
+    {
+        None,
+        Current,
+        Expired,
+        Fresh,
+        Old,
+        Soon,
+        Stale,
+        Warning,
+    }
+}

@@ -1,0 +1,14 @@
+namespace Dorladex.Models
+{
+    public class BalanceShardCollection : ModelCollection<BalanceShard>
+    {
+        public BalanceShardCollection()
+        {
+        }
+
+        protected override string GetId(BalanceShard item)
+        {
+            return item.Id;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dorladex.Models
+{
+    public enum BillReceiptFollowUpType
+    {
+        None,
+    }
+}

@@ -1,0 +1,32 @@
+namespace Dorladex.Models
+{
+    public enum BillStatus
+    {
+        Unknown,
+        BillCanceled,
+        BillCompleted,
+        CancelProcessed,
+        CancelScheduled,
+        ConsentApproved,
+        ConsentDeclined,
+        ConsentRequired,
+        CreatedFromPrediction,
+        Current,
+        Dropped,
+        Due,
+        Duplicate,
+        Fraud,
+        Late,
+        ManualPayment,
+        New,
+        NoData,
+        Paid,
+        Partial,
+        PartialSkipped,
+        Past,
+        Pending,
+        Scheduled,
+        ScheduledAutomatic,
+        Unpaid,
+    }
+}

@@ -1,0 +1,14 @@
+namespace Dorladex.Models
+{
+    public class DeviceCollection : ModelCollection<Device>
+    {
+        public DeviceCollection()
+        {
+        }
+
+        protected override string GetId(Device item)
+        {
+            return item.Id;
+        }
+    }
+}

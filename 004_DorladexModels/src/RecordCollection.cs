@@ -1,0 +1,14 @@
+namespace Dorladex.Models
+{
+    public class RecordCollection : ModelCollection<Record>
+    {
+        public RecordCollection()
+        {
+        }
+
+        protected override string GetId(Record item)
+        {
+            return item.Id;
+        }
+    }
+}
