@@ -32,6 +32,7 @@ namespace Dorladex.Models
         private bool bankAutomaticPaymentEnabled;
         private bool virtualBankUsed;
         private bool virtualCardUsed;
+        private bool paymentConfirmationRequested;
         private DateTime updated;
         private PaymentCollection payments;
 
@@ -328,6 +329,19 @@ namespace Dorladex.Models
             }
         }
 
+        public bool PaymentConfirmationRequested
+        {
+            get { return paymentConfirmationRequested; }
+            set
+            {
+                if (paymentConfirmationRequested != value)
+                {
+                    paymentConfirmationRequested = value;
+                    OnPropertyChanged("PaymentConfirmationRequested");
+                }
+            }
+        }
+
         public DateTime Updated
         {
             get { return updated; }
@@ -436,6 +450,7 @@ namespace Dorladex.Models
                 BankAutomaticPaymentEnabled = update.BankAutomaticPaymentEnabled;
                 VirtualBankUsed = update.VirtualBankUsed;
                 VirtualCardUsed = update.VirtualCardUsed;
+                PaymentConfirmationRequested = update.PaymentConfirmationRequested;
                 Updated = update.Updated;
                 changed |= tracker.ChangeCount > 0;
             }
