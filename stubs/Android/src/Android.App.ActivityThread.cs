@@ -566,6 +566,15 @@ namespace Android.App
         public static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
         {
             var results = permissions.Select(p => PermissionAnswer).ToArray();
+
+            if (PermissionAnswer == Permission.Granted)
+            {
+                foreach (var permission in permissions)
+                {
+                    GrantedPermissions.Add(permission);
+                }
+            }
+
             Main.Post(() => activity.OnRequestPermissionsResult(requestCode, permissions, results));
         }
 

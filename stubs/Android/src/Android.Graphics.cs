@@ -137,14 +137,6 @@ namespace Android.Graphics
         public override string ToString() { return "Point(" + X + ", " + Y + ")"; }
     }
 
-    public class PointF : Java.Lang.Object
-    {
-        public PointF() { }
-        public PointF(float x, float y) { X = x; Y = y; }
-        public float X { get; set; }
-        public float Y { get; set; }
-    }
-
     public sealed class Rect : Java.Lang.Object
     {
         public Rect() { }
@@ -425,16 +417,6 @@ namespace Android.Graphics
         internal float CenterY { get; }
         internal int[] Colors { get; }
         internal float[] Positions { get; }
-    }
-
-    public class BitmapShader : Shader
-    {
-        public BitmapShader(Bitmap bitmap, Shader.TileMode tileX, Shader.TileMode tileY)
-        {
-            Bitmap = bitmap;
-        }
-
-        internal Bitmap Bitmap { get; }
     }
 
     public enum TypefaceStyle

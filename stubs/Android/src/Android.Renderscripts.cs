@@ -1,7 +1,5 @@
 // Stands in for the Android support libraries and Google Play services (Xamarin.Android.Support.*,
 // Xamarin.GooglePlayServices.*), inside the Mono.Android stand-in: Android.Renderscripts (RSRuntimeException).
-using Android.Runtime;
-using Android.Views;
 
 namespace Android.Renderscripts
 {

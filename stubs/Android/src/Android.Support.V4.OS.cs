@@ -1,7 +1,6 @@
 // Stands in for the Android support libraries and Google Play services (Xamarin.Android.Support.*,
 // Xamarin.GooglePlayServices.*), inside the Mono.Android stand-in: Android.Support.V4.OS (CancellationSignal).
 using System;
-using Android.Views;
 
 namespace Android.Support.V4.OS
 {

@@ -1,7 +1,5 @@
 // Stands in for the Android support libraries and Google Play services (Xamarin.Android.Support.*,
 // Xamarin.GooglePlayServices.*), inside the Mono.Android stand-in: Android.Support.V4.Util (ObjectsCompat).
-using Android.Runtime;
-using Android.Views;
 
 namespace Android.Support.V4.Util
 {

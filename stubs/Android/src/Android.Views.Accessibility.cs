@@ -1,5 +1,4 @@
 // Stands in for Mono.Android: Android.Views.Accessibility (AccessibilityManager).
-using Android.Widget;
 
 namespace Android.Views.Accessibility
 {
