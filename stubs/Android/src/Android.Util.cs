@@ -58,4 +58,19 @@ namespace Android.Util
         }
     }
 
+    /// <summary>The device log: written to standard error.</summary>
+    public static class Log
+    {
+        public static int Debug(string tag, string msg) { return Write("D", tag, msg); }
+        public static int Info(string tag, string msg) { return Write("I", tag, msg); }
+        public static int Warn(string tag, string msg) { return Write("W", tag, msg); }
+        public static int Error(string tag, string msg) { return Write("E", tag, msg); }
+
+        private static int Write(string level, string tag, string msg)
+        {
+            var line = level + "/" + tag + ": " + msg;
+            Console.Error.WriteLine(line);
+            return line.Length;
+        }
+    }
 }
