@@ -863,17 +863,35 @@ namespace Dorladex.Models
             if (!IsSecurityCodeValid(value, out message))
                 return false;
 
-            var number = RemoveSeparators(cardNumber);
-            if (number.Length > 0)
+            if (RemoveSeparators(cardNumber).Length > 0 && value.Trim().Length != GetSecurityCodeMaxLength(cardNumber))
             {
-                var subtype = (number.StartsWith("34") || number.StartsWith("37")) ? AccountSubtype.AmericanExpress : AccountSubtype.Unknown;
-                if (value.Trim().Length != GetSecurityCodeMaxLength(subtype))
-                {
-                    message = Strings.SecurityCodeInvalid;
-                    return false;
-                }
+                message = Strings.SecurityCodeInvalid;
+                return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// Checks the code against the card's subtype: four digits for American Express, three for
+        /// the others.
+        /// </summary>
+        public static bool IsSecurityCodeValid(string value, AccountSubtype subtype, out string message)
+        {
+            if (!IsSecurityCodeValid(value, out message))
+                return false;
+
+            if (value.Trim().Length != GetSecurityCodeMaxLength(subtype))
+            {
+                message = Strings.SecurityCodeInvalid;
+                return false;
+            }
+            return true;
+        }
+
+        public static int GetSecurityCodeMaxLength(string cardNumber)
+        {
+            var number = RemoveSeparators(cardNumber);
+            return GetSecurityCodeMaxLength((number.StartsWith("34") || number.StartsWith("37")) ? AccountSubtype.AmericanExpress : AccountSubtype.Unknown);
         }
 
         public static int GetSecurityCodeMaxLength(AccountSubtype subtype)

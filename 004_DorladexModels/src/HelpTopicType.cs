@@ -14,10 +14,10 @@ namespace Dorladex.Models
         Billers,
         Category,
         Faq,
-        GettingStarted = GetStarted,
         Help,
-        NewFeature = NewFeatures,
         Payments,
         Popular,
+        GettingStarted = GetStarted,
+        NewFeature = NewFeatures,
     }
 }

@@ -8,10 +8,10 @@ namespace Dorladex.Models
         Semimonthly,
         Monthly,
         OneTime,
-        BiWeekly = Biweekly,
         DoNotUse,
-        SemiMonthly = Semimonthly,
         Varied,
         VariesOrUnknown,
+        BiWeekly = Biweekly,
+        SemiMonthly = Semimonthly,
     }
 }
