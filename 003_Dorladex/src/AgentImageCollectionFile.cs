@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Dorladex.Backup;
-using Dorladex.Helpers;
 using Dorladex.Logging;
 using Dorladex.Models;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Dorladex.Backup;
-using Dorladex.Helpers;
 using Dorladex.Logging;
 using Dorladex.Models;
 

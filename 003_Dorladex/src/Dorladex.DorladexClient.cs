@@ -11,7 +11,9 @@ namespace Dorladex
 {
     /// <summary>
     /// Lifecycle states of the client. SigningOut sits between SignedIn and SignedOut while
-    /// sign-out is in progress.
+    /// sign-out is in progress, and SigningIn while a user is added or signs in. SessionRemoved
+    /// follows a session the server no longer knows. Idle and Authenticated are the names some
+    /// callers use for Uninitialized and SignedIn.
     /// </summary>
     public enum DorladexClientStatus
     {
@@ -19,6 +21,10 @@ namespace Dorladex
         Initialized,
         SignedIn,
         SignedOut,
-        SigningOut
+        SigningOut,
+        SigningIn,
+        SessionRemoved,
+        Idle = Uninitialized,
+        Authenticated = SignedIn
     }
 }

@@ -1,5 +1,4 @@
 using Dorladex.Backup;
-using Dorladex.Collections;
 using Dorladex.Logging;
 using Dorladex.Models;
 using Dorladex.Serialization;

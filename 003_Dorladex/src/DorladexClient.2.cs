@@ -750,7 +750,7 @@ namespace Dorladex
             if (range.InRange(shard))
             {
                 // If the shard is already listed, it is moved rather than added again, which
-                // avoids a duplicate entry. Move presumably re-sorts by the new date.
+                // avoids a duplicate entry. Move re-sorts by the new date.
                 if (range.Shards.Contains(shard))
                 {
                     range.Shards.Move(shard);

@@ -494,7 +494,7 @@ namespace Dorladex
                 {
                     // The upload mark moves to the newest crash even when the upload fails.
                     // crashes must not be empty, since Max throws on an empty sequence.
-                    UpdateLocalSettings(logsLastUploaded: crashes.Max(c => c.Occurred));
+                    UpdateLocalSettings(lastCrashOccured: crashes.Max(c => c.Occurred));
                     UpdateFromResponse(response);
                     var error = response.Error;
                     // A timeout is handled like success, so crashes are cleared and not resent.

@@ -226,7 +226,7 @@ namespace Dorladex
 		private void UpdateLaunches()
 		{
 			var launches = LocalSettings.Launches + 1;
-			UpdateLocalSettings(launches: launches, lastDateIsLaunchCountUpdated: false);
+			UpdateLocalSettings(launches: launches);
 		}
 
 		private void SendLogs(ServiceResponse response)
@@ -310,7 +310,7 @@ namespace Dorladex
 
 						if (!string.IsNullOrEmpty(info))
 						{
-							UpdateDevice(thisDevice.Id, propertiesLastUpdated: null, propertiesLastCollected: null, configurationInfo: info, name: null);
+							UpdateDevice(thisDevice.Id, properties: info);
 						}
 					}
 				}

@@ -1,5 +1,4 @@
 using Dorladex.Backup;
-using Dorladex.Helpers;
 using Dorladex.Logging;
 using Dorladex.Models;
 

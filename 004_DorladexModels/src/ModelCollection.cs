@@ -74,6 +74,31 @@ namespace Dorladex.Models
         }
 
         /// <summary>
+        /// Re-places an item whose sort order changed, where Add would place it now.
+        /// </summary>
+        public void Move(T item)
+        {
+            int oldIndex = IndexOf(item);
+            if (oldIndex < 0 || !Sorted)
+            {
+                return;
+            }
+
+            int newIndex = 0;
+            for (int i = 0; i < Count; i++)
+            {
+                if (i != oldIndex && Comparer<T>.Default.Compare(this[i], item) <= 0)
+                {
+                    newIndex++;
+                }
+            }
+            if (newIndex != oldIndex)
+            {
+                Move(oldIndex, newIndex);
+            }
+        }
+
+        /// <summary>
         /// A comparable item goes after every item that does not sort after it, whatever index
         /// it was given.
         /// </summary>
