@@ -89,17 +89,12 @@ namespace Dorladex
 
         public void Dismiss(Notice notice)
         {
-            // Dismissing Background or Low notices also stamps the local settings, in addition to
-            // the per-notice handling below. Background stamps lastLaunch and clears defaultView;
-            // Low stamps lastNoticeDismissed.
+            // Dismissing Low notices also stamps lowNoticeLastDismissed in the local settings, in
+            // addition to the per-notice handling below.
             switch (notice.Priority)
             {
-                case NoticePriority.Background:
-                    client.UpdateLocalSettings(defaultView: null, lastLaunch: DateTime.UtcNow);
-                    break;
-
                 case NoticePriority.Low:
-                    client.UpdateLocalSettings(lastNoticeDismissed: DateTime.UtcNow);
+                    client.UpdateLocalSettings(lowNoticeLastDismissed: DateTime.UtcNow);
                     break;
             }
 
@@ -919,7 +914,7 @@ namespace Dorladex
                         break;
 
                     case BillersId:
-                        client.UpdateLocalSettings(billersLastPromptDismissed: DateTime.UtcNow);
+                        client.UpdateLocalSettings(billersNoticeLastDismissed: DateTime.UtcNow);
                         break;
 
                     case FacebookId:

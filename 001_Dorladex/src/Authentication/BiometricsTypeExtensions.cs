@@ -8,7 +8,7 @@ namespace Dorladex.Authentication
         /// </summary>
         public static string ToAuthenticationName(this BiometricsType type)
         {
-            if (Dorladex.Client.DeviceInfo.IsIOS)
+            if (DeviceInfo.IsIOS)
                 return type.ToName();
 
             return Dorladex.Resources.Strings.BiometricsNameFingerprintAuthentication;
@@ -19,7 +19,7 @@ namespace Dorladex.Authentication
             switch (type)
             {
                 case BiometricsType.Fingerprint:
-                    if (Dorladex.Client.DeviceInfo.IsIOS)
+                    if (DeviceInfo.IsIOS)
                         return Dorladex.Resources.Strings.BiometricsNameTouchId;
 
                     return Dorladex.Resources.Strings.BiometricsNameYourFingerprints;
@@ -35,7 +35,7 @@ namespace Dorladex.Authentication
         public static string ToShortName(this BiometricsType type)
         {
             // Off iOS this always returns the short fingerprint name, whatever the type.
-            if (Dorladex.Client.DeviceInfo.IsIOS)
+            if (DeviceInfo.IsIOS)
                 return type.ToName();
 
             return Dorladex.Resources.Strings.BiometricsNameFingerprint;

@@ -199,18 +199,18 @@ namespace Dorladex.Navigation
         /// disabledDay is a day the user cannot pick, such as a day already in use.
         /// </summary>
         void ChooseDayOfMonth(string headerText, int? initialValue, int? disabledDay, Action<int> callback, Action callbackCancel);
-        void ChooseState(State initialValue, Action<State> callback, Action callbackCancel);
+        void ChooseState(State initialValue, Action<State> callback, Action callbackCancel = null);
         /// <summary>
         /// Initial values preselect an entry; filter values narrow the list shown. Both are
         /// optional.
         /// </summary>
-        void ChooseBankAccountOwnerType(AccountOwnerType? initialOwnerType, AccountSubtype? initialSubtype, AccountOwnerType? filterOwnerType, AccountSubtype? filterSubtype, Action<AccountOwnerType, AccountSubtype> callback, Action callbackCancel);
-        void ChooseCardAccountOwnerType(AccountOwnerType? initialOwnerType, Action<AccountOwnerType> callback, Action callbackCancel);
+        void ChooseBankAccountOwnerType(AccountOwnerType? initialOwnerType, AccountSubtype? initialSubtype, AccountOwnerType? filterOwnerType, AccountSubtype? filterSubtype, Action<AccountOwnerType, AccountSubtype> callback, Action callbackCancel = null);
+        void ChooseCardAccountOwnerType(AccountOwnerType? initialOwnerType, Action<AccountOwnerType> callback, Action callbackCancel = null);
         void ChooseReminderCategory(BillerCategory? initialValue, Action<BillerCategory> callback, Action callbackCancel);
         void ChooseReminderFrequency(ReminderFrequency? initialValue, Action<ReminderFrequency> callback, Action callbackCancel);
         void ChooseReminderInterval(ReminderInterval? initialValue, Action<ReminderInterval> callback, Action callbackCancel);
-        void ChooseProofDate(string description, DateTime? initialValue, Action<DateTime> callback, Action callbackCancel);
-        void ChooseProofChoice(string description, string[] choices, string initialValue, Action<string> callback, Action callbackCancel);
+        void ChooseProofDate(string description, DateTime? initialValue, Action<DateTime> callback, Action callbackCancel = null);
+        void ChooseProofChoice(string description, string[] choices, string initialValue, Action<string> callback, Action callbackCancel = null);
 
         void ChoosePaydayDayOfMonth(PaydayDayOfMonth? initialValue, Action<PaydayDayOfMonth> callback, Action callbackCancel);
         void ChoosePaydayDayOfWeek(PaydayDayOfWeek? initialValue, Action<PaydayDayOfWeek> callback, Action callbackCancel);
@@ -232,7 +232,7 @@ namespace Dorladex.Navigation
         /// </summary>
         void ChoosePayBillAmount(Payable payable, Action<PayableAmount> callback, Action callbackCancel, decimal? minAmount = null);
 
-        void ChoosePinTimeout(PinTimeout? timeout, Action<PinTimeout> callback, Action callbackCancel);
+        void ChoosePinTimeout(PinTimeout? timeout, Action<PinTimeout> callback, Action callbackCancel = null);
 
         void ChooseSubscriptionAccount(Account initialValue, Action<Account> callback, Action callbackCancel);
 
@@ -249,7 +249,7 @@ namespace Dorladex.Navigation
         void SignIn(bool fromFirstRun);
         void SignUp();
         void SignUp(bool update);
-        void SignUp(string description, bool firstRun, Action callback, Action callbackCancel);
+        void SignUp(string description, bool firstRun, Action callback, Action callbackCancel = null);
         void SignOut(bool unregistered = false, string message = null);
         void DeleteAccount(string message);
         void DeleteAccountCompleted();
@@ -291,7 +291,7 @@ namespace Dorladex.Navigation
         /// is not available.
         /// </summary>
         void ViewAuthenticationPopup(string message, Action callback, Action callbackCancel, bool fallback = true);
-        void ViewEnterPinPopup(string message, Action callback, Action callbackCancel);
+        void ViewEnterPinPopup(string message, Action callback, Action callbackCancel = null);
 
         void ViewBill(Biller biller, Bill bill);
         void ViewBill(Biller biller, Bill bill, Payment payment);

@@ -32,7 +32,7 @@ namespace Dorladex.Notifications
         void RemoveNotifications(DeviceNotification[] notifications);
 
         void ShowNotification(DeviceNotification notification);
-        void ShowNotificationToast(string title, string description, Action callback, Action actionCallback = null);
+        void ShowNotificationToast(string title, string description, Action callback = null, Action actionCallback = null);
         /// <summary>
         /// The overload without a level uses the default level; actionCallback is for an optional
         /// action button on the toast.

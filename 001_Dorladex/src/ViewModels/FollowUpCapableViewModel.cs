@@ -274,7 +274,7 @@ namespace Dorladex.ViewModels
             ShowInputFollowUp(FollowUpType.InputText, title, message, placeholderText, Strings.CommandSave, Strings.CommandCancel, maxLength, validator, callback, callbackCancel);
         }
 
-        protected virtual void ShowTextInputFollowUp(string title, string message, string placeholderText, string commandSave, string commandCancel, int maxLength, Validator<string, string, bool> validator, System.Action<string> callback, System.Action callbackCancel, string commandTextAction = null, System.Action callbackTextAction = null)
+        protected virtual void ShowTextInputFollowUp(string title, string message, string placeholderText, string commandSave, string commandCancel, int maxLength, Validator<string, string, bool> validator, System.Action<string> callback, System.Action callbackCancel = null, string commandTextAction = null, System.Action callbackTextAction = null)
         {
             ShowInputFollowUp(FollowUpType.InputText, title, message, placeholderText, commandSave, commandCancel, maxLength, validator, callback, callbackCancel, commandTextAction, callbackTextAction);
         }

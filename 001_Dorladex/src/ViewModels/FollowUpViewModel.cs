@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
 
-using Dorladex.Client;
 using Dorladex.Data;
 using Dorladex.Models;
 using Dorladex.Models.Core;

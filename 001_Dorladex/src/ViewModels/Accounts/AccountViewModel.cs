@@ -2,7 +2,6 @@ namespace Dorladex.ViewModels.Accounts
 {
     using System;
     using System.ComponentModel;
-    using System.Windows.Input;
     using Dorladex.Models;
     using Dorladex.Models.Core;
     using Dorladex.Resources;

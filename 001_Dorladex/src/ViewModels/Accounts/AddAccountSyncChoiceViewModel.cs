@@ -399,7 +399,7 @@ namespace Dorladex.ViewModels.Accounts
 			this.IsBusy = true;
 
 			this.Client.UpdateSettings(
-				isFirstRunComplete: true,
+				firstRunProgress: FirstRunProgress.Completed,
 				callback: error =>
 				{
 					this.IsBusy = false;

@@ -728,9 +728,9 @@ namespace Dorladex.ViewModels.Accounts
       var message = string.Format(Strings.UpdateBankAccountAccountHoldersNameDescription,
         account.DisplayName, partialAccountNumber);
       ShowTextInputFollowUp(Strings.UpdateBankAccountAccountHoldersNameTitle, message,
-        Strings.AccountAccountHoldersNameShort, Strings.CommandSave, maximumLength: Account.MaxAccountHoldersNameLength,
+        Strings.AccountAccountHoldersNameShort, Strings.CommandSave, null, maxLength: Account.MaxAccountHoldersNameLength,
         validator: Account.IsAccountHoldersNameValid,
-        continueCallback: accountHoldersName =>
+        callback: accountHoldersName =>
         {
           var start = DateTime.UtcNow;
           Client.UpdateBankAccountHoldersName(account, accountHoldersName, error =>
@@ -1055,7 +1055,7 @@ namespace Dorladex.ViewModels.Accounts
       // so the flag never stays set.
       IsBusy = true;
 
-      Client.UpdateSettings(firstRunComplete: true, accountAdded: accountAdded,
+      Client.UpdateSettings(firstRunProgress: FirstRunProgress.Completed, firstRunAddAccountViewed: accountAdded,
         callback: (error) =>
           {
             IsBusy = false;

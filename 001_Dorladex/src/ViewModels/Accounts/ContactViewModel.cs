@@ -1,10 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using Dorladex.Client;
 using Dorladex.Collections;
 using Dorladex.Models;
-using Dorladex.UI;
 
 namespace Dorladex.ViewModels.Accounts
 {
@@ -90,7 +88,7 @@ namespace Dorladex.ViewModels.Accounts
         private void Populate()
         {
             string accountId = this.GetParameter("AccountID");
-            Client.Client.LoadAccount(accountId, account =>
+            Client.LoadAccount(accountId, account =>
             {
                 if (account != null)
                 {

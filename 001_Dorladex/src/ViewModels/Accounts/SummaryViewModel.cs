@@ -2,11 +2,9 @@ using System;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
-using Dorladex.Client;
 using Dorladex.Collections;
 using Dorladex.Models;
 using Dorladex.Resources;
-using Dorladex.UI;
 
 namespace Dorladex.ViewModels.Accounts
 {
@@ -595,7 +593,7 @@ namespace Dorladex.ViewModels.Accounts
                 if (this.account != null && this.logo == null && !this.logoLoading && !this.IsDisposed)
                 {
                     this.logoLoading = true;
-                    Client.Client.LoadLogo(this.account, logo =>
+                    Client.LoadLogo(this.account, logo =>
                     {
                         this.logoLoading = false;
                         this.Logo = logo;
@@ -631,7 +629,7 @@ namespace Dorladex.ViewModels.Accounts
                     // a logo chosen by subtype and funding type.
                     if (this.account.Subtype != AccountSubtype.PayPal && this.account.Subtype != AccountSubtype.Square)
                         id = this.account.Subtype.GetLogoId(this.account.FundingType);
-                    Client.Client.LoadLogo(id, logo =>
+                    Client.LoadLogo(id, logo =>
                     {
                         this.cardLogoLoading = false;
                         this.CardLogo = logo;
@@ -742,7 +740,7 @@ namespace Dorladex.ViewModels.Accounts
         private void Populate()
         {
             string accountId = this.GetParameter("AccountID");
-            Client.Client.LoadAccount(accountId, account =>
+            Client.LoadAccount(accountId, account =>
             {
                 if (account != null)
                 {
@@ -811,7 +809,7 @@ namespace Dorladex.ViewModels.Accounts
                     Navigator.UpdateAccountSync(this.account);
                     break;
                 case SyncStatus.Error:
-                    Navigator.AddAccountSyncChoice(this.account);
+                    Navigator.AddAccountSyncChoice(this.account, false);
                     break;
                 case SyncStatus.MissingProofs:
                     Navigator.UpdateAccountSync(this.account);
@@ -829,7 +827,7 @@ namespace Dorladex.ViewModels.Accounts
             if (this.operationPending) return;
             this.operationPending = true;
             this.IsBusy = true;
-            Client.Client.UnhideAccount(this.account, error =>
+            Client.UnhideAccount(this.account, error =>
             {
                 this.operationPending = false;
                 this.IsBusy = false;
@@ -848,7 +846,7 @@ namespace Dorladex.ViewModels.Accounts
             if (this.operationPending) return;
             this.operationPending = true;
             this.IsBusy = true;
-            Client.Client.HideAccount(this.account, error =>
+            Client.HideAccount(this.account, error =>
             {
                 this.operationPending = false;
                 this.IsBusy = false;
@@ -877,7 +875,7 @@ namespace Dorladex.ViewModels.Accounts
             if (this.operationPending) return;
             this.operationPending = true;
             this.IsBusy = true;
-            Client.Client.SyncAccount(this.account, error =>
+            Client.SyncAccount(this.account, error =>
             {
                 this.operationPending = false;
                 this.IsBusy = false;

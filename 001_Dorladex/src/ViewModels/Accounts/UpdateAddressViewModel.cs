@@ -1,10 +1,8 @@
 using System.Windows.Input;
 
 using Dorladex.Models;
-using Dorladex.Presentation;
 using Dorladex.Resources;
 using Dorladex.ViewModels;
-using Dorladex.ViewModels.Commands;
 
 namespace Dorladex.ViewModels.Accounts
 {
@@ -226,7 +224,7 @@ namespace Dorladex.ViewModels.Accounts
                 // The screen closes only when the toast is opened, so on success the user stays
                 // here until they act on it.
                 Notifications.ShowNotificationToast(Strings.AccountUpdated, Strings.AccountAddressUpdatedDescription,
-                    onOpen: Close);
+                    actionCallback: Close);
             });
         }
 

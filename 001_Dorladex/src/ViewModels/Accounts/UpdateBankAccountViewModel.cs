@@ -7,9 +7,7 @@ using Dorladex.Analytics;
 using Dorladex.Collections;
 using Dorladex.Data;
 using Dorladex.Models;
-using Dorladex.Presentation;
 using Dorladex.ViewModels;
-using Dorladex.ViewModels.Commands;
 
 namespace Dorladex.ViewModels.Accounts
 {
@@ -640,7 +638,7 @@ namespace Dorladex.ViewModels.Accounts
 
                     var message = string.Format(Resources.Strings.AccountUpdatedDescriptionFormat, account.DisplayName);
                     Notifications.ShowNotificationToast(Resources.Strings.AccountUpdated, message,
-                        onOpen: () => this.Close(model.Account));
+                        actionCallback: () => this.Close(model.Account));
                 });
             });
         }

@@ -6,7 +6,6 @@ using System.Linq;
 using Dorladex.Collections;
 using Dorladex.Models;
 using Dorladex.Resources;
-using Dorladex.Client;
 using Dorladex.Utilities;
 
 namespace Dorladex.ViewModels.Billers

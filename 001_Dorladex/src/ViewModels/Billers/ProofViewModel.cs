@@ -311,7 +311,7 @@ namespace Dorladex.ViewModels.Billers
 		{
 			// Counted only during first run.
 			if (isFirstRun)
-				Client.IncrementStatistics(suggestedDobUsed: 1);
+				Client.IncrementStatistics(countTotalSuggestedProofs: 1);
 		}
 
 		private void IdentificationCodeHelp()

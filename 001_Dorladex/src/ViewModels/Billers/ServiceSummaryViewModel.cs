@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Collections.ObjectModel;
 using Dorladex.Collections;
 using Dorladex.Models;
-using Dorladex.Models.Interfaces;
 using Dorladex.Resources;
 
 namespace Dorladex.ViewModels.Billers

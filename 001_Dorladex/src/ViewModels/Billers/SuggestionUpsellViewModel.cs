@@ -1,4 +1,3 @@
-using Dorladex.Client;
 using Dorladex.Models;
 using Dorladex.Resources;
 
@@ -76,7 +75,7 @@ namespace Dorladex.ViewModels.Billers
 
 			if (HasParameter("ToChooseService"))
 			{
-				Navigator.ChooseService(RecordType.Service);
+				Navigator.ChooseService(RecordType.Service, false);
 				return;
 			}
 
@@ -88,7 +87,7 @@ namespace Dorladex.ViewModels.Billers
 			{
 				Id = suggestionID,
 				Type = BillerType.Suggestion
-			}, RecordType.Unknown);
+			}, RecordType.Unknown, false);
 		}
 
 		#endregion

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Collections.Specialized;
 using Dorladex.Models;
 using Dorladex.Resources;
-using Dorladex.Models.Interfaces;
 
 namespace Dorladex.ViewModels.Billers
 {

@@ -282,7 +282,7 @@ namespace Dorladex.ViewModels.Help
 		
 		private void Navigate(String path)
 		{
-			this.Navigator.ViewNavigationUri(path);
+			this.Navigator.ViewNavigationUri(path, false);
 		}
 		
 		private void Subscribe()

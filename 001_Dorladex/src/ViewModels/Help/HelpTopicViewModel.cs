@@ -244,7 +244,7 @@ namespace Dorladex.ViewModels.Help
 				return;
 			}
 			
-			this.Navigator.ViewNavigationUri(path);
+			this.Navigator.ViewNavigationUri(path, false);
 		}
 
 		private void OnHelpTopicPropertyChanged(Object sender, PropertyChangedEventArgs e)

@@ -2,7 +2,6 @@ using Dorladex.Apps;
 using Dorladex.Collections;
 using Dorladex.Models;
 using Dorladex.Resources;
-using Dorladex.Client;
 
 using System;
 using System.Collections.Generic;
@@ -402,7 +401,7 @@ namespace Dorladex.ViewModels.Help
 
 		void Support()
 		{
-			Navigator.ViewSupport(giveCrashLog: false, giveActionLog: false, giveScreenshot: false);
+			Navigator.ViewSupport();
 		}
 
 		void SupportCases()

@@ -3,11 +3,8 @@ namespace Dorladex.ViewModels.Interstitials
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
-	using System.Windows.Input;
-	using Dorladex.Client.ViewModels;
 	using Dorladex.Models;
 	using Dorladex.Resources;
-	using Xamarin.Forms;
 
 	public class InterstitialViewModel : ViewModel
 	{
@@ -591,7 +588,7 @@ namespace Dorladex.ViewModels.Interstitials
 						this.isTimelineInterstitial = true;
 						// The intro is recorded as viewed as soon as the screen is populated,
 						// whether or not the user acts on it.
-						this.Client.UpdateSettings (timelineTabInterstitialViewed: true);
+						this.Client.UpdateSettings (timelineInterstitialSeen: true);
 						return;
 					}
 			}
@@ -732,7 +729,7 @@ namespace Dorladex.ViewModels.Interstitials
 				// The same callback runs for both success and error, with error null on success.
 				// IsBusy is cleared before the disposal check so the flag never stays set. UI work
 				// is skipped once the view model is disposed.
-				this.Client.UpdateSettings (theme: previousTheme, didSeeDefaultPage: true, error: (error) => {
+				this.Client.UpdateSettings (theme: previousTheme, themeViewed: true, callback: (error) => {
 					IsBusy = false;
 					if (!IsDisposed) {
 						if (error != null) {

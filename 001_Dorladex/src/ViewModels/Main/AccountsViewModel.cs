@@ -8,7 +8,6 @@ using Dorladex.Collections;
 using Dorladex.Models;
 using Dorladex.Models.Core;
 using Dorladex.Resources;
-using Dorladex.ViewModels.Core;
 
 namespace Dorladex.ViewModels.Main
 {
@@ -399,12 +398,12 @@ namespace Dorladex.ViewModels.Main
 		{
 			// Sorting is changed through local settings; the settings change handler then
 			// refreshes sections.
-			Client.UpdateLocalSettings(sortOrder: SortOrder.Name);
+			Client.UpdateLocalSettings(accountsSortOrder: SortOrder.Name);
 		}
 
 		private void SortByType()
 		{
-			Client.UpdateLocalSettings(sortOrder: SortOrder.Type);
+			Client.UpdateLocalSettings(accountsSortOrder: SortOrder.Type);
 		}
 
 		private void OnAccountsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
 using Dorladex.Collections;
-using Dorladex.Core;
 using Dorladex.Data;
 using Dorladex.Models;
 using Dorladex.Resources;
@@ -1414,21 +1413,21 @@ namespace Dorladex.ViewModels.Main
                 Navigator.ChooseAmount(
                     null,
                     null,
-                    amountDue: amountDue,
-                    suggestedAmount: suggestedAmount,
-                    minimumAmount: minimumAmount,
-                    maximumAmount: maximumAmount,
-                    allowLessThanDue: allowLessThanDue,
-                    allowMoreThanDue: allowMoreThanDue,
-                    extraLinkText: Strings.CommandWhyCantIPayMore,
-                    extraLinkId: "406428c2a2d442ad9b3ca59e7b431ada",
+                    softMinAmount: amountDue,
+                    softMaxAmount: suggestedAmount,
+                    hardMinAmount: minimumAmount,
+                    hardMaxAmount: maximumAmount,
+                    lessThanMinimumAllowed: allowLessThanDue,
+                    moreThanMaximumAllowed: allowMoreThanDue,
+                    helpText: Strings.CommandWhyCantIPayMore,
+                    helpTopicId: "406428c2a2d442ad9b3ca59e7b431ada",
                     callback: amount =>
                     {
                         selectedAmountType = AutoPayAmountType.Custom;
                         customAmount = amount;
                         OnPropertyChanged("");
                     },
-                    cancelCallback: () =>
+                    callbackCancel: () =>
                     {
                         selectedAmountType = AutoPayAmountType.Unknown;
                         OnPropertyChanged("");

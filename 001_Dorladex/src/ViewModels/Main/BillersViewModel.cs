@@ -353,7 +353,7 @@ namespace Dorladex.ViewModels.Main
 		private void AddReminder()
 		{
 			Analytics.OnBillersAddManualBiller();
-			Navigator.AddReminder(null, false);
+			Navigator.AddReminder((Record)null, false);
 		}
 
 		private void Select(BillerViewModel model)
@@ -390,12 +390,12 @@ namespace Dorladex.ViewModels.Main
 
 		private void SortByName()
 		{
-			Client.UpdateLocalSettings(sortOrderBillers: SortOrder.Name);
+			Client.UpdateLocalSettings(billersSortOrder: SortOrder.Name);
 		}
 
 		private void SortByType()
 		{
-			Client.UpdateLocalSettings(sortOrderBillers: SortOrder.Type);
+			Client.UpdateLocalSettings(billersSortOrder: SortOrder.Type);
 		}
 
 		private string OnSectionCallback(BillerViewModel model)

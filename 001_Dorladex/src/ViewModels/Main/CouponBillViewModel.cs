@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Dorladex.Models;
-using Dorladex.ViewModels.Common;
 
 namespace Dorladex.ViewModels.Main
 {

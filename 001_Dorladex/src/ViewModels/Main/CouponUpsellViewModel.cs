@@ -4,7 +4,6 @@ using System.Linq;
 using Dorladex.Collections;
 using Dorladex.Models;
 using Dorladex.Resources;
-using Dorladex.ViewModels.Common;
 
 namespace Dorladex.ViewModels.Main
 {
@@ -181,11 +180,11 @@ namespace Dorladex.ViewModels.Main
             {
                 if (!HasSuggestions)
                 {
-                    Navigator.LinkBillers();
+                    Navigator.LinkBillers(null);
                 }
                 else
                 {
-                    Navigator.ChooseService();
+                    Navigator.ChooseService(RecordType.All, false);
                 }
 
                 return;

@@ -7,7 +7,6 @@ using System.ComponentModel;
 #if !IOS_EXTENSION
 using System.Windows.Input;
 #endif
-using Dorladex.Extensions;
 using Dorladex.Models;
 using Dorladex.Resources;
 using Dorladex.Collections;
@@ -275,7 +274,7 @@ namespace Dorladex.ViewModels.Main {
 		}
 		private void BillsAction()
         {
-			Navigator.ViewHomeScreen(isScrollToTop: false, isWaitToRender: false, includePaymentMethods: false, suppressScreenTransition: null, animate: false, homeScreenView: HomeScreenView.Default);
+			Navigator.ViewHomeScreen(view: HomeScreenView.Default);
 		}
 		private void ThemeSettingsAction()
         {
@@ -289,7 +288,7 @@ namespace Dorladex.ViewModels.Main {
             }
             else
             {
-                Navigator.ChooseService(RecordType.Bill);
+                Navigator.ChooseService(RecordType.Bill, false);
             }
         }
         #region "Select a Notification"

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using Dorladex.Models;
 using Dorladex.Models.Core;
 using Dorladex.Resources;
-using Dorladex.ViewModels.Result;
 
 namespace Dorladex.ViewModels.Main
 {

@@ -5,11 +5,8 @@ using System.Linq;
 using System.Timers;
 using System.ComponentModel;
 using Dorladex.Utilities;
-using Dorladex.Client.Null;
-using Dorladex.Models.Services.Collections;
 using Dorladex.Models;
 using Dorladex.Analytics;
-using Dorladex.Client;
 using Dorladex.Collections;
 using Dorladex.Resources;
 
@@ -415,16 +412,16 @@ namespace Dorladex.ViewModels.Main
             switch (this.selectedType)
             {
                 case BalanceShardRangeType.BankPrepaid:
-                    Navigator.ChooseServiceFromCategory(BillerCategory.BankPrepaid, RecordType.Refund, forResult: false);
+                    Navigator.ChooseServiceFromCategory(BillerCategory.BankPrepaid, RecordType.Refund, firstRun: false);
                     break;
                 case BalanceShardRangeType.Credit:
-                    Navigator.ChooseServiceFromCategory(BillerCategory.Credit, RecordType.Refund, forResult: false);
+                    Navigator.ChooseServiceFromCategory(BillerCategory.Credit, RecordType.Refund, firstRun: false);
                     break;
                 case BalanceShardRangeType.Loan:
-                    Navigator.ChooseServiceFromCategory(BillerCategory.Loan, RecordType.Refund, forResult: false);
+                    Navigator.ChooseServiceFromCategory(BillerCategory.Loan, RecordType.Refund, firstRun: false);
                     break;
                 case BalanceShardRangeType.Other:
-                    Navigator.ChooseServiceFromCategory(BillerCategory.Other, RecordType.Refund, forResult: false);
+                    Navigator.ChooseServiceFromCategory(BillerCategory.Other, RecordType.Refund, firstRun: false);
                     break;
             }
         }
@@ -434,7 +431,7 @@ namespace Dorladex.ViewModels.Main
         /// </summary>
         private void AddCredit()
         {
-            Navigator.ChooseServiceFromCategory(BillerCategory.CreditCard, RecordType.Refund, forResult: false);
+            Navigator.ChooseServiceFromCategory(BillerCategory.CreditCard, RecordType.Refund, firstRun: false);
         }
         
         private void Refresh()

@@ -194,7 +194,7 @@ namespace Dorladex.ViewModels.Main
 				// nor does it show a date on the calendar
 				return
 					!this.IsNextMonth &&
-					shard.Type.IsExpense(isSkipped: shard.BillstubStatus == BillstubStatus.Skipped);
+					shard.Type.IsExpense(billstubSkipped: shard.BillstubStatus == BillstubStatus.Skipped);
 			}
 		}
 
@@ -233,7 +233,7 @@ namespace Dorladex.ViewModels.Main
 				return
 					!this.IsNextMonth &&
 					(
-						shardType.IsExpense(isSkipped: shard.BillstubStatus == BillstubStatus.Skipped) ||
+						shardType.IsExpense(billstubSkipped: shard.BillstubStatus == BillstubStatus.Skipped) ||
 						shardType.IsSuggestion() ||
 						shardType.IsProofsValid() ||
 						shardType.IsUnsynced() ||
@@ -727,7 +727,7 @@ namespace Dorladex.ViewModels.Main
 
 				if (isSyncCompleted)
 				{
-					Navigator.ViewServiceSummaryPopup(syncingBiller, isBeingSyncedNow: false);
+					Navigator.ViewServiceSummaryPopup(syncingBiller, false);
 				}
 				else
 				{

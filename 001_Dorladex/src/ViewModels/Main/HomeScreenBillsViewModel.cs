@@ -43,7 +43,7 @@ namespace Dorladex.ViewModels.Main
         private bool isChecklistVisible;
         private bool isTimelineEnabled;
         private List<IDisposable> queuedDisposal;
-        private Settings settings;
+        private Models.Settings settings;
 
         public HomeScreenBillsViewModel(DateTime selectedDate, bool isCalendarEnabled)
         {
@@ -998,7 +998,7 @@ namespace Dorladex.ViewModels.Main
         {
             if (highlightedBill.BillerType.IsSuggestion())
             {
-                this.Client.UpdateLocalSettings(suggestionBillHighlighted: DateTime.UtcNow);
+                this.Client.UpdateLocalSettings(connectBillerHiglighted: DateTime.UtcNow);
             }
             else
             {

@@ -4,15 +4,10 @@ using System.Text.RegularExpressions;
 using Dorladex.ViewModels;
 using Dorladex.Resources;
 using Dorladex.Models;
-using Dorladex.Models.Services;
 using Dorladex.Models.Core;
-using Dorladex.Localization;
-using Dorladex.Identity;
 using Dorladex.Analytics;
-using Dorladex.Client;
 using Dorladex.Collections;
 using Dorladex.Apps;
-using Dorladex.Apps.Native;
 
 namespace Dorladex.ViewModels.Main
 {

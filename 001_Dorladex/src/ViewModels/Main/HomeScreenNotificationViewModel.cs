@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Input;
-using Dorladex.Extensions;
 using Dorladex.Models;
 using Dorladex.Resources;
 
@@ -231,7 +230,7 @@ namespace Dorladex.ViewModels.Main {
 			// Setting the flag drops the row from the filtered inbox at once; the service call
 			// then persists it, and a failure is ignored, so the item stays hidden locally.
 			notification.InboxDismissed = true;
-			Client.DismissNotifications(new Notification[] { notification }, alsoMarkAsSeen: true, callback: error => {
+			Client.DismissNotifications(new Notification[] { notification }, fromInbox: true, callback: error => {
 				// Ignore error.
 			});
 		}

@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using Dorladex.Models;
 using Dorladex.Resources;
-using Dorladex.UI.Popups;
-using Dorladex.ViewModels.Common;
 
 namespace Dorladex.ViewModels.Main
 {
@@ -152,7 +150,7 @@ namespace Dorladex.ViewModels.Main
                 Message = Strings.AddBillerFirstRunContinueDescription,
                 Title = string.Format(Strings.AddBillerLinking, BillerName),
                 Type = FollowUpType.Syncing
-            }, () => Navigator.Back());
+            }, () => Navigator.Back(), () => Navigator.Back());
 
             // The stage value 2 is read by the view; it is paired with the fetching status text.
             OperationStatusStage = 2;

@@ -1,7 +1,6 @@
 using System;
 using Dorladex.Models;
 using Dorladex.Resources;
-using Dorladex.ViewModels.Common;
 
 namespace Dorladex.ViewModels.Main
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Dorladex.Collections;
 using Dorladex.Models;
 using Dorladex.Resources;
-using Dorladex.ViewModels.Common;
 
 namespace Dorladex.ViewModels.Main
 {
@@ -185,11 +184,11 @@ namespace Dorladex.ViewModels.Main
                 // there are no suggestions, and ChooseService when there are.
                 if (!HasSuggestions)
                 {
-                    Navigator.LinkBillers();
+                    Navigator.LinkBillers(null);
                 }
                 else
                 {
-                    Navigator.ChooseService();
+                    Navigator.ChooseService(RecordType.All, false);
                 }
 
                 return;
@@ -206,12 +205,12 @@ namespace Dorladex.ViewModels.Main
 
         void AddBiller()
         {
-            Navigator.ChooseService();
+            Navigator.ChooseService(RecordType.All, false);
         }
 
         void LinkBiller()
         {
-            Navigator.LinkBillers();
+            Navigator.LinkBillers(null);
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Dorladex.ViewModels.Main
         private readonly ICommand subscriptionCommand;
         private readonly ICommand emailCommand;
         private readonly ICommand diagnosticsCommand;
-        private Settings settings;
+        private Models.Settings settings;
         private LocalSettings localSettings;
 
         public SettingsViewModel()

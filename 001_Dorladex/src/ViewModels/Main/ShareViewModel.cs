@@ -2,16 +2,10 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Dorladex.Utilities;
-using Dorladex.Identity;
-using Dorladex.Models.Services.Collections;
 using Dorladex.Models;
 using Dorladex.Analytics;
 using Dorladex.Apps;
-using Dorladex.Apps.Native;
 using Dorladex.Models.Core;
-using Dorladex.Models.Services;
-using Dorladex.Localization;
-using Dorladex.Client;
 using Dorladex.Collections;
 using Dorladex.Resources;
 
@@ -53,7 +47,7 @@ namespace Dorladex.ViewModels.Main
         private readonly ICommand selectCommand;
         private readonly ICommand doneCommand;
         private readonly ICommand copyCommand;
-        private Settings settings;
+        private Models.Settings settings;
         /// <summary>
         /// Projects each supported app type into a ShareAppViewModel; this view model owns it and
         /// disposes it on teardown.
@@ -335,7 +329,7 @@ namespace Dorladex.ViewModels.Main
             {
                 Client.UpdateSettings(
                     themeEnabled: true,
-                    themeUpdateCallback: (error) =>
+                    callback: (error) =>
                     {
                         if (error != null)
                         {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Input;
-using Dorladex.ViewModels.Core;
 
 using Dorladex.Models;
 using Dorladex.Models.Core;

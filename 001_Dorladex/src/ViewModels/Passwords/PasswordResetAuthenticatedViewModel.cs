@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Input;
-using Dorladex.ViewModels.Core;
 #if WINDOWS
-using Dorladex.ViewModels.Windows;
 #endif
 using Dorladex.Models;
 using Dorladex.Resources;

@@ -230,7 +230,7 @@ namespace Dorladex.ViewModels.Passwords
 
         private void ResetSettings()
         {
-            Client.UpdateLocalSettings(pendingPasswordReset: false, username: String.Empty);
+            Client.UpdateLocalSettings(passwordResetInitiated: false, passwordResetUsername: String.Empty);
         }
 
         private void Cancel()

@@ -166,7 +166,7 @@ namespace Dorladex.ViewModels.Passwords
                 {
                     // Saved before navigating so the entry point can find the pending reset and
                     // username and open the code screen.
-                    Client.UpdateLocalSettings(pendingPasswordReset: true, username: this.Username);
+                    Client.UpdateLocalSettings(passwordResetInitiated: true, passwordResetUsername: this.Username);
 
                     // The navigation stack is cleared so back does not return to this request
                     // screen.

@@ -450,8 +450,9 @@ namespace Dorladex.ViewModels.Paydays
                     payday,
                     paystub,
                     amount: this.amount,
-                    confirmed: confirmed,
-                    doneCallback: (error) =>
+                    date: null,
+                    updateFuture: confirmed,
+                    callback: (error) =>
                     {
                         IsBusy = false;
 
@@ -582,8 +583,10 @@ namespace Dorladex.ViewModels.Paydays
             Client.UpdatePaystub(
                 payday,
                 paystub,
-                dueDate: item.Date,
-                doneCallback: (error) =>
+                amount: null,
+                date: item.Date,
+                updateFuture: false,
+                callback: (error) =>
                 {
                     IsBusy = false;
 

@@ -391,12 +391,6 @@ namespace Dorladex.ViewModels.Paydays
 
 					isReady = true;
 					OnPropertyChanged("IsReady");
-
-					// Seeing a paystub dated today turns on the payday-received banner setting.
-					if(paystub.Date.IsToday())
-					{
-						Client.UpdateLocalSettings(bannerOnPaydayReceived: true);
-					}
 				});
 			});
 		}

@@ -322,7 +322,7 @@ namespace Dorladex.ViewModels.Payments
 			}
 
 			Models.CardNumber cardNumber = default(Models.CardNumber);
-			if (!Models.CardNumber.TryParse(value, ref cardNumber))
+			if (!Models.CardNumber.TryParse(value, out cardNumber))
 			{
 				message = Models.Resources.Strings.CardNumberInvalid;
 				return false;

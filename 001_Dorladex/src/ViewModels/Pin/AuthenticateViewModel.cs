@@ -110,12 +110,12 @@ namespace Dorladex.ViewModels.Pin
             // Exactly one of the three callbacks is expected per attempt; success reuses
             // Authenticate so both paths invoke the caller's callback and go back.
             Authentication.StartAuthentication(
-                onSuccess: delegate
+                successCallback: delegate
                 {
                     // The authentication process was successful
                     Authenticate();
                 },
-                onFailure: delegate
+                errorCallback: delegate
                 {
                     // Authentication was unable to find a verification match,
                     // show the error and the fallback method so the user
@@ -128,7 +128,7 @@ namespace Dorladex.ViewModels.Pin
                     // setter's change check does not see.
                     OnPropertyChanged("FallbackVisible");
                 },
-                onCanceled: delegate
+                cancelCallback: delegate
                 {
                     // Authentication layer canceled the request, lets close with a bit of flair
                     Defer(TimeSpan.FromMilliseconds(250), delegate
@@ -175,11 +175,11 @@ namespace Dorladex.ViewModels.Pin
         /// </summary>
         private void Fallback()
         {
-            Navigator.ViewEnterPinPopup(Strings.PinPopupTitle, onAuthenticated: delegate
+            Navigator.ViewEnterPinPopup(Strings.PinPopupTitle, callback: delegate
             {
                 InvokeCallback();
             },
-            onCanceled: delegate
+            callbackCancel: delegate
             {
                 OnWillBeDisposed();
             });

@@ -163,7 +163,7 @@ namespace Dorladex.ViewModels.Pin
         private void PinValid()
         {
             // Actually update
-            Client.UpdateLocalSettings(pinFailureCount: 0, lastPinAuthentication: DateTime.UtcNow);
+            Client.UpdateLocalSettings(pinFailureCount: 0, pinLastEntered: DateTime.UtcNow);
 
             // The short delay lets the completed entry show before the popup closes.
             Defer(TimeSpan.FromMilliseconds(250), delegate

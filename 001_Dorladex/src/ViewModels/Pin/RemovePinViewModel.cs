@@ -155,7 +155,7 @@ namespace Dorladex.ViewModels.Pin
         private void PinValid()
         {
             // Actually update
-            Client.UpdateLocalSettings(pin: String.Empty, pinFailureCount: 0, lastPinAuthentication: DateTime.MinValue, pendingPinAuthentication: false);
+            Client.UpdateLocalSettings(pin: String.Empty, pinFailureCount: 0, pinLastEntered: DateTime.MinValue);
 
             Navigator.Back();
         }

@@ -515,9 +515,9 @@ namespace Dorladex.ViewModels.Reminders
 				var message = string.IsNullOrEmpty(this.BillerName)
 					? Resources.Strings.NotificationUpsellReminderMessage
 					: string.Format(Resources.Strings.NotificationUpsellReminderMessageFormat, this.BillerName);
-				Navigator.ViewNotificationsPrompt(message, autoProceed: true,
-					success: () => Notifications.EnableNotificationsFromPrompt(enabled => CloseFromNotificationUpsell()),
-					cancel: () => CloseFromNotificationUpsell());
+				Navigator.ViewNotificationsPrompt(message, actionUpsell: true,
+					callback: () => Notifications.EnableNotificationsFromPrompt(enabled => CloseFromNotificationUpsell()),
+					callbackCancel: () => CloseFromNotificationUpsell());
 			}
 			// if not eligible for push upsell and the user doesn't have email registered, prompt for email upsell
 			else if (currentSettings.HasSplitTestGroup(SplitTestGroups4.NotificationUpsellPopover) && !currentSettings.EmailRegistered && !currentSettings.EmailDigestDismissed)
@@ -525,7 +525,7 @@ namespace Dorladex.ViewModels.Reminders
 				var message = string.IsNullOrEmpty(this.BillerName)
 					? Resources.Strings.NotificationUpsellReminderMessage
 					: string.Format(Resources.Strings.EmailUpsellReminderMessageFormat, this.BillerName);
-				Navigator.EmailDigestUpsell(message, autoProceed: true,
+				Navigator.EmailDigestUpsell(message, actionUpsell: true,
 					callback: () => CloseFromNotificationUpsell());
 			}
 			else
@@ -653,19 +653,19 @@ namespace Dorladex.ViewModels.Reminders
 			this.isPickerVisible = true;
 			Navigator.ChooseDate(
 				Resources.Strings.ReminderNextOccurrence,
-				minimumDate: DateTime.Today,
-				maximumDate: null,
-				quickPickDate: DateTime.Today,
-				quickPickTitle: Resources.Strings.CalendarToday,
-				defaultDate: null,
-				centeredAt: null,
-				selectedDate: this.dueDate,
-				success: selectedDate =>
+				minDate: DateTime.Today,
+				maxDate: null,
+				jumpDate1: DateTime.Today,
+				jumpDate1Text: Resources.Strings.CalendarToday,
+				jumpDate2: null,
+				jumpDate2Text: null,
+				initialValue: this.dueDate,
+				callback: selectedDate =>
 				{
 					DueDate = selectedDate;
 					this.isPickerVisible = false;
 				},
-				cancel: () =>
+				callbackCancel: () =>
 				{
 					this.isPickerVisible = false;
 				}

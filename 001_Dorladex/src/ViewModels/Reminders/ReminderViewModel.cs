@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using Dorladex.Collections;
-using Dorladex.Extensions;
 using Dorladex.Models;
 using Dorladex.Resources;
 
@@ -398,7 +397,7 @@ namespace Dorladex.ViewModels.Reminders
 
 		private void Report()
 		{
-			Navigator.ViewSupportTree(biller);
+			Navigator.ViewSupportTree(biller, null);
 		}
 
 		private bool markedAsRead;

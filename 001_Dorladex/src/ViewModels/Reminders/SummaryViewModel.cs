@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using Dorladex.Collections;
 using Dorladex.Resources;
-using Dorladex.Extensions;
 using Dorladex.Models;
 using Collection = System.Collections;
 

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Dorladex.Extensions;
 using Dorladex.Models;
 using Dorladex.Resources;
 

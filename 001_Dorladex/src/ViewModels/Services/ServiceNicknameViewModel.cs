@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using Dorladex.Client;
 using Dorladex.Data;
 using Dorladex.Models;
 

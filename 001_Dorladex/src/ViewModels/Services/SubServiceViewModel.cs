@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using Dorladex.Client;
 using Dorladex.Models;
 using Dorladex.Models.Core;
 using Dorladex.Resources;

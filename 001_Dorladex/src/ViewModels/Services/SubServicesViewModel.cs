@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
-using Dorladex.Client;
 using Dorladex.Collections;
 using Dorladex.Models;
 using Dorladex.Models.Core;

@@ -157,9 +157,9 @@ namespace Dorladex.ViewModels.Settings
     {
       // A pending username change resumes at code entry instead of starting over.
       if (String.IsNullOrEmpty(settings.UsernamePending))
-        Navigator.UpdateUsername(cancelable: true);
+        Navigator.UpdateUsername(fromSettings: true);
       else
-        Navigator.UpdateUsernameCode(cancelable: true);
+        Navigator.UpdateUsernameCode(fromSettings: true);
     }
 
     private void UpdateProfile()
@@ -196,7 +196,7 @@ namespace Dorladex.ViewModels.Settings
                               () =>
                               {
                                 IsOperationPending = false;
-                                Navigator.ViewSupport(feedback: false, message: true, help: false);
+                                Navigator.ViewSupport(fromRemoval: true);
                               });
       });
     }

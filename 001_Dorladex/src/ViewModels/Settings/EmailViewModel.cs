@@ -290,7 +290,7 @@ namespace Dorladex.ViewModels.Settings
 				emailBillsEnabled: emailBillsEnabled,
 				emailAppRemindersEnabled: emailAppRemindersEnabled,
 				emailBillerProblemsEnabled: emailBillerProblemsEnabled,
-				onComplete: (error) =>
+				callback: (error) =>
 				{
 					// Cleared before the disposed check so the busy flag never stays set, whatever
 					// happens next.

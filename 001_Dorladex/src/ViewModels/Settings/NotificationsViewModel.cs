@@ -1,12 +1,8 @@
 using Android.Content;
 using Dorladex.Models;
-using Dorladex.ViewModels.Authentication;
 using System.ComponentModel;
 using System.Windows.Input;
 using Dorladex.Resources;
-using Dorladex.Android;
-using Dorladex.Monitoring;
-using Dorladex.Models.Extensions;
 
 namespace Dorladex.ViewModels.Settings
 {
@@ -322,7 +318,7 @@ namespace Dorladex.ViewModels.Settings
 				notificationsTransactionsEnabled: this.transactionsEnabled,
 				notificationsPaymentConfirmationsEnabled: this.paymentConfirmationsEnabled,
 				notificationsBillsEnabled: this.billsEnabled,
-				onCompleted: e =>
+				callback: e =>
 				{
 					this.IsBusy = false;
 
@@ -342,7 +338,7 @@ namespace Dorladex.ViewModels.Settings
 						// The screen goes back only after the toast finishes, and only when the
 						// save succeeded. If the save fails, the user stays on the screen with
 						// their edits.
-						this.Notifications.ShowNotificationToast(title: Strings.NotificationsUpdatedTitle, description: Strings.NotificationsUpdatedDescription, completed: () => Navigator.Back());
+						this.Notifications.ShowNotificationToast(title: Strings.NotificationsUpdatedTitle, description: Strings.NotificationsUpdatedDescription, callback: () => Navigator.Back());
 					}
 				});
 		}

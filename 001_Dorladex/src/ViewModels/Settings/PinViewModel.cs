@@ -7,11 +7,9 @@ using System.ComponentModel;
 using System.Windows.Input;
 using Dorladex.Resources;
 using Android.Content.PM;
-using Dorladex.Android;
 using Android.Net;
 using Dorladex.Authentication;
 using Dorladex.ViewModels;
-using Dorladex.Activities;
 
 namespace Dorladex.ViewModels.Settings
 {
@@ -239,7 +237,7 @@ namespace Dorladex.ViewModels.Settings
 		{
 			// The current timeout is passed in as the starting choice. The text updates when local
 			// settings raise PinTimeout.
-			this.Navigator.ChoosePinTimeout(this.localSettings.PinTimeout, onCompleted: value => this.Client.UpdateLocalSettings(pinTimeout: value));
+			this.Navigator.ChoosePinTimeout(this.localSettings.PinTimeout, callback: value => this.Client.UpdateLocalSettings(pinTimeout: value));
 		}
 
 		private void UpdatePinSetting()
@@ -272,7 +270,7 @@ namespace Dorladex.ViewModels.Settings
 				{
 					this.Authentication.AddBiometrics
 					(
-						onCompleted: () =>
+						callback: () =>
 						{
 							// Async flows can finish after the screen is gone. The IsDisposed
 							// checks stop them from touching settings fields that are now null.
@@ -287,7 +285,7 @@ namespace Dorladex.ViewModels.Settings
 				{
 					this.Authentication.RemoveBiometrics
 					(
-						onCompleted: () =>
+						callback: () =>
 						{
 							if (this.IsDisposed == false)
 							{
@@ -309,7 +307,7 @@ namespace Dorladex.ViewModels.Settings
 				{
 					this.Authentication.AddPaymentAuthenticationRequired
 					(
-						onCompleted: () =>
+						successCallback: () =>
 						{
 							if (this.IsDisposed == false)
 							{
@@ -317,7 +315,7 @@ namespace Dorladex.ViewModels.Settings
 							}
 						},
 
-						onCanceled: () =>
+						errorCallback: () =>
 						{
 							if (this.IsDisposed == false)
 							{
@@ -330,7 +328,7 @@ namespace Dorladex.ViewModels.Settings
 				{
 					this.Authentication.RemovePaymentAuthenticationRequired
 					(
-						onCompleted: () =>
+						successCallback: () =>
 						{
 							if (this.IsDisposed == false)
 							{
@@ -338,7 +336,7 @@ namespace Dorladex.ViewModels.Settings
 							}
 						},
 
-						onCanceled: () =>
+						errorCallback: () =>
 						{
 							if (this.IsDisposed == false)
 							{
@@ -356,7 +354,7 @@ namespace Dorladex.ViewModels.Settings
 			(
 				paymentBiometricsRequired: this.paymentAuthenticationRequired,
 
-				onCompleted: e =>
+				callback: e =>
 				{
 					if (this.IsDisposed == true)
 					{

@@ -4,13 +4,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using Dorladex.Collections;
-using Dorladex.ComponentModel;
-using Dorladex.Extensions;
-using Dorladex.Maps;
 using Dorladex.Models;
-using Dorladex.Services;
 using Strings = Dorladex.Resources.Strings;
-using Dorladex.Messaging;
 
 namespace Dorladex.ViewModels.Settings
 {
@@ -78,7 +73,7 @@ namespace Dorladex.ViewModels.Settings
          settings.PropertyChanged+=OnSettingsPropertyChanged;
          // Asks for a settings refresh without a callback. Any later theme or unlock change
          // arrives through OnSettingsPropertyChanged.
-         Client.UpdateSettings(subscriberId:(String)null,first:true);
+         Client.UpdateSettings();
          var values=Enum.GetValues(typeof(Theme)).Cast<Theme>();
          items=new ProjectedObservableCollection<Theme,ThemeColorViewModel>(values,c=>new ThemeColorViewModel(c));
          // Indexes by the enum's numeric value, which assumes Theme values run 0..n-1 in
@@ -131,7 +126,7 @@ namespace Dorladex.ViewModels.Settings
          // what gets saved.
          var theme=selectedTheme.Theme;
          Analytics.OnThemeUpdated(theme,true);
-         Client.UpdateSettings(subscriberId:(String)null,theme:theme,callback:(error)=>
+         Client.UpdateSettings(theme:theme,callback:(error)=>
          {
             IsBusy=false;
             // IsBusy is cleared before the disposal check, so the flag is reset even when the view
@@ -232,7 +227,7 @@ namespace Dorladex.ViewModels.Settings
          var vibrations=!vibrationsEnabled;
          if(sound!=settings.SoundsDisabled)
          {
-            Client.UpdateSettings(subscriberId:(String)null,soundsEnabled:sound,callback:(error)=>
+            Client.UpdateSettings(soundsDisabled:sound,callback:(error)=>
             {
                if(IsDisposed)
                {
@@ -250,7 +245,7 @@ namespace Dorladex.ViewModels.Settings
          }
          if(vibrations!=settings.VibrationsDisabled)
          {
-            Client.UpdateSettings(subscriberId:(String)null,vibrationsEnabled:vibrations,callback:(error)=>
+            Client.UpdateSettings(vibrationsDisabled:vibrations,callback:(error)=>
             {
                if(IsDisposed)
                {

@@ -18,8 +18,8 @@ namespace Dorladex.ViewModels.Settings
 			// A 1 ms deferral lets the view finish setting up before the client work starts.
 			this.Defer
 			(
-				interval: TimeSpan.FromMilliseconds(1),
-				action: () =>
+				delay: TimeSpan.FromMilliseconds(1),
+				callback: () =>
 				{
 					// The start time is taken before the call, so the delay below counts from when
 					// the screen began.
@@ -33,9 +33,9 @@ namespace Dorladex.ViewModels.Settings
 
 						this.Client.RemoveUser
 						(
-							reason: message,
+							message: message,
 							
-							onCompleted: error =>
+							callback: error =>
 							{
 								if (this.IsDisposed == true)
 								{
@@ -46,10 +46,10 @@ namespace Dorladex.ViewModels.Settings
 								// the action waits about 2 s more.
 								this.DeferAtLeast
 								(
-									duration: TimeSpan.FromSeconds(3),
+									delay: TimeSpan.FromSeconds(3),
 									start: start,
 
-									action: () => 
+									callback: () => 
 									{
 										if (this.IsDisposed == true)
 										{
@@ -72,12 +72,12 @@ namespace Dorladex.ViewModels.Settings
 								// view model was disposed.
 								this.DeferAtLeast
 								(
-									duration: TimeSpan.FromSeconds(2),
+									delay: TimeSpan.FromSeconds(2),
 									start: start,
 
-									action: () => 
+									callback: () => 
 									{
-										this.Navigator.ViewStart(clear: true);
+										this.Navigator.ViewStart(fromSignOut: true);
 									}
 								);
 							}
@@ -104,12 +104,12 @@ namespace Dorladex.ViewModels.Settings
 
 					this.DeferAtLeast
 					(
-						duration: TimeSpan.FromSeconds(2),
+						delay: TimeSpan.FromSeconds(2),
 						start: start,
 
-						action: () => 
+						callback: () => 
 						{
-							this.Navigator.ViewStart(clear: true);
+							this.Navigator.ViewStart(fromSignOut: true);
 						}
 					);
 				}

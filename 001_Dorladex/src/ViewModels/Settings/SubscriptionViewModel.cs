@@ -17,7 +17,7 @@ namespace Dorladex.ViewModels.Settings
     /// from settings, the selected account and the chosen billing length, so any change is
     /// broadcast as a refresh of all properties.
     /// </summary>
-    public class SubscriptionViewModel: ViewModel
+    public partial class SubscriptionViewModel: ViewModel
     {
         private ICommand changeAccountCommand;
         private ICommand changeSubscriptionCommand;

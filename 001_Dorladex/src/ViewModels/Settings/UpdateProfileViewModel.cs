@@ -317,7 +317,7 @@ namespace Dorladex.ViewModels.Settings
 			IsBusy = true;
 
 			// Update is reachable only while CanSubmit holds, so state is non-null here.
-			Client.UpdateProfile(name: name, birthYear: birthYear, address1: address1, address2: address2, city: city, state: state.Abbreviation, zipCode: zipCode, preferredName: preferredName, overrideName: overrideName, onComplete: (error) =>
+			Client.UpdateProfile(name: name, birthYear: birthYear, address1: address1, address2: address2, city: city, state: state.Abbreviation, zipCode: zipCode, preferredName: preferredName, overrideNameVerification: overrideName, callback: (error) =>
 			{
 				IsBusy = false;
 

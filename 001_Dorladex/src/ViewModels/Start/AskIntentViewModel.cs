@@ -46,7 +46,7 @@ namespace Dorladex.ViewModels.Start
     private void SignIn()
     {
       Analytics.OnAskIntentSignIn();
-      Navigator.SignIn(forceWizard: true);
+      Navigator.SignIn(fromFirstRun: true);
     }
 
     private void Select(AskIntentChoiceViewModel model)
@@ -55,7 +55,7 @@ namespace Dorladex.ViewModels.Start
       Analytics.OnAskIntentViewed();
 
       // Only the error callback navigates on; IsBusy is never cleared here.
-      Client.UpdateSettings(askIntent: true, intentId: new[] { model.Id }, error: error =>
+      Client.UpdateSettings(askIntentViewed: true, askIntentChoicesPicked: new[] { model.Id }, callback: error =>
       {
         Navigator.EntryPoint();
       });

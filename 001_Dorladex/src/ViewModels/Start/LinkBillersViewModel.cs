@@ -228,7 +228,7 @@ namespace Dorladex.ViewModels.Start
         {
             IsBusy = true;
 
-            Client.IncrementStatistics(linkBillersViewed: 1);
+            Client.IncrementStatistics(countTotalLinkViewed: 1);
 
             Client.RefreshBillers(true, delegate { });
 
@@ -300,7 +300,7 @@ namespace Dorladex.ViewModels.Start
                             case SyncStatus.Pending:
                             case SyncStatus.Authenticating:
                             case SyncStatus.MigrationAuthenticating:
-                                Client.MonitorServiceUntilCompleted(item.Biller);
+                                Client.MonitorServiceUntilCompleted(item.Biller, null);
                                 break;
                         }
                     }
@@ -391,7 +391,7 @@ namespace Dorladex.ViewModels.Start
             if (biller.Type == BillerType.BillerDirectConnect)
             {
                 Analytics.OnLinkBillersSyncSummaryViewed();
-                Navigator.ViewServiceSummaryPopup(biller, reauthenticate: true);
+                Navigator.ViewServiceSummaryPopup(biller, true);
             }
             else
             {
@@ -403,7 +403,7 @@ namespace Dorladex.ViewModels.Start
                     case SyncStatus.ServerBusyTooLong:
                     case SyncStatus.Error:
                     case SyncStatus.KnownError:
-                        Navigator.ViewServiceSummaryPopup(biller, reauthenticate: true);
+                        Navigator.ViewServiceSummaryPopup(biller, true);
 
                         break;
 
@@ -417,14 +417,14 @@ namespace Dorladex.ViewModels.Start
                     case SyncStatus.ProofsMissing:
                     case SyncStatus.CredentialsInvalid:
                         Analytics.OnLinkBillersUpdateServiceViewed();
-                        Navigator.UpdateServiceBranded(biller, interactive: true, fromManageBills: false);
+                        Navigator.UpdateServiceBranded(biller, true, false);
 
                         break;
 
                     case SyncStatus.Authenticated:
                     case SyncStatus.Synced:
                         Analytics.OnLinkBillersSyncSummaryViewed();
-                        Navigator.ViewServiceSummaryPopup(biller, reauthenticate: true);
+                        Navigator.ViewServiceSummaryPopup(biller, true);
 
                         break;
 
@@ -546,7 +546,7 @@ namespace Dorladex.ViewModels.Start
             Client.ClearStatistics();
 
             Client.UpdateSettings(
-                hasCompletedLinkBillers: true,
+                syncBillersViewed: true,
                 callback: delegate(ServiceError e)
                 {
                     // IsBusy is reset before the disposed check so the flag does not stay set
@@ -566,7 +566,7 @@ namespace Dorladex.ViewModels.Start
 
         private void Help()
         {
-            Client.IncrementStatistics(helpViewed: 1);
+            Client.IncrementStatistics(countTotalHelpViewed: 1);
 
             Navigator.ViewHelpTopicPopup("050662a127af4d789404883ab017354a");
         }
@@ -678,7 +678,7 @@ namespace Dorladex.ViewModels.Start
                 if (item.IsError)
                 {
                     // Error transitions are counted so the completion overview can report them.
-                    Client.IncrementStatistics(linkBillersError: 1);
+                    Client.IncrementStatistics(countTotalBillerErrors: 1);
 
                     Notifications.ShowNotificationToast(item.Title, item.DetailsDisplay, NotificationLevel.Warning, null, delegate
                     {

@@ -16,7 +16,7 @@ namespace Dorladex.ViewModels.Start
 		private readonly ICommand backCommand;
 
 		private FilteredProjectedObservableCollection<Biller, PickBillersCategoryViewModel> categories;
-		private Settings settings;
+		private Models.Settings settings;
 		private PickBillersCategoryViewModel selectedCategory;
 
 		public PickBillersViewModel ()
@@ -193,7 +193,7 @@ namespace Dorladex.ViewModels.Start
 				}
 				
 				IsBusy = true;
-				Client.UpdateSettings (chooseBillersCompleted: true, callback: updateError => {
+				Client.UpdateSettings (firstRunPickerViewed: true, callback: updateError => {
 					IsBusy = false;
 					if (IsDisposed) return;
 					

@@ -19,7 +19,7 @@ namespace Dorladex.ViewModels.Start
         private readonly ICommand resendViaVoiceCommand;
         private readonly ICommand skipCommand;
         private readonly ICommand changeNumberCommand;
-        private Settings settings;
+        private Models.Settings settings;
         private string code;
         private bool isCancelCommandVisible = true;
 
@@ -79,7 +79,7 @@ namespace Dorladex.ViewModels.Start
 
         public int MaxCodeLength
         {
-            get { return Settings.MaxVerificationCodeLength; }
+            get { return Models.Settings.MaxVerificationCodeLength; }
         }
 
         public string Description
@@ -110,7 +110,7 @@ namespace Dorladex.ViewModels.Start
                     code = value;
                     // Validation runs before the change notice, so CanSubmit already sees the
                     // updated HasErrors.
-                    Validate("Code", value, Settings.IsVerificationCodeValid);
+                    Validate("Code", value, Models.Settings.IsVerificationCodeValid);
                     OnPropertyChanged("Code");
                 }
             }

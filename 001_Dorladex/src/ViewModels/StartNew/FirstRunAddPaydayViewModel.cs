@@ -427,14 +427,14 @@ namespace Dorladex.ViewModels.StartNew
             var einvoiceBillers = this.Client.Billers.Count(b => b.Type == BillerType.EInvoicing || b.Type == BillerType.Investment);
             if (einvoiceBillers > 0)
             {
-                this.Client.UpdateSettings(firstRunProgress: FirstRunProgress.AddBiller, trackPurchases: true, notifyError: (error) => { });
+                this.Client.UpdateSettings(firstRunProgress: FirstRunProgress.AddBiller, callback: (error) => { });
                 // The computed days for this month are passed on, so the next screen can show them
                 // without working them out again.
                 this.Navigator.FirstRunTrack(this.SelectedDaysIncludingCalculated);
                 return;
             }
 
-            this.Client.UpdateSettings(firstRunProgress: FirstRunProgress.FinishedLoading, trackPurchases: true, notifyError: (error) => { });
+            this.Client.UpdateSettings(firstRunProgress: FirstRunProgress.FinishedLoading, callback: (error) => { });
             this.Analytics.OnFirstRunTrackViewed();
             if (this.HasSplitTestGroup(SplitTestGroups5.T12MotifNoBillersFirstRunExperience))
             {
@@ -478,11 +478,12 @@ namespace Dorladex.ViewModels.StartNew
                     frequency: PaydayFrequency.Varied,
                     dayOfWeek: PaydayDayOfWeek.None,
                     dayOfMonth: default(PaydayDayOfMonth),
-                    nextOccurence: payday,
-                    date1: null,
-                    date2: null,
-                    expectedAmount: null,
-                    notifyError: (error) => { });
+                    startDate: payday,
+                    dayOfMonth1: null,
+                    dayOfMonth2: null,
+                    amount: null,
+                    nickname: null,
+                    callback: (error) => { });
             }
         }
 
@@ -528,11 +529,12 @@ namespace Dorladex.ViewModels.StartNew
                 frequency: this.selectedFrequency.Value,
                 dayOfWeek: dayOfWeek,
                 dayOfMonth: dayOfMonth,
-                nextOccurence: nextOccurrence,
-                date1: payday1,
-                date2: payday2,
-                expectedAmount: null,
-                notifyError: (error) => { });
+                startDate: nextOccurrence,
+                dayOfMonth1: payday1,
+                dayOfMonth2: payday2,
+                amount: null,
+                nickname: null,
+                callback: (error) => { });
         }
 
         /// <summary>

@@ -188,9 +188,8 @@ namespace Dorladex.ViewModels.StartNew
         private void Complete(bool success)
         {
             this.Client.UpdateSettings(
-                isPushEnabled: this.isPushChecked,
-                email: this.IsEmailChecked ? this.email : null,
-                purchasePriceAlertNotificationDate: this.isPushChecked ? DateTime.UtcNow.AddDays(3) : (DateTime?)null,
+                notificationsEnabled: this.isPushChecked,
+                emailAddress: this.IsEmailChecked ? this.email : null,
                 firstRunProgress: FirstRunProgress.CompleteNotificationChannels,
                 callback: (error) =>
                 {

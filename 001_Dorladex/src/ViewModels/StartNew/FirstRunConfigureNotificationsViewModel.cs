@@ -115,9 +115,8 @@ namespace Dorladex.ViewModels.StartNew
 
             // Saved without waiting for the result; errors are ignored.
             this.Client.UpdateSettings(
-                isPushEnabled: this.isPushChecked,
-                purchasePriceAlertNotificationDate: this.isPushChecked ? DateTime.UtcNow.AddDays(3) : (DateTime?)null,
-                notificationPreferences: preferences,
+                notificationsEnabled: this.isPushChecked,
+                notifications: preferences,
                 firstRunProgress: FirstRunProgress.CompleteNotifications,
                 callback: (error) =>
                 {

@@ -165,7 +165,7 @@ namespace Dorladex.ViewModels.StartNew
             case SyncStatus.HotSyncing:
             case SyncStatus.Outage:
             case SyncStatus.U2FTransferringThenRecapture:
-              Client.MonitorServiceUntilCompleted(item.Biller);
+              Client.MonitorServiceUntilCompleted(item.Biller, null);
               break;
           }
         }
@@ -294,7 +294,7 @@ namespace Dorladex.ViewModels.StartNew
           Navigator.ViewServiceSummaryPopup(model.Biller, true);
           break;
         default:
-          Navigator.AddServiceBranded(model.Biller, isFirstRun: true);
+          Navigator.AddServiceBranded(model.Biller, RecordType.None, true);
           break;
       }
     }

@@ -3,7 +3,6 @@ namespace Dorladex.ViewModels.StartNew
     using System;
     using System.Collections.ObjectModel;
     using System.Linq;
-    using System.Windows.Input;
     using Collections;
     using Models;
 

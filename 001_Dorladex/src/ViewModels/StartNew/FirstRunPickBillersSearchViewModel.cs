@@ -2,7 +2,6 @@ namespace Dorladex.ViewModels.StartNew
 {
     using System;
     using System.Collections.ObjectModel;
-    using System.Windows.Input;
     using Collections;
     using Models;
 

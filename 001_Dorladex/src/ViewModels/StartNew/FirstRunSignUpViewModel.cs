@@ -1,7 +1,6 @@
 namespace Dorladex.ViewModels.StartNew
 {
     using System;
-    using System.Windows.Input;
     using Models;
 
     /// <summary>
@@ -517,7 +516,7 @@ namespace Dorladex.ViewModels.StartNew
         /// Called when the property value changes.
         /// </summary>
         /// <param name="propertyName">The property that has a new value.</param>
-        protected override void OnPropertyChanged(String propertyName)
+        protected override void OnPropertyChanged(String propertyName = null)
         {
             base.OnPropertyChanged(propertyName);
             // Every property change also raises CanSubmit, so the submit button follows any field

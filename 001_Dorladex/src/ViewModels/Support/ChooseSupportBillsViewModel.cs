@@ -41,7 +41,7 @@ namespace Dorladex.ViewModels.Support
 		protected override void OnInitialized()
 		{
 			IsBusy = true;
-			Client.LoadBiller(GetParameter("BillerID"), result: biller =>
+			Client.LoadBiller(GetParameter("BillerID"), null, null, biller =>
 			{
 				IsBusy = false;
 

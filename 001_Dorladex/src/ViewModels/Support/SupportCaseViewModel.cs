@@ -295,7 +295,7 @@ namespace Dorladex.ViewModels.Support
 			if (string.IsNullOrEmpty(this.message))
 			{
 				this.saveMessageScheduled = false;
-				Client.UpdateLocalSettings(unsentSupportMessage: this.message);
+				Client.UpdateLocalSettings(supportMessage: this.message);
 			}
 			else
 			{
@@ -310,7 +310,7 @@ namespace Dorladex.ViewModels.Support
 					if (this.saveMessageScheduled)
 					{
 						this.saveMessageScheduled = false;
-						Client.UpdateLocalSettings(unsentSupportMessage: this.message);
+						Client.UpdateLocalSettings(supportMessage: this.message);
 					}
 				});
 			}

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows.Input;
-using Dorladex.Client.Main;
 using Dorladex.Models;
 using Dorladex.Resources;
 
@@ -186,13 +185,6 @@ namespace Dorladex.ViewModels.Support
 				    return;
 		        if (error != null)
 		            LogWarning(error.Message);
-
-                // The in-app review flag is set only for a rating of exactly 5; any other rating
-                // clears it. This runs even when the update returned an error.
-                if (rating == 5)
-                    Client.UpdateLocalSettings(inAppReviewMainItem: true);
-                else
-                    Client.UpdateLocalSettings(inAppReviewMainItem: false);
             });
 		}
 

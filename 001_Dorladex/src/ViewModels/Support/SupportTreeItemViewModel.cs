@@ -7,7 +7,6 @@ namespace Dorladex.ViewModels.Support
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
     using System.Windows;
-    using System.Windows.Input;
     using System.Text.RegularExpressions;
     using Dorladex.Data;
     using Dorladex.Models;

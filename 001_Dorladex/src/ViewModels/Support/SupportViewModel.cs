@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
-using Dorladex.Client.Main;
 using Dorladex.Collections;
 using Dorladex.Models;
 using Dorladex.Resources;

@@ -1,4 +1,3 @@
-using Dorladex.Client;
 using Dorladex.Data;
 using Dorladex.Models;
 using Dorladex.Models.Core;
@@ -68,7 +67,7 @@ namespace Dorladex.ViewModels.Usernames
 		/// <summary>
 		///     Gets the maximum verification code length.
 		/// </summary>
-		public int MaxCodeLength => Settings.MaxVerificationCodeLength;
+		public int MaxCodeLength => Models.Settings.MaxVerificationCodeLength;
 
 		private string code;
 
@@ -85,7 +84,7 @@ namespace Dorladex.ViewModels.Usernames
 					code = value;
 					// The value is stored before it is validated, so the bound field keeps what
 					// the user typed even when it is invalid; HasErrors then blocks submission.
-					Validate(nameof(Code), value, Settings.IsVerificationCodeValid);
+					Validate(nameof(Code), value, Models.Settings.IsVerificationCodeValid);
 					OnPropertyChanged(nameof(Code));
 				}
 			}

@@ -1,4 +1,3 @@
-using Dorladex.Client;
 using Dorladex.Data;
 using Dorladex.Models;
 using Dorladex.Resources;

@@ -59,7 +59,7 @@ namespace Dorladex.ViewModels.Services.Bills
 				new Bill(),
 				new PaymentOption { Type = payOption, Subtype = AccountSubtype.Unknown, Fees = new Fee[0] },
 				new Models.Account { LogoId = logoId, Name = name, Type = AccountType.Unknown },
-				new Settings());
+				new Models.Settings());
 			amount = null;
 		}
 
@@ -322,7 +322,7 @@ namespace Dorladex.ViewModels.Services.Bills
 		public string ZipCode { get { return account.ZipCode; } }
 
 		public decimal? MaximumPaymentAmount { get { return account.MaximumPaymentAmount; } }
-		public Fee GetApplicableFee(decimal? amount)
+		public Fee GetApplicableFee(decimal? amount = null)
 		{
 			return account.GetApplicableFee(amount);
 		}

@@ -1,5 +1,3 @@
-using Dorladex.Client;
-using Dorladex.Client.Core;
 using Dorladex.Collections;
 using Dorladex.Models;
 using Dorladex.Resources;
@@ -37,14 +35,14 @@ namespace Dorladex.ViewModels.Services.Bills
         /// </summary>
         protected override void OnWillBeDisposed()
         {
-            Client.UpdateSettings(dismissedCardPaymentsUpsell: true);
+            Client.UpdateSettings(cardPaymentsPromptDismissed: true);
             InvokeCancelCallback();
         }
 
 
         void ChooseAccount()
         {
-            Client.UpdateSettings(dismissedCardPaymentsUpsell: true);
+            Client.UpdateSettings(cardPaymentsPromptDismissed: true);
             InvokeCallback();
             Navigator.Back();
         }

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using Dorladex.Client;
-using Dorladex.Client.Core;
 using Dorladex.Collections;
 using Dorladex.Models;
 using Dorladex.Resources;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Dorladex.Client;
-using Dorladex.Client.Core;
 using Dorladex.Models;
 using Dorladex.Resources;
 
@@ -172,8 +170,8 @@ namespace Dorladex.ViewModels.Services.Bills
         void Select(PayBillDateViewModel model)
         {
             // A manual date opens a calendar that starts today and is capped by the hard maximum
-            // date. The due date is a second lower marker, and the entry's own date is a second
-            // upper marker labelled with the scheduling help text.
+            // date. The due date is a second marker, and the scheduling help text links to the
+            // help topic.
             if (model.Type == PayableDateType.Manual)
             {
                 var dateBill = model.PayableDate;
@@ -185,16 +183,17 @@ namespace Dorladex.ViewModels.Services.Bills
                 var maxFinal = MaxDate;
                 
                 Navigator.ChooseDate(
-                    initialDate: minNow,
+                    headerText: null,
                     minDate: minNow,
                     maxDate: maxFinal,
-                    minLabel: Strings.CalendarToday,
-                    minDate2: minFinal,
-                    minLabel2: Strings.CalendarDueDate,
-                    maxDate2: dateBill.Date,
-                    maxLabel2: Strings.CommandWhyCantISchedule,
+                    jumpDate1: minNow,
+                    jumpDate1Text: Strings.CalendarToday,
+                    jumpDate2: minFinal,
+                    jumpDate2Text: Strings.CalendarDueDate,
+                    initialValue: minNow,
+                    helpText: Strings.CommandWhyCantISchedule,
                     helpTopicId: HelpTopicId,
-                    selectCallback: (DateTime date) =>
+                    callback: (DateTime date) =>
                 {
                     LogInfo("Type={0}, Now={1}, Selected={2}", model.Type, DateTime.Now, date);
 
@@ -203,7 +202,7 @@ namespace Dorladex.ViewModels.Services.Bills
                     dateBill.Date = date;
                     InvokeCallback(dateBill);
                 },
-                cancelCallback: () => InvokeCancelCallback());
+                callbackCancel: () => InvokeCancelCallback());
             }
             else
             {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows.Input;
 using Dorladex.Models;
-using Dorladex.UI;
 
 namespace Dorladex.ViewModels.Services.Bills
 {
@@ -52,7 +51,7 @@ namespace Dorladex.ViewModels.Services.Bills
 		{
 			// Coupon upsell not required, don't show it anymore
 			Client.UpdateSettings (
-				surchargesCouponUpsellDisplayed: DateTime.UtcNow);
+				couponPaymentPromptDismissed: DateTime.UtcNow);
 			// Leaving without choosing an account counts as cancelling.
 			InvokeCancelCallback ();
 		}
@@ -61,7 +60,7 @@ namespace Dorladex.ViewModels.Services.Bills
 		{
 			// Coupon upsell not required, don't show it anymore
 			Client.UpdateSettings (
-				surchargesCouponUpsellDisplayed: DateTime.UtcNow);
+				couponPaymentPromptDismissed: DateTime.UtcNow);
 			// The caller is told to go on and choose an account before the screen closes.
 			InvokeCallback();
 

@@ -1,6 +1,4 @@
 using System;
-using Dorladex.Client;
-using Dorladex.Client.Core;
 using Dorladex.Models;
 using Dorladex.Resources;
 using Logo = Dorladex.Models.Logo;

@@ -1,7 +1,4 @@
-using Dorladex.Client;
-using Dorladex.Client.Core;
 using Dorladex.Collections;
-using Dorladex.Diagnostics.Contracts;
 using Dorladex.Models;
 using Dorladex.Resources;
 

@@ -1,6 +1,5 @@
 using Dorladex.Models;
 using Dorladex.Resources;
-using Dorladex.Client;
 
 using System;
 using System.Linq;

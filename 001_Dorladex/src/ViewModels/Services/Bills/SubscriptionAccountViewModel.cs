@@ -1,5 +1,4 @@
 using System;
-using Dorladex.Client.Core;
 using Dorladex.Models;
 using Logo = Dorladex.Models.Logo;
 

@@ -166,9 +166,9 @@ namespace Dorladex.ViewModels.Services.SubServices
                                 var amount = bill.AmountPaid.GetValueOrDefault();
                                 if (amount == 0)
                                 {
-                                    return string.Format(Strings.SummaryUpcomingBillAutomaticNoAmountFormat, sub!.DisplayName, bill.ScheduledDate.ToDaysString(), bill.ScheduledDate);
+                                    return string.Format(Strings.SummaryUpcomingBillAutomaticNoAmountFormat, sub!.DisplayName, bill.ScheduledDate.Value.ToDaysString(), bill.ScheduledDate);
                                 }
-                                return string.Format(Strings.SummaryUpcomingBillAutomaticFormat, sub!.DisplayName, amount.ToCurrencyUsdShort(), bill.ScheduledDate.ToDaysString(), bill.ScheduledDate);
+                                return string.Format(Strings.SummaryUpcomingBillAutomaticFormat, sub!.DisplayName, amount.ToCurrencyUsdShort(), bill.ScheduledDate.Value.ToDaysString(), bill.ScheduledDate);
                             }
 
                         case BillStatus.ConsentRequired:
@@ -179,9 +179,9 @@ namespace Dorladex.ViewModels.Services.SubServices
                                 if (bill.PlannedAmount is not null) amount = bill.PlannedAmount.Value;
                                 if (amount == 0)
                                 {
-                                    return string.Format(Strings.SummaryUpcomingBillScheduledNoAmountFormat, sub!.DisplayName, bill.ScheduledDate.ToDaysString(), bill.ScheduledDate);
+                                    return string.Format(Strings.SummaryUpcomingBillScheduledNoAmountFormat, sub!.DisplayName, bill.ScheduledDate.Value.ToDaysString(), bill.ScheduledDate);
                                 }
-                                return string.Format(Strings.SummaryUpcomingBillScheduledFormat, sub!.DisplayName, amount.ToCurrencyUsdShort(), bill.ScheduledDate.ToDaysString(), bill.ScheduledDate);
+                                return string.Format(Strings.SummaryUpcomingBillScheduledFormat, sub!.DisplayName, amount.ToCurrencyUsdShort(), bill.ScheduledDate.Value.ToDaysString(), bill.ScheduledDate);
                             }
                     }
                 }
