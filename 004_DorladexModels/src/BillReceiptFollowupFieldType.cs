@@ -21,11 +21,11 @@ namespace Dorladex.Models
         AccountNumber = 103,
         BankAccount = 104,
         Custom = 105,
-        Bill1 = 106,
-        Bill2 = 107,
-        Bill3 = 108,
         EmailAddress = Email,
         PickAccount = BillAccountPicker,
         PickAmount = BillAmountPicker,
+        Bill1 = BillAccountPicker,
+        Bill2 = BillAmountPicker,
+        Bill3 = BillDatePicker,
     }
 }

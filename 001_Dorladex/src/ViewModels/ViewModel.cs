@@ -27,6 +27,8 @@ namespace Dorladex.ViewModels
     /// </summary>
     public abstract class ViewModel : Model, System.ComponentModel.INotifyDataErrorInfo, IDisposable
     {
+        public const string PropertyCanSubmit = "CanSubmit";
+
         private readonly IApplication application;
         private readonly DorladexClient client;
         private readonly Dictionary<string, List<string>> errors;

@@ -219,7 +219,7 @@ namespace Android.App
 
         private static string Expand(string value)
         {
-            return value?.Replace("@PACKAGE_NAME@", Application.PackageName);
+            return value?.Replace("@PACKAGE_NAME@", Application.DevicePackageName);
         }
 
         /// <summary>Whether an [IntentFilter] accepts the intent (action, categories, data scheme/host/path).</summary>
@@ -282,11 +282,11 @@ namespace Android.App
 
             if (intent.Component != null)
             {
-                var named = intent.Component.PackageName == Application.PackageName ? FindComponentType(intent.Component.ClassName) : null;
+                var named = intent.Component.PackageName == Application.DevicePackageName ? FindComponentType(intent.Component.ClassName) : null;
                 return named != null && typeof(T).IsAssignableFrom(named) ? new List<Type> { named } : new List<Type>();
             }
 
-            if (intent.Package != null && intent.Package != Application.PackageName)
+            if (intent.Package != null && intent.Package != Application.DevicePackageName)
             {
                 return new List<Type>();
             }
@@ -604,7 +604,7 @@ namespace Android.App
 
             var copy = new Intent(intent);
             Main.Post(() => GetOrCreateService(type).OnStartCommand(copy, 0, 1));
-            return new ComponentName(Application.PackageName, ComponentNameOf(type));
+            return new ComponentName(Application.DevicePackageName, ComponentNameOf(type));
         }
 
         public static bool StopService(Intent intent)
@@ -644,7 +644,7 @@ namespace Android.App
 
                 var service = GetOrCreateService(type);
                 var binder = service.OnBind(copy);
-                var name = new ComponentName(Application.PackageName, ComponentNameOf(type));
+                var name = new ComponentName(Application.DevicePackageName, ComponentNameOf(type));
                 bindings.Add((connection, service, name));
 
                 if (binder != null)

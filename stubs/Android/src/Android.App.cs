@@ -161,7 +161,7 @@ namespace Android.App
                     var fromEnvironment = System.Environment.GetEnvironmentVariable("ANDROID_DATA_ROOT");
                     dataRoot = !string.IsNullOrEmpty(fromEnvironment)
                         ? fromEnvironment
-                        : System.IO.Path.Combine(System.IO.Path.GetTempPath(), "android-standin", "data", PackageName);
+                        : System.IO.Path.Combine(System.IO.Path.GetTempPath(), "android-standin", "data", DevicePackageName);
                 }
 
                 System.IO.Directory.CreateDirectory(dataRoot);
@@ -174,7 +174,7 @@ namespace Android.App
         }
 
         /// <summary>The package name: ANDROID_PACKAGE_NAME if set, else the device's setting, else the app assembly's name.</summary>
-        internal static string PackageName
+        internal static string DevicePackageName
         {
             get
             {
@@ -880,6 +880,35 @@ namespace Android.App
                     return posted.ConvertAll(p => p.Value);
                 }
             }
+        }
+    }
+}
+
+namespace Android.App
+{
+    /// <summary>Options for starting an activity: the custom enter and exit animations, carried in a Bundle.</summary>
+    public class ActivityOptions : Java.Lang.Object
+    {
+        private readonly int enterResId;
+        private readonly int exitResId;
+
+        private ActivityOptions(int enterResId, int exitResId)
+        {
+            this.enterResId = enterResId;
+            this.exitResId = exitResId;
+        }
+
+        public static ActivityOptions MakeCustomAnimation(Android.Content.Context context, int enterResId, int exitResId)
+        {
+            return new ActivityOptions(enterResId, exitResId);
+        }
+
+        public Android.OS.Bundle ToBundle()
+        {
+            var bundle = new Android.OS.Bundle();
+            bundle.PutInt("android:activity.animEnterRes", enterResId);
+            bundle.PutInt("android:activity.animExitRes", exitResId);
+            return bundle;
         }
     }
 }

@@ -141,7 +141,7 @@ namespace Android.Content.Res
                 name = name.Substring(slash + 1);
             }
 
-            return IdOf(defPackage ?? Application.PackageName, defType, name);
+            return IdOf(defPackage ?? Application.DevicePackageName, defType, name);
         }
 
         internal static int IdOf(string package, string type, string name)
@@ -183,7 +183,7 @@ namespace Android.Content.Res
 
                 if (package == 0x7f || package == 0x01)
                 {
-                    return (package == 0x01 ? "android" : Application.PackageName, "res", "0x" + id.ToString("x8"));
+                    return (package == 0x01 ? "android" : Application.DevicePackageName, "res", "0x" + id.ToString("x8"));
                 }
 
                 throw new NotFoundException("Resource ID #0x" + id.ToString("x"));

@@ -189,7 +189,7 @@ namespace Android.Content
         public override ContentResolver ContentResolver { get { return contentResolver; } }
         public override Java.IO.File FilesDir { get { return DataFolder("files"); } }
         public override PackageManager PackageManager { get { return packageManager; } }
-        public override string PackageName { get { return Application.PackageName; } }
+        public override string PackageName { get { return Application.DevicePackageName; } }
         public override Resources Resources { get { return resources; } }
         public override Resources.Theme Theme { get { return theme; } }
 

@@ -8,6 +8,9 @@ namespace Dorladex.ViewModels.Settings
 {
     public partial class ChooseSubscriptionAccountViewModel: ViewModel
     {
+        public const string PropertyItems = "Items";
+        public const string PropertySelectedItem = "SelectedItem";
+
         private readonly ICommand cancelCommand;
         private readonly ICommand doneCommand;
         private readonly ICommand addBankCommand;

@@ -19,6 +19,16 @@ namespace Dorladex.ViewModels.Settings
 	/// </summary>
 	public class PinViewModel : ViewModel
 	{
+		public const string PropertyBiometricsEnabled = "BiometricsEnabled";
+		public const string PropertyBiometricsName = "BiometricsName";
+		public const string PropertyBiometricsSupported = "BiometricsSupported";
+		public const string PropertyPaymentAuthenticationRequired = "PaymentAuthenticationRequired";
+		public const string PropertyPaymentAuthenticationRequiredDisplay = "PaymentAuthenticationRequiredDisplay";
+		public const string PropertyPaymentAuthenticationRequiredName = "PaymentAuthenticationRequiredName";
+		public const string PropertyPinAvailable = "PinAvailable";
+		public const string PropertyPinEnabled = "PinEnabled";
+		public const string PropertyPinTimeoutText = "PinTimeoutText";
+
 		private readonly ICommand registerCommand;
 		private readonly ICommand choosePinTimeoutCommand;
 		private Models.Settings settings;

@@ -11,6 +11,10 @@ namespace Dorladex.ViewModels.Settings
 {
    public class ThemeViewModel:ViewModel
    {
+       public const string PropertyItems = "Items";
+       public const string PropertySelectedTheme = "SelectedTheme";
+       public const string PropertyThemeEnabled = "ThemeEnabled";
+
       private ICommand commandSave;
       private ICommand commandShare;
       private ThemeColorViewModel currentTheme;

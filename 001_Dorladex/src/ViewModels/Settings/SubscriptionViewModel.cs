@@ -19,6 +19,18 @@ namespace Dorladex.ViewModels.Settings
     /// </summary>
     public partial class SubscriptionViewModel: ViewModel
     {
+        public const string PropertyAmountTitle = "AmountTitle";
+        public const string PropertyCanSubscribeYearly = "CanSubscribeYearly";
+        public const string PropertyChangeDurationText = "ChangeDurationText";
+        public const string PropertyDueDateSubtitle = "DueDateSubtitle";
+        public const string PropertyDueDateTitle = "DueDateTitle";
+        public const string PropertyDueDateVisible = "DueDateVisible";
+        public const string PropertyIsSubscribeVisible = "IsSubscribeVisible";
+        public const string PropertySelectedAccountDetails = "SelectedAccountDetails";
+        public const string PropertySelectedAccountTitle = "SelectedAccountTitle";
+        public const string PropertySubscriptionCommandTitle = "SubscriptionCommandTitle";
+        public const string PropertySubscriptionStatusTitle = "SubscriptionStatusTitle";
+
         private ICommand changeAccountCommand;
         private ICommand changeSubscriptionCommand;
         private readonly ICommand viewSubscriptionCommand;
