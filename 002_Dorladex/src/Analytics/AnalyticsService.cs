@@ -8,7 +8,6 @@ using Android.Gms.Common;
 using Android.Runtime;
 using Java.IO;
 using Dorladex.Logging;
-using Dorladex.Time;
 using Xamarin.Facebook;
 using Xamarin.Facebook.AppEvents;
 

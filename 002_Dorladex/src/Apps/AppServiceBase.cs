@@ -109,7 +109,7 @@ namespace Dorladex.Apps
                     ShareToPicker(message, url, callback);
                     break;
 
-                    case AppType.PickerAsFile:
+                    case AppType.FilePicker:
                     ShareToPickerAsFile(message, url, callback);
                     break;
 

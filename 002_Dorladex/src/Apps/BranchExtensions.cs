@@ -17,7 +17,7 @@ namespace Dorladex.Apps
             BranchAndroid.GetAutoInstance(appContext);
         }
 
-        public static void OnActivated(Activity activity, string appKey, BranchSessionCallback callback)
+        public static void OnActivated(this Activity activity, string appKey, BranchSessionCallback callback)
         {
             // Set before Init so debug mode is in force for the session request.
             Branch.Debug = AppInfo.IsDebug;

@@ -142,7 +142,7 @@ namespace Dorladex.Controllers
         private Bundle GetPendingTransition(DorladexControllerAnimation animation)
         {
             Tuple<int, int> pair = GetTransitionAnimation(animation);
-            return ActivityOptions.MakeCustomAnimation(Application.Context, pair.Item1, pair.Item2).ToBundle();
+            return Android.App.ActivityOptions.MakeCustomAnimation(Application.Context, pair.Item1, pair.Item2).ToBundle();
         }
 
         /// <summary>

@@ -1189,12 +1189,33 @@ namespace Dorladex.Controllers
             page.AddContent(control);
         }
 
-        protected void AddScrollableRootGrid(RootGrid control, bool bounces = true, MBColor color = null)
+        /// <summary>
+        /// keyboardInputHidesControl lets the keyboard cover the content instead of resizing the
+        /// page; extendBehindStatusBar draws the content behind a transparent status bar, in
+        /// extendBehindWaterMark's colour when one is given.
+        /// </summary>
+        protected void AddScrollableRootGrid(RootGrid control, bool bounces = true, MBColor color = null, bool keyboardInputHidesControl = false, bool extendBehindStatusBar = false, MBColor extendBehindWaterMark = null, bool hideContentScrollBars = false)
         {
             var scroll = new ScrollView(color ?? Colors.Theme);
             scroll.AddControlView(control);
             scroll.IsBounceEnabled = bounces;
             scroll.Id = "scroll-main";
+            if (hideContentScrollBars)
+            {
+                scroll.UIView.VerticalScrollBarEnabled = false;
+            }
+            if (keyboardInputHidesControl)
+            {
+                IsResizeForKeyboardDisabled = true;
+            }
+            if (extendBehindStatusBar)
+            {
+                IsStatusBarTransparent = true;
+                if (extendBehindWaterMark != null)
+                {
+                    StatusBarColor = extendBehindWaterMark;
+                }
+            }
             AddControlView(scroll);
         }
 

@@ -37,7 +37,7 @@ namespace Dorladex.Controllers {
 
 		protected PickerController(ViewModel model)
 			: base(model) {
-			cancelText			  = Resources.Strings.CommandCancel;
+			cancelText			  = Dorladex.Resources.Strings.CommandCancel;
 			itemDetailsMaxLines = 1;
 			itemTitleFont		  = Fonts.FontMediumLarge;
 			itemTitleTextFlow	  = MBTextFlow.Truncate;
@@ -356,7 +356,7 @@ namespace Dorladex.Controllers {
 			// Restores the checked row to the committed selection, dropping any earlier
 			// uncommitted choice.
 			ActiveItem				   = selectedItem;
-			Title					   = HeaderText ?? Resources.Strings.Choose;
+			Title					   = HeaderText ?? Dorladex.Resources.Strings.Choose;
 			OnShown();
 			converterTitleColor		   = new BooleanToColorConverter(Colors.Theme, Colors.BlackText);
 			// Selected rows use the bold variant of the title font; the converters are built here

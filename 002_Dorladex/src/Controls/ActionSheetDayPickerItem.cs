@@ -4,7 +4,6 @@ namespace Dorladex.Controls
     using System.Linq;
     using Dorladex.Collections;
     using Dorladex.Data;
-    using Dorladex.Text;
 
     /// <summary>
     /// Bindable wrapper that passes day-picker settings to its MBActionSheetDayPickerItem view and

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Specialized;
 using System.Collections.Generic;
 using System.Linq;
-using Dorladex.Extensions;
 
 namespace Dorladex.Controls
 {

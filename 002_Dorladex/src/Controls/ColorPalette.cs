@@ -214,7 +214,7 @@ namespace Dorladex.Controls
 			return Colors.Transparent;
 		}
 
-		protected void OnPropertyChanged(string propertyName)
+		protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
 		{
 			var handler = PropertyChanged;
 			if (handler != null)

@@ -786,7 +786,7 @@ namespace Dorladex.Controls
 				MBColor.FromHsl(H, S - 50, L + 22),
 
 				// theme transluscent color
-				color.Translucent(value: 0.15f)
+				color.Translucent(0.15f)
 			};
 			return colors;
 		}

@@ -21,7 +21,7 @@ namespace Dorladex.Controls
     {
         public abstract IEnumerable<Control> Children { get; }
         public abstract string Id { get; set; }
-        public abstract View UIView { get; }
+        public abstract Android.Views.View UIView { get; }
         public abstract void Dispose();
     }
 
@@ -29,7 +29,7 @@ namespace Dorladex.Controls
     /// Wraps and owns one Android view. Dispose tears down the children, the bindings and then the
     /// view itself.
     /// </summary>
-    internal abstract class Control<TView> : Control, INotifyPropertyChanged, INotifyDataErrorInfo where TView : View
+    internal abstract class Control<TView> : Control, INotifyPropertyChanged, INotifyDataErrorInfo where TView : Android.Views.View
     {
         private TView view;
         private bool isDisposed;
@@ -56,7 +56,7 @@ namespace Dorladex.Controls
             get { return view; }
         }
 
-        public override View UIView
+        public override Android.Views.View UIView
         {
             get { return view; }
         }
@@ -207,7 +207,7 @@ namespace Dorladex.Controls
             get { return backgroundImage; }
             set
             {
-                View uiView = UIView;
+                Android.Views.View uiView = UIView;
 
                 if (uiView == null)
                 {
@@ -526,7 +526,7 @@ namespace Dorladex.Controls
             }
         }
 
-        protected virtual void OnPropertyChanged(string propertyName)
+        protected virtual void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             // The handler is copied first, so an unsubscribe between the check and the call cannot
             // leave a null handler.

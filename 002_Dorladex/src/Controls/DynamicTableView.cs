@@ -3,12 +3,6 @@ namespace Dorladex.Controls
 	using System;
 	using Android.Content;
 	using Dorladex.Data;
-	using Dorladex.UI.Android.Controls;
-	using Dorladex.UI.Android.Layout;
-	using MBDynamicTableView = Dorladex.UI.Android.Controls.MBDynamicTableView;
-	using MBDynamicTableViewCell = Dorladex.UI.Android.Controls.MBDynamicTableViewCell;
-	using MBDynamicTableViewCellAction = Dorladex.UI.Android.Controls.MBDynamicTableViewCellAction;
-	using MBDynamicTableViewMoveOperation = Dorladex.UI.Android.Controller.MBDynamicTableViewMoveOperation;
 	
 	/// <summary>
 	/// Generic table wrapper over MBDynamicTableView that adds swipe, move and group collapse

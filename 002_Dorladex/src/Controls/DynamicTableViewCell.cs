@@ -3,9 +3,6 @@ namespace Dorladex.Controls
 	using System;
 	using Android.Content;
 	using Dorladex.Data;
-	using Dorladex.UI.Android.Controls;
-	using MBDynamicTableViewCell = Dorladex.UI.Android.Controls.MBDynamicTableViewCell;
-	using MBDynamicTableViewCellAction = Dorladex.UI.Android.Controls.MBDynamicTableViewCellAction;
 	
 	/// <summary>
 	/// Cell wrapper over MBDynamicTableViewCell that holds swipe actions and at most one sliding

@@ -1,7 +1,6 @@
 using System;
 using Dorladex.Collections;
 using Dorladex.Data;
-using Dorladex.Extensions;
 
 namespace Dorladex.Controls
 {

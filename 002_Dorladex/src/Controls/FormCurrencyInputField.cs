@@ -111,7 +111,7 @@ namespace Dorladex.Controls
             {
                 // Refuses more than two decimal digits, for example "12.345", while "12.34"
                 // passes.
-                if (e.NewText.IsMatch(@"\.\d{3,}$"))
+                if (RegexUtility.IsMatch(e.NewText, @"\.\d{3,}$"))
                 {
                     e.IsAllowed = false;
                 }
@@ -143,7 +143,7 @@ namespace Dorladex.Controls
             }
 
             // Symbols alone, like "$" or ".,", count as empty because they hold no digits.
-            return text.IsMatch(@"^[\$\.,]+$");
+            return RegexUtility.IsMatch(text, @"^[\$\.,]+$");
         }
     }
 }

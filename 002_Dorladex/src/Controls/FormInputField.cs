@@ -1571,7 +1571,7 @@ namespace Dorladex.Controls
 		/// </summary>
 		protected void OnValidationError (object sender, Data.ValidationErrorEventArgs e)
 		{
-			if (e.Action == Data.ValidationErrorEventAction.Add) {
+			if (e.Action == Data.ValidationErrorEventAction.Added) {
 				View.ErrorText = string.Join ("\n", e.Errors);
 			} else {
 				View.ErrorText = null;

@@ -51,7 +51,7 @@ namespace Dorladex.Controls
 		public override string GetXAxisLabel (float x)
 		{
 			var dt = GetDateTime (x);
-			if (Graph.Step == GraphMoneyTimeStep.Daily) {
+			if (Graph.Step == GraphMoneyTimeStep.Days) {
 				return dt.Day.ToString ();
 			} else {
 				return dt.ToString ("MMM");
@@ -63,7 +63,7 @@ namespace Dorladex.Controls
 			var start = GetDateTime (minX);
 			var end = GetDateTime (maxX);
 			var step = Graph.Step;
-			if (step == GraphMoneyTimeStep.Daily) {
+			if (step == GraphMoneyTimeStep.Days) {
 				// Daily ticks round to the nearest midnight: before noon to that day, from noon on
 				// to the next day.
 				if (start.Hour < 12) {
@@ -77,7 +77,7 @@ namespace Dorladex.Controls
 			}
 			// A zero-width span still gets an axis: 15 days, or 12 months.
 			if (start == end) {
-				if (step == GraphMoneyTimeStep.Daily) {
+				if (step == GraphMoneyTimeStep.Days) {
 					end = start.AddDays (15d);
 				} else {
 					end = start.AddMonths (12);
@@ -87,7 +87,7 @@ namespace Dorladex.Controls
 			l.Add (start.GetTimestamp ());
 			// The last tick may pass maxX; the loop stops only after reaching end.
 			while (start < end) {
-				if (step == GraphMoneyTimeStep.Daily) {
+				if (step == GraphMoneyTimeStep.Days) {
 					start = start.AddDays (1d);
 				} else {
 					start = start.AddMonths (1);
@@ -143,7 +143,7 @@ namespace Dorladex.Controls
 		public override float GetAdjustedX (float x)
 		{
 			var dt = GetDateTime (x);
-			if (Graph.Step == GraphMoneyTimeStep.Daily) {
+			if (Graph.Step == GraphMoneyTimeStep.Days) {
 				if (dt.Hour < 12) {
 					return dt.Date.GetTimestamp ();
 				} else {

@@ -93,6 +93,13 @@ namespace Dorladex.Controls {
             OnAdd(sizing, alignment, size, margin, control);
         }
 
+        /// <summary>
+        /// An Auto sized cell.
+        /// </summary>
+        public void Add(Control control) {
+            Add(MBGridSizing.Auto, control);
+        }
+
         public void Add(MBGridSizing sizing, Control control) {
             if (this.provider != null) {
                 throw new InvalidOperationException("Cannot add cell when provider is active.");

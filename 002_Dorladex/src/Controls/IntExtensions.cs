@@ -13,10 +13,19 @@ namespace Dorladex.Controls
             => (Single)(height- child)/2;
 
         /// <summary>
+        /// The value in device pixels, through MBMetrics.Scale.
+        /// </summary>
+        public static Single Scale(this Single value)
+            => MBMetrics.Scale(value);
+
+        public static Single Scale(this Int32 value)
+            => MBMetrics.Scale(value);
+
+        /// <summary>
         /// Strips the mode bits from a measure spec and keeps only the size.
         /// </summary>
         public static int GetActualSize(this int value)
-            => View.MeasureSpec.GetSize(value);
+            => Android.Views.View.MeasureSpec.GetSize(value);
 
         /// <summary>
         /// Minimal is treated like AtMost. Any mode other than AtMost, Minimal or Exactly becomes
@@ -31,15 +40,15 @@ namespace Dorladex.Controls
                 return WrapExactSize(value);
             else
                 // No Measure Mode
-                return View.MeasureSpec.MakeMeasureSpec(value, MeasureSpecMode.Unspecified);
+                return Android.Views.View.MeasureSpec.MakeMeasureSpec(value, MeasureSpecMode.Unspecified);
         }
         public static Int32 WrapAtMostSize(this Int32 value)
-            => View.MeasureSpec.MakeMeasureSpec(value, MeasureSpecMode.AtMost);
+            => Android.Views.View.MeasureSpec.MakeMeasureSpec(value, MeasureSpecMode.AtMost);
 
         public static Int32 WrapExactSize(this Int32 value)
-            => View.MeasureSpec.MakeMeasureSpec(value, MeasureSpecMode.Exactly);
+            => Android.Views.View.MeasureSpec.MakeMeasureSpec(value, MeasureSpecMode.Exactly);
 
         public static MeasureSpecMode GetMeasureSpec(this Int32 value)
-            => View.MeasureSpec.GetMode(value);
+            => Android.Views.View.MeasureSpec.GetMode(value);
     }
 }

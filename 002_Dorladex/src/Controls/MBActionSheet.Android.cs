@@ -149,7 +149,7 @@ namespace Dorladex.Controls
 				size.Width -= SpacingImage;
 			}
 
-			var textSize = this.MeasureText(this.text, Fonts.FontNormal, size.Width, MBTextFlow.Truncate, textFormat:this.textFormat);
+			var textSize = this.MeasureText(this.text, Fonts.FontNormal, size.Width, MBTextFlow.Truncate, -1, this.textFormat);
 			// The text is centred vertically and then moved down by one scaled unit.
 			this.rectText = new MBRectangleF(x, size.Height.Center(textSize.Height) + MBMetrics.Scale(1), textSize.Width, textSize.Height);
 		}
@@ -220,7 +220,7 @@ namespace Dorladex.Controls
 		
 		private void DrawText(MBRectangleF rect, MBCanvas canvas)
 		{
-		    this.DrawText(canvas, this.text, Fonts.FontNormal, this.isDestructive ? Colors.ActionSheetItemTextDestructive : Colors.BlackText, this.rectText, MBTextAlignment.Left, MBTextFlow.Truncate, textFormat:this.textFormat);
+		    this.DrawText(canvas, this.text, Fonts.FontNormal, this.isDestructive ? Colors.ActionSheetItemTextDestructive : Colors.BlackText, this.rectText, MBTextAlignment.Left, MBTextFlow.Truncate, -1, this.textFormat);
 		}
 
 		private void PlaySound()

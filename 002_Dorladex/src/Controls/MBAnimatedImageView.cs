@@ -1,5 +1,4 @@
 using System;
-using Dorladex.Extensions;
 
 namespace Dorladex.Controls
 {

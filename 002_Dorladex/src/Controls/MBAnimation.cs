@@ -17,7 +17,7 @@ namespace Dorladex.Controls
 		/// Holds either a platform Animator or a custom animation, depending on which constructor
 		/// built it.
 		/// </summary>
-		private Animator animator;
+		private Android.Animation.Animator animator;
 		private IMBAnimation custom;
 
 		private Action callback;
@@ -26,7 +26,7 @@ namespace Dorladex.Controls
 		private TimeSpan duration;
 		private TimeSpan? delay;
 
-		private View view;
+		private Android.Views.View view;
 
 		private bool completed;
 		private bool canceled;
@@ -41,19 +41,19 @@ namespace Dorladex.Controls
 		private bool disposed;
 		private Controllers.DorladexController controller;
 
-		private MBAnimation(View view, TimeSpan duration)
+		private MBAnimation(Android.Views.View view, TimeSpan duration)
 		{
 			this.duration = duration;
 			this.view = view;
 		}
 
-		private MBAnimation(View view, TimeSpan duration, Animator animator)
+		private MBAnimation(Android.Views.View view, TimeSpan duration, Android.Animation.Animator animator)
 			: this(view, duration)
 		{
 			this.animator = animator;
 		}
 
-		private MBAnimation(View view, TimeSpan duration, IMBAnimation custom)
+		private MBAnimation(Android.Views.View view, TimeSpan duration, IMBAnimation custom)
 			: this(view, duration)
 		{
 			this.custom = custom;
@@ -188,6 +188,45 @@ namespace Dorladex.Controls
 			OnAnimating();
 		}
 
+		/// <summary>
+		/// Starts the platform or custom animation with the duration, delay and interpolator set,
+		/// and listens for its end; the controller is told first, so input is held meanwhile.
+		/// </summary>
+		private void OnAnimating()
+		{
+			NotifyAnimationBegan();
+
+			if (animator != null)
+			{
+				animator.SetDuration((long)duration.TotalMilliseconds);
+				if (delay.HasValue)
+				{
+					animator.StartDelay = (long)delay.Value.TotalMilliseconds;
+				}
+
+				// Only platform interpolators can drive a platform animator.
+				ITimeInterpolator timeInterpolator = interpolator as ITimeInterpolator;
+				if (timeInterpolator != null)
+				{
+					animator.SetInterpolator(timeInterpolator);
+				}
+
+				animator.AnimationCancel += OnAnimatorCanceled;
+				animator.AnimationEnd += OnAnimatorEnded;
+				animator.Start();
+			}
+			else if (custom != null)
+			{
+				if (delay.HasValue)
+				{
+					custom.Delay = (int)delay.Value.TotalMilliseconds;
+				}
+
+				custom.AnimationEnd += OnCustomEnded;
+				custom.Start();
+			}
+		}
+
 		public static long GetCurrentAnimationTime()
 		{
 			return AnimationUtils.CurrentAnimationTimeMillis();
@@ -318,34 +357,34 @@ namespace Dorladex.Controls
 
 		// Public API
 
-		public static MBAnimation FadeOutView(View view, TimeSpan duration)
+		public static MBAnimation FadeOutView(Android.Views.View view, TimeSpan duration)
 		{
 			return new MBAnimation(view, duration, ObjectAnimator.OfFloat(view, "alpha", new float[] { 0.0f }));
 		}
 
-		public static MBAnimation FadeOutView(View view, float alpha, TimeSpan duration)
+		public static MBAnimation FadeOutView(Android.Views.View view, float alpha, TimeSpan duration)
 		{
 			return new MBAnimation(view, duration, ObjectAnimator.OfFloat(view, "alpha", new float[] { alpha }));
 		}
 
-		public static MBAnimation FadeInView(View view, TimeSpan duration)
+		public static MBAnimation FadeInView(Android.Views.View view, TimeSpan duration)
 		{
 			return new MBAnimation(view, duration, ObjectAnimator.OfFloat(view, "alpha", new float[] { 1.0f }));
 		}
 
-		public static MBAnimation FadeInView(View view, float alpha, TimeSpan duration)
+		public static MBAnimation FadeInView(Android.Views.View view, float alpha, TimeSpan duration)
 		{
 			return new MBAnimation(view, duration, ObjectAnimator.OfFloat(view, "alpha", new float[] { alpha }));
 		}
 
-		public static MBAnimation MoveView(View view, MBPointF point, TimeSpan duration)
+		public static MBAnimation MoveView(Android.Views.View view, MBPointF point, TimeSpan duration)
 		{
 			// The point is relative. It is added to the current translation and written back into
 			// the point the caller passed in.
 			point.X = view.TranslationX + point.X;
 			point.Y = view.TranslationY + point.Y;
 
-			Animator[] animators = new Animator[] {
+			Android.Animation.Animator[] animators = new Android.Animation.Animator[] {
 				ObjectAnimator.OfFloat(view, "translationX", new float[] { point.X }),
 				ObjectAnimator.OfFloat(view, "translationY", new float[] { point.Y })
 			};
@@ -360,9 +399,9 @@ namespace Dorladex.Controls
 		/// The first view is used only for the target check and the input blocking; every view in
 		/// views moves by the same offset.
 		/// </summary>
-		public static MBAnimation MoveViews(View view, View[] views, MBPointF point, TimeSpan duration)
+		public static MBAnimation MoveViews(Android.Views.View view, Android.Views.View[] views, MBPointF point, TimeSpan duration)
 		{
-			Animator[] animators = new Animator[views.Length * 2];
+			Android.Animation.Animator[] animators = new Android.Animation.Animator[views.Length * 2];
 
 			for (int i = 0; i < views.Length; i++)
 			{
@@ -379,48 +418,48 @@ namespace Dorladex.Controls
 			return new MBAnimation(view, duration, set);
 		}
 
-		public static MBAnimation ResizeView(View view, MBSizeF size, TimeSpan duration)
+		public static MBAnimation ResizeView(Android.Views.View view, MBSizeF size, TimeSpan duration)
 		{
 			return new MBAnimation(view, duration, new MBResizeAnimation(view, size, MBResizeAnimationOptions.None));
 		}
 
-		public static MBAnimation ResizeView(View view, MBSizeF size, MBResizeAnimationOptions options, TimeSpan duration)
+		public static MBAnimation ResizeView(Android.Views.View view, MBSizeF size, MBResizeAnimationOptions options, TimeSpan duration)
 		{
 			return new MBAnimation(view, duration, new MBResizeAnimation(view, size, options));
 		}
 
-		public static MBAnimation CrossFadeBackgroundColor(View view, MBColor from, MBColor to, TimeSpan duration)
+		public static MBAnimation CrossFadeBackgroundColor(Android.Views.View view, MBColor from, MBColor to, TimeSpan duration)
 		{
 			return new MBAnimation(view, duration, ObjectAnimator.OfObject(view, "backgroundColor", new ArgbEvaluator(), from.ToArgb(), to.ToArgb()));
 		}
 
-		public static MBAnimation Fling(View view, float start, float velocity, float min, float max, Action<int> callback)
+		public static MBAnimation Fling(Android.Views.View view, float start, float velocity, float min, float max, Action<int> callback)
 		{
 			MBFlingAnimation animation = new MBFlingAnimation(view, start, velocity, min, max, callback);
 			// A fling's length comes from its own physics, not from the caller.
 			return new MBAnimation(view, TimeSpan.FromMilliseconds(animation.Duration), animation);
 		}
 
-		public static MBAnimation Scroll(View view, float start, float delta, Action<int> callback, TimeSpan duration)
+		public static MBAnimation Scroll(Android.Views.View view, float start, float delta, Action<int> callback, TimeSpan duration)
 		{
 			return new MBAnimation(view, duration, new MBScrollAnimation(start, delta, callback, duration));
 		}
 
-		public static MBAnimation Custom(View view, Action<float> callback, TimeSpan duration)
+		public static MBAnimation Custom(Android.Views.View view, Action<float> callback, TimeSpan duration)
 		{
 			MBCustomAnimation custom = new MBCustomAnimation(callback);
 
 			return new MBAnimation(view, duration, custom);
 		}
 
-		public static MBAnimation RotateView(View view, float degrees, TimeSpan duration)
+		public static MBAnimation RotateView(Android.Views.View view, float degrees, TimeSpan duration)
 		{
 			return new MBAnimation(view, duration, ObjectAnimator.OfFloat(view, "rotation", new float[] { view.Rotation + degrees }));
 		}
 
-		public static MBAnimation Zoom(View view, float zoom, TimeSpan duration)
+		public static MBAnimation Zoom(Android.Views.View view, float zoom, TimeSpan duration)
 		{
-			Animator[] animators = new Animator[] {
+			Android.Animation.Animator[] animators = new Android.Animation.Animator[] {
 				ObjectAnimator.OfFloat(view, "scaleX", new float[] { zoom }),
 				ObjectAnimator.OfFloat(view, "scaleY", new float[] { zoom }),
 			};

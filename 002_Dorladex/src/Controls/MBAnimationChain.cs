@@ -71,16 +71,20 @@ namespace Dorladex.Controls
             }
         }
 
-        public void StartWith(Func<IMBExecutable> anim, Action callback = default(Action), Action canceled = default(Action))
+        public MBAnimationChain StartWith(Func<IMBExecutable> anim, Action callback = default(Action), Action canceled = default(Action))
         {
-            Then(anim, callback, canceled);
+            return Then(anim, callback, canceled);
         }
 
-        public void Then(Func<IMBExecutable> anim, Action callback = null, Action canceled = null)
+        /// <summary>
+        /// Returns the chain, so steps can be queued one after another in a single expression.
+        /// </summary>
+        public MBAnimationChain Then(Func<IMBExecutable> anim, Action callback = null, Action canceled = null)
         {
             animations.Enqueue(
                 new Tuple<Func<IMBExecutable>, Action, Action>(anim, callback, canceled)
             );
+            return this;
         }
 
         /// <summary>

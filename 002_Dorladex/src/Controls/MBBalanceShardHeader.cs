@@ -5,6 +5,7 @@ using Android.Graphics;
 using Android.Runtime;
 using Android.Util;
 using Android.Views;
+using Dorladex.Controls.Specialized;
 
 namespace Dorladex.Controls
 {

@@ -7,7 +7,7 @@ namespace Dorladex.Controls
 	/// <summary>
 	/// Base animation.
 	/// </summary>
-	internal abstract class MBBaseAnimation : ValueAnimator, Animator.IAnimatorListener, ValueAnimator.IAnimatorUpdateListener
+	internal abstract class MBBaseAnimation : ValueAnimator, Android.Animation.Animator.IAnimatorListener, ValueAnimator.IAnimatorUpdateListener
 	{
 		#region Fields
 
@@ -48,20 +48,20 @@ namespace Dorladex.Controls
 
 		#region IAnimatorListener
 		
-		public void OnAnimationCancel (Animator animation)
+		public void OnAnimationCancel (Android.Animation.Animator animation)
 		{
 		}
 
-		public void OnAnimationEnd (Animator animation)
+		public void OnAnimationEnd (Android.Animation.Animator animation)
 		{
 			this.OnStopped ();
 		}
 
-		public void OnAnimationRepeat (Animator animation)
+		public void OnAnimationRepeat (Android.Animation.Animator animation)
 		{
 		}
 
-		public void OnAnimationStart (Animator animation)
+		public void OnAnimationStart (Android.Animation.Animator animation)
 		{
 			started = true;
 			this.OnStarted ();

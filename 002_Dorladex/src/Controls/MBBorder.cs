@@ -271,7 +271,7 @@ namespace Dorladex.Controls
 
             canvas.SaveState();
 
-            if (this.borderStyle == MBBorderStyle.Line)
+            if (this.borderStyle == MBBorderStyle.Solid)
             {
                 canvas.AddPath(canvas.CreateRoundedPath(rect, this.cornerRadius, this.corners, true));
             }

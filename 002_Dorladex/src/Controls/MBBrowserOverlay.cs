@@ -4,7 +4,6 @@ namespace Dorladex.Controls
     using Android.Content;
     using Android.Graphics.Drawables;
     using Dorladex;
-    using Dorladex.UI.Android;
 
     using System;
     using System.Linq;

@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Graphics;
 using Android.Widget;
 
-using Dorladex.UI.Android;
 
 namespace Dorladex.Controls
 {

@@ -385,7 +385,7 @@ namespace Dorladex.Controls
 
 		private MBTextSizeF GetButtonSize(string text)
 		{
-			var result = MBView.MeasureText(text, Fonts.FontNormalBold);
+			var result = MBText.MeasureText(text, Fonts.FontNormalBold);
 			// All items are measured with the bold font, so widths do not change when the
 			// selection switches.
 			result.Width += ItemPaddingWidth * 2;

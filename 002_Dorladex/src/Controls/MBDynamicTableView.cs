@@ -11,7 +11,6 @@ using Android.Text;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Dorladex.Client.Android;
 
 namespace Dorladex.Controls
 {

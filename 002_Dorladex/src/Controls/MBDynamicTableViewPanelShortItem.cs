@@ -3,16 +3,6 @@ using Android.Runtime;
 
 namespace Dorladex.Controls
 {
-	/// <summary>
-	/// Inline puts the button on the same row to the right of the label. Bottom puts it under the
-	/// label, aligned with the label's left edge.
-	/// </summary>
-	internal enum MBDynamicTableViewPanelShortItemButtonPlacement
-	{
-		Inline,
-		Bottom
-	}
-
 	// Represents a short-style item in a dynamic table view panel.
 	internal class MBDynamicTableViewPanelShortItem : MBView
 	{

@@ -14,7 +14,7 @@ namespace Dorladex.Controls
 		#region Fields
 		
 		Scroller scroller;
-		View view;
+		Android.Views.View view;
 		float start;
 		float velocity;
 		float min;
@@ -32,7 +32,7 @@ namespace Dorladex.Controls
 		/// Runs a fling once to learn how long the scroller would take, then stops it; the real
 		/// fling is restarted in OnRun.
 		/// </summary>
-		public MBFlingAnimation (View view, float start, float velocity, float min, float max, Action<int> callback)
+		public MBFlingAnimation (Android.Views.View view, float start, float velocity, float min, float max, Action<int> callback)
 		{
 			this.scroller = new Scroller (DorladexApplication.Current);
 			this.scroller.Fling ((int)start, 0, (int)velocity, 0, (int)min, (int)max, 0, 0);

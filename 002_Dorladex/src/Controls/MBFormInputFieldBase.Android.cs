@@ -6,7 +6,6 @@ using Android.Views.InputMethods;
 using Android.Text;
 using Android.Text.Method;
 
-using Dorladex.Extensions;
 
 namespace Dorladex.Controls
 {

@@ -78,7 +78,7 @@ namespace Dorladex.Controls {
             // Only a cell actually in the list is detached and reported, so removing an unknown
             // cell is a no-op.
             if (this.cells.Remove(cell)) {
-                View view = cell.View;
+                Android.Views.View view = cell.View;
                 if (view != null) {
                     view.RemoveFromSuperview();
                 }

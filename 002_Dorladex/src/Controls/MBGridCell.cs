@@ -21,48 +21,48 @@ namespace Dorladex.Controls {
         private MBGridSizing sizing;
         private MBGridAlignment alignment;
         private float size;
-        private View view;
+        private Android.Views.View view;
         private bool isEdgeToEdge;
         private MBThickness margin;
 
-        public MBGridCell(MBGridSizing sizing, View view) {
+        public MBGridCell(MBGridSizing sizing, Android.Views.View view) {
             this.sizing = sizing;
             this.view = view;
         }
 
-        public MBGridCell(MBGridSizing sizing, MBThickness margin, View view) {
+        public MBGridCell(MBGridSizing sizing, MBThickness margin, Android.Views.View view) {
             this.margin = margin;
             this.sizing = sizing;
             this.view = view;
         }
 
-        public MBGridCell(MBGridSizing sizing, MBGridAlignment alignment, View view) {
+        public MBGridCell(MBGridSizing sizing, MBGridAlignment alignment, Android.Views.View view) {
             this.alignment = alignment;
             this.sizing = sizing;
             this.view = view;
         }
 
-        public MBGridCell(MBGridSizing sizing, MBGridAlignment alignment, MBThickness margin, View view) {
+        public MBGridCell(MBGridSizing sizing, MBGridAlignment alignment, MBThickness margin, Android.Views.View view) {
             this.alignment = alignment;
             this.margin = margin;
             this.sizing = sizing;
             this.view = view;
         }
 
-        public MBGridCell(MBGridSizing sizing, float size, View view) {
+        public MBGridCell(MBGridSizing sizing, float size, Android.Views.View view) {
             this.sizing = sizing;
             this.size = size;
             this.view = view;
         }
 
-        public MBGridCell(MBGridSizing sizing, MBGridAlignment alignment, float size, View view) {
+        public MBGridCell(MBGridSizing sizing, MBGridAlignment alignment, float size, Android.Views.View view) {
             this.alignment = alignment;
             this.sizing = sizing;
             this.size = size;
             this.view = view;
         }
 
-        public MBGridCell(MBGridSizing sizing, MBGridAlignment alignment, float size, MBThickness margin, View view) {
+        public MBGridCell(MBGridSizing sizing, MBGridAlignment alignment, float size, MBThickness margin, Android.Views.View view) {
             this.alignment = alignment;
             this.margin = margin;
             this.sizing = sizing;
@@ -102,7 +102,7 @@ namespace Dorladex.Controls {
             }
         }
 
-        public View View {
+        public Android.Views.View View {
             get {
                 return this.view;
             }

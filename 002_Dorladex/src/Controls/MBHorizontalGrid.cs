@@ -111,12 +111,12 @@ namespace Dorladex.Controls {
                 sizeCell.Height -= this.Padding.ScaledHeight;
             }
 
-            MBMeasureMode modeWidth = cell.Sizing.IsFixed() ? MBMeasureMode.Exact : MBMeasureMode.AtMost;
+            MBMeasureMode modeWidth = cell.Sizing.IsFixed() ? MBMeasureMode.Exactly : MBMeasureMode.AtMost;
             MBSizeF sizeView = cell.View.Measure(sizeCell, modeWidth, MBMeasureMode.AtMost);
 
             // Fill stretches the view to the available height, minus padding unless edge-to-edge,
             // except when height is unbounded.
-            if ((size.Height != 65535f) && (cell.Alignment == MBGridAlignment.Fill)) {
+            if ((size.Height != 65535f) && (cell.Alignment == MBGridAlignment.Stretch)) {
                 sizeView.Height = sizeCell.Height;
             }
 

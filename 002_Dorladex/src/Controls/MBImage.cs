@@ -175,7 +175,7 @@ namespace Dorladex.Controls {
 						  };
 
 			int drawableId = GetDrawableId (path);
-			Resources resources = Application.Context.Resources;
+			Android.Content.Res.Resources resources = Application.Context.Resources;
 			BitmapFactory.DecodeResource (resources, drawableId, options);
 			options.InJustDecodeBounds = false;
 			options.InScaled = true;
@@ -527,7 +527,7 @@ namespace Dorladex.Controls {
 		static int GetDrawableId (string path) {
 			if (path.StartsWith ("Images/")) {
 				var context = Application.Context;
-				Resources resources = context.Resources;
+				Android.Content.Res.Resources resources = context.Resources;
 				string name = path.Substring ("Images/".Length);
 				return resources.GetIdentifier (name, "drawable", context.PackageName);
 			}

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Android.Graphics;
-using Dorladex.UI.Controls;
 
 namespace Dorladex.Controls
 {
@@ -442,7 +441,7 @@ namespace Dorladex.Controls
 				Fonts.FontTitle,
 				Colors.NavigationBarTitle,
 				rectTitle,
-				DeviceInfo.IsMaterialDesign ? MBTextAlignment.Left : MBTextAlignment.CenterMiddle	,
+				DeviceInfo.IsMaterialDesign ? MBTextAlignment.Left : MBTextAlignment.Center	,
 				MBTextFlow.Truncate
 			);
 		}
@@ -455,7 +454,7 @@ namespace Dorladex.Controls
 				Fonts.FontExtraExtraSmall,
 				Colors.NavigationBarSubtitle,
 				rectSubtitle,
-				DeviceInfo.IsMaterialDesign ? MBTextAlignment.Left : MBTextAlignment.CenterMiddle,
+				DeviceInfo.IsMaterialDesign ? MBTextAlignment.Left : MBTextAlignment.Center,
 				MBTextFlow.Truncate
 			);
 		}

@@ -12,8 +12,8 @@ namespace Dorladex.Controls
 		#region Fields
 
 		System.Drawing.Size size;
-		View view;
-		View viewLast;
+		Android.Views.View view;
+		Android.Views.View viewLast;
 		int stepWidth;
 		int stepHeight;
 		int diffHeight;
@@ -31,7 +31,7 @@ namespace Dorladex.Controls
 		/// Target size is truncated to whole pixels; the deltas are worked out only once the
 		/// animation starts, from the view's current size.
 		/// </summary>
-		public MBResizeAnimation (View view, MBSizeF size, MBResizeAnimationOptions options)
+		public MBResizeAnimation (Android.Views.View view, MBSizeF size, MBResizeAnimationOptions options)
 		{
 			this.options = options;
 			this.size = (System.Drawing.Size)size;
@@ -67,7 +67,7 @@ namespace Dorladex.Controls
 				if (viewGroup != null && viewGroup.ChildCount > 0) {
 
 					var bottom = int.MinValue;
-					View last = null;
+					Android.Views.View last = null;
 
 					for (int i = 0, count = viewGroup.ChildCount; i < count; i++) {
 
@@ -139,7 +139,7 @@ namespace Dorladex.Controls
 		/// <summary>
 		/// Assumes the view has a ViewGroup parent; the cast throws otherwise.
 		/// </summary>
-		void ForEachSibling (Action<View> callback)
+		void ForEachSibling (Action<Android.Views.View> callback)
 		{
 			var parent = (ViewGroup)view.Parent;
 			for (int i = parent.IndexOfChild (view) + 1, count = parent.ChildCount; i < count; i++) {

@@ -15,7 +15,7 @@ namespace Dorladex.Controls
     using JavaReflectAccessibleObject = Java.Lang.Reflect.AccessibleObject;
 
 
-    internal partial class MBScrollView : ScrollView, GestureDetector.IOnGestureListener
+    internal partial class MBScrollView : Android.Widget.ScrollView, GestureDetector.IOnGestureListener
     {
         /// <summary>
         /// Scroll view that tints its overscroll glow with a given colour and hides the keyboard on
@@ -72,7 +72,7 @@ namespace Dorladex.Controls
         /// If base scrolls to the child through ScrollBy, the flag is cleared. If no scroll
         /// happened, a layout pass is forced here instead.
         /// </summary>
-        public override void RequestChildFocus(View child, View focused)
+        public override void RequestChildFocus(Android.Views.View child, Android.Views.View focused)
         {
             this.requestedChildFocus = true;
             base.RequestChildFocus(child, focused);
@@ -255,7 +255,7 @@ namespace Dorladex.Controls
             }
         }
 
-        private partial class MBScrollViewResources : Resources
+        private partial class MBScrollViewResources : Android.Content.Res.Resources
         {
             /// <summary>
             /// Resources that share the stock assets, metrics and configuration, but tint the two
@@ -268,7 +268,15 @@ namespace Dorladex.Controls
             private Drawable? overscrollGlow;
 
 
-            public MBScrollViewResources(Resources resources, MBColor color) : base(resources.Assets, resources.DisplayMetrics, resources.Configuration)
+            /// <summary>
+            /// The id of one of the platform's own drawables, by name.
+            /// </summary>
+            private int GetPlatformDrawableId(string name)
+            {
+                return GetIdentifier(name, "drawable", "android");
+            }
+
+            public MBScrollViewResources(Android.Content.Res.Resources resources, MBColor color) : base(resources.Assets, resources.DisplayMetrics, resources.Configuration)
             {
                 this.color = color;
                 this.overscrollEdgeId = GetPlatformDrawableId("overscroll_edge");
@@ -286,7 +294,7 @@ namespace Dorladex.Controls
             /// changes, and the same instance is returned after that. The theme passed on first
             /// load is the one kept.
             /// </summary>
-            public override Drawable? GetDrawable(Int32 id, Resources.Theme? theme)
+            public override Drawable? GetDrawable(Int32 id, Android.Content.Res.Resources.Theme? theme)
             {
                 if(id == overscrollEdgeId)
                 {

@@ -154,7 +154,7 @@ namespace Dorladex.Controls
 			/// <summary>
 			/// A recycled view is reused only if it is an MBLabel; otherwise a new one is created.
 			/// </summary>
-			public override View GetView(int position, View convertView, ViewGroup parent)
+			public override Android.Views.View GetView(int position, Android.Views.View convertView, ViewGroup parent)
 			{
 				// Create label
 				var item = this.spinner.items[position];
@@ -173,7 +173,7 @@ namespace Dorladex.Controls
 			/// <summary>
 			/// Same label as the closed view, but with padding and white text for the open list.
 			/// </summary>
-			public override View GetDropDownView(int position, View convertView, ViewGroup parent)
+			public override Android.Views.View GetDropDownView(int position, Android.Views.View convertView, ViewGroup parent)
 			{
 				var view = (MBLabel)GetView(position, convertView, parent);
 				view.Padding = new MBThickness(3, 3, 3, 3);

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Android.Views;
-using Dorladex.Extensions;
-using Dorladex.UI;
 
 namespace Dorladex.Controls
 {

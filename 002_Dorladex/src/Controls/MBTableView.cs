@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Views;
-using Dorladex.UI;
 namespace Dorladex.Controls
 {
   internal class MBTableView : MBView, IMBDirectionalGestureDetectorListener, IMBGestureDetectorListener
@@ -658,10 +657,10 @@ namespace Dorladex.Controls
         this.highlightOverlay = new MBTableViewHighlightOverlay();
         this.highlightOverlay.DismissText = this.highlightDismissText;
         this.highlightOverlay.Description = this.highlightDescription;
-        this.highlightOverlay.Target = (MBView) highlightedView;
+        this.highlightOverlay.Target = (MBTableViewCell) highlightedView;
         this.highlightOverlay.Title = this.highlightTitle;
         this.highlightOverlay.Dismissed += new EventHandler<MBGenericEventArgs<bool>>(this.OnHighlightOverlayDismissed);
-        superview.AddOverlay((MBOverlay) this.highlightOverlay);
+        superview.AddOverlay((MBPageOverlay) this.highlightOverlay);
       }
       this.highlightOverlay.Show(true, (Action) null);
       if (string.IsNullOrEmpty(this.highlightId))
@@ -691,7 +690,7 @@ namespace Dorladex.Controls
         this.pressedView = childAtLocation;
         // Source position is positionFirst plus the view's index, which relies on views holding
         // positions in order.
-        this.source.OnViewHighlighted(this.positionFirst + this.views.IndexOf((MBView) childAtLocation), (MBView) childAtLocation);
+        this.source.OnViewHighlighted(this.positionFirst + this.views.IndexOf((MBView) childAtLocation), (MBTableViewCell) childAtLocation);
       }
       else
       {
@@ -711,7 +710,7 @@ namespace Dorladex.Controls
         return;
       this.isPressed = false;
       if (this.GetVisibility() && !this.IsSourceNullOrEmpty() && this.pressedView != null)
-        this.source.OnViewUnhighlighted(this.positionFirst + this.views.IndexOf((MBView) this.pressedView), (MBView) this.pressedView);
+        this.source.OnViewUnhighlighted(this.positionFirst + this.views.IndexOf((MBView) this.pressedView), (MBTableViewCell) this.pressedView);
       this.pressedView = (MBTableViewCell) null;
       this.pressedCollapseFooterView = (MBTableViewSectionCollapseFooter) null;
     }
@@ -732,14 +731,14 @@ namespace Dorladex.Controls
           if (this.pressedView.IsEnabled)
           {
             int position = this.positionFirst + this.views.IndexOf((MBView) this.pressedView);
-            this.source.OnViewUnhighlighted(position, (MBView) this.pressedView);
-            this.source.OnViewTapped(position, (MBView) this.pressedView);
+            this.source.OnViewUnhighlighted(position, (MBTableViewCell) this.pressedView);
+            this.source.OnViewTapped(position, (MBTableViewCell) this.pressedView);
           }
         }
         else if (this.pressedCollapseFooterView != null)
         {
           int position = this.positionFirst + this.views.IndexOf((MBView) this.pressedCollapseFooterView);
-          this.source.OnCollapseAndExpandFooterViewTapped(position, (MBView) this.pressedCollapseFooterView);
+          this.source.OnCollapseAndExpandFooterViewTapped(position, (MBTableViewSectionCollapseFooter) this.pressedCollapseFooterView);
         }
         else
           this.source.OnListTapped();
@@ -932,7 +931,7 @@ namespace Dorladex.Controls
       {
         // Each animation step applies the difference from the current panningY, so steps add up
         // exactly to the target whatever the frame timing.
-        MBAnimation.Scroll((View) this, this.panningY, delta, (Action<int>) (offset =>
+        MBAnimation.Scroll((Android.Views.View) this, this.panningY, delta, (Action<int>) (offset =>
         {
         // The animation can outlive the view; later steps must not touch it once disposed.
         if (this.IsDisposed)
@@ -942,7 +941,7 @@ namespace Dorladex.Controls
         this.AwakenScrollBars();
         this.UpdateProgress();
         this.FillFromScroll(stepDelta, true);
-      }), TimeSpan.FromMilliseconds((double) duration)).Execute((Action) (() => this.InvokeCallback(callback)), (Action<Exception>) null);
+      }), TimeSpan.FromMilliseconds((double) duration)).Execute((Action) (() => this.InvokeCallback(callback)), (Action) null);
       }
       else
         this.InvokeCallback(callback);
@@ -1038,15 +1037,15 @@ namespace Dorladex.Controls
       int scrollRange = this.ComputeVerticalScrollRange();
       MBAnimationSet animationSet = new MBAnimationSet(new IMBExecutable[0]);
       animationSet.Add(MBAnimation.MoveViews(this, movingViews, new MBPointF(0.0f, relativeOffset), duration));
-      animationSet.Add(MBAnimation.ResizeView((View) this, new MBSizeF((float) relativeFrame.Width, (float) scrollRange), MBResizeAnimationOptions.None, duration));
-      animationSet.Add(MBAnimation.Custom((View) this, (Action<float>) (progress => this.SetNeedsLayoutOnSuperviews()), duration));
+      animationSet.Add(MBAnimation.ResizeView((Android.Views.View) this, new MBSizeF((float) relativeFrame.Width, (float) scrollRange), MBResizeAnimationOptions.None, duration));
+      animationSet.Add(MBAnimation.Custom((Android.Views.View) this, (Action<float>) (progress => this.SetNeedsLayoutOnSuperviews()), duration));
       animationSet.Execute((Action) (() =>
       {
       this.IsFrozen = false;
       this.isGroupSizeChanging = false;
       this.FillReset();
       this.InvokeCallback(operation.ExpandedCallback);
-    }), (Action<Exception>) null);
+    }), (Action) null);
       // Frozen after the animation starts, which blocks measure, layout and source changes until
       // the completion unfreezes it and replays a queued source change.
       this.IsFrozen = true;
@@ -1070,7 +1069,7 @@ namespace Dorladex.Controls
         this.highlightOverlay.Dismissed -= new EventHandler<MBGenericEventArgs<bool>>(this.OnHighlightOverlayDismissed);
         MBPage parent = this.highlightOverlay.Parent as MBPage;
         if (parent != null)
-          parent.RemoveOverlay((MBOverlay) this.highlightOverlay);
+          parent.RemoveOverlay((MBPageOverlay) this.highlightOverlay);
         else
           this.highlightOverlay.RemoveFromSuperview();
         this.highlightOverlay.Dispose();
@@ -1264,12 +1263,12 @@ namespace Dorladex.Controls
       if ((double) delta == 0.0 || this.IsSourceNullOrEmpty())
         return;
       if (this.headerView != null)
-        ((View) this.headerView).OffsetTopAndBottom(-(int) delta);
+        ((Android.Views.View) this.headerView).OffsetTopAndBottom(-(int) delta);
       if (this.footerView != null)
-        ((View) this.footerView).OffsetTopAndBottom(-(int) delta);
+        ((Android.Views.View) this.footerView).OffsetTopAndBottom(-(int) delta);
       int count = this.views.Count;
       for (int index = 0; index < count; ++index)
-        ((View) this.views[index]).OffsetTopAndBottom(-(int) delta);
+        ((Android.Views.View) this.views[index]).OffsetTopAndBottom(-(int) delta);
       float maximumViewHeight = this.GetMaximumViewHeight();
       // -delta < 0 is the same as delta > 0: content moves up, so views leave at the top and the
       // gap opens at the bottom.
@@ -1360,7 +1359,7 @@ namespace Dorladex.Controls
       // animation left on it, so the refill lands where the animated views ended up. Assumes at
       // least one visible view; FirstOrDefault returns null otherwise.
       MBView firstVisibleView = Enumerable.FirstOrDefault<MBView>((IEnumerable<MBView>) this.views, (Func<MBView, bool>) (v => v.GetVisibility()));
-      int top = firstVisibleView.Top + (int) ((View) firstVisibleView).TranslationY;
+      int top = firstVisibleView.Top + (int) ((Android.Views.View) firstVisibleView).TranslationY;
       this.ReturnOutstandingViews();
       float maxViewHeight = this.GetMaximumViewHeight();
       float fillLimit = (float) this.Height + maxViewHeight;
@@ -1481,7 +1480,7 @@ namespace Dorladex.Controls
         return (double) frame.Y >= (double) fillLimit;
       // New views go right after the last visible view in child order so drawing order matches
       // list order.
-      int viewsIndex = this.IndexOfChild((View) lastVisibleView) + 1;
+      int viewsIndex = this.IndexOfChild((Android.Views.View) lastVisibleView) + 1;
       while ((double) frame.Y < (double) fillLimit)
       {
         ++this.positionLast;
@@ -1649,12 +1648,12 @@ namespace Dorladex.Controls
             MBRectangleF frame = view.GetFrame();
             // Folds the translation into the frame so the view stays where the animation left it
             // while TranslationY returns to 0.
-            frame.Y += ((View) view).TranslationY;
-            ((View) view).TranslationY = 0.0f;
+            frame.Y += ((Android.Views.View) view).TranslationY;
+            ((Android.Views.View) view).TranslationY = 0.0f;
             view.SetFrame(frame, false);
           }
           else
-            ((View) view).TranslationY = 0.0f;
+            ((Android.Views.View) view).TranslationY = 0.0f;
         }
       }
     }
@@ -1883,14 +1882,14 @@ namespace Dorladex.Controls
         // The empty view moves with the pull but never further than the refresh band below its
         // resting Y.
         float maxTranslation = MBTableView.RefreshHeight - this.rectEmptyView.Y;
-        ((View) this.emptyView).TranslationY = Math.Max(0.0f, Math.Min(maxTranslation, -this.panningY));
+        ((Android.Views.View) this.emptyView).TranslationY = Math.Max(0.0f, Math.Min(maxTranslation, -this.panningY));
       }
       else
       {
         this.progressView.SetVisibility(false);
         if (this.emptyView == null)
           return;
-        ((View) this.emptyView).TranslationY = 0.0f;
+        ((Android.Views.View) this.emptyView).TranslationY = 0.0f;
       }
     }
 
@@ -2087,8 +2086,8 @@ namespace Dorladex.Controls
           T obj = scrap.Dequeue();
           ((MBView) obj).Opacity = 1f;
           ((MBView) obj).SetVisibility(true);
-          ((View) obj).TranslationX = 0.0f;
-          ((View) obj).TranslationY = 0.0f;
+          ((Android.Views.View) obj).TranslationX = 0.0f;
+          ((Android.Views.View) obj).TranslationY = 0.0f;
           outstanding.Add(obj);
           return obj;
         }

@@ -2,7 +2,6 @@
 
 using System;
 using Android.Content;
-using Dorladex.Client.Android;
 using System.Runtime.CompilerServices;
 
 #endregion
@@ -655,7 +654,7 @@ namespace Dorladex.Controls
 			}
 		}
 
-		public Dorladex.Client.Android.MBColor GrayedOutTextColor
+		public MBColor GrayedOutTextColor
 		{
 			get { return this.grayedOutTextColor; }
 			set

@@ -1,7 +1,5 @@
 using System;
 using Android.Views;
-using Dorladex.Extensions;
-using Dorladex.UI;
 
 namespace Dorladex.Controls
 {

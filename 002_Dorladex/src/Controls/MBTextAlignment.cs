@@ -5,6 +5,11 @@ namespace Dorladex.Controls {
   internal enum MBTextAlignment {
     Left,
     Center,
-    Right
+    Right,
+    
+    /// <summary>
+    /// No alignment of its own: an input field's action then follows the typed text.
+    /// </summary>
+    None
   }
 }

@@ -23,6 +23,23 @@ namespace Dorladex.Controls
 			Top = top;
 		}
 
+		/// <summary>
+		/// The same spacing on all four sides.
+		/// </summary>
+		public MBThickness(float uniform)
+			: this(uniform, uniform, uniform, uniform)
+		{
+		}
+
+		/// <summary>
+		/// Top and bottom take the first value, left and right the second, in the order of the
+		/// four-value constructor.
+		/// </summary>
+		public MBThickness(float vertical, float horizontal)
+			: this(vertical, horizontal, vertical, horizontal)
+		{
+		}
+
 		#endregion
 
 		#region Fields/Constants

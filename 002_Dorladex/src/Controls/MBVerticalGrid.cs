@@ -111,12 +111,12 @@ namespace Dorladex.Controls {
                 sizeCell.Width -= this.Padding.ScaledWidth;
             }
 
-            MBMeasureMode modeHeight = cell.Sizing.IsFixed() ? MBMeasureMode.Exact : MBMeasureMode.AtMost;
+            MBMeasureMode modeHeight = cell.Sizing.IsFixed() ? MBMeasureMode.Exactly : MBMeasureMode.AtMost;
             MBSizeF sizeView = cell.View.Measure(sizeCell, MBMeasureMode.AtMost, modeHeight);
 
             // Fill stretches to available width, minus padding unless edge-to-edge, unless width
             // is unbounded.
-            if ((size.Width != 65535f) && (cell.Alignment == MBGridAlignment.Fill)) {
+            if ((size.Width != 65535f) && (cell.Alignment == MBGridAlignment.Stretch)) {
                 sizeView.Width = sizeCell.Width;
             }
 

@@ -219,14 +219,14 @@ namespace Dorladex.Controls
 		public MBRectangleF GetAbsoluteFrame()
 		{
 			var frame = GetFrame();
-			var parent = Parent as View;
+			var parent = Parent as Android.Views.View;
 
 			while (parent != null)
 			{
 				frame.X += parent.Left;
 				frame.Y += parent.Top;
 
-				parent = parent.Parent as View;
+				parent = parent.Parent as Android.Views.View;
 			}
 
 			return frame;
@@ -239,18 +239,18 @@ namespace Dorladex.Controls
 		public MBRectangleF GetAbsoluteFrameToSharedParent(MBView otherView)
 		{
 			var frame = GetFrame();
-			var parent = Parent as View;
-			var otherParent = otherView.Parent as View;
+			var parent = Parent as Android.Views.View;
+			var otherParent = otherView.Parent as Android.Views.View;
 
-			View sharedParent = null;
+			Android.Views.View sharedParent = null;
 
-			var parents = new List<View>();
+			var parents = new List<Android.Views.View>();
 
 			while (parent != null)
 			{
 				parents.Add(parent);
 
-				parent = parent.Parent as View;
+				parent = parent.Parent as Android.Views.View;
 			}
 
 			while (otherParent != null)
@@ -261,7 +261,7 @@ namespace Dorladex.Controls
 					break;
 				}
 
-				otherParent = otherParent.Parent as View;
+				otherParent = otherParent.Parent as Android.Views.View;
 			}
 
 			if (sharedParent == null)
@@ -270,7 +270,7 @@ namespace Dorladex.Controls
 			}
 
 			// Second walk adds offsets only for ancestors below the shared one.
-			parent = Parent as View;
+			parent = Parent as Android.Views.View;
 
 			while (parent != null)
 			{
@@ -282,7 +282,7 @@ namespace Dorladex.Controls
 				frame.X += parent.Left;
 				frame.Y += parent.Top;
 
-				parent = parent.Parent as View;
+				parent = parent.Parent as Android.Views.View;
 			}
 
 			return frame;
@@ -405,7 +405,7 @@ namespace Dorladex.Controls
 		/// </summary>
 		public bool GetVisualVisibility()
 		{
-			var visualCurrent = this as View;
+			var visualCurrent = this as Android.Views.View;
 
 			while (visualCurrent != null)
 			{
@@ -414,7 +414,7 @@ namespace Dorladex.Controls
 					return false;
 				}
 
-				visualCurrent = visualCurrent.Parent as View;
+				visualCurrent = visualCurrent.Parent as Android.Views.View;
 			}
 
 			return true;
@@ -508,6 +508,19 @@ namespace Dorladex.Controls
 		}
 
 		/// <summary>
+		/// Asks for a new layout if the view is attached to a window.
+		/// </summary>
+		public void SetNeedsLayout()
+		{
+			ViewExtensions.SetNeedsLayout(this);
+		}
+
+		public void SetBackground(MBColor color)
+		{
+			ViewExtensions.SetBackground(this, color);
+		}
+
+		/// <summary>
 		/// Invalidate the Android view if possible
 		/// </summary>
 		/// <param name="quick">quick - if true, then hint that the view should be invalidated immediately. (NOTE: This does nothing under Android.)</param>
@@ -564,7 +577,7 @@ namespace Dorladex.Controls
 			};
 		}
 
-		private void MaskSensitiveViewsInCapture(View view, Canvas canvas)
+		private void MaskSensitiveViewsInCapture(Android.Views.View view, Canvas canvas)
 		{
 			var mbView = (view as MBView);
 
@@ -675,7 +688,7 @@ namespace Dorladex.Controls
 				size.Height -= insetsDiff;
 			}
 
-			var outsize = OnMeasure(size, modeWidth, modeHeight);
+			var outsize = OnMeasure(size, (MBMeasureMode)modeWidth, (MBMeasureMode)modeHeight);
 
 			SetMeasuredDimension((int)outsize.Width, (int)outsize.Height);
 		}
@@ -976,12 +989,12 @@ namespace Dorladex.Controls
 			}
 		}
 
-		public void AddSubview(View view)
+		public void AddSubview(Android.Views.View view)
 		{
 			AddView(view);
 		}
 
-		public void AddSubviews(params View[] views)
+		public void AddSubviews(params Android.Views.View[] views)
 		{
 			for (int i = 0, ii = views.Length; i < ii; i++)
 			{
@@ -994,7 +1007,7 @@ namespace Dorladex.Controls
 			AddViewInLayout(view, index, new LayoutParams((int)width,(int)height));
 		}
 
-		public void InsertSubview(View view, int index)
+		public void InsertSubview(Android.Views.View view, int index)
 		{
 			AddView(view, index);
 		}
@@ -1044,18 +1057,18 @@ namespace Dorladex.Controls
 			return base.GetChildAt(index) as MBView;
 		}
 
-		public View GetBaseChildAt(int index)
+		public Android.Views.View GetBaseChildAt(int index)
 		{
 			return base.GetChildAt(index);
 		}
 
-		public View GetSuperview(Predicate<View> predicate)
+		public Android.Views.View GetSuperview(Predicate<Android.Views.View> predicate)
 		{
-			var current = (View)this;
+			var current = (Android.Views.View)this;
 
 			while (current.Parent != null)
 			{			
-				var parent = current.Parent as View;
+				var parent = current.Parent as Android.Views.View;
 
 				if (parent == null)
 				{
@@ -1076,7 +1089,7 @@ namespace Dorladex.Controls
 		public TView GetSuperview<TView>()
 			where TView : MBView
 		{
-			var parent = Parent as View;
+			var parent = Parent as Android.Views.View;
 
 			while (parent != null)
 			{
@@ -1087,7 +1100,7 @@ namespace Dorladex.Controls
 					return superview;
 				}
 
-				parent = parent.Parent as View;
+				parent = parent.Parent as Android.Views.View;
 			}
 
 			return null;
@@ -1106,7 +1119,7 @@ namespace Dorladex.Controls
 			throw new InvalidOperationException("SetClipChildren() should not be used. If clipping needs to be disabled, implement per-view support.");
 		}
 
-		public void OnChildViewAdded(View parent, View child)
+		public void OnChildViewAdded(Android.Views.View parent, Android.Views.View child)
 		{
 			if (parent == this)
 			{
@@ -1121,7 +1134,7 @@ namespace Dorladex.Controls
 			}
 		}
 
-		public void OnChildViewRemoved(View parent, View child)
+		public void OnChildViewRemoved(Android.Views.View parent, Android.Views.View child)
 		{
 			if (parent == this)
 			{

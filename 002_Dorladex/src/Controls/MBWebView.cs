@@ -17,7 +17,7 @@ namespace Dorladex.Controls
 	/// Web view that resizes to its content and routes file, mailto and, optionally, all other
 	/// links away from itself.
 	/// </summary>
-	internal class MBWebView : WebView
+	internal class MBWebView : Android.Webkit.WebView
 	{
 		private Boolean loaded;
 		private Boolean isNavigationExternal;

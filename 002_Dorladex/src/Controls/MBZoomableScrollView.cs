@@ -15,7 +15,7 @@ using View = Android.Views.View;
 
 namespace Dorladex.Controls
 {
-    internal partial class MBZoomableScrollView : ScrollView, IOnGestureListener, ScaleGestureDetector.IOnScaleGestureListener
+    internal partial class MBZoomableScrollView : Android.Widget.ScrollView, IOnGestureListener, ScaleGestureDetector.IOnScaleGestureListener
     {
         private GestureDetector detector;
         private bool bounces;
@@ -81,7 +81,7 @@ namespace Dorladex.Controls
             base.ScrollBy(x, y);
         }
 
-        public override void RequestChildFocus(View child, View focused)
+        public override void RequestChildFocus(Android.Views.View child, Android.Views.View focused)
         {
             // Set before the base call. If the base scrolls to the focused child through ScrollBy,
             // the flag is cleared and the extra layout pass is skipped. Otherwise the child is
@@ -322,7 +322,7 @@ namespace Dorladex.Controls
             {
             }
 
-            public override Resources Resources
+            public override Android.Content.Res.Resources Resources
             {
                 get { return resources ?? base.Resources; }
             }
@@ -380,7 +380,7 @@ namespace Dorladex.Controls
             }
         }
 
-        private partial class MBZoomableScrollViewResources : Resources
+        private partial class MBZoomableScrollViewResources : Android.Content.Res.Resources
         {
             private MBColor color;
             private int overscrollEdgeId;
@@ -389,7 +389,15 @@ namespace Dorladex.Controls
             private Drawable overscrollEdge;
             private Drawable overscrollGlow;
 
-            public MBZoomableScrollViewResources(Resources resources, MBColor color)
+            /// <summary>
+            /// The id of one of the platform's own drawables, by name.
+            /// </summary>
+            private int GetPlatformDrawableId(string name)
+            {
+                return GetIdentifier(name, "drawable", "android");
+            }
+
+            public MBZoomableScrollViewResources(Android.Content.Res.Resources resources, MBColor color)
                 : base(resources.Assets, resources.DisplayMetrics, resources.Configuration)
             {
                 this.color = color;

@@ -9,7 +9,7 @@ namespace Dorladex.Controls
         /// Down and hover enter count as pressed. A move counts only while the point stays inside
         /// the view's own frame.
         /// </summary>
-        public static Boolean IsPressed(this MotionEvent e, View view)
+        public static Boolean IsPressed(this MotionEvent e, Android.Views.View view)
         {
             switch (e.Action)
             {

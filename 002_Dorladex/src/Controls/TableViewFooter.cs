@@ -1,6 +1,5 @@
 using Android.Content.Res;
 using Android.Widget;
-using Dorladex.Client.Android;
 using Dorladex.Data;
 
 namespace Dorladex.Controls

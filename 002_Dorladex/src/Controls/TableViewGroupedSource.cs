@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Widget;
-using Dorladex.Client.Android;
 
 namespace Dorladex.Controls
 {

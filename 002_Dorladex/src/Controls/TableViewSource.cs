@@ -6,7 +6,6 @@ using System.Linq;
 using Android.Content;
 using Android.Graphics;
 using Android.Widget;
-using Dorladex.Client.Android;
 
 namespace Dorladex.Controls
 {
@@ -552,10 +551,10 @@ namespace Dorladex.Controls
 
 				switch (table.SelectionStyle)
 				{
-					case MBTableViewSelectionStyle.None:
+					case MBTableViewSelectionStyle.Invoke:
 						break;
 
-					case MBTableViewSelectionStyle.Default:
+					case MBTableViewSelectionStyle.Picker:
 					case MBTableViewSelectionStyle.Multi:
 					case MBTableViewSelectionStyle.Toggle:
 						SelectItem(item);

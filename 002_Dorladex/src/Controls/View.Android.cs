@@ -36,7 +36,7 @@ namespace Dorladex.Controls
             {
             }
 
-            public override Resources Resources
+            public override Android.Content.Res.Resources Resources
             {
                 // The wrapper exists only below Lollipop. At Lollipop and above, the base
                 // Resources are returned.
@@ -93,7 +93,7 @@ namespace Dorladex.Controls
             }
         }
         
-        private partial class MBScrollViewResources : Resources
+        private partial class MBScrollViewResources : Android.Content.Res.Resources
         {
             private MBColor color;
 
@@ -106,7 +106,15 @@ namespace Dorladex.Controls
             /// <summary>
             /// The drawable ids are looked up once, so that GetDrawable can match them cheaply.
             /// </summary>
-            public MBScrollViewResources(Resources resources, MBColor color) : base(resources.Assets, resources.DisplayMetrics, resources.Configuration)
+            /// <summary>
+            /// The id of one of the platform's own drawables, by name.
+            /// </summary>
+            private int GetPlatformDrawableId(string name)
+            {
+                return GetIdentifier(name, "drawable", "android");
+            }
+
+            public MBScrollViewResources(Android.Content.Res.Resources resources, MBColor color) : base(resources.Assets, resources.DisplayMetrics, resources.Configuration)
             {
                 this.color = color;
                 this.overscrollEdgeId = this.GetPlatformDrawableId("overscroll_edge");
@@ -117,7 +125,7 @@ namespace Dorladex.Controls
             {
             }
 
-            public override Drawable GetDrawable(int id, Resources.Theme theme)
+            public override Drawable GetDrawable(int id, Android.Content.Res.Resources.Theme theme)
             {
                 if (id == this.overscrollEdgeId)
                 {

@@ -21,7 +21,7 @@ namespace Dorladex.Controls
 		/// </summary>
 		/// <param name="view">View.</param>
 		/// <param name="path">Path to mask to.</param>
-		public static void SetMask (this View view, MBPath path)
+		public static void SetMask (this Android.Views.View view, MBPath path)
 		{
 			var m = view as MBView;
 			if (m != null) {
@@ -32,13 +32,13 @@ namespace Dorladex.Controls
 			throw new NotSupportedException ("Cannot clip base view.");
 		}
 
-		public static void SetAccessibilityId (this View view, string id)
+		public static void SetAccessibilityId (this Android.Views.View view, string id)
 		{
 			// Stores the id in Tag, which replaces any Tag already set on the view.
 			view.Tag = new Java.Lang.String (id);
 		}
 		
-		public static string GetAccessibilityId (this View view)
+		public static string GetAccessibilityId (this Android.Views.View view)
 		{
 			var str = view.Tag as Java.Lang.String;
 			if (str != null) {
@@ -48,22 +48,22 @@ namespace Dorladex.Controls
 			return null;
 		}
 
-		public static void SetAccessibilityLabel (this View view, string label)
+		public static void SetAccessibilityLabel (this Android.Views.View view, string label)
 		{
 			view.ContentDescription = label;
 		}
 
-		public static void SetTranslationX (this View view, float translationX)
+		public static void SetTranslationX (this Android.Views.View view, float translationX)
 		{
 			view.TranslationX = translationX;
 		}
 
-		public static void SetTranslationY (this View view, float translationY)
+		public static void SetTranslationY (this Android.Views.View view, float translationY)
 		{
 			view.TranslationY = translationY;
 		}
 		
-		public static ViewGroup AsViewGroup (this View view)
+		public static ViewGroup AsViewGroup (this Android.Views.View view)
 		{
 			return view as ViewGroup;
 		}
@@ -71,7 +71,7 @@ namespace Dorladex.Controls
 		/// <summary>
 		/// True if child is a direct or nested descendant; false when view is not a ViewGroup.
 		/// </summary>
-		public static bool ContainsSubview (this View view, View child)
+		public static bool ContainsSubview (this Android.Views.View view, Android.Views.View child)
 		{
 			var group = view as ViewGroup;
 			if (group == null) {
@@ -93,7 +93,7 @@ namespace Dorladex.Controls
 		/// Hides the keyboard.
 		/// </summary>
 		/// <param name="view">View.</param>
-		public static bool HideKeyboard (this View view)
+		public static bool HideKeyboard (this Android.Views.View view)
 		{
 			// Focus is cleared even if the keyboard was not showing; the return value only
 			// reflects the hide request.
@@ -114,7 +114,7 @@ namespace Dorladex.Controls
 		/// Shows the keyboard.
 		/// </summary>
 		/// <param name="view">View.</param>
-		public static void ShowKeyboard (this View view)
+		public static void ShowKeyboard (this Android.Views.View view)
 		{
 			InputMethodManager.FromContext (global::Android.App.Application.Context).ShowSoftInput (view, ShowFlags.Forced);
 		}
@@ -124,7 +124,7 @@ namespace Dorladex.Controls
 		/// </summary>
 		/// <param name="view"></param>
 		/// <param name="subview"></param>
-		public static void AddSubview (this View view, View subview)
+		public static void AddSubview (this Android.Views.View view, Android.Views.View subview)
 		{
 			var parent = view as MBView;
 			if (parent != null) {
@@ -142,7 +142,7 @@ namespace Dorladex.Controls
 		/// <param name="view"></param>
 		/// <param name="subview"></param>
 		/// <param name="index"></param>
-		public static void InsertSubview (this View view, View subview, int index)
+		public static void InsertSubview (this Android.Views.View view, Android.Views.View subview, int index)
 		{
 			var parent = view as MBView;
 			if (parent != null) {
@@ -157,7 +157,7 @@ namespace Dorladex.Controls
 		/// Removes view from parent.
 		/// </summary>
 		/// <param name="view"></param>
-		public static void RemoveFromSuperview (this View view)
+		public static void RemoveFromSuperview (this Android.Views.View view)
 		{
 			var parent = view.Parent as ViewGroup;
 			if (parent != null) {
@@ -169,7 +169,7 @@ namespace Dorladex.Controls
 		/// Removes subviews from view.
 		/// </summary>
 		/// <param name="view"></param>
-		public static void RemoveAllSubviews (this View view)
+		public static void RemoveAllSubviews (this Android.Views.View view)
 		{
 			view.AsViewGroup().RemoveAllViews ();
 		}
@@ -178,7 +178,7 @@ namespace Dorladex.Controls
 		/// Sets the needs layout on superviews.
 		/// </summary>
 		/// <param name="view"></param>
-		public static void SetNeedsLayoutOnSuperviews (this View view)
+		public static void SetNeedsLayoutOnSuperviews (this Android.Views.View view)
 		{
 			// Views that are not attached have no window token and are skipped entirely.
 			if (view.WindowToken != null) {
@@ -187,7 +187,7 @@ namespace Dorladex.Controls
 				// Go up the superviews recursively.
 				for (Android.Views.IViewParent parent = view.Parent; parent != null; parent = parent.Parent) {
 					
-					var v = parent as View;
+					var v = parent as Android.Views.View;
 					if (v != null) {
 						v.SetNeedsLayout ();
 					}
@@ -199,7 +199,7 @@ namespace Dorladex.Controls
 		/// Sets the needs layout on superviews until conditon fulfilled.
 		/// </summary>
 		/// <param name="view"></param>
-		public static void SetNeedsLayoutOnSuperviewsUntil (this View view, Predicate<View> predicate)
+		public static void SetNeedsLayoutOnSuperviewsUntil (this Android.Views.View view, Predicate<Android.Views.View> predicate)
 		{
 			if (view.WindowToken != null) {
 				view.SetNeedsLayout ();
@@ -207,7 +207,7 @@ namespace Dorladex.Controls
 				// Go up the superviews recursively.
 				for (Android.Views.IViewParent parent = view.Parent; parent != null; parent = parent.Parent) {
 					
-					var v = parent as View;
+					var v = parent as Android.Views.View;
 					// Stops at the first ancestor that matches the predicate, without laying that
 					// ancestor out, or at the first parent that is not a View.
 					if (v == null || predicate (v)) {
@@ -219,7 +219,7 @@ namespace Dorladex.Controls
 			}
 		}
 		
-		public static void SetNeedsLayout (this View view)
+		public static void SetNeedsLayout (this Android.Views.View view)
 		{
 			if (view.WindowToken != null) {
 				var mbview = view as MBView;
@@ -231,14 +231,14 @@ namespace Dorladex.Controls
 			}
 		}
 		
-		public static void SetNeedsDisplay (this View view)
+		public static void SetNeedsDisplay (this Android.Views.View view)
 		{
 			if (view.WindowToken != null) {
 				view.Invalidate ();
 			}
 		}
 		
-		public static void SetNeedsDisplayOnAllViews (this View view)
+		public static void SetNeedsDisplayOnAllViews (this Android.Views.View view)
 		{
 			if (view.WindowToken != null) {
 				view.Invalidate ();
@@ -256,10 +256,10 @@ namespace Dorladex.Controls
 		/// Gets the root superview.
 		/// </summary>
 		/// <returns></returns>
-		public static View GetRootSuperview (this View view)
+		public static Android.Views.View GetRootSuperview (this Android.Views.View view)
 		{
-			View s;
-			while ((s = view.Parent as View) != null) {
+			Android.Views.View s;
+			while ((s = view.Parent as Android.Views.View) != null) {
 				view = s;
 			}
 
@@ -272,7 +272,7 @@ namespace Dorladex.Controls
 		/// <returns></returns>
 		/// <param name="view">View.</param>
 		/// <typeparam name="T">Generic type.</typeparam>
-		public static List<T> GetChildViewsOfType<T> (this View view) where T : class
+		public static List<T> GetChildViewsOfType<T> (this Android.Views.View view) where T : class
 		{
 			var views = new List<T> ();
 			var group = view as ViewGroup;
@@ -303,7 +303,7 @@ namespace Dorladex.Controls
 		/// <param name="view"></param>
 		/// <param name="size"></param>
 		/// <returns></returns>
-		public static MBSizeF Measure (this View view, MBSizeF size)
+		public static MBSizeF Measure (this Android.Views.View view, MBSizeF size)
 		{
 			return view.Measure (size, MBMeasureMode.AtMost, MBMeasureMode.AtMost);
 		}
@@ -316,7 +316,7 @@ namespace Dorladex.Controls
 		/// <param name="modeWidth"></param>
 		/// <param name="modeHeight"></param>
 		/// <returns></returns>
-		public static MBSizeF Measure (this View view, MBSizeF size, MBMeasureMode modeWidth, MBMeasureMode modeHeight)
+		public static MBSizeF Measure (this Android.Views.View view, MBSizeF size, MBMeasureMode modeWidth, MBMeasureMode modeHeight)
 		{
 			// Negative sizes are clamped to 0 before building the measure specs.
 			size.Height = Math.Max (0, size.Height);
@@ -330,7 +330,7 @@ namespace Dorladex.Controls
 		/// Gets the frame of the view.
 		/// </summary>
 		/// <returns></returns>
-		public static MBRectangleF GetFrame (this View view)
+		public static MBRectangleF GetFrame (this Android.Views.View view)
 		{
 			return (MBRectangleF)new System.Drawing.Rectangle (view.Left, view.Top, view.Width, view.Height);
 		}
@@ -340,7 +340,7 @@ namespace Dorladex.Controls
 		/// </summary>
 		/// <returns></returns>
 		/// <param name="view">View.</param>
-		public static MBRectangleF GetRelativeFrame (this View view)
+		public static MBRectangleF GetRelativeFrame (this Android.Views.View view)
 		{
 			// Origin is the scroll offset, not the position within the parent.
 			return new MBRectangleF (view.ScrollX, view.ScrollY, view.Width, view.Height);
@@ -351,7 +351,7 @@ namespace Dorladex.Controls
 		/// </summary>
 		/// <param name="view"></param>
 		/// <param name="frame"></param>
-		public static void SetFrame (this View view, MBRectangleF frame, bool force = false)
+		public static void SetFrame (this Android.Views.View view, MBRectangleF frame, bool force = false)
 		{
 			var mbview = view as MBView;
 			if (mbview != null) {
@@ -380,7 +380,7 @@ namespace Dorladex.Controls
 		/// </summary>
 		/// <returns><c>true</c>, if visibility was gotten, <c>false</c> otherwise.</returns>
 		/// <param name="view">View.</param>
-		public static bool GetVisibility (this View view)
+		public static bool GetVisibility (this Android.Views.View view)
 		{
 			// Dorladex Kit considers gone to not be visible.
 			return !(view.Visibility == ViewStates.Gone);
@@ -391,7 +391,7 @@ namespace Dorladex.Controls
 		/// </summary>
 		/// <param name="view">View.</param>
 		/// <param name="visible">If set to <c>true</c> visible.</param>
-		public static void SetVisibility (this View view, bool visible)
+		public static void SetVisibility (this Android.Views.View view, bool visible)
 		{
 			view.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
 		}
@@ -401,7 +401,7 @@ namespace Dorladex.Controls
 		/// </summary>
 		/// <returns>The background.</returns>
 		/// <param name="view">View.</param>
-		public static MBColor GetBackground (this View view)
+		public static MBColor GetBackground (this Android.Views.View view)
 		{
 			// Drawables other than a plain color report Transparent.
 			var colorized = view.Background as ColorDrawable;
@@ -417,7 +417,7 @@ namespace Dorladex.Controls
 		/// </summary>
 		/// <param name="view">View.</param>
 		/// <param name="color">Color.</param>
-		public static void SetBackground (this View view, MBColor color)
+		public static void SetBackground (this Android.Views.View view, MBColor color)
 		{
 			if (!DeviceInfo.IsLevelJellybean) {
 				view.SetBackgroundDrawable (new ColorDrawable ((Android.Graphics.Color)color));
@@ -426,7 +426,7 @@ namespace Dorladex.Controls
 			}
 		}
 		
-		public static void SetZPosition (this View view, int position)
+		public static void SetZPosition (this Android.Views.View view, int position)
 		{
 			var v = view as MBView;
 			if (v != null) {
@@ -434,7 +434,7 @@ namespace Dorladex.Controls
  			}
 		}
 
-		public static View GetChildAtLocation (this ViewGroup group, float x, float y, int depth)
+		public static Android.Views.View GetChildAtLocation (this ViewGroup group, float x, float y, int depth)
 		{
 			// Walks children from last to first, so the top-most child is hit first. Edges count
 			// as inside.

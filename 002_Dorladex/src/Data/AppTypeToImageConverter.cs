@@ -17,9 +17,9 @@ namespace Dorladex.Data
             {
                 case AppType.Email: return new MBImage("Images/invites_mail");
                 case AppType.Facebook: return new MBImage("Images/invites_facebook");
-                case AppType.Message: return new MBImage("Images/invites_text");
+                case AppType.Text: return new MBImage("Images/invites_text");
                 case AppType.Twitter: return new MBImage("Images/invites_twitter");
-                case AppType.Generic: return new MBImage("Images/invites_more");
+                case AppType.Picker: return new MBImage("Images/invites_more");
             }
             return null;
         }

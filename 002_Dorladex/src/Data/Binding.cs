@@ -221,6 +221,16 @@ namespace Dorladex.Data
 		}
 
 		/// <summary>
+		/// Gets or sets the name of the property on the source object to bind to; the same as
+		/// SourcePath.
+		/// </summary>
+		public string Path
+		{
+			get { return SourcePath; }
+			set { SourcePath = value; }
+		}
+
+		/// <summary>
 		/// Gets or sets the target object to bind to.
 		/// </summary>
 		/// <value>The object to set the value on.</value>

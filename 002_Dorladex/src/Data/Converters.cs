@@ -767,13 +767,13 @@ namespace Dorladex.Data
                 case Dorladex.Apps.AppType.Facebook:
                     return new MBImage("Images/action_item_share_fb");
 
-                case Dorladex.Apps.AppType.Sms:
+                case Dorladex.Apps.AppType.Text:
                     return new MBImage("Images/action_item_share_text");
                     
                 case Dorladex.Apps.AppType.Twitter:
                     return new MBImage("Images/action_item_share_twit");
 
-                case Dorladex.Apps.AppType.Other:
+                case Dorladex.Apps.AppType.Picker:
                     return new MBImage("Images/action_item_share_more");
 
                 case Dorladex.Apps.AppType.None:
@@ -804,13 +804,13 @@ namespace Dorladex.Data
                 case Dorladex.Apps.AppType.Facebook:
                     return Strings.ShareFacebook;
 
-                case Dorladex.Apps.AppType.Sms:
+                case Dorladex.Apps.AppType.Text:
                     return Strings.ShareText;
 
                 case Dorladex.Apps.AppType.Twitter:
                     return Strings.ShareTwitter;
 
-                case Dorladex.Apps.AppType.Other:
+                case Dorladex.Apps.AppType.Picker:
                     return Strings.ShareMore;
 
                 case Dorladex.Apps.AppType.None:

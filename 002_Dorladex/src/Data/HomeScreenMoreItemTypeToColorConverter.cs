@@ -21,7 +21,7 @@ namespace Dorladex.Data
 				case HomeScreenMoreItemType.Profile:
 					return Colors.PaletteCommonDarkPink;
 
-				case HomeScreenMoreItemType.Services:
+				case HomeScreenMoreItemType.Billers:
 					return Colors.PaletteCommonDarkPurple;
 
 				case HomeScreenMoreItemType.Accounts:
@@ -36,7 +36,7 @@ namespace Dorladex.Data
 				case HomeScreenMoreItemType.Invites:
 					return Colors.PaletteCommonLightTeal;
 
-				case HomeScreenMoreItemType.Support:
+				case HomeScreenMoreItemType.Help:
 					return Colors.PaletteCommonOrange;
 
 				case HomeScreenMoreItemType.Articles:

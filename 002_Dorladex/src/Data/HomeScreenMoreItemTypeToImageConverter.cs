@@ -21,10 +21,10 @@ namespace Dorladex.Data
 				case HomeScreenMoreItemType.Profile:
 					return new MBImage("Images/menu_profile");
 
-				case HomeScreenMoreItemType.Services:
+				case HomeScreenMoreItemType.Billers:
 					return new MBImage("Images/menu_services");
 
-				case HomeScreenMoreItemType.Payments:
+				case HomeScreenMoreItemType.RecentPayments:
 					return new MBImage("Images/menu_payments");
 
 				case HomeScreenMoreItemType.Accounts:
@@ -39,7 +39,7 @@ namespace Dorladex.Data
 				case HomeScreenMoreItemType.Settings:
 					return new MBImage("Images/menu_settings");
 
-				case HomeScreenMoreItemType.Support:
+				case HomeScreenMoreItemType.Help:
 					return new MBImage("Images/menu_support");
 
 				case HomeScreenMoreItemType.Articles:

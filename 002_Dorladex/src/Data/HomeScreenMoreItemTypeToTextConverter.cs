@@ -19,10 +19,10 @@ namespace Dorladex.Data
 				case HomeScreenMoreItemType.Profile:
 					return Strings.NavigationProfile;
 
-				case HomeScreenMoreItemType.Services:
+				case HomeScreenMoreItemType.Billers:
 					return Strings.NavigationServices;
 
-				case HomeScreenMoreItemType.Payments:
+				case HomeScreenMoreItemType.RecentPayments:
 					// Narrow devices get the short label for Payments and Accounts only; the other
 					// items use one label for all widths.
 					return DeviceInfo.IsNarrow ? Strings.NavigationPaymentsShort : Strings.NavigationPayments;
@@ -36,8 +36,7 @@ namespace Dorladex.Data
 				case HomeScreenMoreItemType.Invites:
 					return Strings.NavigationInvites;
 
-				// The Support item is labelled with the help string.
-				case HomeScreenMoreItemType.Support:
+				case HomeScreenMoreItemType.Help:
 					return Strings.NavigationHelp;
 
 				case HomeScreenMoreItemType.Articles:

@@ -241,7 +241,7 @@ namespace Dorladex.Navigation
 
 			if (url.StartsWith("/"))
 			{
-				ViewNavigationUri(url);
+				ViewNavigationUri(url, false);
 			}
 			else
 			{

@@ -312,7 +312,7 @@ namespace Dorladex.Notifications
                     OnEnablePlatformNotifications(callback);
                 };
 
-                this.client.UpdateSettings(notificationsEnabled: true, ar: error =>
+                this.client.UpdateSettings(notificationsEnabled: true, callback: error =>
                     {
                         // Only a settings failure reports false here; success is reported later by
                         // the platform check.

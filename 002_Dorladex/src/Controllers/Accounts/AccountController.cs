@@ -7,7 +7,6 @@ using System.ComponentModel;
 using Dorladex.Controls;
 using Dorladex.Data;
 using Dorladex.Resources;
-using Dorladex.Services;
 using Dorladex.ViewModels.Accounts;
 
 namespace Dorladex.Controllers.Accounts

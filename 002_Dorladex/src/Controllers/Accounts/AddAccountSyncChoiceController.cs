@@ -26,7 +26,7 @@ namespace Dorladex.Controllers.Accounts
 			Title = Strings.AccountSyncTitle;
 			// Back is enabled only when IsNew, IsFromPayBill and IsFirstRun are all false: each
 			// flag is inverted and the results are ANDed.
-			IsBackEnabledBinding = new MultiBinding(new[] { new Binding(vm, "IsNew", new InvertBooleanConverter()), new Binding(vm, "IsFromPayBill", new InvertBooleanConverter()), new Binding(vm, "IsFirstRun", new InvertBooleanConverter()) }, new Controls.MultiBooleanAndToBooleanConverter());
+			IsBackEnabledBinding = new MultiBinding(new[] { new Binding(vm, "IsNew", new InvertBooleanConverter()), new Binding(vm, "IsFromPayBill", new InvertBooleanConverter()), new Binding(vm, "IsFirstRun", new InvertBooleanConverter()) }, new MultiBooleanAndToBooleanConverter());
 			AddRightBarButton(new Controls.NavigationBarTextButton { Command = vm.SkipCommand, IsVisibleBinding = new Binding(vm, "IsSkipCommandVisible"), Text = Strings.CommandSkip });
 			// One converter is shared by both lists' cells so logos are cached once per screen; it
 			// is disposed in OnDisposed.

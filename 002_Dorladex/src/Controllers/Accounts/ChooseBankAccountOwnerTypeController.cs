@@ -39,11 +39,11 @@ namespace Dorladex.Controllers.Accounts
         new Binding
         {
           // Paths are given without a source, so they resolve against each picker item.
-          SourcePath = nameof(AccountBankOwnerTypePickerItem.OwnerType)
+          SourcePath = nameof(ChooseBankAccountOwnerTypeViewModel.AccountOwnerTypeItem.OwnerType)
         },
         new Binding
         {
-          SourcePath = nameof(AccountBankOwnerTypePickerItem.Subtype)
+          SourcePath = nameof(ChooseBankAccountOwnerTypeViewModel.AccountOwnerTypeItem.Subtype)
         }
       }, new AccountBankOwnerTypeToStringConverter());
 

@@ -35,7 +35,7 @@ namespace Dorladex.Controllers.Accounts
       ItemTitleBinding = new Binding
       {
         Converter = new AccountCardOwnerTypeToStringConverter(),
-        SourcePath = nameof(AccountCardOwnerTypePickerItem.Value)
+        SourcePath = nameof(ViewModels.PickerItemViewModel<Models.AccountOwnerType>.Value)
       };
       ItemsBinding = new Binding(viewModel, nameof(ChooseCardAccountOwnerTypeViewModel.Items));
       SelectedItemBinding = new Binding(viewModel, nameof(ChooseCardAccountOwnerTypeViewModel.SelectedItem), BindingMode.TwoWay);

@@ -67,7 +67,7 @@ namespace Dorladex.Controllers.Billers
             // Forms are added after the header, description and skip panel, so they sit below them
             // in the scrolling grid.
             AddForms(content);
-            AddScrollableRootGrid(content, canScroll: true);
+            AddScrollableRootGrid(content);
 
             // The overlay is added last so it is layered above the scrollable content it covers.
             AddOverlay(overlay);

@@ -2,10 +2,8 @@ using Android.App;
 using Android.Content.PM;
 using Dorladex.Controls;
 using Dorladex.Controls.Specialized;
-using Dorladex.Controls.Sheets;
 using Dorladex.Data;
 using Dorladex.ViewModels.Billers;
-using Dorladex.ViewModels.Common;
 
 namespace Dorladex.Controllers.Billers
 {

@@ -2,7 +2,6 @@ using Android.App;
 using Android.Content.PM;
 using Dorladex.Controls;
 using Dorladex.Controls.Specialized;
-using Dorladex.Controls.Sheets;
 using Dorladex.Data;
 using Dorladex.ViewModels.Billers;
 

@@ -3,10 +3,8 @@ using Android.Content.PM;
 using Android.Views;
 using Dorladex.Controls;
 using Dorladex.Controls.Specialized;
-using Dorladex.Controls.Sheets;
 using Dorladex.Data;
 using Dorladex.ViewModels.Billers;
-using DorladexAndroid = Dorladex.Client.Android.DorladexAndroid;
 
 namespace Dorladex.Controllers.Billers
 {

@@ -5,7 +5,6 @@ using Dorladex.Controls;
 using Dorladex.Controls.Specialized;
 using Dorladex.Data;
 using Dorladex.ViewModels.Billers;
-using DorladexAndroid = Dorladex.Client.Android.DorladexAndroid;
 
 namespace Dorladex.Controllers.Billers
 {

@@ -68,7 +68,7 @@ namespace Dorladex.Controllers.Help
 			// while searching, so they never overlap.
 			scroll.IsVisibleBinding = new Binding(viewModel, "IsSearching", new InvertBooleanConverter());
 			scroll.AddControlView(grid);
-			content.Add(MBGridSizing.Star, 1.0, scroll);
+			content.Add(MBGridSizing.Star, 1.0f, scroll);
 		}
 
 		void AddCategoriesSection(Grid content)
@@ -182,7 +182,7 @@ namespace Dorladex.Controllers.Help
 			contentStacking.Add(MBGridSizing.Auto, MBGridAlignment.Start, new TextButton() { Command = viewModel.SupportTreeCommand, Font = Fonts.FontNormalBold, Text = Strings.CommandLetUsKnow });
 			// The Star column takes the width left after the icon and the two fixed gaps, so the
 			// description wraps instead of pushing the icon off-screen.
-			innerGrid.Add(MBGridSizing.Star, MBGridAlignment.Start, 1.0, contentStacking);
+			innerGrid.Add(MBGridSizing.Star, MBGridAlignment.Start, 1.0f, contentStacking);
 			innerGrid.Add(MBGridSizing.Fixed, 10);
 
 			var section = new Section() { IsContentBoxed = true, Title = Strings.ContactUs };
@@ -337,7 +337,7 @@ namespace Dorladex.Controllers.Help
 				},
 				new MultiBooleanAndToBooleanConverter());
 			scroll.AddControlView(section);
-			content.Add(MBGridSizing.Star, 1.0, scroll);
+			content.Add(MBGridSizing.Star, 1.0f, scroll);
 		}
 
 		void AddSearchEmpty(Grid content)
@@ -346,7 +346,7 @@ namespace Dorladex.Controllers.Help
 
 			var grid = new VerticalGrid();
 			// Star rows above and below center the empty-state content vertically.
-			grid.Add(MBGridSizing.Star, 1.0);
+			grid.Add(MBGridSizing.Star, 1.0f);
 
 			// The header image is skipped on short screens so the message and contact button still
 			// fit.
@@ -373,7 +373,7 @@ namespace Dorladex.Controllers.Help
 				IsVisibleBinding = new Binding(viewModel, "IsSearchSupportCommandVisible"),
 				Text = Strings.HelpNoResultsContactUs,
 			});
-			grid.Add(MBGridSizing.Star, 1.0);
+			grid.Add(MBGridSizing.Star, 1.0f);
 
 			var scroll = new ScrollView();
 			scroll.IsVisibleBinding = new MultiBinding(
@@ -384,7 +384,7 @@ namespace Dorladex.Controllers.Help
 				},
 				new MultiBooleanAndToBooleanConverter());
 			scroll.AddControlView(grid);
-			content.Add(MBGridSizing.Star, 1.0, scroll);
+			content.Add(MBGridSizing.Star, 1.0f, scroll);
 		}
 	}
 }

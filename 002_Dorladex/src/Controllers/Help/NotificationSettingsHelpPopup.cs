@@ -6,7 +6,6 @@ using Dorladex.Controls.Popups;
 using Dorladex.Data;
 using Dorladex.Resources;
 using Dorladex.ViewModels.Help;
-using Dorladex.Services;
 
 namespace Dorladex.Controllers.Help
 {

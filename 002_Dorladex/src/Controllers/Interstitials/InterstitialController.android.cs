@@ -3,7 +3,6 @@ using System;
 using Android.App;
 using Android.Content.PM;
 
-using Dorladex.Client.Controllers.Interstitials;
 using Dorladex.Controls;
 using Dorladex.Controls.Specialized;
 using Dorladex.Data;

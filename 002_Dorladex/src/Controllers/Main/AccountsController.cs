@@ -2,7 +2,6 @@ using Android.App;
 using Android.Content.PM;
 using Android.Graphics;
 
-using Dorladex.Content;
 using Dorladex.Controls;
 using Dorladex.Controllers;
 using Dorladex.Controllers.Main;

@@ -1,6 +1,5 @@
 using Android.App;
 using Android.Content.PM;
-using Dorladex.Client.Data;
 using Dorladex.Controls;
 using Dorladex.Controls.Specialized;
 using Dorladex.Data;

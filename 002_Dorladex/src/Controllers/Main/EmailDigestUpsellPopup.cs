@@ -1,4 +1,3 @@
-using Dorladex.Android;
 using Dorladex.Controls;
 using Dorladex.Controls.Popups;
 using Dorladex.Data;

@@ -1,4 +1,3 @@
-using Dorladex.Android;
 using Dorladex.Controls;
 using Dorladex.ViewModels.Main;
 using Dorladex.Controls.Specialized;

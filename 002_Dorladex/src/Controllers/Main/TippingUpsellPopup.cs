@@ -1,4 +1,3 @@
-using Dorladex.Client.Models.Payments;
 using Dorladex.Controls;
 using Dorladex.Controls.Popups;
 using Dorladex.Data;
@@ -119,7 +118,7 @@ namespace Dorladex.Controllers.Main
                 CloseColor = Colors.White,
                 ClosePressColor = Colors.White,
                 OverlayBackgroundImageBinding = new Binding(viewModel, nameof(viewModel.TippingType), new TippingTypeToBackgroundImageConverter()),
-                OverlayBackgroundImageScaling = viewModel.IsCharity && !viewModel.IsAnimalHumaneSociety ? MBImageScaling.CenterCrop : MBImageScaling.Stretch
+                OverlayBackgroundImageScaling = viewModel.IsCharity && !viewModel.IsAnimalHumaneSociety ? MBImageScaling.Cover : MBImageScaling.None
             };
 
             overlay.AddControlView(root);

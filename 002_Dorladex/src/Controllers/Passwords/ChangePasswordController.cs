@@ -4,10 +4,10 @@ using Dorladex.Controls;
 using Dorladex.Data;
 using Dorladex.ViewModels;
 using Dorladex.ViewModels.Passwords;
-using Resources = Dorladex.Resources.Strings;
 
 namespace Dorladex.Controllers.Passwords
 {
+	using Strings = Dorladex.Resources.Strings;
 	/// <summary>
 	/// Lets a signed-in user replace their password by giving the old one and a new one.
 	/// </summary>
@@ -22,11 +22,11 @@ namespace Dorladex.Controllers.Passwords
 			// The screen-wide busy indicator is off because the submit button shows its own
 			// progress spinner bound to IsBusy.
 			IsBusyIndicatorEnabled = false;
-			Title = Resources.ChangePasswordTitle;
+			Title = Strings.ChangePasswordTitle;
 
 			var content = new RootGrid();
 
-			content.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontNormal, Text = Resources.ChangePasswordDescription, TextAlignment = MBTextAlignment.Center });
+			content.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontNormal, Text = Strings.ChangePasswordDescription, TextAlignment = MBTextAlignment.Center });
 			content.Add(MBGridSizing.Fixed, 20);
 
 			// Both password fields share one auto-fill command and enabled flag, so a password
@@ -37,7 +37,7 @@ namespace Dorladex.Controllers.Passwords
 				                               IsAutoFillEnabledBinding = new Binding(viewModel, nameof(viewModel.IsAutoFillEnabled)),
 				                               IsPassword = true,
 				                               IsSensitive = true,
-				                               PlaceholderText = Resources.ChangePasswordOldPassword,
+				                               PlaceholderText = Strings.ChangePasswordOldPassword,
 				                               TabIndex = 1,
 				                               TextBinding = new Binding(viewModel, nameof(viewModel.OldPassword), BindingMode.TwoWay),
 			                               });
@@ -47,7 +47,7 @@ namespace Dorladex.Controllers.Passwords
 				                               IsAutoFillEnabledBinding = new Binding(viewModel, nameof(viewModel.IsAutoFillEnabled)),
 				                               IsPassword = true,
 				                               IsSensitive = true,
-				                               PlaceholderText = Resources.ChangePasswordNewPassword,
+				                               PlaceholderText = Strings.ChangePasswordNewPassword,
 				                               ReturnKeyType = MBReturnKeyType.Done,
 				                               TabIndex = 2,
 				                               TextBinding = new Binding(viewModel, nameof(viewModel.NewPassword), BindingMode.TwoWay),
@@ -59,12 +59,12 @@ namespace Dorladex.Controllers.Passwords
 				                               Command = viewModel.SubmitCommand,
 				                               IsEnabledBinding = new Binding(viewModel, nameof(viewModel.CanSubmit)),
 				                               IsProgressVisibleBinding = new Binding(viewModel, nameof(viewModel.IsBusy)),
-				                               Text = Resources.CommandChangePassword,
+				                               Text = Strings.CommandChangePassword,
 			                               });
 			content.Add(MBGridSizing.Star, 1);
 			// Links to the forgotten-password flow for users who do not know their current
 			// password.
-			content.Add(MBGridSizing.Auto, MBGridAlignment.Center, new TextButton { Command = viewModel.ResetPasswordCommand, Font = Fonts.FontNormalBold, Text = Resources.SignInResetPassword });
+			content.Add(MBGridSizing.Auto, MBGridAlignment.Center, new TextButton { Command = viewModel.ResetPasswordCommand, Font = Fonts.FontNormalBold, Text = Strings.SignInResetPassword });
 
 			AddScrollableRootGrid(content);
 		}

@@ -1,13 +1,10 @@
 using Android.App;
 using Android.Content.PM;
 
-using Dorladex.Content;
 using Dorladex.Controls;
 using Dorladex.Controllers;
 using Dorladex.Controllers.Passwords;
-using Dorladex.Controls.Events;
 using Dorladex.Data;
-using Dorladex.Models.Classes.Systems;
 using Dorladex.Resources;
 using Dorladex.ViewModels.Passwords;
 using ViewModel = Dorladex.ViewModels.ViewModel;

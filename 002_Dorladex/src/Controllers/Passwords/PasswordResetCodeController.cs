@@ -4,10 +4,10 @@ using Dorladex.Controls;
 using Dorladex.Data;
 using Dorladex.ViewModels;
 using Dorladex.ViewModels.Passwords;
-using Resources = Dorladex.Resources.Strings;
 
 namespace Dorladex.Controllers.Passwords
 {
+	using Strings = Dorladex.Resources.Strings;
 	/// <summary>
 	/// Second of two password reset steps: enter the code that was sent and choose a new password.
 	/// Also an entry point, so it can be opened directly rather than only after step one.
@@ -20,7 +20,7 @@ namespace Dorladex.Controllers.Passwords
 		protected override void OnInitialized()
 		{
 			var viewModel = GetViewModel<PasswordResetCodeViewModel>();
-			Title = Resources.PasswordResetCodeTitle;
+			Title = Strings.PasswordResetCodeTitle;
 			TitleStep = 2;
 			TitleSteps = 2;
 
@@ -30,13 +30,13 @@ namespace Dorladex.Controllers.Passwords
 			                 {
 				                 Command = viewModel.CancelCommand,
 				                 IsVisibleBinding = new Binding(viewModel, nameof(viewModel.CanCancel)),
-				                 Text = Resources.CommandCancel,
+				                 Text = Strings.CommandCancel,
 			                 });
 
 			var content = new RootGrid();
 			AddHeader(content);
 
-			content.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontNormal, Text = Resources.PasswordResetCodeDescription, TextAlignment = MBTextAlignment.Center });
+			content.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontNormal, Text = Strings.PasswordResetCodeDescription, TextAlignment = MBTextAlignment.Center });
 			content.Add(MBGridSizing.Fixed, 20);
 
 			content.Add(MBGridSizing.Auto, new FormInputField
@@ -44,7 +44,7 @@ namespace Dorladex.Controllers.Passwords
 				                               KeyboardType = MBKeyboardType.NumberPad,
 				                               MaxLength = viewModel.MaxCodeLength,
 				                               IsDismissedOnMaxLength = true,
-				                               PlaceholderText = Resources.PasswordResetCodeName,
+				                               PlaceholderText = Strings.PasswordResetCodeName,
 				                               TabIndex = 1,
 				                               TextBinding = new Binding(viewModel, nameof(viewModel.Code), BindingMode.TwoWay),
 			                               });
@@ -53,7 +53,7 @@ namespace Dorladex.Controllers.Passwords
 				                               IsPassword = true,
 				                               IsSensitive = true,
 				                               MaxLength = viewModel.MaxPasswordLength,
-				                               PlaceholderText = Resources.PasswordResetNewPassword,
+				                               PlaceholderText = Strings.PasswordResetNewPassword,
 				                               ReturnKeyType = MBReturnKeyType.Done,
 				                               TabIndex = 2,
 				                               TextBinding = new Binding(viewModel, nameof(viewModel.Password), BindingMode.TwoWay),
@@ -65,7 +65,7 @@ namespace Dorladex.Controllers.Passwords
 				                                                        Command = viewModel.SubmitCommand,
 				                                                        IsEnabledBinding = new Binding(viewModel, nameof(viewModel.CanSubmit)),
 				                                                        IsProgressVisibleBinding = new Binding(viewModel, nameof(viewModel.IsBusy)),
-				                                                        Text = Resources.CommandSaveNewPassword,
+				                                                        Text = Strings.CommandSaveNewPassword,
 			                                                        });
 
 			content.Add(MBGridSizing.Fixed, 20);
@@ -120,13 +120,13 @@ namespace Dorladex.Controllers.Passwords
 			var viewModel = GetViewModel<PasswordResetCodeViewModel>();
 			var layout = new HorizontalGrid();
 
-			layout.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontNormal, Text = Resources.PasswordResetResend });
+			layout.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontNormal, Text = Strings.PasswordResetResend });
 			layout.Add(MBGridSizing.Fixed, 5);
 			layout.Add(MBGridSizing.Auto, new TextButton
 			                              {
 				                              Command = viewModel.ResendCodeCommand,
 				                              Font = Fonts.FontNormalBold,
-				                              Text = Resources.CommandResend,
+				                              Text = Strings.CommandResend,
 				                              TextInline = true,
 			                              });
 
@@ -141,13 +141,13 @@ namespace Dorladex.Controllers.Passwords
 			var viewModel = GetViewModel<PasswordResetCodeViewModel>();
 			var layout = new HorizontalGrid();
 
-			layout.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontNormal, Text = Resources.PasswordResetResendViaVoice });
+			layout.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontNormal, Text = Strings.PasswordResetResendViaVoice });
 			layout.Add(MBGridSizing.Fixed, 5);
 			layout.Add(MBGridSizing.Auto, new TextButton
 			                              {
 				                              Command = viewModel.ResendCodeViaVoiceCommand,
 				                              Font = Fonts.FontNormalBold,
-				                              Text = Resources.CommandCallInstead,
+				                              Text = Strings.CommandCallInstead,
 				                              TextInline = true,
 			                              });
 

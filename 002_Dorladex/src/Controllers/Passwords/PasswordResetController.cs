@@ -4,10 +4,10 @@ using Dorladex.Controls;
 using Dorladex.Data;
 using Dorladex.ViewModels;
 using Dorladex.ViewModels.Passwords;
-using Resources = Dorladex.Resources.Strings;
 
 namespace Dorladex.Controllers.Passwords
 {
+	using Strings = Dorladex.Resources.Strings;
 	/// <summary>
 	/// First of two password reset steps: the user gives their phone number and a code is sent to
 	/// it.
@@ -23,14 +23,14 @@ namespace Dorladex.Controllers.Passwords
 			// The screen-wide busy indicator is off because the send button shows its own progress
 			// while IsBusy is true.
 			IsBusyIndicatorEnabled = false;
-			Title = Resources.PasswordResetTitle;
+			Title = Strings.PasswordResetTitle;
 			TitleStep = 1;
 			TitleSteps = 2;
 
 			var content = new RootGrid();
 			AddHeader(content);
 
-			content.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontNormal, Text = Resources.PasswordResetDescription, TextAlignment = MBTextAlignment.Center });
+			content.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontNormal, Text = Strings.PasswordResetDescription, TextAlignment = MBTextAlignment.Center });
 			content.Add(MBGridSizing.Fixed, 20);
 
 			// The username is a phone number, so a phone pad is used and input is capped at the
@@ -39,7 +39,7 @@ namespace Dorladex.Controllers.Passwords
 			                               {
 				                               KeyboardType = MBKeyboardType.PhonePad,
 				                               MaxLength = viewModel.MaxUsernameLength,
-				                               PlaceholderText = Resources.PasswordResetUsername,
+				                               PlaceholderText = Strings.PasswordResetUsername,
 				                               TextBinding = new Binding(viewModel, nameof(viewModel.Username), BindingMode.TwoWay),
 			                               });
 
@@ -51,13 +51,13 @@ namespace Dorladex.Controllers.Passwords
 				                                                        Command = viewModel.SubmitCommand,
 				                                                        IsEnabledBinding = new Binding(viewModel, nameof(viewModel.CanSubmit)),
 				                                                        IsProgressVisibleBinding = new Binding(viewModel, nameof(viewModel.IsBusy)),
-				                                                        Text = Resources.CommandSendCode,
+				                                                        Text = Strings.CommandSendCode,
 			                                                        });
 
 			var layout = new HorizontalGrid();
-			layout.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontNormal, Text = Resources.PasswordResetSignUp });
+			layout.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontNormal, Text = Strings.PasswordResetSignUp });
 			layout.Add(MBGridSizing.Fixed, 5);
-			layout.Add(MBGridSizing.Auto, new TextButton { Command = viewModel.SignUpCommand, Font = Fonts.FontNormalBold, Text = Resources.CommandGetStarted, TextInline = true });
+			layout.Add(MBGridSizing.Auto, new TextButton { Command = viewModel.SignUpCommand, Font = Fonts.FontNormalBold, Text = Strings.CommandGetStarted, TextInline = true });
 
 			content.Add(MBGridSizing.Fixed, 20);
 			// The star row pushes the sign-up prompt to the bottom, for people who reach this

@@ -7,7 +7,6 @@ using Dorladex.Models;
 using Dorladex.Controls;
 using Dorladex.Data;
 using Dorladex.Resources;
-using Dorladex.Storage;
 
 namespace Dorladex.Controllers.Paydays
 {

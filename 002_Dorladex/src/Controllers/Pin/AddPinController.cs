@@ -64,7 +64,7 @@ namespace Dorladex.Controllers.Pin
 				PinLengthBinding = new Binding(model, "PinLength"),
 			});
 			
-			AddScrollableRootGrid(root, isDismissEnabled: true);
+			AddScrollableRootGrid(root);
 		}
 
 		private void AddHeader(VerticalGrid content)

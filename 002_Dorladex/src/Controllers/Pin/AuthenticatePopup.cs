@@ -4,10 +4,10 @@ using Dorladex.Controls;
 using Dorladex.Controls.Popups;
 using Dorladex.Data;
 using Dorladex.ViewModels.Pin;
-using Resources = Dorladex.Resources.Strings;
 
 namespace Dorladex.Controllers.Pin
 {
+	using Resources = Dorladex.Resources.Strings;
 	/// <summary>
 	/// Biometric prompt popup with a cancel button and an optional fallback to entering the PIN.
 	/// </summary>

@@ -5,10 +5,10 @@ using Dorladex.Controls.Popups;
 using Dorladex.Data;
 using Dorladex.ViewModels;
 using Dorladex.ViewModels.Pin;
-using Resources = Dorladex.Resources.Strings;
 
 namespace Dorladex.Controllers.Pin
 {
+	using Strings = Dorladex.Resources.Strings;
 	/// <summary>
 	/// Full-screen lock screen shown before the app can be used; portrait only, with back
 	/// navigation disabled so it cannot be skipped.
@@ -46,7 +46,7 @@ namespace Dorladex.Controllers.Pin
 			// Hides the prompt and keypad by opacity rather than removing them, so the layout does
 			// not shift while biometrics is being offered.
 			vertical.OpacityBinding = new Binding(viewModel, nameof(viewModel.IsPinInputVisible), new BooleanToFloatConverter(1f, 0f));
-			vertical.Add(MBGridSizing.Auto, MBGridAlignment.Center, new Label { Font = Fonts.FontMediumLarge, Text = Resources.EnterPin, TextColor = Colors.WhiteText });
+			vertical.Add(MBGridSizing.Auto, MBGridAlignment.Center, new Label { Font = Fonts.FontMediumLarge, Text = Strings.EnterPin, TextColor = Colors.WhiteText });
 			vertical.Add(MBGridSizing.Fixed, 30);
 			vertical.Add(MBGridSizing.Auto, new PinInput
 			         {

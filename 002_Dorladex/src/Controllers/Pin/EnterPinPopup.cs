@@ -4,10 +4,10 @@ using Dorladex.Controls;
 using Dorladex.Controls.Popups;
 using Dorladex.Data;
 using Dorladex.ViewModels.Pin;
-using Resources = Dorladex.Resources.Strings;
 
 namespace Dorladex.Controllers.Pin
 {
+	using Resources = Dorladex.Resources.Strings;
 	/// <summary>
 	/// PIN prompt shown over another screen, using the grey keypad colours instead of the lock
 	/// screen's white-on-theme style.

@@ -53,7 +53,7 @@ namespace Dorladex.Controllers.Reminders
 			AddInterval(root);
 			root.Add(MBGridSizing.Fixed, 20.0f);
 			AddSubmit(root);
-			AddScrollableRootGrid(root, isDismissEnabled: true);
+			AddScrollableRootGrid(root);
 		}
 
 		private void AddHeader(VerticalGrid content)

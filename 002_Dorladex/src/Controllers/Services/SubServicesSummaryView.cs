@@ -1,8 +1,6 @@
-using Dorladex.Client.Services;
 using Dorladex.Controls;
 using Dorladex.Data;
 using Dorladex.Resources;
-using Dorladex.Services.Pam;
 using Dorladex.ViewModels.Services;
 
 namespace Dorladex.Controllers.Services

@@ -6,7 +6,7 @@ namespace Dorladex.Controllers.Settings
     using Dorladex.Controls;
     using Dorladex.ViewModels.Settings;
 
-    using Resources = Dorladex.Resources.Strings;
+    using Strings = Dorladex.Resources.Strings;
 
     /// <summary>
     /// Implements a screen controller that provides data about the application.
@@ -29,7 +29,7 @@ namespace Dorladex.Controllers.Settings
         {
             // Title is set before any views are built, so it does not depend on the view model or
             // the grid contents.
-            Title = Resources.AboutTitle;
+            Title = Strings.AboutTitle;
 
             var viewModel = GetViewModel<AboutViewModel>();
 
@@ -37,21 +37,21 @@ namespace Dorladex.Controllers.Settings
 
             // Rows stack top to bottom in the order they are added; each Fixed row is a spacer of
             // that many units between Auto rows.
-            root.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontLargeBold, Text = Resources.AboutDorladex });
+            root.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontLargeBold, Text = Strings.AboutDorladex });
             root.Add(MBGridSizing.Fixed, 15);
             root.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontSmall, Text = viewModel.Version });
             root.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontSmall, Text = viewModel.Date });
 
             root.Add(MBGridSizing.Fixed, 20);
-            root.Add(MBGridSizing.Auto, CreateButton(Resources.AboutWebsite, viewModel.WebsiteCommand));
+            root.Add(MBGridSizing.Auto, CreateButton(Strings.AboutWebsite, viewModel.WebsiteCommand));
             root.Add(MBGridSizing.Fixed, 10);
-            root.Add(MBGridSizing.Auto, CreateButton(Resources.AboutSecurity, viewModel.SecurityCommand));
+            root.Add(MBGridSizing.Auto, CreateButton(Strings.AboutSecurity, viewModel.SecurityCommand));
             root.Add(MBGridSizing.Fixed, 10);
-            root.Add(MBGridSizing.Auto, CreateButton(Resources.AboutTerms, viewModel.TermsCommand));
+            root.Add(MBGridSizing.Auto, CreateButton(Strings.AboutTerms, viewModel.TermsCommand));
             root.Add(MBGridSizing.Fixed, 10);
-            root.Add(MBGridSizing.Auto, CreateButton(Resources.AboutPrivacy, viewModel.PrivacyCommand));
+            root.Add(MBGridSizing.Auto, CreateButton(Strings.AboutPrivacy, viewModel.PrivacyCommand));
             root.Add(MBGridSizing.Fixed, 10);
-            root.Add(MBGridSizing.Auto, CreateButton(Resources.AboutLegal, viewModel.LegalCommand));
+            root.Add(MBGridSizing.Auto, CreateButton(Strings.AboutLegal, viewModel.LegalCommand));
 
             root.Add(MBGridSizing.Fixed, 20);
             root.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontSmall, TextBinding = new Data.Binding(viewModel, "CopyrightNotice"), TextAlignment = MBTextAlignment.Center });

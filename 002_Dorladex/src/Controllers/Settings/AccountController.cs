@@ -8,7 +8,7 @@ namespace Dorladex.Controllers.Settings
     using Dorladex.Data;
     using Dorladex.ViewModels.Settings;
 
-    using Resources = Dorladex.Resources.Strings;
+    using Strings = Dorladex.Resources.Strings;
 
     /// <summary>
     /// Implements a screen controller to manage account settings.
@@ -33,7 +33,7 @@ namespace Dorladex.Controllers.Settings
             // the overlay all bind to one object.
             var viewModel = GetViewModel<AccountViewModel>();
 
-            Title = Resources.ProfileTitle;
+            Title = Strings.ProfileTitle;
 
             // Layout the root grid.
             var root = new RootGrid { Padding = new MBThickness(20, 0, 20, 0) };
@@ -49,7 +49,7 @@ namespace Dorladex.Controllers.Settings
             root.Add(
                 MBGridSizing.Auto,
                 MBGridAlignment.Center,
-                new TextButton { Command = viewModel.DeleteAccountCommand, Font = Fonts.FontSmallBold, Text = Resources.CommandDeletePrismAccount });
+                new TextButton { Command = viewModel.DeleteAccountCommand, Font = Fonts.FontSmallBold, Text = Strings.CommandDeletePrismAccount });
 
             // The overlay is added after the scrollable content so it can sit above it while an
             // operation is pending or completed.
@@ -76,20 +76,20 @@ namespace Dorladex.Controllers.Settings
             var form = new FormGrid();
             // The fields are disabled and only display values; changes go through the section's
             // action command instead of typing here.
-            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Resources.ProfileUsername, TextBinding = new Binding(viewModel, "Username") });
-            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Resources.ProfilePassword, TextBinding = new Binding(viewModel, "Password") });
+            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Strings.ProfileUsername, TextBinding = new Binding(viewModel, "Username") });
+            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Strings.ProfilePassword, TextBinding = new Binding(viewModel, "Password") });
 
             var section = new Section
             {
                 ActionCommand = new Command(() =>
                     {
                         ActionSheet.Image = new MBImage("Images/action_title_gear");
-                        ActionSheet.Title = Resources.ActionSheetOptions;
-                        ActionSheet.Show(new ActionSheetTextItem { Command = viewModel.ChangeUsernameCommand, Image = new MBImage("Images/action_item_phone"), Text = Resources.CommandChangeUsername }, new ActionSheetTextItem { Command = viewModel.ChangePasswordCommand, Image = new MBImage("Images/action_item_password"), Text = Resources.CommandChangePassword });
+                        ActionSheet.Title = Strings.ActionSheetOptions;
+                        ActionSheet.Show(new ActionSheetTextItem { Command = viewModel.ChangeUsernameCommand, Image = new MBImage("Images/action_item_phone"), Text = Strings.CommandChangeUsername }, new ActionSheetTextItem { Command = viewModel.ChangePasswordCommand, Image = new MBImage("Images/action_item_password"), Text = Strings.CommandChangePassword });
                     }),
-                ActionText = Resources.CommandChange,
+                ActionText = Strings.CommandChange,
                 Padding = MBThickness.Empty,
-                Title = Resources.ProfileCredentials
+                Title = Strings.ProfileCredentials
             };
 
             // The form goes inside the section, so the section title and its Change action frame
@@ -109,13 +109,13 @@ namespace Dorladex.Controllers.Settings
             var form = new FormGrid();
             // Each labelled field is followed by a 20-unit gap; the address lines, city, state and
             // zip are packed with no gaps so they read as one block.
-            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Resources.ProfilePreferredName, TextBinding = new Binding(viewModel, "ProfilePreferredName") });
+            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Strings.ProfilePreferredName, TextBinding = new Binding(viewModel, "ProfilePreferredName") });
             form.Add(MBGridSizing.Fixed, 20);
-            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Resources.ProfileName, TextBinding = new Binding(viewModel, "ProfileName") });
+            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Strings.ProfileName, TextBinding = new Binding(viewModel, "ProfileName") });
             form.Add(MBGridSizing.Fixed, 20);
-            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Resources.ProfileBirthYear, TextBinding = new Binding(viewModel, "ProfileBirthYear") });
+            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Strings.ProfileBirthYear, TextBinding = new Binding(viewModel, "ProfileBirthYear") });
             form.Add(MBGridSizing.Fixed, 20);
-            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Resources.ProfileAddress1, TextBinding = new Binding(viewModel, "ProfileAddress1") });
+            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Strings.ProfileAddress1, TextBinding = new Binding(viewModel, "ProfileAddress1") });
             // The second address line is hidden when its value is empty, so a one-line address
             // shows no blank field.
             form.Add(
@@ -123,21 +123,21 @@ namespace Dorladex.Controllers.Settings
                 new FormInputField
                 {
                     IsEnabled = false,
-                    PlaceholderText = Resources.ProfileAddress2,
+                    PlaceholderText = Strings.ProfileAddress2,
                     IsVisibleBinding = new Binding(viewModel, "ProfileAddress2", new EmptyToHiddenConverter()),
                     TextBinding = new Binding(viewModel, "ProfileAddress2")
                 });
-            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Resources.ProfileCity, TextBinding = new Binding(viewModel, "ProfileCity") });
-            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Resources.ProfileState, TextBinding = new Binding(viewModel, "ProfileState") });
-            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Resources.ProfileZipCode, TextBinding = new Binding(viewModel, "ProfileZipCode") });
+            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Strings.ProfileCity, TextBinding = new Binding(viewModel, "ProfileCity") });
+            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Strings.ProfileState, TextBinding = new Binding(viewModel, "ProfileState") });
+            form.Add(MBGridSizing.Auto, new FormInputField { IsEnabled = false, PlaceholderText = Strings.ProfileZipCode, TextBinding = new Binding(viewModel, "ProfileZipCode") });
 
             // Unlike the credentials section, Change here runs the view model command directly.
             var section = new Section
             {
                 ActionCommand = viewModel.UpdateProfileCommand,
-                ActionText = Resources.CommandChange,
+                ActionText = Strings.CommandChange,
                 Padding = MBThickness.Empty,
-                Title = Resources.ProfilePersonal
+                Title = Strings.ProfilePersonal
             };
 
             section.AddControlView(form);

@@ -30,7 +30,7 @@ namespace Dorladex.Controllers.Settings
 
 			// Identifier
 
-			InitializePicker(viewModel, new PinTimeoutToStringConverter(), Resources.Strings.PinTimeoutAskFor);
+			InitializePicker(viewModel, new PinTimeoutToStringConverter(), Dorladex.Resources.Strings.PinTimeoutAskFor);
 
 			// Base
 

@@ -37,7 +37,7 @@ namespace Dorladex.Controllers.Settings
 		{
 			// Header
 
-			HeaderText = Resources.Strings.ChooseAccountTitle;
+			HeaderText = Dorladex.Resources.Strings.ChooseAccountTitle;
 
 			// Model
 
@@ -64,20 +64,20 @@ namespace Dorladex.Controllers.Settings
 					// The action sheet is shared, so image and title are set each time before
 					// showing.
 					actionSheet.Image = new MBImage("Images/action_title_add");
-					actionSheet.Title = Resources.Strings.ActionSheetAdd;
+					actionSheet.Title = Dorladex.Resources.Strings.ActionSheetAdd;
 					actionSheet.Show(new ActionSheetItem[]
 					{
 						new ActionSheetTextItem
 						{
 							Command = model.AddBankCommand,
 							Image = new MBImage("Images/action_item_cash"),
-							Text = Resources.Strings.CommandAddBank,
+							Text = Dorladex.Resources.Strings.CommandAddBank,
 						},
 						new ActionSheetTextItem
 						{
 							Command = model.AddCardCommand,
 							Image = new MBImage("Images/action_item_credit"),
-							Text = Resources.Strings.CommandAddCard,
+							Text = Dorladex.Resources.Strings.CommandAddCard,
 						},
 					});
 				});
@@ -86,7 +86,7 @@ namespace Dorladex.Controllers.Settings
 				new NavigationBarTextButton
 				{
 					Command = addCommand,
-					Text = Resources.Strings.CommandAdd,
+					Text = Dorladex.Resources.Strings.CommandAdd,
 				});
 
 			// Item

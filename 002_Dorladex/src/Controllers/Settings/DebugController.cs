@@ -6,7 +6,6 @@ using Android.Telephony;
 using Android.Views;
 using IO.Branch.Referral;
 using Dorladex.Controls;
-using Dorladex.Controls.Equality;
 using Dorladex.Data;
 using Dorladex.Models;
 using Dorladex.Resources;

@@ -7,7 +7,7 @@ namespace Dorladex.Controllers.Settings
 
     using Dorladex.Controls;
 
-    using Resources = Dorladex.Resources.Strings;
+    using Strings = Dorladex.Resources.Strings;
     using Dorladex.Data;
 
     /// <summary>
@@ -31,7 +31,7 @@ namespace Dorladex.Controllers.Settings
         {
             var viewModel = GetViewModel<DevicesViewModel>();
 
-            Title = Resources.DevicesTitle;
+            Title = Strings.DevicesTitle;
 
             // The list stays hidden until IsReady is true; pull-to-refresh and row taps go to the
             // view model.

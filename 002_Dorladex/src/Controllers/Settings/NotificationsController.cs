@@ -7,7 +7,7 @@ namespace Dorladex.Controllers.Settings
     using Dorladex.Data;
     using Dorladex.ViewModels.Settings;
 
-    using Resources = Dorladex.Resources.Strings;
+    using Strings = Dorladex.Resources.Strings;
 
     /// <summary>
     /// Implements a screen controller to manage notification settings.
@@ -30,14 +30,14 @@ namespace Dorladex.Controllers.Settings
         {
             var viewModel = GetViewModel<NotificationsViewModel>();
 
-            Title = Resources.NotificationsTitle;
+            Title = Strings.NotificationsTitle;
 
             // Layout the root grid.
             var root = new RootGrid();
 
             root.Add(MBGridSizing.Auto, MBGridAlignment.Center, new ImageView("Images/header_notifications"));
             root.Add(MBGridSizing.Fixed, 20);
-            root.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontNormal, Text = Resources.NotificationsDescription1, TextAlignment = MBTextAlignment.Center });
+            root.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontNormal, Text = Strings.NotificationsDescription1, TextAlignment = MBTextAlignment.Center });
             root.Add(MBGridSizing.Fixed, 30);
             // This master switch feeds every IsEnabledBinding below; turning it off disables the
             // tips, marketing and transaction switches.
@@ -46,8 +46,8 @@ namespace Dorladex.Controllers.Settings
                 new FormToggleSwitch
                 {
                     IsCheckedBinding = new Binding(viewModel, "NotificationsEnabled", BindingMode.TwoWay),
-                    PlaceholderText = Resources.NotificationsOptionName,
-                    Text = Resources.NotificationsOptionDetails
+                    PlaceholderText = Strings.NotificationsOptionName,
+                    Text = Strings.NotificationsOptionDetails
                 });
 
             // These calls set the on-screen order of the sections, and the save button always
@@ -71,8 +71,8 @@ namespace Dorladex.Controllers.Settings
                 {
                     IsCheckedBinding = new Binding(viewModel, "TipsEnabled", BindingMode.TwoWay),
                     IsEnabledBinding = new Binding(viewModel, "NotificationsEnabled", BindingMode.TwoWay),
-                    PlaceholderText = Resources.SettingsTipsDescription,
-                    Text = Resources.SettingsTipsDetails
+                    PlaceholderText = Strings.SettingsTipsDescription,
+                    Text = Strings.SettingsTipsDetails
                 });
 
             root.Add(MBGridSizing.Fixed, 20);
@@ -93,7 +93,7 @@ namespace Dorladex.Controllers.Settings
                 {
                     IsCheckedBinding = new Binding(viewModel, "MarketingEnabled", BindingMode.TwoWay),
                     IsEnabledBinding = new Binding(viewModel, "NotificationsEnabled", BindingMode.TwoWay),
-                    PlaceholderText = Resources.SettingsMarketingDescription
+                    PlaceholderText = Strings.SettingsMarketingDescription
                 });
             notificationsForm.Add(
                 MBGridSizing.Auto,
@@ -101,8 +101,8 @@ namespace Dorladex.Controllers.Settings
                 {
                     IsCheckedBinding = new Binding(viewModel, "ProductNewsEnabled", BindingMode.TwoWay),
                     IsEnabledBinding = new Binding(viewModel, "MarketingEnabledDisplay", BindingMode.TwoWay),
-                    PlaceholderText = Resources.SettingsProductNewsDescription,
-                    Text = Resources.SettingsProductNewsDetails,
+                    PlaceholderText = Strings.SettingsProductNewsDescription,
+                    Text = Strings.SettingsProductNewsDetails,
                     TextIndent = 1
                 });
             notificationsForm.Add(
@@ -111,8 +111,8 @@ namespace Dorladex.Controllers.Settings
                 {
                     IsCheckedBinding = new Binding(viewModel, "OffersEnabled", BindingMode.TwoWay),
                     IsEnabledBinding = new Binding(viewModel, "MarketingEnabledDisplay", BindingMode.TwoWay),
-                    PlaceholderText = Resources.SettingsOffersDescription,
-                    Text = Resources.SettingsOffersDetails,
+                    PlaceholderText = Strings.SettingsOffersDescription,
+                    Text = Strings.SettingsOffersDetails,
                     TextIndent = 1
                 });
 
@@ -133,7 +133,7 @@ namespace Dorladex.Controllers.Settings
                 {
                     IsCheckedBinding = new Binding(viewModel, "TransactionsEnabled", BindingMode.TwoWay),
                     IsEnabledBinding = new Binding(viewModel, "NotificationsEnabled", BindingMode.TwoWay),
-                    PlaceholderText = Resources.SettingsTransactionsDescription,
+                    PlaceholderText = Strings.SettingsTransactionsDescription,
                     IsToggleVisible = false
                 });
             transactionsForm.Add(
@@ -142,8 +142,8 @@ namespace Dorladex.Controllers.Settings
                 {
                     IsCheckedBinding = new Binding(viewModel, "PaymentConfirmationsEnabled", BindingMode.TwoWay),
                     IsEnabledBinding = new Binding(viewModel, "TransactionsEnabledDisplay", BindingMode.TwoWay),
-                    PlaceholderText = Resources.SettingsPaymentConfirmationsDescription,
-                    Text = Resources.SettingsPaymentConfirmationsDetails,
+                    PlaceholderText = Strings.SettingsPaymentConfirmationsDescription,
+                    Text = Strings.SettingsPaymentConfirmationsDetails,
                     TextIndent = 1
                 });
             transactionsForm.Add(
@@ -152,8 +152,8 @@ namespace Dorladex.Controllers.Settings
                 {
                     IsCheckedBinding = new Binding(viewModel, "BillsEnabled", BindingMode.TwoWay),
                     IsEnabledBinding = new Binding(viewModel, "TransactionsEnabledDisplay", BindingMode.TwoWay),
-                    PlaceholderText = Resources.SettingsBillNotificationsDescription,
-                    Text = Resources.SettingsBillNotificationsDetails,
+                    PlaceholderText = Strings.SettingsBillNotificationsDescription,
+                    Text = Strings.SettingsBillNotificationsDetails,
                     TextIndent = 1
                 });
 
@@ -175,7 +175,7 @@ namespace Dorladex.Controllers.Settings
                     Command = viewModel.SubmitCommand,
                     IsEnabledBinding = new Binding(viewModel, "CanSubmit"),
                     IsProgressVisibleBinding = new Binding(viewModel, "IsBusy"),
-                    Text = Resources.CommandSave
+                    Text = Strings.CommandSave
                 });
 
             root.Add(MBGridSizing.Fixed, 30);

@@ -2,10 +2,8 @@ using Android.App;
 using Android.Content.PM;
 using Android.OS;
 using Dorladex.Controls;
-using Dorladex.Controls.Equality;
 using Dorladex.Data;
 using Dorladex.ViewModels;
-using Dorladex.ViewModels.Onboarding;
 using Dorladex.ViewModels.Settings;
 
 namespace Dorladex.Controllers.Settings
@@ -26,7 +24,7 @@ namespace Dorladex.Controllers.Settings
 		{
 			// Title
 
-			Title = Resources.Strings.PinTitle;
+			Title = Dorladex.Resources.Strings.PinTitle;
 
 			// Root
 
@@ -65,7 +63,7 @@ namespace Dorladex.Controllers.Settings
 			{
 				Font = Fonts.FontNormal,
 				Padding = new MBThickness(0, 20, 0, Paddings.PageRight),
-				Text = Resources.Strings.PinDisabledDescription,
+				Text = Dorladex.Resources.Strings.PinDisabledDescription,
 				TextAlignment = MBTextAlignment.Center,
 			});
 
@@ -74,7 +72,7 @@ namespace Dorladex.Controllers.Settings
 			{
 				Command = viewModel.RegisterCommand,
 				Font = Fonts.FontNormalBold,
-				Text = Resources.Strings.CommandAddPhoneNumber,
+				Text = Dorladex.Resources.Strings.CommandAddPhoneNumber,
 			});
 
 			disabled.AddControlView(disabledContent);
@@ -96,7 +94,7 @@ namespace Dorladex.Controllers.Settings
 			{
 				Font = Fonts.FontNormal,
 				Padding = new MBThickness(0, 20, 0, Paddings.PageRight),
-				Text = Resources.Strings.PinDescription,
+				Text = Dorladex.Resources.Strings.PinDescription,
 				TextAlignment = MBTextAlignment.Center,
 			});
 
@@ -116,7 +114,7 @@ namespace Dorladex.Controllers.Settings
 				{
 					IsCheckedBinding = new Binding(viewModel, PinViewModel.PropertyPinEnabled, BindingMode.TwoWay),
 					IsEnabledBinding = new Binding(viewModel, PinViewModel.PropertyPinAvailable),
-					PlaceholderText = Resources.Strings.PinOptionName,
+					PlaceholderText = Dorladex.Resources.Strings.PinOptionName,
 					TextBinding = new Binding(viewModel, PinViewModel.PropertyPinEnabled, new OnOffConverter()),
 				});
 
@@ -127,7 +125,7 @@ namespace Dorladex.Controllers.Settings
 				{
 					Command = viewModel.ChoosePinTimeoutCommand,
 					IsVisibleBinding = new Binding(viewModel, PinViewModel.PropertyPinEnabled),
-					PlaceholderText = Resources.Strings.PinTimeoutAskFor,
+					PlaceholderText = Dorladex.Resources.Strings.PinTimeoutAskFor,
 					TextBinding = new Binding(viewModel, PinViewModel.PropertyPinTimeoutText),
 				});
 

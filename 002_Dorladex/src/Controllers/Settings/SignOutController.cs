@@ -43,7 +43,7 @@ namespace Dorladex.Controllers.Settings
 			content.Add(MBGridSizing.Auto, new Label
 			{
 				Font = Fonts.FontNormalBold,
-				Text = Resources.Strings.SigningOut,
+				Text = Dorladex.Resources.Strings.SigningOut,
 				TextAlignment = MBTextAlignment.Center,
 				TextColor = Colors.WhiteText,
 			});

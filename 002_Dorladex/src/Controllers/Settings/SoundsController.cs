@@ -7,7 +7,7 @@ namespace Dorladex.Controllers.Settings
     using Dorladex.Data;
     using Dorladex.ViewModels.Settings;
 
-    using Resources = Dorladex.Resources.Strings;
+    using Strings = Dorladex.Resources.Strings;
 
     /// <summary>
     /// Implements a screen controller to manage sound settings.
@@ -30,14 +30,14 @@ namespace Dorladex.Controllers.Settings
         {
             var viewModel = GetViewModel<SoundsViewModel>();
 
-            Title = Resources.SoundsTitle;
+            Title = Strings.SoundsTitle;
 
             // Layout the root grid.
             var root = new RootGrid();
 
             root.Add(MBGridSizing.Auto, MBGridAlignment.Center, new ImageView("Images/header_sounds"));
             root.Add(MBGridSizing.Fixed, 20);
-            root.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontNormal, Text = Resources.SoundsDescription, TextAlignment = MBTextAlignment.Center });
+            root.Add(MBGridSizing.Auto, new Label { Font = Fonts.FontNormal, Text = Strings.SoundsDescription, TextAlignment = MBTextAlignment.Center });
             root.Add(MBGridSizing.Fixed, 30);
             // The same property drives both the toggle and its caption, so the On/Off text follows
             // the switch as soon as it changes.
@@ -46,7 +46,7 @@ namespace Dorladex.Controllers.Settings
                 new FormToggleSwitch
                 {
                     IsCheckedBinding = new Binding(viewModel, "SoundsEnabled", BindingMode.TwoWay),
-                    PlaceholderText = Resources.SoundsOptionName,
+                    PlaceholderText = Strings.SoundsOptionName,
                     TextBinding = new Binding(viewModel, "SoundsEnabled", new OnOffConverter())
                 });
             // Vibration is independent of sound; neither switch enables or disables the other.
@@ -55,7 +55,7 @@ namespace Dorladex.Controllers.Settings
                 new FormToggleSwitch
                 {
                     IsCheckedBinding = new Binding(viewModel, "VibrationsEnabled", BindingMode.TwoWay),
-                    PlaceholderText = Resources.VibrationOptionName,
+                    PlaceholderText = Strings.VibrationOptionName,
                     TextBinding = new Binding(viewModel, "VibrationsEnabled", new OnOffConverter())
                 });
 

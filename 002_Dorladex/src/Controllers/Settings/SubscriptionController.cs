@@ -20,7 +20,7 @@ namespace Dorladex.Controllers.Settings
 		{
 			IsLogoEnabled = true;
 			IsLogoPlusEnabled = true;
-			Title = Resources.Strings.SubscriptionTitle;
+			Title = Dorladex.Resources.Strings.SubscriptionTitle;
 		}
 
 		protected override void OnInitialized()
@@ -31,7 +31,7 @@ namespace Dorladex.Controllers.Settings
 
 			AddRightBarButton(new NavigationBarTextButton
 			{
-				Text = Resources.Strings.CommandHelp,
+				Text = Dorladex.Resources.Strings.CommandHelp,
 				Command = viewModel.ViewSubscriptionCommand,
 			});
 
@@ -58,7 +58,7 @@ namespace Dorladex.Controllers.Settings
 					Command = viewModel.PayBillCommand,
 					Font = Fonts.FontNormalBold,
 					IsVisibleBinding = new Binding(viewModel, SubscriptionViewModel.PropertyIsSubscribeVisible),
-					Text = Resources.Strings.CommandPayBillInstead,
+					Text = Dorladex.Resources.Strings.CommandPayBillInstead,
 				});
 
 			root.Add(MBGridSizing.Fixed, 30);
@@ -68,7 +68,7 @@ namespace Dorladex.Controllers.Settings
 				new FormInputField
 				{
 					IsEnabled = false,
-					PlaceholderText = Resources.Strings.SubscriptionStatus,
+					PlaceholderText = Dorladex.Resources.Strings.SubscriptionStatus,
 					TextBinding = new Binding(viewModel, SubscriptionViewModel.PropertySubscriptionStatusTitle),
 				});
 
@@ -94,7 +94,7 @@ namespace Dorladex.Controllers.Settings
 				new FormInputField
 				{
 					IsEnabled = false,
-					PlaceholderText = Resources.Strings.CurrencyAmount,
+					PlaceholderText = Dorladex.Resources.Strings.CurrencyAmount,
 					TextBinding = new Binding(viewModel, SubscriptionViewModel.PropertyAmountTitle),
 				});
 
@@ -107,7 +107,7 @@ namespace Dorladex.Controllers.Settings
 					SubtitleColor = Colors.GrayText,
 					SubtitleFont = Fonts.FontSmall,
 					SubtitlePressColor = Colors.GrayText,
-					PlaceholderText = Resources.Strings.SubscriptionPaymentAccount,
+					PlaceholderText = Dorladex.Resources.Strings.SubscriptionPaymentAccount,
 				});
 
 			onDemand.Add(MBGridSizing.Fixed, 20);

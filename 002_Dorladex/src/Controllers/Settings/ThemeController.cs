@@ -32,7 +32,7 @@ namespace Dorladex.Controllers.Settings
 
 			// Title
 
-			Title = Resources.Strings.ThemeTitle;
+			Title = Dorladex.Resources.Strings.ThemeTitle;
 
 			// Bar
 
@@ -40,7 +40,7 @@ namespace Dorladex.Controllers.Settings
 			{
 				Command = viewModel.SaveCommand,
 				IsEnabledBinding = new Binding(viewModel, ViewModel.PropertyCanSubmit),
-				Text = Resources.Strings.CommandSave,
+				Text = Dorladex.Resources.Strings.CommandSave,
 			});
 
 			// Root
@@ -55,7 +55,7 @@ namespace Dorladex.Controllers.Settings
 				Font = Fonts.FontNormal,
 				IsVisibleBinding = new Binding(viewModel, ThemeViewModel.PropertyThemeEnabled),
 				Padding = new MBThickness(0, 20, 0, Paddings.PageRight),
-				Text = Resources.Strings.ThemeDescription,
+				Text = Dorladex.Resources.Strings.ThemeDescription,
 				TextAlignment = MBTextAlignment.Center,
 			});
 
@@ -72,7 +72,7 @@ namespace Dorladex.Controllers.Settings
 			{
 				Font = Fonts.FontNormal,
 				Padding = new MBThickness(0, 20, 0, Paddings.PageRight),
-				Text = Resources.Strings.ThemeDisabledDescription,
+				Text = Dorladex.Resources.Strings.ThemeDisabledDescription,
 				TextAlignment = MBTextAlignment.Center,
 			});
 
@@ -81,7 +81,7 @@ namespace Dorladex.Controllers.Settings
 			{
 				Command = viewModel.ShareCommand,
 				Font = Fonts.FontNormalBold,
-				Text = Resources.Strings.CommandSharePrism,
+				Text = Dorladex.Resources.Strings.CommandSharePrism,
 			});
 
 			disabled.AddControlView(disabledContent);

@@ -4,11 +4,7 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Dorladex.Client;
 using Dorladex.Controls;
-using Dorladex.Controls.Form;
-using Dorladex.Controls.Stepper;
-using Dorladex.Controls.Stepper.Business;
 using Dorladex.Data;
 using Dorladex.Resources;
 using Dorladex.ViewModels;
@@ -114,7 +110,7 @@ namespace Dorladex.Controllers.Start
             });
             controlGrid.Add(MBGridSizing.Fixed, 20);
 
-            var scrollView = new ScrollView();
+            var scrollView = new Controls.ScrollView();
             scrollView.AddControlView(controlGrid);
 
             // The scroll view takes all the height left below the header.

@@ -6,21 +6,14 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Dorladex.Client;
 using Dorladex.Controls;
 using Dorladex.Controls.Popups;
 using Dorladex.Controls.Specialized;
-using Dorladex.Controls.Start;
-using Dorladex.Controls.Stepper;
-using Dorladex.Controls.Web;
 using Dorladex.Data;
 using Dorladex.Resources;
-using Dorladex.Services;
 using Dorladex.ViewModels;
 using Dorladex.ViewModels.Main;
-using Dorladex.ViewModels.Onboarding;
 using Dorladex.ViewModels.Start;
-using Dorladex.ViewModels.UpdateUsers;
 
 namespace Dorladex.Controllers.Start
 {
@@ -87,7 +80,7 @@ namespace Dorladex.Controllers.Start
             AddList(scrollContent);
             AddButtons(scrollContent);
 
-            var scrollView = new ScrollView(Colors.Theme)
+            var scrollView = new Controls.ScrollView(Colors.Theme)
             {
                 IsBounceEnabled = true
             };

@@ -1,4 +1,3 @@
-using Dorladex.Client;
 using Dorladex.Controls;
 using Dorladex.Controls.Popups;
 using Dorladex.Data;

@@ -5,7 +5,6 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Dorladex.Client;
 using Dorladex.Controllers.Main;
 using Dorladex.Data;
 using Dorladex.ViewModels;

@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
-using Dorladex.Commands;
 using Dorladex.Controls.Specialized;
 using Dorladex.Data;
 using Dorladex.ViewModels.Start;

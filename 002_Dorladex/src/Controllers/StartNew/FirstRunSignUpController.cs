@@ -570,14 +570,14 @@ namespace Dorladex.Controllers.StartNew
             // reported as not entered. The valid flags come straight from the model, independent
             // of the entered flags.
             model.Analytics.OnFirstRunSignUpNext(
-                phoneNumberEntered: !string.IsNullOrEmpty(model.PhoneNumber),
-                phoneNumberValid: model.IsPhoneNumberValid,
+                isPhonePopulated: !string.IsNullOrEmpty(model.PhoneNumber),
+                isPhoneValid: model.IsPhoneNumberValid,
 
-                passwordEntered: !string.IsNullOrEmpty(model.Password),
-                passwordValid: model.IsPasswordValid,
+                isPasswordPopulated: !string.IsNullOrEmpty(model.Password),
+                isPasswordValid: model.IsPasswordValid,
 
-                emailAddressEntered: !string.IsNullOrEmpty(model.EmailAddress),
-                emailAddressValid: model.IsEmailAddressValid);
+                isEmailPopulated: !string.IsNullOrEmpty(model.EmailAddress),
+                isEmailValid: model.IsEmailAddressValid);
 
             // CanSubmit is checked before any single field, so the model decides when the form is
             // complete. The checks below only pick which field gets focus.

@@ -1,7 +1,6 @@
 using System;
 using Dorladex.Data;
 using Dorladex.Models;
-using Dorladex.Platforms.Android;
 using Dorladex.Resources;
 
 namespace Dorladex.Controls.Specialized

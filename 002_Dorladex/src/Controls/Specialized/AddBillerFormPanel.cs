@@ -6,12 +6,12 @@ namespace Dorladex.Controls.Specialized
     /// Control wrapper around the native form panel; child forms are registered both as child
     /// controls and as native views so they share this panel's lifetime.
     /// </summary>
-    internal class AddBillerFormPanel : Control<MBAddBillerFormPanel>
+    internal class AddBillerFormPanel : Control<MBAddBillerBrandedFormPanel>
     {
         private Data.Binding selectedFormBinding;
 
         public AddBillerFormPanel()
-            : base(new MBAddBillerFormPanel())
+            : base(new MBAddBillerBrandedFormPanel())
         {
         }
 

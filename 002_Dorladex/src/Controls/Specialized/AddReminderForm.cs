@@ -1,9 +1,7 @@
 using System;
-using Dorladex.ExtensionMethods;
 using Dorladex.Models;
 using Dorladex.Resources;
 using Dorladex.Utilities;
-using Dorladex.Validation;
 
 namespace Dorladex.Controls.Specialized
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Dorladex.Collections.Generic;
 using Dorladex.Data;
 using Dorladex.Models;
 using Dorladex.Resources;
@@ -10,6 +9,9 @@ namespace Dorladex.Controls.Specialized
 {
     internal class BalanceShardBar : ShardBar<HomeScreenBalanceViewModel>
     {
+        private BalanceShardRangeType selectedType;
+        private Binding selectedTypeBinding;
+
         #region Constructors
 
         public BalanceShardBar()

@@ -1,4 +1,3 @@
-using Dorladex.Collections.Generic;
 using Dorladex.Models;
 using Dorladex.ViewModels.Main;
 using Colors = Dorladex.Controls.Colors;

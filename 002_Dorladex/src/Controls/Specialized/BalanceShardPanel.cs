@@ -2,13 +2,10 @@ using System;
 
 using Dorladex;
 using Dorladex.Data;
-using Dorladex.Views;
 
-using ViewElements = Dorladex.Views.DroidViewElements;
 
 namespace Dorladex.Controls.Specialized
 {
-    using Dorladex.Statics;
 
     /// <summary>
     /// Panel shown under an expanded balance row. It forwards taps on the support, sync and update

@@ -2,13 +2,10 @@ using System;
 
 using Dorladex;
 using Dorladex.Data;
-using Dorladex.Views;
 
-using ViewElements = Dorladex.Views.DroidViewElements;
 
 namespace Dorladex.Controls.Specialized
 {
-    using Dorladex.Statics;
 
     /// <summary>
     /// Panel variant used when the table's selected range is Card. It adds credit and outstanding

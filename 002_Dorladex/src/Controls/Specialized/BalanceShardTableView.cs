@@ -1,9 +1,7 @@
 using Dorladex;
 using Dorladex.Models;
 using Dorladex.ViewModels.Main;
-using Dorladex.Views;
 
-using ViewElements = Dorladex.Views.DroidViewElements;
 
 namespace Dorladex.Controls.Specialized
 {

@@ -4,9 +4,8 @@ using Dorladex;
 using Dorladex.Models;
 using Dorladex.Resources;
 using Dorladex.ViewModels.Main;
-using Dorladex.Views;
+using Dorladex.Controls.Specialized.TableViewPanels;
 
-using ViewElements = Dorladex.Views.DroidViewElements;
 
 namespace Dorladex.Controls.Specialized
 {

@@ -1,7 +1,6 @@
 using System;
 using Dorladex.Resources;
 using Dorladex.ViewModels;
-using Dorladex.Converters;
 using Dorladex.Data;
 
 namespace Dorladex.Controls.Specialized

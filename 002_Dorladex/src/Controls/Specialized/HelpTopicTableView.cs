@@ -3,9 +3,7 @@ using System;
 using Dorladex;
 using Dorladex.Models;
 using Dorladex.ViewModels.Help;
-using Dorladex.Views;
 
-using ViewElements = Dorladex.Views.DroidViewElements;
 
 namespace Dorladex.Controls.Specialized
 {

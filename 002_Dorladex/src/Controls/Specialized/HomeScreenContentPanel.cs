@@ -203,12 +203,12 @@ namespace Dorladex.Controls.Specialized
         /// <summary>
         /// Passes a table move straight to the view without touching any bound state.
         /// </summary>
-        public void MoveBillShard(Dorladex.MBDynamicTableViewMoveOperation operation)
+        public void MoveBillShard(MBDynamicTableViewMoveOperation operation)
         {
             View.MoveBillShard(operation);
         }
         
-        public void MoveBalanceShard(Dorladex.MBDynamicTableViewMoveOperation operation)
+        public void MoveBalanceShard(MBDynamicTableViewMoveOperation operation)
         {
             View.MoveBalanceShard(operation);
         }

@@ -8,7 +8,6 @@ using Dorladex.Data;
 using Dorladex.Resources;
 using Dorladex.ViewModels;
 using Dorladex.ViewModels.Start;
-using Dorladex.Views;
 using System.Collections.Generic;
 
 namespace Dorladex.Controls.Specialized

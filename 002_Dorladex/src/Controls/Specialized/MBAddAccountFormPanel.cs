@@ -52,7 +52,7 @@ namespace Dorladex.Controls.Specialized
 					if (formBank != null && formCard != null && formChoose != null)
 					{
 						// Animate?
-						if (oldValue == AddAccountForms.Intro)
+						if (oldValue == AddAccountForms.None)
 						{
 							// Update Visibility
 							formBank.SetVisibility(value == AddAccountForms.Bank);

@@ -11,7 +11,6 @@ namespace Dorladex.Controls.Specialized
     using Android.Views.Animations;
     using Dorladex;
     using Dorladex.Controls;
-    using Dorladex.Managers;
     using Dorladex.Models;
     using Dorladex.Resources;
 

@@ -1,8 +1,5 @@
 using System;
 using Android.Runtime;
-using Dorladex.Droid.Graphics;
-using Dorladex.Fonts;
-using Dorladex.Graphics;
 
 namespace Dorladex.Controls.Specialized
 {

@@ -3,7 +3,6 @@ using Android.Graphics;
 using Dorladex.Data;
 using Dorladex.Models;
 using Dorladex.ViewModels;
-using Dorladex.ViewModels.Events;
 using Dorladex.Resources;
 
 namespace Dorladex.Controls.Specialized

@@ -349,7 +349,7 @@ namespace Dorladex.Controls.Specialized
             // views1[0] is underflow, so the distance is measured from the first picker (or the
             // spacer when there are none) down to the top tear; underflow is excluded because it
             // sits above the bill at -PullBoundary.
-            var y1 = views1[views1.Length - 1].Bottom - views1[1].Top;
+            float y1 = views1[views1.Length - 1].Bottom - views1[1].Top;
             y1 += PullBoundary; // Extend by boundary
             y1 += 25; // Extend off screen a bit
 
@@ -361,7 +361,7 @@ namespace Dorladex.Controls.Specialized
 
             // views2[0] is the bottom tear, so this is the distance from the bottom half's top
             // edge to the screen bottom, less PullBoundary.
-            var y2 = MBDevice.GetScreenHeight() - views2[0].Top;
+            float y2 = MBDevice.GetScreenHeight() - views2[0].Top;
             y2 -= PullBoundary; // Extend up to boundary since go past it a bit in beginning
             // Duration scales with distance: about 1.35 ms per physical pixel, so 400 pixels take
             // 540 ms.

@@ -8,7 +8,6 @@ using Android.Runtime;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using Dorladex.UI;
 using Object = Java.Lang.Object;
 
 namespace Dorladex.Controls.Specialized

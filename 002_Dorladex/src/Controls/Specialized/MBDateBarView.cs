@@ -3,7 +3,7 @@ namespace Dorladex.Controls.Specialized
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using static Primitives.IntExtensions;
+    using static Dorladex.Controls.IntExtensions;
 
     /// <summary>
     /// Draws one month as a horizontal track, with day 1 near the left end and the last day at the

@@ -132,6 +132,31 @@ namespace Dorladex.Controls.Specialized
             });
         }
 
+        /// <summary>
+        /// The reverse of AnimateContentIn, for content that is no longer ready: tab transitions
+        /// then wait for the next ContentIn.
+        /// </summary>
+        public void AnimateContentOut(Action callback = null)
+        {
+            var frame = content.GetRelativeFrame();
+            if (IsAnimating || frame.Height == 0f || frame.Width == 0f)
+            {
+                queue[MBHomeScreenAnimationType.ContentOut].Enqueue(new Tuple<Action, Action>(() => AnimateContentOut(callback), callback));
+                return;
+            }
+
+            isContentReady = false;
+            animationContent.AnimateOut(() =>
+            {
+                if (!disposed)
+                {
+                    InvokeCallback(callback);
+                    ExecuteQueuedAnimationCallbacks(MBHomeScreenAnimationType.ContentOut);
+                    ExecuteQueuedAnimation();
+                }
+            });
+        }
+
         #endregion
 
         public void AnimateTimelineIn(Action callback = null)
@@ -711,8 +736,19 @@ namespace Dorladex.Controls.Specialized
         /// <returns>A composite animation</returns>
         private IMBExecutable OnAnimateContentOut()
         {
-            // Any caller that triggers the Out animation for the content gets this exception.
-            throw new NotSupportedException();
+            var duration = TimeSpan.FromMilliseconds(300);
+
+            // hide the notice and the content, and show the progress in their place
+            var animation = new MBAnimationSet();
+            if (this.content.HasNotice)
+            {
+                animation.Add(MBAnimation.FadeOutView(this.content.Notices, duration));
+            }
+
+            animation.Add(MBAnimation.FadeOutView(this.content.Content, duration));
+            animation.Add(MBAnimation.FadeInView(this.content.Progress, duration));
+
+            return animation;
         }
 
         private void OnAnimateContentTo(HomeScreenView from, HomeScreenView to, Action callback)
@@ -892,7 +928,7 @@ namespace Dorladex.Controls.Specialized
 
             // Exactly one header element fades in: the calendar when it is visible, otherwise the
             // timeline or the bar, depending on IsTimelineVisible.
-            View visibleHeader = calendar;
+            Android.Views.View visibleHeader = calendar;
             if (!panel.IsCalendarVisible)
             {
                 if (header.IsTimelineVisible)

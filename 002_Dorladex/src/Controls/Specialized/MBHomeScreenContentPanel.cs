@@ -1,6 +1,5 @@
 using System;
 using Java.Lang;
-using Dorladex.Collections.Generic;
 using Dorladex.Models;
 using Dorladex.ViewModels.Main;
 

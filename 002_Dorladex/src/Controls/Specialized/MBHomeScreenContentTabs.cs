@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Runtime;
-using Dorladex.Droid.Fonts;
-using Dorladex.Fonts;
-using Dorladex.Graphics;
 using Dorladex.Models;
 
 namespace Dorladex.Controls.Specialized

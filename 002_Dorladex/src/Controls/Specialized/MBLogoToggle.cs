@@ -1,7 +1,7 @@
 using System;
 namespace Dorladex.Controls.Specialized
 {
-    using static Primitives.IntExtensions;
+    using static Dorladex.Controls.IntExtensions;
 
     /// <summary>
     /// Tile showing an image, with a selection overlay when selected, and optional text with a

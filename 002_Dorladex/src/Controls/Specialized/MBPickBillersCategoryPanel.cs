@@ -557,19 +557,19 @@ namespace Dorladex.Controls.Specialized
             MBRectangleF frameHeaderSearch = (headerSearch).GetFrame();
             MBColor colorHeaderSearchOld = (color).Translucent(0.1f);
             MBColor colorHeaderSearchNew = (color).Translucent(0.2f);
-            MBAnimation animationHeaderOut = MBAnimation.FadeOutView(((View)(header)), TimeSpan.FromMilliseconds(250.0));
+            MBAnimation animationHeaderOut = MBAnimation.FadeOutView(((Android.Views.View)(header)), TimeSpan.FromMilliseconds(250.0));
             MBAnimation animationHeaderSearchMove = MBAnimation.MoveView(headerSearch, new MBPointF((-frameHeaderSearch.X), 0.0f), timeAnimation);
             animationHeaderSearchMove.Interpolator = (new MBDecelerateInterpolator(1.25f));
             MBAnimation animationHeaderSearchColor = MBAnimation.CrossFadeBackgroundColor(headerSearch, colorHeaderSearchOld, colorHeaderSearchNew, timeAnimation);
             setAnimation.Add(animationHeaderOut);
             setAnimation.Add(animationHeaderSearchMove);
             setAnimation.Add(animationHeaderSearchColor);
-            setAnimation.Add(MBAnimation.FadeOutView(((View)(actionConfirm)), timeAnimation));
-            setAnimation.Add(MBAnimation.FadeOutView(((View)(actions)), timeAnimation));
+            setAnimation.Add(MBAnimation.FadeOutView(((Android.Views.View)(actionConfirm)), timeAnimation));
+            setAnimation.Add(MBAnimation.FadeOutView(((Android.Views.View)(actions)), timeAnimation));
             (contentSearch).SetVisibility(true);
             (contentSearch).Opacity = 0.0f;
-            setAnimation.Add(MBAnimation.FadeOutView(((View)(content)), timeAnimation));
-            setAnimation.Add(MBAnimation.FadeInView(((View)(contentSearch)), timeAnimation));
+            setAnimation.Add(MBAnimation.FadeOutView(((Android.Views.View)(content)), timeAnimation));
+            setAnimation.Add(MBAnimation.FadeInView(((Android.Views.View)(contentSearch)), timeAnimation));
             return (setAnimation);
         }
         /// <summary>
@@ -586,7 +586,7 @@ namespace Dorladex.Controls.Specialized
             MBRectangleF frameHeaderSearch = (headerSearch).GetFrame();
             MBColor colorHeaderSearchOld = (color).Translucent(0.2f);
             MBColor colorHeaderSearchNew = (color).Translucent(0.1f);
-            MBAnimation animationHeaderIn = MBAnimation.FadeInView(((View)(header)), timeAnimation);
+            MBAnimation animationHeaderIn = MBAnimation.FadeInView(((Android.Views.View)(header)), timeAnimation);
             // Moves the search header back to the right edge, matching PositionViews.
             MBAnimation animationHeaderSearchMove = MBAnimation.MoveView(headerSearch, new MBPointF((frame.Width - frameHeaderSearch.Height), 0.0f), timeAnimation);
             animationHeaderSearchMove.Interpolator = (new MBDecelerateInterpolator(1.25f));
@@ -599,15 +599,15 @@ namespace Dorladex.Controls.Specialized
             {
                 (actionConfirm).SetVisibility(isConfirmCommandVisible);
                 (actionConfirm).Opacity = 0.0f;
-                setAnimation.Add(MBAnimation.FadeInView(((View)(actionConfirm)), timeAnimation));
+                setAnimation.Add(MBAnimation.FadeInView(((Android.Views.View)(actionConfirm)), timeAnimation));
             }
             (actions).SetVisibility(true);
             (actions).Opacity = 0.0f;
-            setAnimation.Add(MBAnimation.FadeInView(((View)(actions)), timeAnimation));
+            setAnimation.Add(MBAnimation.FadeInView(((Android.Views.View)(actions)), timeAnimation));
             (content).SetVisibility(true);
             (content).Opacity = 0.0f;
-            setAnimation.Add(MBAnimation.FadeInView(((View)(content)), timeAnimation));
-            setAnimation.Add(MBAnimation.FadeOutView(((View)(contentSearch)), timeAnimation));
+            setAnimation.Add(MBAnimation.FadeInView(((Android.Views.View)(content)), timeAnimation));
+            setAnimation.Add(MBAnimation.FadeOutView(((Android.Views.View)(contentSearch)), timeAnimation));
             return (setAnimation);
         }
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using Android.Graphics;
 using Android.Runtime;
-using Dorladex.Macros;
 using Dorladex.Resources;
 using Strings = Dorladex.Resources.Strings;
 

@@ -132,7 +132,7 @@ namespace Dorladex.Controls.Specialized
             (button).TextColor = Colors.BlackText;
             (button).TextPressColor = Colors.BlackText;
             AddSubviews(new Android.Views.View[] {
-                    ((View)(button))});
+                    ((Android.Views.View)(button))});
         }
     }
 }

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Runtime;
 using Android.Util;
-using Dorladex.Macros;
 
 namespace Dorladex.Controls.Specialized
 {

@@ -2,7 +2,6 @@ using System;
 using Android.Graphics;
 using Android.Runtime;
 using Android.Util;
-using Dorladex.Macros;
 
 namespace Dorladex.Controls.Specialized
 {

@@ -2,7 +2,6 @@ using System;
 using Android.Graphics;
 using Dorladex.Models;
 using Dorladex.ViewModels;
-using Dorladex.ViewModels.Events;
 using Dorladex.Resources;
 
 namespace Dorladex.Controls.Specialized

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
 using Android.Runtime;
-using Dorladex.UI;
 
 namespace Dorladex.Controls.Specialized {
 	/// <summary>

@@ -2,7 +2,6 @@ using System;
 using Android.Content;
 using Android.Util;
 using Android.Views;
-using Dorladex.UI;
 
 namespace Dorladex.Controls.Specialized {
 	/// <summary>

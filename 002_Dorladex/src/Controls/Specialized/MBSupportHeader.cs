@@ -1,7 +1,6 @@
 using Android.Content;
 using Android.Text;
 using Android.Views.InputMethods;
-using Dorladex.UI;
 
 namespace Dorladex.Controls.Specialized {
 	internal class MBSupportHeader : MBView {

@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using Dorladex.Resources;
-using Dorladex.UI;
 using AView = Android.Views.View;
 
 namespace Dorladex.Controls.Specialized {

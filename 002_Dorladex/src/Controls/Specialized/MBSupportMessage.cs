@@ -410,7 +410,7 @@ namespace Dorladex.Controls.Specialized
 
         private void DrawTimestamp(MBRectangleF rect, MBCanvas canvas)
         {
-            DrawText(canvas, this.timestamp, Fonts.FontExtraExtraSmall, Colors.GrayText, this.rectTimestamp, MBTextAlignment.Right);
+            DrawText(canvas, this.timestamp, Fonts.FontExtraExtraSmall, Colors.GrayText, this.rectTimestamp, MBTextAlignment.Right, MBTextFlow.Truncate);
         }
 
         private void DrawSenderName(MBRectangleF rect, MBCanvas canvas)

@@ -1,11 +1,6 @@
 using System;
 using Dorladex;
 using Dorladex.Models;
-using Dorladex.UI.Display.Views;
-using Dorladex.UI.Drawing;
-using Dorladex.UI.Events;
-using Dorladex.UI.Layouts;
-using Dorladex.UI.Text;
 
 namespace Dorladex.Controls.Specialized
 {

@@ -6,13 +6,7 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Java.Interop;
-using Dorladex.Drawing;
 using Dorladex.Models;
-using Dorladex.UI.Drawing;
-using Dorladex.UI.Events;
-using Dorladex.UI.Geometry;
-using Dorladex.UI.Layouts;
-using Dorladex.UI.Text;
 
 namespace Dorladex.Controls.Specialized
 {

@@ -1,5 +1,4 @@
 using Dorladex.Controls;
-using Dorladex.Controls.Drawing;
 using Dorladex.Data;
 using Dorladex.ViewModels.Main;
 

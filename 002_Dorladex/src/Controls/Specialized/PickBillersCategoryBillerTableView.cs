@@ -1,7 +1,6 @@
 using System;
 using Dorladex.Data;
 using Dorladex.ViewModels.Start;
-using Dorladex.ViewModels.Generic;
 
 namespace Dorladex.Controls.Specialized
 {

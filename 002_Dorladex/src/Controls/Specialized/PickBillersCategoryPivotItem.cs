@@ -3,6 +3,7 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
+using Dorladex.Data;
 
 namespace Dorladex.Controls.Specialized
 {

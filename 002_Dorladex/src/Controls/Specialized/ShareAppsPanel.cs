@@ -134,7 +134,7 @@ namespace Dorladex.Controls.Specialized
 					CommandParameter = item,
 					Corners = MBCorners.None,
 					ImageBinding = new Dorladex.Data.Binding(item, "Type", new AppTypeToImageConverter()),
-					ImagePressColor = MBColor.FromArgb(0.2f, 0.0f, 0.0f, 0.0f)
+					ImagePressColor = MBColor.FromArgb(0.2f, 0, 0, 0)
 				};
 
 				AddControlView(button);

@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Views;
 using Dorladex.Data;
 using Dorladex.Resources;
-using Dorladex.UI;
 
 namespace Dorladex.Controls.Specialized {
 	/// <summary>

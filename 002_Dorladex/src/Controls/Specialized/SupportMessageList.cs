@@ -1,5 +1,4 @@
 using Android.Content;
-using Dorladex.UI;
 using Dorladex.ViewModels.Support;
 
 namespace Dorladex.Controls.Specialized {

@@ -915,7 +915,7 @@ namespace Dorladex.Controls.Specialized
                 IsVisibleBinding = new Binding(this, "NavigationText", new EmptyToHiddenConverter()),
             };
             navigationGrid.Add(MBGridSizing.Fixed, 20);
-            navigationGrid.Add(MBGridSizing.Auto, Dorladex.MBGridAlignment.Center, new TextButton()
+            navigationGrid.Add(MBGridSizing.Auto, MBGridAlignment.Center, new TextButton()
             {
                 Command = new Command(() =>
                 {
@@ -937,7 +937,7 @@ namespace Dorladex.Controls.Specialized
                     new MultiBooleanAndToBooleanConverter()),
             };
             orGrid.Add(MBGridSizing.Fixed, 20);
-            orGrid.Add(MBGridSizing.Auto, Dorladex.MBGridAlignment.Center, new ImageView()
+            orGrid.Add(MBGridSizing.Auto, MBGridAlignment.Center, new ImageView()
             {
                 Image = new MBImage("Images/or"),
                 ImageColor = Colors.BlackText,
@@ -1009,7 +1009,7 @@ namespace Dorladex.Controls.Specialized
             // The star rows above and below the label centre the prompt vertically in the 60-unit
             // box.
             supportGrid.Add(MBGridSizing.Star, 1);
-            supportGrid.Add(MBGridSizing.Auto, Dorladex.MBGridAlignment.Start,
+            supportGrid.Add(MBGridSizing.Auto, MBGridAlignment.Start,
                 new Label()
             {
                 TextBinding = new Binding(this, "IsSupportMessageOptional", new BooleanToStringConverter(Strings.TypeAMessageOptional, Strings.TypeAMessage)),
@@ -1063,7 +1063,7 @@ namespace Dorladex.Controls.Specialized
                 },
             });
             content.Add(MBGridSizing.Fixed, 20);
-            content.Add(MBGridSizing.Auto, Dorladex.MBGridAlignment.Center, new ImageView()
+            content.Add(MBGridSizing.Auto, MBGridAlignment.Center, new ImageView()
             {
                 Image = new MBImage("Images/or"),
                 ImageColor = Colors.BlackText,
@@ -1085,20 +1085,20 @@ namespace Dorladex.Controls.Specialized
             HorizontalGrid issueGrid = new HorizontalGrid();
             // The icon sits in a 25-unit column and is capped at the scaled 25 width, so a large
             // image cannot widen the row.
-            issueGrid.Add(MBGridSizing.Fixed, Dorladex.MBGridAlignment.Start, 25, new ImageView("Images/header_error")
+            issueGrid.Add(MBGridSizing.Fixed, MBGridAlignment.Start, 25, new ImageView("Images/header_error")
             {
                 MaxWidth = MBMetrics.Scale(25),
                 Scaling = MBImageScaling.Contain,
             });
             issueGrid.Add(MBGridSizing.Fixed, 15);
             VerticalGrid labelGrid = new VerticalGrid();
-            labelGrid.Add(MBGridSizing.Auto, Dorladex.MBGridAlignment.Start, new Label()
+            labelGrid.Add(MBGridSizing.Auto, MBGridAlignment.Start, new Label()
             {
                 Font = Fonts.FontSmall,
                 TextBinding = new Binding(this, "Summary"),
             });
             labelGrid.Add(MBGridSizing.Fixed, 10);
-            labelGrid.Add(MBGridSizing.Auto, Dorladex.MBGridAlignment.Start, new TextButton()
+            labelGrid.Add(MBGridSizing.Auto, MBGridAlignment.Start, new TextButton()
             {
                 Font = Fonts.FontSmallBold,
                 Text = Strings.CommandLearnMore,
@@ -1110,7 +1110,7 @@ namespace Dorladex.Controls.Specialized
                     ExecuteCommand(issueCommand, billerIssue);
                 })
             });
-            issueGrid.Add(MBGridSizing.Star, Dorladex.MBGridAlignment.Start, 1, labelGrid);
+            issueGrid.Add(MBGridSizing.Star, MBGridAlignment.Start, 1, labelGrid);
             issueGrid.Add(MBGridSizing.Fixed, 10);
             issueBorder.AddControlView(issueGrid);
             content.Add(MBGridSizing.Auto, issueBorder);
@@ -1181,7 +1181,7 @@ namespace Dorladex.Controls.Specialized
         private void InitializeProgressContent()
         {
             contentProgress.Add(MBGridSizing.Star, 1);
-            contentProgress.Add(MBGridSizing.Auto, Dorladex.MBGridAlignment.Center, new ProgressCircle()
+            contentProgress.Add(MBGridSizing.Auto, MBGridAlignment.Center, new ProgressCircle()
             {
                 IsVisibleBinding = new MultiBinding(new Binding[]
                     {

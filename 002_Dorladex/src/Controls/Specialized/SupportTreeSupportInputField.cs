@@ -1,4 +1,3 @@
-using Dorladex.ViewModels.Profile;
 using System;
 using Dorladex.Data;
 using Dorladex.ViewModels.Support;

@@ -1,4 +1,3 @@
-using Dorladex.ViewModels.Profile;
 using System;
 using System.Collections.Generic;
 using Dorladex.Data;

@@ -3,9 +3,6 @@ using Dorladex;
 using Dorladex.Data;
 using Dorladex.Models;
 using Dorladex.Resources;
-using Dorladex.UI.Display.Views;
-using Dorladex.UI.Drawing;
-using Dorladex.UI.Events;
 using Binding = Dorladex.Data.Binding;
 
 namespace Dorladex.Controls.Specialized

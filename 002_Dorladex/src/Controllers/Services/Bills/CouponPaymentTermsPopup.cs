@@ -4,7 +4,6 @@ using Dorladex.Controls;
 using Dorladex.Controls.Popups;
 using Dorladex.Data;
 using Dorladex.ViewModels.Settings;
-using Dorladex.Views.Popups;
 
 using Strings = Dorladex.Resources.Strings;
 

@@ -11,13 +11,10 @@ using Android.Views;
 using Dorladex.Models;
 using Dorladex.ViewModels;
 using Dorladex.Controls;
-using Dorladex.Controls.Renderers;
 using Dorladex.Controls.Popups;
-using Dorladex.Controls.Touches;
 using Dorladex.Data;
 using Dorladex.Resources;
 using Dorladex.ViewModels.Settings;
-using Dorladex.Controls.Scrolling;
 
 namespace Dorladex.Controllers.Services.Bills
 {

@@ -44,7 +44,7 @@ namespace Dorladex.Controllers.Services.Bills
                 SourcePath = "Title"
             };
 
-            Title = Resources.Strings.ChooseAccountTitle;
+            Title = Dorladex.Resources.Strings.ChooseAccountTitle;
         }
 
         protected override void OnInitialized()
@@ -56,7 +56,7 @@ namespace Dorladex.Controllers.Services.Bills
                 new NavigationBarTextButton
                 {
                     Command = viewModel.CancelCommand,
-                    Text = Resources.Strings.CommandCancel
+                    Text = Dorladex.Resources.Strings.CommandCancel
                 }
             );
 
@@ -67,7 +67,7 @@ namespace Dorladex.Controllers.Services.Bills
                 new NavigationBarTextButton
                 {
                     Command = viewModel.AddCommand,
-                    Text = Resources.Strings.CommandAdd,
+                    Text = Dorladex.Resources.Strings.CommandAdd,
                     IsVisibleBinding = new Binding(viewModel, "IsReady")
                 }
             );
@@ -131,7 +131,7 @@ namespace Dorladex.Controllers.Services.Bills
                 {
                     Command = viewModel.ViewFilteredAccountsNoticeCommand,
                     Font = Fonts.FontNormalBold,
-                    Text = Resources.Strings.PayBillFilteredAccounts
+                    Text = Dorladex.Resources.Strings.PayBillFilteredAccounts
                 }
             );
 
@@ -149,7 +149,7 @@ namespace Dorladex.Controllers.Services.Bills
             Section result = new Section
             {
                 IsVisibleBinding = new Binding(viewModel, "HasUsedAccounts"),
-                Title = Resources.Strings.PaymentOptionPreviouslyUsed
+                Title = Dorladex.Resources.Strings.PaymentOptionPreviouslyUsed
             };
 
             // Each section's table has scrolling off and is not standalone, so it lays out its
@@ -175,10 +175,10 @@ namespace Dorladex.Controllers.Services.Bills
 
             Section result = new Section
             {
-                ActionText = Resources.Strings.CommandWhatsThis,
+                ActionText = Dorladex.Resources.Strings.CommandWhatsThis,
                 ActionCommand = viewModel.CouponWhatsThisCommand,
                 IsVisibleBinding = new Binding(viewModel, "HasCouponAccounts"),
-                Title = Resources.Strings.PaymentOptionCoupons
+                Title = Dorladex.Resources.Strings.PaymentOptionCoupons
             };
 
             TableView<PayBillAccountViewModel> childResult = new TableView<PayBillAccountViewModel>
@@ -209,7 +209,7 @@ namespace Dorladex.Controllers.Services.Bills
             {
                 IsContentBoxedBinding = new Binding(viewModel, "HasFreeExistingAccounts", new InvertBooleanConverter()),
                 IsVisibleBinding = new Binding(viewModel, "IsFreeAccountsVisible"),
-                Title = Resources.Strings.PaymentOptionFree
+                Title = Dorladex.Resources.Strings.PaymentOptionFree
             };
 
             VerticalGrid childGrid = new VerticalGrid();
@@ -241,7 +241,7 @@ namespace Dorladex.Controllers.Services.Bills
                 new Label
                 {
                     Font = Fonts.FontNormalBold,
-                    Text = Resources.Strings.ChooseAccountNoFreeTitle,
+                    Text = Dorladex.Resources.Strings.ChooseAccountNoFreeTitle,
                     TextAlignment = MBTextAlignment.Center,
                 }
             );
@@ -287,7 +287,7 @@ namespace Dorladex.Controllers.Services.Bills
                 new Label
                 {
                     Font = Fonts.FontSmall,
-                    Text = Resources.Strings.ChooseAccountNewFreeDescription,
+                    Text = Dorladex.Resources.Strings.ChooseAccountNewFreeDescription,
                     TextAlignment = MBTextAlignment.Left
                 }
             );
@@ -347,7 +347,7 @@ namespace Dorladex.Controllers.Services.Bills
             {
                 IsContentBoxedBinding = new Binding(viewModel, "HasPaidExistingAccounts", new InvertBooleanConverter()),
                 IsVisibleBinding = new Binding(viewModel, "HasPaidAccounts"),
-                Title = Resources.Strings.PaymentOptionPaid,
+                Title = Dorladex.Resources.Strings.PaymentOptionPaid,
             };
 
             VerticalGrid childGrid = new VerticalGrid();
@@ -364,7 +364,7 @@ namespace Dorladex.Controllers.Services.Bills
                 new Label
                 {
                     Font = Fonts.FontSmall,
-                    Text = Resources.Strings.ChooseAccountNewPaidDescription,
+                    Text = Dorladex.Resources.Strings.ChooseAccountNewPaidDescription,
                     TextAlignment = MBTextAlignment.Left
                 }
             );

@@ -21,14 +21,14 @@ namespace Dorladex.Controllers.Services.Bills
         {
             PayBillChooseAmountViewModel viewModel = GetViewModel<PayBillChooseAmountViewModel>();
 
-            Title = Resources.Strings.ChooseAmountTitle;
+            Title = Dorladex.Resources.Strings.ChooseAmountTitle;
 
             AddLeftBarButton
             (
                 new NavigationBarTextButton
                 {
                     Command = viewModel.CancelCommand,
-                    Text = Resources.Strings.CommandCancel
+                    Text = Dorladex.Resources.Strings.CommandCancel
                 }
             );
 
@@ -61,7 +61,7 @@ namespace Dorladex.Controllers.Services.Bills
                 {
                     Command = viewModel.AmountRestrictedCommand,
                     Font = Fonts.FontSmallBold,
-                    Text = Resources.Strings.CommandWhyCantIPayMore
+                    Text = Dorladex.Resources.Strings.CommandWhyCantIPayMore
                 }
             );
 

@@ -21,14 +21,14 @@ namespace Dorladex.Controllers.Services.Bills
         {
             PayBillChooseDateViewModel viewModel = GetViewModel<PayBillChooseDateViewModel>();
 
-            Title = Resources.Strings.ChooseDateTitle;
+            Title = Dorladex.Resources.Strings.ChooseDateTitle;
 
             AddLeftBarButton
             (
                 new NavigationBarTextButton
                 {
                     Command = viewModel.CancelCommand,
-                    Text = Resources.Strings.CommandCancel
+                    Text = Dorladex.Resources.Strings.CommandCancel
                 }
             );
 
@@ -40,7 +40,7 @@ namespace Dorladex.Controllers.Services.Bills
                 {
                     Command = viewModel.SchedulingRestrictedCommand,
                     Font = Fonts.FontSmallBold,
-                    Text = Resources.Strings.CommandWhyCantISchedule
+                    Text = Dorladex.Resources.Strings.CommandWhyCantISchedule
                 }
             );
 

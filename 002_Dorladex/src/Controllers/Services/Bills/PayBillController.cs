@@ -491,7 +491,7 @@ namespace Dorladex.Controllers.Services.Bills
 			// bill notice 
 			bill.AddItem(new BillViewItem
 			{
-				ActionPosition = DeviceInfo.IsShort ? MBBillViewItemActionPosition.Stacked : MBBillViewItemActionPosition.Inline,
+				ActionPosition = DeviceInfo.IsShort ? MBBillViewItemActionPosition.Default : MBBillViewItemActionPosition.Inline,
 				ActionTextColorBinding = new Binding(model, nameof(model.HasErrorNotice), boolColorErrorTextButtonConverter),
 				ActionTextPressColorBinding = new Binding(model, nameof(model.HasErrorNotice), boolColorErrorTextButtonDarkConverter),
 				Image = new MBImage("Images/bill_notice"),

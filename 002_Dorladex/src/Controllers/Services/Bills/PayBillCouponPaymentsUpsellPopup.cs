@@ -2,7 +2,6 @@ using Dorladex.Controls;
 using Dorladex.Controls.Popups;
 using Dorladex.Data;
 using Dorladex.ViewModels.Services.Bills;
-using Dorladex.Views.Popups;
 
 using Strings = Dorladex.Resources.Strings;
 

@@ -9,7 +9,6 @@ using Android.Views;
 
 using Dorladex.Controls;
 using Dorladex.Controls.Popups;
-using Dorladex.Controls.Renderers;
 using Dorladex.Data;
 using Dorladex.Resources;
 using Dorladex.ViewModels;

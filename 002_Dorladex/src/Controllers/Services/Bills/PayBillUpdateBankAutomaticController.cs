@@ -5,7 +5,6 @@ using Dorladex.Controls;
 using Dorladex.Data;
 using Dorladex.ViewModels.Services.Bills;
 using Dorladex.ViewModels.Settings;
-using Dorladex.Views.Popups;
 
 using Strings = Dorladex.Resources.Strings;
 

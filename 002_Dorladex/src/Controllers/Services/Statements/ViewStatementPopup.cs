@@ -1,13 +1,8 @@
 using Android.App;
 using Android.Content.PM;
-using Dorladex.Client.Services;
-using Dorladex.Controllers.Mobile;
 using Dorladex.Controls;
-using Dorladex.Converters;
 using Dorladex.Data;
 using Dorladex.Resources;
-using Dorladex.Services.Pam;
-using Dorladex.UI;
 using Dorladex.ViewModels.Services.Bills;
 
 namespace Dorladex.Controllers.Services.Statements

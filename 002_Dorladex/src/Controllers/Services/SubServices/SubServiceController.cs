@@ -2,13 +2,11 @@ namespace Dorladex.Controllers.Services.SubServices
 {
    using Android.App;
    using Android.Content.PM;
-   using Dorladex.Client;
    using Dorladex.Controls;
    using Dorladex.Data;
    using Dorladex.Models;
    using Dorladex.Resources;
    using Dorladex.ViewModels;
-   using Dorladex.ViewModels.Onboarding;
    using Dorladex.ViewModels.Services.SubServices;
    using System.Collections.Generic;
    using System.ComponentModel;

@@ -8,7 +8,6 @@ namespace Dorladex.Controllers.Services.SubServices
    using Dorladex.Data;
    using Dorladex.Resources;
    using Dorladex.ViewModels;
-   using Dorladex.ViewModels.Onboarding;
    using Dorladex.ViewModels.Services.SubServices;
 
    /// <summary>

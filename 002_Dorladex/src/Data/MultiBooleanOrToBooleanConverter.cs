@@ -1,0 +1,22 @@
+namespace Dorladex.Data
+{
+    using System;
+    using System.Globalization;
+    using System.Linq;
+
+    /// <summary>
+    /// True when any bound value is true; a null or non-boolean value counts as false.
+    /// </summary>
+    class MultiBooleanOrToBooleanConverter : IMultiValueConverter
+    {
+        public Object Convert(Object[] values, Type targetType, Object parameter, CultureInfo culture)
+        {
+            return values.Any(value => value is Boolean && (Boolean)value);
+        }
+
+        public Object[] ConvertBack(Object value, Type targetType, Object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}
