@@ -1,0 +1,146 @@
+// Stands in for the device's part of Android: it installs the app (its data folder and package), boots it as
+// Android does (the application class, then the launcher activity with its intent), runs the main loop, and
+// does what the user does with the phone: the back key, opening a link, and (see Screen) touching the screen.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Views.InputMethods;
+
+namespace Device
+{
+    public sealed class Phone
+    {
+        /// <summary>The app's assembly: the one the device installs and boots.</summary>
+        public const string DefaultApp = "Dorladex.Android";
+
+        private readonly Looper looper;
+
+        private Phone(Application application)
+        {
+            Application = application;
+            looper = Looper.MainLooper;
+        }
+
+        public Application Application { get; }
+
+        /// <summary>What went wrong in the app's main-thread work, oldest first (Android would have stopped the app).</summary>
+        public List<Exception> Crashes { get; } = new List<Exception>();
+
+        /// <summary>Called with each crash as it happens.</summary>
+        public Action<Exception> OnCrash { get; set; }
+
+        /// <summary>The activity on screen, or null while the app is in the background.</summary>
+        public Activity TopActivity
+        {
+            get { return ActivityThread.TopActivity; }
+        }
+
+        /// <summary>
+        /// Installs the app with its files and preferences in dataFolder, boots it on the calling thread (which becomes
+        /// the main thread), and starts the launcher activity with the launcher's intent.
+        /// </summary>
+        public static Phone Boot(string dataFolder, string app = DefaultApp)
+        {
+            Directory.CreateDirectory(dataFolder);
+            Application.DataRoot = dataFolder;
+            Application.DevicePackageName = app.ToLowerInvariant();
+            Install(app);
+
+            var phone = new Phone(ActivityThread.Boot());
+            ActivityThread.StartActivity(null, ActivityThread.CreateLauncherIntent(), null);
+            return phone;
+        }
+
+        /// <summary>Loads the app's assembly: one the device program was built with, else the file beside it.</summary>
+        private static void Install(string app)
+        {
+            try
+            {
+                Assembly.Load(app);
+            }
+            catch (FileNotFoundException)
+            {
+                Assembly.LoadFrom(Path.Combine(AppContext.BaseDirectory, app + ".dll"));
+            }
+        }
+
+        /// <summary>Runs one piece of the main thread's work, waiting up to wait for one. Returns whether one ran.</summary>
+        public bool RunOnce(TimeSpan wait)
+        {
+            try
+            {
+                return looper.RunOnce(wait);
+            }
+            catch (Exception ex)
+            {
+                Crashes.Add(ex);
+                OnCrash?.Invoke(ex);
+                return true;
+            }
+        }
+
+        /// <summary>Runs the main loop until it has been idle for quiet, or for at most limit.</summary>
+        public void Settle(TimeSpan quiet, TimeSpan limit)
+        {
+            var end = DateTime.UtcNow + limit;
+            var idleSince = DateTime.UtcNow;
+
+            while (DateTime.UtcNow < end)
+            {
+                if (RunOnce(TimeSpan.FromMilliseconds(10)))
+                {
+                    idleSince = DateTime.UtcNow;
+                }
+                else if (DateTime.UtcNow - idleSince >= quiet)
+                {
+                    return;
+                }
+            }
+        }
+
+        /// <summary>Runs the main loop until condition holds (checked between pieces of work) or timeout passes.</summary>
+        public bool RunUntil(Func<bool> condition, TimeSpan timeout)
+        {
+            var end = DateTime.UtcNow + timeout;
+
+            while (!condition())
+            {
+                if (DateTime.UtcNow >= end)
+                {
+                    return false;
+                }
+
+                RunOnce(TimeSpan.FromMilliseconds(20));
+            }
+
+            return true;
+        }
+
+        /// <summary>The back key: it closes the keyboard when one is shown, else goes to the activity on screen.</summary>
+        public bool Back()
+        {
+            var typing = InputMethodManager.ShownView;
+
+            if (typing != null && typing.WindowToken != null)
+            {
+                return InputMethodManager.FromContext(typing.Context).HideSoftInputFromWindow(typing.WindowToken, HideSoftInputFlags.None);
+            }
+
+            return ActivityThread.Back();
+        }
+
+        /// <summary>A link opened from another app: a VIEW intent for the url, to the app's launcher activity.</summary>
+        public void Open(string url)
+        {
+            var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
+            intent.AddCategory(Intent.CategoryBrowsable);
+            intent.SetComponent(ActivityThread.CreateLauncherIntent().Component);
+            intent.AddFlags(ActivityFlags.NewTask);
+            ActivityThread.StartActivity(null, intent, null);
+        }
+    }
+}

@@ -1,0 +1,136 @@
+// Stands in for a phone with the app installed: `dotnet run --project stubs/Device -- [--data FOLDER]` boots the app
+// (its files and preferences in FOLDER, else in a new temporary folder), runs its main loop, and reads commands from
+// standard input, one a line, each run once the app has settled after the one before:
+//   screen            the activity on screen and its visible views: id, type, drawn text
+//   tap ID            a tap at the centre of the view
+//   type ID TEXT      a tap on the text field, then TEXT typed on the keyboard
+//   back              the back key
+//   open URL          a link opened from another app (a VIEW intent to the launcher activity)
+//   quit              the end (so is the end of the input)
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Threading;
+
+namespace Device
+{
+    public static class Program
+    {
+        private static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(400);
+        private static readonly TimeSpan Limit = TimeSpan.FromSeconds(15);
+
+        public static int Main(string[] args)
+        {
+            string data = null;
+
+            for (var i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--data" && i + 1 < args.Length)
+                {
+                    data = args[++i];
+                }
+                else
+                {
+                    Console.Error.WriteLine("usage: Device [--data FOLDER]");
+                    return 2;
+                }
+            }
+
+            data = data ?? Path.Combine(Path.GetTempPath(), "device-" + Guid.NewGuid().ToString("N"));
+            Console.Error.WriteLine("data: " + data);
+
+            var commands = new BlockingCollection<string>();
+            new Thread(() =>
+            {
+                string line;
+
+                while ((line = Console.In.ReadLine()) != null)
+                {
+                    commands.Add(line);
+                }
+
+                commands.Add("quit");
+            }) { IsBackground = true }.Start();
+
+            var phone = Phone.Boot(data);
+            phone.OnCrash = ex => Console.Error.WriteLine("crash: " + ex);
+            var idleSince = DateTime.UtcNow;
+            var lastCommand = DateTime.UtcNow;
+
+            while (true)
+            {
+                if (phone.RunOnce(TimeSpan.FromMilliseconds(10)))
+                {
+                    idleSince = DateTime.UtcNow;
+                    continue;
+                }
+
+                var now = DateTime.UtcNow;
+
+                if ((now - idleSince < Quiet && now - lastCommand < Limit) || !commands.TryTake(out var command))
+                {
+                    continue;
+                }
+
+                if (!Run(phone, command.Trim()))
+                {
+                    return 0;
+                }
+
+                Console.Out.Flush();
+                idleSince = lastCommand = DateTime.UtcNow;
+            }
+        }
+
+        /// <summary>Runs one command; false for quit.</summary>
+        private static bool Run(Phone phone, string command)
+        {
+            var parts = command.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+
+            if (parts.Length == 0)
+            {
+                return true;
+            }
+
+            var activity = phone.TopActivity;
+
+            switch (parts[0])
+            {
+                case "quit":
+                    return false;
+                case "screen":
+                    Console.Write(Screen.Dump(activity));
+                    break;
+                case "back":
+                    phone.Back();
+                    break;
+                case "open" when parts.Length > 1:
+                    phone.Open(command.Substring(command.IndexOf(parts[1], StringComparison.Ordinal)).Trim());
+                    break;
+                case "tap" when parts.Length == 2:
+                case "type" when parts.Length == 3:
+                    var view = Screen.Find(activity, parts[1]);
+
+                    if (view == null)
+                    {
+                        Console.WriteLine("no view " + parts[1] + " on screen");
+                    }
+                    else if (parts[0] == "tap")
+                    {
+                        Screen.Tap(phone, activity, view);
+                    }
+                    else if (!Screen.Type(phone, activity, view, parts[2]))
+                    {
+                        Console.WriteLine("view " + parts[1] + " takes no text");
+                    }
+
+                    break;
+                default:
+                    Console.WriteLine("commands: screen | tap ID | type ID TEXT | back | open URL | quit");
+                    break;
+            }
+
+            return true;
+        }
+    }
+}
