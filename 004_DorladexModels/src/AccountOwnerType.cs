@@ -4,14 +4,14 @@ namespace Dorladex.Models
     {
         Unknown,
         BankConsumerChecking,
-        Business,
-        Corporate,
         Firm,
-        Joint,
         None,
         NotFound,
-        Personal,
         Unspecified,
         User,
+        Business = Firm,
+        Corporate = User,
+        Joint = User,
+        Personal = BankConsumerChecking,
     }
 }

@@ -6,8 +6,5 @@ namespace Dorladex.Models
         Biller,
         Coupon,
         New,
-        BankAccount,
-        Personal,
-        Standard,
     }
 }

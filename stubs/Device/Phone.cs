@@ -1,6 +1,7 @@
-// Stands in for the device's part of Android: it installs the app (its data folder and package), boots it as
-// Android does (the application class, then the launcher activity with its intent), runs the main loop, and
-// does what the user does with the phone: the back key, opening a link, and (see Screen) touching the screen.
+// Stands in for the device's part of Android: it installs the app (its data folder, with the isolated storage that
+// Mono keeps there, and its package), boots it as Android does (the application class, then the launcher activity
+// with its intent), runs the main loop, and does what the user does with the phone: the back key, opening a link,
+// and (see Screen) touching the screen.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,18 +42,49 @@ namespace Device
 
         /// <summary>
         /// Installs the app with its files and preferences in dataFolder, boots it on the calling thread (which becomes
-        /// the main thread), and starts the launcher activity with the launcher's intent.
+        /// the main thread), and starts the launcher activity with the launcher's intent. Once per process.
         /// </summary>
         public static Phone Boot(string dataFolder, string app = DefaultApp)
         {
+            // Android gives each start of the app a new process; the app and the stand-in keep static state.
+            if (ActivityThread.Application != null)
+            {
+                throw new InvalidOperationException("The app is already booted in this process; boot it once per process.");
+            }
+
             Directory.CreateDirectory(dataFolder);
             Application.DataRoot = dataFolder;
+            // The app's isolated storage is in its files folder, as Mono keeps it on Android; .NET puts it under
+            // XDG_DATA_HOME, read when the app first opens it.
+            System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(dataFolder, "files", ".config"));
             Application.DevicePackageName = app.ToLowerInvariant();
+            MapIsolatedStorage(dataFolder);
             Install(app);
 
             var phone = new Phone(ActivityThread.Boot());
             ActivityThread.StartActivity(null, ActivityThread.CreateLauncherIntent(), null);
             return phone;
+        }
+
+        /// <summary>
+        /// Puts the app's isolated storage (on Android, in its files) into dataFolder. .NET keeps it under XDG_DATA_HOME and
+        /// fixes that root at its first use in the process, so the root is a link that each boot points at its own folder.
+        /// </summary>
+        private static void MapIsolatedStorage(string dataFolder)
+        {
+            var home = Path.Combine(Path.GetTempPath(), "android-standin", "xdg-" + System.Environment.ProcessId);
+            var link = Path.Combine(home, "IsolatedStorage");
+            var store = Path.Combine(dataFolder, "isolated");
+            Directory.CreateDirectory(home);
+            Directory.CreateDirectory(store);
+            System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
+
+            if (new DirectoryInfo(link).LinkTarget != null)
+            {
+                File.Delete(link);
+            }
+
+            Directory.CreateSymbolicLink(link, Path.GetFullPath(store));
         }
 
         /// <summary>Loads the app's assembly: one the device program was built with, else the file beside it.</summary>

@@ -1,6 +1,7 @@
 // Stands in for a phone with the app installed: `dotnet run --project stubs/Device -- [--data FOLDER]` boots the app
 // (its files and preferences in FOLDER, else in a new temporary folder), runs its main loop, and reads commands from
-// standard input, one a line, each run once the app has settled after the one before:
+// standard input, one a line, each once the app has settled after the one before (its main loop idle for 0.4 s,
+// or 5 s at most):
 //   screen            the activity on screen and its visible views: id, type, drawn text
 //   tap ID            a tap at the centre of the view
 //   type ID TEXT      a tap on the text field, then TEXT typed on the keyboard
@@ -17,7 +18,7 @@ namespace Device
     public static class Program
     {
         private static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(400);
-        private static readonly TimeSpan Limit = TimeSpan.FromSeconds(15);
+        private static readonly TimeSpan Limit = TimeSpan.FromSeconds(5);
 
         public static int Main(string[] args)
         {

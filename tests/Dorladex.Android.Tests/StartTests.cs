@@ -20,23 +20,22 @@ namespace Dorladex.Android.Tests
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
 
         [Fact]
-        public void Start_PicksTheEnvironment_ThenBackAndADeepLinkReturnToTheStartScreen()
+        public void Start_PicksTheEnvironment_ThenBackAndDeepLinks()
         {
+            var data = Path.Combine(Path.GetTempPath(), "device-test-" + Guid.NewGuid().ToString("N"));
             using (var server = ApiServer.Start())
             {
-                var data = Path.Combine(Path.GetTempPath(), "device-test-" + Guid.NewGuid().ToString("N"));
                 var phone = Phone.Boot(data);
 
                 Assert.True(phone.RunUntil(() => Shows(phone, "PIB") && Shows(phone, "Continue"), Wait), Screen.Dump(phone.TopActivity));
                 Assert.Equal("EnvironmentController", phone.TopActivity.GetType().Name);
 
                 // The last environment is the preview one, the only one that takes a host.
-                Screen.Tap(phone, phone.TopActivity, ViewWithText(phone, "PIB"));
+                Tap(phone, ViewWithText(phone, "PIB"));
                 Assert.True(phone.RunUntil(() => Shows(phone, "Host"), Wait), Screen.Dump(phone.TopActivity));
                 Assert.True(Screen.Type(phone, phone.TopActivity, FieldAfter(phone, "Host"), "127.0.0.1:" + server.Port));
                 phone.Back();
-                phone.Settle(TimeSpan.FromMilliseconds(300), Wait);
-                Screen.Tap(phone, phone.TopActivity, ViewWithText(phone, "Continue"));
+                Tap(phone, ViewWithText(phone, "Continue"));
 
                 Assert.True(phone.RunUntil(() => ShowsStart(phone), Wait), Screen.Dump(phone.TopActivity));
                 Assert.Equal(server.BaseUrl, ApplicationHost.Application.Client.LocalSettings.IntegrationHost);
@@ -45,10 +44,29 @@ namespace Dorladex.Android.Tests
                 phone.Back();
                 Assert.True(phone.RunUntil(() => phone.TopActivity == null, Wait));
 
-                // A link while signed out waits for the sign-in: the launch brings back the screen the user left.
+                // Signed out, a link waits for the sign-in: the launch brings back the screen the user left.
                 phone.Open("dorladex://open/settings");
                 Assert.True(phone.RunUntil(() => ShowsStart(phone), Wait), Screen.Dump(phone.TopActivity));
+
+                // Signed in (a new user from a ZIP code), a link opens its screen over the first run.
+                Tap(phone, ViewWithText(phone, Strings.CommandGetStarted));
+                Assert.True(phone.RunUntil(() => Shows(phone, Strings.SignUpZipCode), Wait), Screen.Dump(phone.TopActivity));
+                var zipCode = (ViewGroup)ViewWithText(phone, Strings.SignUpZipCode);
+                Assert.True(Screen.Type(phone, phone.TopActivity, zipCode, "98101"));
+                Tap(phone, Enumerable.Range(0, zipCode.ChildCount).Select(zipCode.GetChildAt).Last(v => v.Visibility == ViewStates.Visible));
+                Assert.True(phone.RunUntil(() => ApplicationHost.Application.Client.Status == DorladexClientStatus.SignedIn && phone.TopActivity?.GetType().Name != "StartController", Wait), Screen.Dump(phone.TopActivity));
+
+                phone.Open("https://www.web.example/app/link/settings");
+                Assert.True(phone.RunUntil(() => phone.TopActivity?.GetType().Name == "SettingsController" && Shows(phone, Strings.MainSettings) && Shows(phone, Strings.SettingsDevices), Wait), Screen.Dump(phone.TopActivity));
                 Assert.Empty(phone.Crashes);
+            }
+            try
+            {
+                Directory.Delete(data, true);
+            }
+            catch (IOException)
+            {
+                // The app's last background writes may still be finishing; the folder is a temporary one.
             }
         }
 
@@ -57,6 +75,13 @@ namespace Dorladex.Android.Tests
         {
             return phone.TopActivity?.GetType().Name == "StartController" && Shows(phone, Strings.FirstRunUpsellDescription1) &&
                 Shows(phone, Strings.CommandGetStarted) && Shows(phone, Strings.CommandSignIn);
+        }
+
+        /// <summary>A tap once the app has settled, as the device program does between commands.</summary>
+        private static void Tap(Phone phone, View view)
+        {
+            phone.Settle(TimeSpan.FromMilliseconds(400), Wait);
+            Screen.Tap(phone, phone.TopActivity, view);
         }
 
         private static bool Shows(Phone phone, string text)

@@ -6,6 +6,24 @@ namespace Dorladex.Resources
 	/// </summary>
 	public partial class Strings
 	{
+		public static string HelpTopicTypePopular {
+			get {
+				return ResourceManager.GetString("HelpTopicTypePopular", resourceCulture);
+			}
+		}
+
+		public static string HelpTopicTypeBillers {
+			get {
+				return ResourceManager.GetString("HelpTopicTypeBillers", resourceCulture);
+			}
+		}
+
+		public static string HelpTopicTypePayments {
+			get {
+				return ResourceManager.GetString("HelpTopicTypePayments", resourceCulture);
+			}
+		}
+
 		public static string ReminderBillUpdatedAmountTitle {
 			get {
 				return ResourceManager.GetString("ReminderBillUpdatedAmountTitle", resourceCulture);

@@ -1055,7 +1055,7 @@ namespace Dorladex.ViewModels.Accounts
       // so the flag never stays set.
       IsBusy = true;
 
-      Client.UpdateSettings(firstRunProgress: FirstRunProgress.Completed, firstRunAddAccountViewed: accountAdded,
+      Client.UpdateSettings(firstRunViewed: true, firstRunProgress: FirstRunProgress.Completed, firstRunAddAccountViewed: accountAdded,
         callback: (error) =>
           {
             IsBusy = false;

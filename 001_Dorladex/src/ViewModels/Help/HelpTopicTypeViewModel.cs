@@ -33,6 +33,9 @@ namespace Dorladex.ViewModels.Help
 					case HelpTopicType.CommonQuestions: return Strings.HelpTopicTypeCommonQuestions;
 					case HelpTopicType.NewFeatures: return Strings.HelpTopicTypeNewFeatures;
 					case HelpTopicType.About: return Strings.HelpTopicTypeAbout;
+					case HelpTopicType.Popular: return Strings.HelpTopicTypePopular;
+					case HelpTopicType.Billers: return Strings.HelpTopicTypeBillers;
+					case HelpTopicType.Payments: return Strings.HelpTopicTypePayments;
 				}
 				return null;
 			}

@@ -1673,7 +1673,7 @@ namespace Dorladex.ViewModels.Main
         private void AutoPayValidateAccountTerms(Action<Boolean> callback)
         {
             var account = selectedAccount.PayableAccount;
-            if (account.Type == PayableAccountType.Personal)
+            if (account.Type == PayableAccountType.Account)
             {
                 if (!account.TermsAccepted.HasValue)
                 {

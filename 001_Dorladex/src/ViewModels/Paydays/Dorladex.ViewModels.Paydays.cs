@@ -628,14 +628,47 @@ namespace Dorladex.ViewModels.Paydays
 
     public class ChoosePaydayDayOfMonthViewModel : PickerViewModel<PaydayDayOfMonth>
     {
+        protected override void OnInitialized()
+        {
+            this.Values = new[] { PaydayDayOfMonth.FirstBusinessDay, PaydayDayOfMonth.LastBusinessDay, PaydayDayOfMonth.FirstFriday, PaydayDayOfMonth.LastFriday, PaydayDayOfMonth.SecondWednesday, PaydayDayOfMonth.ThirdWednesday, PaydayDayOfMonth.FourthWednesday, PaydayDayOfMonth.SpecificDay };
+
+            if (HasParameter("InitialValue"))
+            {
+                this.SelectByValue((PaydayDayOfMonth) GetParameterAsInt32("InitialValue"));
+            }
+
+            base.OnInitialized();
+        }
     }
 
     public class ChoosePaydayDayOfWeekViewModel : PickerViewModel<PaydayDayOfWeek>
     {
+        protected override void OnInitialized()
+        {
+            this.Values = new[] { PaydayDayOfWeek.Monday, PaydayDayOfWeek.Tuesday, PaydayDayOfWeek.Wednesday, PaydayDayOfWeek.Thursday, PaydayDayOfWeek.Friday, PaydayDayOfWeek.Saturday, PaydayDayOfWeek.Sunday };
+
+            if (HasParameter("InitialValue"))
+            {
+                this.SelectByValue((PaydayDayOfWeek) GetParameterAsInt32("InitialValue"));
+            }
+
+            base.OnInitialized();
+        }
     }
 
     public class ChoosePaydayFrequencyViewModel : PickerViewModel<PaydayFrequency>
     {
+        protected override void OnInitialized()
+        {
+            this.Values = new[] { PaydayFrequency.Weekly, PaydayFrequency.Biweekly, PaydayFrequency.Semimonthly, PaydayFrequency.Monthly, PaydayFrequency.OneTime };
+
+            if (HasParameter("InitialValue"))
+            {
+                this.SelectByValue((PaydayFrequency) GetParameterAsInt32("InitialValue"));
+            }
+
+            base.OnInitialized();
+        }
     }
 
     public class ChoosePaydayNextOccurenceViewModel : PickerViewModel<DateTime>

@@ -77,9 +77,31 @@ namespace Dorladex.ViewModels.Reminders
 
 	public class ChooseReminderFrequencyViewModel : PickerViewModel<ReminderFrequency>
 	{
+		protected override void OnInitialized()
+		{
+			Values = new[] { ReminderFrequency.Weekly, ReminderFrequency.Biweekly, ReminderFrequency.Monthly, ReminderFrequency.Bimonthly, ReminderFrequency.Quarterly, ReminderFrequency.Semiyearly, ReminderFrequency.Yearly, ReminderFrequency.OneTime };
+
+			if (HasParameter("InitialValue"))
+			{
+				SelectByValue((ReminderFrequency) GetParameterAsInt32("InitialValue"));
+			}
+
+			base.OnInitialized();
+		}
 	}
 
 	public class ChooseReminderIntervalViewModel : PickerViewModel<ReminderInterval>
 	{
+		protected override void OnInitialized()
+		{
+			Values = new[] { ReminderInterval.OneWeek, ReminderInterval.TwoWeeks, ReminderInterval.ThreeWeeks };
+
+			if (HasParameter("InitialValue"))
+			{
+				SelectByValue((ReminderInterval) GetParameterAsInt32("InitialValue"));
+			}
+
+			base.OnInitialized();
+		}
 	}
 }

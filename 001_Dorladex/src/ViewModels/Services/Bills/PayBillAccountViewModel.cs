@@ -123,7 +123,7 @@ namespace Dorladex.ViewModels.Services.Bills
 			{
 				// Standard accounts prefer balance text, then nickname, then number; if all are
 				// empty they fall through to the subtype subtitle.
-				if (account.Type == PayableAccountType.Standard)
+				if (account.Type == PayableAccountType.Account)
 				{
 					// Short devices skip the balance line to save space.
 					if (!DeviceInfo.IsShort)
@@ -181,7 +181,7 @@ namespace Dorladex.ViewModels.Services.Bills
 			get
 			{
 				var details = string.Empty;
-				if (account.Type == PayableAccountType.Standard)
+				if (account.Type == PayableAccountType.Account)
 				{
 					if (PaymentOptionType == PaymentOptionType.ApplePay)
 					{

@@ -230,9 +230,9 @@ namespace Dorladex.ViewModels.Services.Bills
 
 		private void Submit()
 		{
-			// Bank accounts always go through terms acceptance; other accounts only do when no
+			// Linked bank billers always go through terms acceptance; other accounts only do when no
 			// terms acceptance is recorded yet.
-			if (this.account.Type == PayableAccountType.BankAccount || !this.account.TermsAccepted.HasValue)
+			if (this.account.Type == PayableAccountType.Biller || !this.account.TermsAccepted.HasValue)
 			{
 				IsBusy = true;
 				this.Client.AcceptAccountTerms(
