@@ -14,8 +14,9 @@ namespace Dorladex.Models
         Voice,
         UserText,
         Screenshot,
-        Agent,
-        Incoming,
-        Outgoing,
+        // The support screens' names: an agent's message comes in, the user's goes out.
+        Agent = Support,
+        Incoming = Support,
+        Outgoing = User,
     }
 }

@@ -6,8 +6,9 @@ namespace Dorladex.Models
         Success,
         Warning,
         Error,
-        Critical,
-        High,
-        Low,
+        // The notice manager's names: its low notices are plain, high ones warn, critical ones are errors.
+        Critical = Error,
+        High = Warning,
+        Low = Normal,
     }
 }

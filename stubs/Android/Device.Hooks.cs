@@ -30,6 +30,15 @@ namespace Android.Content.PM
             }
         }
 
+        /// <summary>A new install of the app: no permission is granted.</summary>
+        public static void Clear()
+        {
+            lock (granted)
+            {
+                granted.Clear();
+            }
+        }
+
         public static void Add(string permission)
         {
             lock (granted)

@@ -42,21 +42,20 @@ namespace Device
 
         /// <summary>
         /// Installs the app with its files and preferences in dataFolder, boots it on the calling thread (which becomes
-        /// the main thread), and starts the launcher activity with the launcher's intent. Once per process.
+        /// the main thread), and starts the launcher activity with the launcher's intent. A boot after another ends
+        /// the last one's process first (its activities, its main loop and posted work, its application); a new
+        /// folder is a fresh device, the same folder a restart of the app.
         /// </summary>
         public static Phone Boot(string dataFolder, string app = DefaultApp)
         {
-            // Android gives each start of the app a new process; the app and the stand-in keep static state.
+            // Android gives each start of the app a new process; the stand-in ends the last one in this process.
             if (ActivityThread.Application != null)
             {
-                throw new InvalidOperationException("The app is already booted in this process; boot it once per process.");
+                ActivityThread.EndProcess();
             }
 
             Directory.CreateDirectory(dataFolder);
             Application.DataRoot = dataFolder;
-            // The app's isolated storage is in its files folder, as Mono keeps it on Android; .NET puts it under
-            // XDG_DATA_HOME, read when the app first opens it.
-            System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(dataFolder, "files", ".config"));
             Application.DevicePackageName = app.ToLowerInvariant();
             MapIsolatedStorage(dataFolder);
             Install(app);

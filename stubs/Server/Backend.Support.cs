@@ -117,13 +117,15 @@ namespace Dorladex.Server
 
         private object AddSupportCase(Ctx c, string screenshot)
         {
-            var text = screenshot != null ? c.S("Message") ?? "Screenshot" : c.Need("Message");
             var answers = c.Body["Answers"] as JArray;
+            var answered = Summary(answers);
+            // A case from the support tree may carry its answers alone: the message is optional there.
+            var text = screenshot != null ? c.S("Message") ?? "Screenshot" : string.IsNullOrEmpty(answered) ? c.Need("Message") : c.S("Message") ?? answered;
             var tree = (JObject)catalog["SupportTree"];
-            var choice = answers?.Cast<JObject>().Select(a => tree["Items"].SelectMany(i => i["Choices"] ?? new JArray()).FirstOrDefault(ch => (string)ch["Id"] == (string)a["Choice"])).FirstOrDefault(ch => ch != null);
+            var choice = answers?.Cast<JObject>().Select(a => tree["Items"].SelectMany(i => i["Choices"] ?? new JArray()).FirstOrDefault(ch => (string)ch["Id"] == (string)a["Choice"] || (string)ch["Description"] == (string)a["Choice"])).FirstOrDefault(ch => ch != null);
             var topic = c.S("HelpTopicId") != null ? catalog["HelpTopics"].FirstOrDefault(t => (string)t["Id"] == c.S("HelpTopicId")) : null;
             var agent = Agent(c.User);
-            var messages = new JArray(CaseMessage(c.User, text + (Summary(answers) is string s && s.Length > 0 ? "\n(" + s + ")" : string.Empty), "User", null, false));
+            var messages = new JArray(CaseMessage(c.User, text + (text != answered && !string.IsNullOrEmpty(answered) ? "\n(" + answered + ")" : string.Empty), "User", null, false));
             if (screenshot != null)
             {
                 Convert.FromBase64String(screenshot);

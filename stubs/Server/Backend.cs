@@ -348,7 +348,7 @@ namespace Dorladex.Server
             if (user.CodesSent.Count(sent => sent.Purpose == purpose) >= 3)
                 throw new ApiException("RequestTooMany", "Too many codes were sent. Try again in a few minutes.");
             user.CodesSent.Add((purpose, Now));
-            var code = new Random().Next(100000, 1000000).ToString(CultureInfo.InvariantCulture);
+            var code = new Random().Next(10000, 100000).ToString(CultureInfo.InvariantCulture);
             user.Codes[purpose] = code;
             Log?.Invoke("code " + purpose + " for " + (to ?? user.Id) + ": " + code);
             AddMessage(user, "Your Dorladex " + purpose.ToLowerInvariant() + " code is " + code + ".", "System", true);

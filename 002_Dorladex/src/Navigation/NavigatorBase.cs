@@ -227,8 +227,10 @@ namespace Dorladex.Navigation {
                     // refresh is true, and the link counts as coming from a notification, so a
                     // popup target gets queued into popupUrl instead of opening over the cleared
                     // stack.
-                    ViewNavigationUri(navigationUrl, true, true);
+                    // Cleared first: a link that matches nothing falls back to EntryPoint.
+                    string pending = navigationUrl;
                     navigationUrl = null;
+                    ViewNavigationUri(pending, true, true);
                     // Stop only if the link opened a full screen. If a popup was queued, carry on
                     // so the home screen is built under it.
                     if (string.IsNullOrEmpty(popupUrl)) {
@@ -290,8 +292,9 @@ namespace Dorladex.Navigation {
                     ClearStack();
                     // Same as the notification link: refresh on, and a popup target is queued into
                     // popupUrl instead of opening.
-                    ViewNavigationUri(deepLinkUrl, true, true);
+                    string pending = deepLinkUrl;
                     deepLinkUrl = null;
+                    ViewNavigationUri(pending, true, true);
                     if (string.IsNullOrEmpty(popupUrl)) {
                         return;
                     }

@@ -129,6 +129,58 @@ namespace Android.App
             return application;
         }
 
+        /// <summary>
+        /// Ends the app's process, so that the next Boot starts as on a fresh device: the task's activities are
+        /// destroyed, services, receivers and bindings dropped, the main looper quits with the work posted to it (the
+        /// calling thread gets a new one), and the process's state goes: the application, the preferences loaded in
+        /// memory, the keyboard, the granted permissions, the intents sent to other apps.
+        /// </summary>
+        internal static void EndProcess()
+        {
+            foreach (var activity in activities.AsEnumerable().Reverse().ToList())
+            {
+                try
+                {
+                    Destroy(activity);
+                }
+                catch (Exception ex)
+                {
+                    // The process ends anyway (Android would not even call OnDestroy).
+                    Log.Warn("ActivityThread", "Destroying " + activity.GetType().Name + " as the process ends: " + ex);
+                    activities.Remove(activity);
+                }
+            }
+
+            services.Clear();
+            bindings.Clear();
+
+            lock (receivers)
+            {
+                receivers.Clear();
+            }
+
+            lock (systemServices)
+            {
+                systemServices.Clear();
+            }
+
+            lock (externalIntents)
+            {
+                externalIntents.Clear();
+            }
+
+            UriGrants.Clear();
+            Application = null;
+            systemContext = null;
+            mainHandler = null;
+            taskInBackground = false;
+            ContextImpl.EndProcess();
+            Android.Views.InputMethods.InputMethodManager.EndProcess();
+            Android.Support.V4.Hardware.Fingerprint.FingerprintManagerCompat.EndProcess();
+            GrantedPermissions.Clear();
+            Looper.RestartMain();
+        }
+
         /// <summary>Boots the app's application class: the one named by [Application], else the only subclass of Application.</summary>
         public static Application Boot()
         {

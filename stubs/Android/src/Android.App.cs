@@ -121,7 +121,7 @@ namespace Android.App
     /// </summary>
     public class Application : ContextWrapper
     {
-        private static readonly SynchronizationContext mainContext = new MainThreadSynchronizationContext();
+        private static MainThreadSynchronizationContext mainContext;
         private static string dataRoot;
         private static string packageName;
         private readonly List<IActivityLifecycleCallbacks> callbacks = new List<IActivityLifecycleCallbacks>();
@@ -142,10 +142,14 @@ namespace Android.App
             get { return (Context)ActivityThread.Application ?? ActivityThread.SystemContext; }
         }
 
-        /// <summary>Posts to the main looper; work sent or posted from the main thread runs at once.</summary>
+        /// <summary>Posts to the main looper (the one of this boot); work sent or posted from the main thread runs at once.</summary>
         public static SynchronizationContext SynchronizationContext
         {
-            get { return mainContext; }
+            get
+            {
+                var main = Looper.MainLooper;
+                return mainContext?.Looper == main ? mainContext : (mainContext = new MainThreadSynchronizationContext(main));
+            }
         }
 
         /// <summary>
@@ -226,9 +230,16 @@ namespace Android.App
 
         private sealed class MainThreadSynchronizationContext : SynchronizationContext
         {
+            public MainThreadSynchronizationContext(Looper looper)
+            {
+                Looper = looper;
+            }
+
+            public Looper Looper { get; }
+
             public override void Post(SendOrPostCallback d, object state)
             {
-                var main = Looper.MainLooper;
+                var main = Looper;
 
                 if (main.IsCurrentThread)
                 {
@@ -241,7 +252,7 @@ namespace Android.App
 
             public override void Send(SendOrPostCallback d, object state)
             {
-                var main = Looper.MainLooper;
+                var main = Looper;
 
                 if (main.IsCurrentThread)
                 {
@@ -252,7 +263,8 @@ namespace Android.App
                 using (var done = new ManualResetEventSlim())
                 {
                     Exception error = null;
-                    main.Enqueue(null, () =>
+                    // A looper that has quit (its process ended) takes no more work: the call is dropped.
+                    var queued = main.Enqueue(null, () =>
                     {
                         try
                         {
@@ -267,7 +279,11 @@ namespace Android.App
                             done.Set();
                         }
                     }, null, 0);
-                    done.Wait();
+
+                    if (queued)
+                    {
+                        done.Wait();
+                    }
 
                     if (error != null)
                     {

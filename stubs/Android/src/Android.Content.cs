@@ -193,6 +193,18 @@ namespace Android.Content
         public override Resources Resources { get { return resources; } }
         public override Resources.Theme Theme { get { return theme; } }
 
+        /// <summary>The end of the process: the preferences it loaded, its resources and its content resolver go with it.</summary>
+        internal static void EndProcess()
+        {
+            lock (preferences)
+            {
+                preferences.Clear();
+            }
+
+            sharedResources = null;
+            sharedResolver = null;
+        }
+
         private static Java.IO.File DataFolder(string name)
         {
             var path = Path.Combine(Application.DataRoot, name);

@@ -249,6 +249,21 @@ namespace Android.OS
             SynchronizationContext.SetSynchronizationContext(Android.App.Application.SynchronizationContext);
         }
 
+        /// <summary>
+        /// The main thread of a new process (the device boots the app again): the old main looper quits, dropping the
+        /// work posted to it, and the calling thread gets a new one with the application's synchronization context.
+        /// </summary>
+        internal static void RestartMain()
+        {
+            lock (mainLock)
+            {
+                main?.Quit();
+                current = main = new Looper(Thread.CurrentThread);
+            }
+
+            SynchronizationContext.SetSynchronizationContext(Android.App.Application.SynchronizationContext);
+        }
+
         /// <summary>Runs the calling thread's queue until Quit.</summary>
         public static void Loop()
         {

@@ -25,6 +25,12 @@ namespace Android.Support.V4.Hardware.Fingerprint
             public CryptoObject Crypto;
         }
 
+        /// <summary>The end of the app's process: its authentication is cancelled.</summary>
+        internal static void EndProcess()
+        {
+            current = null;
+        }
+
         public static FingerprintManagerCompat From(Context context)
         {
             return new FingerprintManagerCompat();

@@ -67,6 +67,13 @@ namespace Android.Views.InputMethods
         {
         }
 
+        /// <summary>The end of the app's process: the keyboard closes.</summary>
+        internal static void EndProcess()
+        {
+            servedView = null;
+            shown = false;
+        }
+
         /// <summary>Height of the keyboard: 260 dp.</summary>
         internal static int KeyboardHeight
         {

@@ -567,12 +567,14 @@ namespace Android.Views
             get { return forceLayout; }
         }
 
-        /// <summary>Marks this view and its ancestors for layout; the window lays them out on its next traversal.</summary>
+        /// <summary>
+        /// Marks this view and its ancestors for layout; the window lays them out on its next traversal. The traversal
+        /// draws the whole tree, so the view is not marked for drawing here (that would swallow its next Invalidate).
+        /// </summary>
         public virtual void RequestLayout()
         {
             var alreadyRequested = forceLayout;
             forceLayout = true;
-            dirty = true;
 
             if (Parent != null && !Parent.IsLayoutRequested)
             {
@@ -604,8 +606,9 @@ namespace Android.Views
 
         internal void DispatchDrawFromParent(Canvas canvas)
         {
-            DispatchDraw(canvas);
+            // Cleared first, so a view invalidated while it draws is drawn again.
             dirty = false;
+            DispatchDraw(canvas);
         }
 
         internal void RecordText(string text)
@@ -656,6 +659,7 @@ namespace Android.Views
             var previous = canvas.CurrentView;
             canvas.CurrentView = this;
             drawnText.Clear();
+            dirty = false;
 
             try
             {
@@ -671,7 +675,6 @@ namespace Android.Views
             finally
             {
                 canvas.CurrentView = previous;
-                dirty = false;
             }
         }
 
@@ -780,10 +783,14 @@ namespace Android.Views
 
         private static Handler uiHandler;
 
-        /// <summary>The main thread's handler, which runs the work views post.</summary>
+        /// <summary>The main thread's handler (of this boot's main looper), which runs the work views post.</summary>
         internal static Handler UiHandler
         {
-            get { return uiHandler ?? (uiHandler = new Handler(Looper.MainLooper)); }
+            get
+            {
+                var main = Looper.MainLooper;
+                return uiHandler?.Looper == main ? uiHandler : (uiHandler = new Handler(main));
+            }
         }
 
         public bool Post(Action action) { return UiHandler.Post(action); }

@@ -275,7 +275,7 @@ namespace Dorladex.ViewModels.Accounts
           Validate("AccountNumber", value, Account.IsAccountNumberValid);
           ValidateAccountNumbers();
           OnPropertyChanged("AccountNumber");
-          OnPropertyChanged("TermsOfService");
+          OnPropertyChanged("TermsOfServiceBank");
         }
       }
     }
@@ -355,7 +355,7 @@ namespace Dorladex.ViewModels.Accounts
           // The max security code length depends on the card number, so a card change refreshes
           // that binding as well.
           OnPropertyChanged("SecurityCodeMaxLength");
-          OnPropertyChanged("TermsOfService");
+          OnPropertyChanged("TermsOfServiceCard");
         }
       }
     }

@@ -91,6 +91,8 @@ namespace Dorladex.Controllers.Help
         {
             switch (e.PropertyName)
             {
+                // An empty name (the topic's first load) changes every property.
+                case "":
                 case nameof(HelpTopicViewModel.Content):
                 case nameof(HelpTopicViewModel.IsReady):
                     var model = GetViewModel<HelpTopicViewModel>();

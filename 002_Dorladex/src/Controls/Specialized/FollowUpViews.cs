@@ -336,7 +336,7 @@ namespace Dorladex.Controls.Specialized
 		}
 
 		/// <summary>
-		/// Builds the panel matching the model's Type and binds the model to it. Message and Rebar
+		/// Builds the panel matching the model's Type and binds the model to it. Error, Message and Rebar
 		/// share one panel; any other type, including Completed and Pending, for which panels exist
 		/// below, throws NotSupportedException. The model must not be null, because its Type is
 		/// read before any check.
@@ -356,6 +356,7 @@ namespace Dorladex.Controls.Specialized
 						followUpContent = new FollowUpContentDismiss();
 						break;
 					}
+				case FollowUpType.Error:
 				case FollowUpType.Message:
 				case FollowUpType.Rebar:
 					{
