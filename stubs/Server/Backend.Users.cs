@@ -10,7 +10,15 @@ namespace Dorladex.Server
     internal sealed partial class Backend
     {
         private User ByUsername(string username) => username == null ? null
-            : users.Values.FirstOrDefault(u => string.Equals((string)u.Settings["Username"], username.Trim(), StringComparison.OrdinalIgnoreCase));
+            : users.Values.FirstOrDefault(u => (string)u.Settings["Username"] != null && UsernameKey((string)u.Settings["Username"]) == UsernameKey(username));
+
+        /// <summary>A username as the backend matches it: a phone number by its last ten digits, however it was typed.</summary>
+        private static string UsernameKey(string username)
+        {
+            var name = username.Trim();
+            var digits = new string(name.Where(char.IsDigit).ToArray());
+            return digits.Length >= 10 && name.All(ch => char.IsDigit(ch) || " ()-+.".IndexOf(ch) >= 0) ? digits.Substring(digits.Length - 10) : name.ToLowerInvariant();
+        }
 
         private IEnumerable<DeviceRecord> DevicesOf(User user) => devices.Values.Where(d => d.User == user);
 

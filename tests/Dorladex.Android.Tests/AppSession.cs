@@ -18,6 +18,9 @@ namespace Dorladex.Android.Tests
     {
         public static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
 
+        /// <summary>How long a tap waits for the app to go idle: a screen with a running animation never does.</summary>
+        private static readonly TimeSpan Settling = TimeSpan.FromSeconds(2);
+
         private AppSession(ApiServer server, Phone phone)
         {
             Server = server;
@@ -79,9 +82,7 @@ namespace Dorladex.Android.Tests
         /// <summary>A tap once the app has settled, as the device program does between commands.</summary>
         public void Tap(View view)
         {
-            System.IO.File.AppendAllText("/tmp/pay/timing.log", DateTime.Now.ToString("HH:mm:ss.fff") + " settle\n");
-            Phone.Settle(TimeSpan.FromMilliseconds(400), Wait);
-            System.IO.File.AppendAllText("/tmp/pay/timing.log", DateTime.Now.ToString("HH:mm:ss.fff") + " tap\n");
+            Phone.Settle(TimeSpan.FromMilliseconds(400), Settling);
             Screen.Tap(Phone, Phone.TopActivity, view);
         }
 
@@ -91,7 +92,7 @@ namespace Dorladex.Android.Tests
             ViewWithText(label);
             var views = Screen.Views(Phone.TopActivity).Select(v => v.View).ToList();
             var field = views.Skip(views.FindIndex(v => Screen.TextOf(v).Any(t => t.Contains(label)))).OfType<EditText>().First();
-            Phone.Settle(TimeSpan.FromMilliseconds(400), Wait);
+            Phone.Settle(TimeSpan.FromMilliseconds(400), Settling);
             Assert.True(Screen.Type(Phone, Phone.TopActivity, field, text));
         }
 

@@ -1,0 +1,173 @@
+using System;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Views;
+using Device;
+using Dorladex.Models;
+using Dorladex.Resources;
+using Xunit;
+
+namespace Dorladex.Android.Tests
+{
+    /// <summary>
+    /// Help and support, sharing and articles, deep links and push notifications (jobs.md K, L and M) on the device
+    /// stand-in, for a user signed up from a ZIP code who has skipped the first-run steps.
+    /// </summary>
+    public class HelpSupportAndLinksJobsTests
+    {
+        [Fact]
+        public void Help_BrowseATypeAndACategory_ShowsTheTopic()
+        {
+            using (var app = SignedInOnHome())
+            {
+                app.Phone.Open("dorladex://open/help");
+                app.WaitFor(() => app.ScreenName == "HelpController", "help");
+                app.Tap(Strings.HelpTopicTypePayments);
+                app.WaitFor(() => app.ScreenName == "HelpTopicsController" && app.Shows("Accounts"), "the categories");
+                app.Tap("Payments");
+                app.Tap("Payment timing");
+                app.WaitFor(() => app.ScreenName == "HelpTopicController", "the topic");
+                app.WaitFor("Payments made before 5pm reach most billers the next business day.");
+            }
+        }
+
+        [Fact]
+        public void Help_SearchAQuestion_ListsTheMatchingTopic()
+        {
+            using (var app = SignedInOnHome())
+            {
+                app.Phone.Open("dorladex://open/help");
+                app.WaitFor(() => app.ScreenName == "HelpController", "help");
+                app.Type(Strings.QuestionWatermark, "routing number");
+                app.Tap("Payment accounts");
+                app.WaitFor(() => app.ScreenName == "HelpTopicController", "the topic");
+                app.WaitFor("add a checking account with its routing number");
+            }
+        }
+
+        [Fact]
+        public void BillerIssue_FromItsLink_ShowsTheIssueAndSubscribes()
+        {
+            using (var app = SignedInOnHome())
+            {
+                app.Phone.Open("dorladex://open/issues/rnet/issue/bi1");
+                app.WaitFor(() => app.ScreenName == "BillerIssueController", "the biller issue");
+                app.WaitFor("Bluewave changed its website");
+                app.Tap(Strings.CommandBillerIssueNotify);
+                app.WaitFor(Strings.CommandBillerIssueStopNotify);
+                Assert.True(app.Client.BillerIssues.GetById("bi1").Subscribed);
+            }
+        }
+
+        [Fact]
+        public void Support_ReportAProblemThenWriteAgain_ShowsTheCaseWithBothMessages()
+        {
+            using (var app = SignedInOnHome())
+            {
+                app.Phone.Open("dorladex://open/help");
+                app.Tap(Strings.CommandLetUsKnow);
+                app.WaitFor(() => app.ScreenName == "SupportTreeController", "the support questions");
+                app.Tap("Choose a topic");
+                app.Tap("Something else");
+                app.Tap(Strings.CommandDone);
+                app.Type("Describe the problem", "My bill shows the wrong amount");
+                app.Tap(Strings.CommandSendMessage);
+                app.WaitFor(() => app.ScreenName == "SupportCaseController" && app.Shows("My bill shows the wrong"), "the new case");
+                Assert.Equal("Something else", app.Client.SupportCases.Single().Title);
+
+                app.Tap(Strings.SupportAddMessage);
+                app.Type(Strings.TypeAMessage, "It was charged twice");
+                app.Tap(Strings.CommandSend);
+                app.WaitFor(() => app.Client.SupportCases.Single().Messages.Any(m => m.Content == "It was charged twice"), "the message on the server");
+                app.WaitFor("It was charged twice");
+            }
+        }
+
+        [Fact]
+        public void DeepLink_ToASettingsScreenWhileSignedIn_OpensIt()
+        {
+            using (var app = SignedInOnHome())
+            {
+                app.Phone.Open("dorladex://open/settings/notifications");
+                app.WaitFor(() => app.ScreenName == "NotificationsController", "the notification settings");
+                app.WaitFor(Strings.SettingsPaymentConfirmationsDescription);
+            }
+        }
+
+        [Fact]
+        public void Articles_ReadOneAndShareItByEmail_MarksItShared()
+        {
+            using (var app = SignedInOnHome())
+            {
+                app.Phone.Open("dorladex://open/articles");
+                app.WaitFor(() => app.ScreenName == "ArticlesController", "the articles");
+                app.Tap("Five ways to never miss");
+                app.WaitFor(() => app.ScreenName == "ArticleController", "the article");
+                app.WaitFor("Set reminders for bills we cannot sync");
+
+                // The navigation bar's last button opens the options: share, or comment on the website.
+                app.Tap(Screen.Views(app.Phone.TopActivity).Last(v => v.View.GetType().Name == "MBNavigationBarButton").View);
+                app.Tap(Strings.CommandShare);
+                app.Tap(Strings.ShareEmail);
+                app.WaitFor(() => app.Client.Articles.GetById("ar1")?.Shared == true, "the article marked shared");
+                var email = ActivityThread.ExternalIntents.Last();
+                Assert.Equal(Intent.ActionSendto, email.Action);
+                Assert.Contains("https://articles.example/never-miss", email.GetStringExtra(Intent.ExtraText));
+            }
+        }
+
+        [Fact]
+        public void Invite_CopyTheLink_PutsTheReferralLinkOnTheClipboard()
+        {
+            using (var app = SignedInOnHome())
+            {
+                app.Phone.Open("dorladex://open/invite");
+                app.WaitFor(() => app.ScreenName == "ShareController", "the invite screen");
+                app.Tap(Strings.InvitesCopyDescription);
+                app.WaitFor(Strings.InvitesCopyCompletedTitle);
+                var clipboard = (ClipboardManager)app.Phone.Application.GetSystemService(Context.ClipboardService);
+                app.WaitFor(() => clipboard.PrimaryClip != null, "the copied link");
+                Assert.Contains("user_id=" + app.Client.Session.UserId, clipboard.PrimaryClip.Text);
+            }
+        }
+
+        [Fact]
+        public void Push_InTheBackgroundThenSelected_OpensItsScreen()
+        {
+            using (var app = SignedInOnHome())
+            {
+                app.Phone.Back();
+                app.WaitFor(() => app.Phone.TopActivity == null, "the app in the background");
+
+                var push = new Intent("com.google.firebase.MESSAGING_EVENT");
+                push.PutExtra("title", "New help topics");
+                push.PutExtra("uri", "/help");
+                push.PutExtra("user", app.Client.Session.UserId);
+                ActivityThread.StartService(push);
+                var shade = (NotificationManager)app.Phone.Application.GetSystemService(Context.NotificationService);
+                app.WaitFor(() => shade.Active.Count > 0, "the notification in the shade");
+
+                shade.Active.Last().ContentIntent.Send();
+                app.WaitFor(() => app.ScreenName == "HelpController", "the notification's screen");
+                app.WaitFor(Strings.BrowseTopics);
+            }
+        }
+
+        /// <summary>A user signed up from a ZIP code on the Start screen who chose to add a payday and an account later.</summary>
+        private static AppSession SignedInOnHome()
+        {
+            var app = AppSession.Start();
+            app.Tap(Strings.CommandGetStarted);
+            var zipCode = (ViewGroup)app.ViewWithText(Strings.SignUpZipCode);
+            app.Type(Strings.SignUpZipCode, "98101");
+            app.Tap(Enumerable.Range(0, zipCode.ChildCount).Select(zipCode.GetChildAt).Last(v => v.Visibility == ViewStates.Visible));
+            app.WaitFor(() => app.ScreenName == "AddPaydayController", "the payday step");
+            app.Tap(Strings.CommandDoItLater);
+            app.WaitFor(() => app.ScreenName == "AddAccountController", "the account step");
+            app.Tap(Strings.CommandDoItLater);
+            app.WaitFor(() => app.ScreenName == "HomeScreenController", "home");
+            return app;
+        }
+    }
+}
