@@ -156,6 +156,82 @@ namespace Dorladex.Models
                     name = Strings.ReminderCategoryWater;
                     break;
 
+                case BillerCategory.Utilities:
+                    name = Strings.ReminderCategoryUtilities;
+                    break;
+
+                case BillerCategory.HOA:
+                    name = Strings.ReminderCategoryHOA;
+                    break;
+
+                case BillerCategory.ParkingAndToll:
+                    name = Strings.ReminderCategoryParkingAndToll;
+                    break;
+
+                case BillerCategory.HomeInsurance:
+                    name = Strings.ReminderCategoryHomeInsurance;
+                    break;
+
+                case BillerCategory.RentersInsurance:
+                    name = Strings.ReminderCategoryRentersInsurance;
+                    break;
+
+                case BillerCategory.LifeInsurance:
+                    name = Strings.ReminderCategoryLifeInsurance;
+                    break;
+
+                case BillerCategory.AutoInsurance:
+                    name = Strings.ReminderCategoryAutoInsurance;
+                    break;
+
+                case BillerCategory.PetInsurance:
+                    name = Strings.ReminderCategoryPetInsurance;
+                    break;
+
+                case BillerCategory.MedicalFinancing:
+                    name = Strings.ReminderCategoryMedicalFinancing;
+                    break;
+
+                case BillerCategory.Equipment:
+                    name = Strings.ReminderCategoryEquipment;
+                    break;
+
+                case BillerCategory.FitnessClub:
+                    name = Strings.ReminderCategoryFitnessClub;
+                    break;
+
+                case BillerCategory.Solar:
+                    name = Strings.ReminderCategorySolar;
+                    break;
+
+                case BillerCategory.Sewer:
+                    name = Strings.ReminderCategorySewer;
+                    break;
+
+                case BillerCategory.BrushTrash:
+                    name = Strings.ReminderCategoryBrushTrash;
+                    break;
+
+                case BillerCategory.StreetLight:
+                    name = Strings.ReminderCategoryStreetLight;
+                    break;
+
+                case BillerCategory.Fax:
+                    name = Strings.ReminderCategoryFax;
+                    break;
+
+                case BillerCategory.Pager:
+                    name = Strings.ReminderCategoryPager;
+                    break;
+
+                case BillerCategory.LongDistance:
+                    name = Strings.ReminderCategoryLongDistance;
+                    break;
+
+                case BillerCategory.Cell:
+                    name = Strings.ReminderCategoryCell;
+                    break;
+
                 default:
                     throw new InvalidOperationException ("Unsupported category.");
             }

@@ -9,14 +9,14 @@ namespace Dorladex.Models
         Account,
         Calendar,
         Default,
-        Home,
         Invites,
         Money,
-        More,
         Pay,
-        PayingBills,
         Payments,
         Timeline,
         Upcoming,
+        Home = Bills,
+        PayingBills = Calendar,
+        More = Account,
     }
 }

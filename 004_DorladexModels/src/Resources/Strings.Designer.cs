@@ -664,6 +664,101 @@ namespace Dorladex.Models.Resources
             get { return ResourceManager.GetString("ReminderCategoryWater", resourceCulture); }
         }
 
+        public static string ReminderCategoryUtilities
+        {
+            get { return ResourceManager.GetString("ReminderCategoryUtilities", resourceCulture); }
+        }
+
+        public static string ReminderCategoryHOA
+        {
+            get { return ResourceManager.GetString("ReminderCategoryHOA", resourceCulture); }
+        }
+
+        public static string ReminderCategoryParkingAndToll
+        {
+            get { return ResourceManager.GetString("ReminderCategoryParkingAndToll", resourceCulture); }
+        }
+
+        public static string ReminderCategoryHomeInsurance
+        {
+            get { return ResourceManager.GetString("ReminderCategoryHomeInsurance", resourceCulture); }
+        }
+
+        public static string ReminderCategoryRentersInsurance
+        {
+            get { return ResourceManager.GetString("ReminderCategoryRentersInsurance", resourceCulture); }
+        }
+
+        public static string ReminderCategoryLifeInsurance
+        {
+            get { return ResourceManager.GetString("ReminderCategoryLifeInsurance", resourceCulture); }
+        }
+
+        public static string ReminderCategoryAutoInsurance
+        {
+            get { return ResourceManager.GetString("ReminderCategoryAutoInsurance", resourceCulture); }
+        }
+
+        public static string ReminderCategoryPetInsurance
+        {
+            get { return ResourceManager.GetString("ReminderCategoryPetInsurance", resourceCulture); }
+        }
+
+        public static string ReminderCategoryMedicalFinancing
+        {
+            get { return ResourceManager.GetString("ReminderCategoryMedicalFinancing", resourceCulture); }
+        }
+
+        public static string ReminderCategoryEquipment
+        {
+            get { return ResourceManager.GetString("ReminderCategoryEquipment", resourceCulture); }
+        }
+
+        public static string ReminderCategoryFitnessClub
+        {
+            get { return ResourceManager.GetString("ReminderCategoryFitnessClub", resourceCulture); }
+        }
+
+        public static string ReminderCategorySolar
+        {
+            get { return ResourceManager.GetString("ReminderCategorySolar", resourceCulture); }
+        }
+
+        public static string ReminderCategorySewer
+        {
+            get { return ResourceManager.GetString("ReminderCategorySewer", resourceCulture); }
+        }
+
+        public static string ReminderCategoryBrushTrash
+        {
+            get { return ResourceManager.GetString("ReminderCategoryBrushTrash", resourceCulture); }
+        }
+
+        public static string ReminderCategoryStreetLight
+        {
+            get { return ResourceManager.GetString("ReminderCategoryStreetLight", resourceCulture); }
+        }
+
+        public static string ReminderCategoryFax
+        {
+            get { return ResourceManager.GetString("ReminderCategoryFax", resourceCulture); }
+        }
+
+        public static string ReminderCategoryPager
+        {
+            get { return ResourceManager.GetString("ReminderCategoryPager", resourceCulture); }
+        }
+
+        public static string ReminderCategoryLongDistance
+        {
+            get { return ResourceManager.GetString("ReminderCategoryLongDistance", resourceCulture); }
+        }
+
+        public static string ReminderCategoryCell
+        {
+            get { return ResourceManager.GetString("ReminderCategoryCell", resourceCulture); }
+        }
+
         public static string ReminderNotFound
         {
             get { return ResourceManager.GetString("ReminderNotFound", resourceCulture); }

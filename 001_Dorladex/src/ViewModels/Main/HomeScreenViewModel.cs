@@ -292,7 +292,6 @@ namespace Dorladex.ViewModels.Main
                 case HomeScreenView.Notifications:
                     return HomeScreenView.Notifications;
                 case HomeScreenView.More:
-                case HomeScreenView.Account:
                     return HomeScreenView.More;
                 case HomeScreenView.Calendar:
                     return HomeScreenView.Calendar;

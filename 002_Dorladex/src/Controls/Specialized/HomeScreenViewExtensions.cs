@@ -16,7 +16,6 @@ namespace Dorladex.Controls.Specialized
             switch (view)
             {
                 case HomeScreenView.Bills:
-                case HomeScreenView.Home:
                 case HomeScreenView.PayingBills:
                 case HomeScreenView.Payments:
                     return 0;

@@ -1396,10 +1396,10 @@ namespace Dorladex.ViewModels.Services.Bills
 
 		void CancelPayment()
 		{
-			if (!IsCancelPaymentCommandVisible)
+			if (!IsCancelPaymentCommandVisible || IsOperationPending)
 				return;
 
-			ShowConfirmationFollowUp(Strings.CancelBillTitle, Strings.CancelBillDescription, Strings.CancelBillConfirm, Strings.CommandNo, () =>
+			ConfirmBillAction(Strings.CancelBillTitle, Strings.CancelBillDescription, Strings.CancelBillConfirm, () =>
 			{
 				RunBillAction(done => Client.CancelBill(payable, done), () => Analytics.OnCancelBillCompleted(), Strings.BillCanceledDescription);
 			});
@@ -1410,10 +1410,20 @@ namespace Dorladex.ViewModels.Services.Bills
 			if (!IsSkipCommandVisible || IsOperationPending)
 				return;
 
-			ShowConfirmationFollowUp(Strings.SkipTitle, payable.Unknown ? Strings.SkipUnknownDescription : Strings.SkipDescription, Strings.SkipConfirm, Strings.CommandNo, () =>
+			ConfirmBillAction(Strings.SkipTitle, payable.Unknown ? Strings.SkipUnknownDescription : Strings.SkipDescription, Strings.SkipConfirm, () =>
 			{
 				RunBillAction(done => Client.SkipBill(payable, done), () => Analytics.OnSkipBillCompleted(payable), Strings.BillSkippedDescription);
 			});
+		}
+
+		/// <summary>
+		/// The confirmation shows on the pending overlay, which is up only while an operation is
+		/// pending; declining it ends the pending state.
+		/// </summary>
+		void ConfirmBillAction(string title, string description, string confirmText, Action confirmed)
+		{
+			IsOperationPending = true;
+			ShowConfirmationFollowUp(title, description, confirmText, Strings.CommandNo, confirmed, () => IsOperationPending = false);
 		}
 
 		void Dismiss()

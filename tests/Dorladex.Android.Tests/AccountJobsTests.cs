@@ -1,0 +1,200 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using Android.Views;
+using Device;
+using Dorladex.Models;
+using Dorladex.Resources;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Dorladex.Android.Tests
+{
+    /// <summary>Getting started and the account (jobs.md A, S2-S5, and B, A1-A8) on the device stand-in.</summary>
+    public class AccountJobsTests
+    {
+        private const string Phone = "2065550123";
+        private const string Password = "secret12";
+
+        [Fact]
+        public void GetStarted_WithAZipCode_CreatesTheUser_AndOpensTheFirstRun()
+        {
+            using (var app = AppSession.Start())
+            {
+                GetStarted(app, "98101");
+                // The server's first step, picking billers, has no categories to offer here and finishes at once.
+                app.WaitFor(() => app.ScreenName == "AddPaydayController", "the first run's payday step");
+                app.WaitFor("STEP 2 OF 3");
+                Assert.Equal("98101", app.Client.Settings.ZipCode);
+                Assert.Equal("Seattle", app.Client.Settings.City);
+                Assert.False(app.Client.Settings.IsRegistered);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void FirstRun_SkippingEachStep_EndsAtHome()
+        {
+            using (var app = AppSession.Start())
+            {
+                GetStarted(app, "98101");
+                app.WaitFor(() => app.ScreenName == "AddPaydayController", "the payday step");
+                app.Tap(Strings.CommandDoItLater);
+                app.WaitFor(() => app.ScreenName == "AddAccountController", "the account step");
+                app.WaitFor("STEP 3 OF 3");
+                app.Tap(Strings.CommandDoItLater);
+                app.WaitFor(() => app.ScreenName == "HomeScreenController", "the home screen");
+                Assert.True(app.Client.Settings.FirstRunViewed);
+                Assert.True(app.Client.Settings.FirstRunAddPaydayViewed);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void Register_FromTheRegisterLink_ThenVerifyWithTheTextedCode()
+        {
+            using (var app = AppSession.Start())
+            {
+                // The server's log: its requests, and the codes it sends by text.
+                var log = new System.Collections.Concurrent.ConcurrentQueue<string>();
+                app.Server.Log = log.Enqueue;
+                GetStarted(app, "98101");
+                app.WaitFor(() => app.ScreenName == "AddPaydayController", "the payday step");
+                app.Tap(Strings.CommandDoItLater);
+                app.WaitFor(() => app.ScreenName == "AddAccountController", "the account step");
+                app.Tap(Strings.CommandDoItLater);
+                app.WaitFor(() => app.ScreenName == "HomeScreenController", "the home screen");
+
+                app.Phone.Open("dorladex://open/register-in-app");
+                app.WaitFor(Strings.CommandCreateAccount);
+                app.Type(Strings.SignUpUsername, Phone);
+                app.Type(Strings.SignUpPassword, Password);
+                app.Type("Email address", "alex@example.com");
+                app.Tap(Strings.CommandCreateAccount);
+
+                // The code the server texted to the number.
+                app.WaitFor(Strings.CommandVerifyNumber);
+                Assert.True(app.Client.Settings.IsRegistered);
+                var code = log.Select(l => System.Text.RegularExpressions.Regex.Match(l, @"^code Verify for .*: (\d+)$")).Last(m => m.Success).Groups[1].Value;
+                app.Type(Strings.VerifyCodeName, code);
+                app.Tap(Strings.CommandVerifyNumber);
+                app.WaitFor(() => !app.Shows(Strings.CommandVerifyNumber), "the code popup to close");
+                Assert.True(app.Client.Settings.IsVerified);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void SignIn_WithAUserTheServerKnows_LeavesStart_AndAWrongPasswordShowsTheServersMessage()
+        {
+            using (var app = AppSession.Start())
+            {
+                KnownUser(app, Phone, Password);
+                app.Tap(Strings.CommandSignIn);
+                app.WaitFor(() => app.ScreenName == "SignInController", "the sign-in screen");
+                app.Type(Strings.SignInUsername, Phone);
+                app.Type(Strings.SignInPassword, "wrong1");
+                Tap(app, "button-submit");
+                WaitForMessage(app, "The username or password is not correct.");
+                app.Tap("OK");
+                app.WaitFor(() => !Screen.Views(app.Phone.TopActivity).Any(v => v.View.GetType().Name == "MBMessageBox"), "the message to close");
+
+                app.Type(Strings.SignInPassword, Password);
+                Tap(app, "button-submit");
+                app.WaitFor(() => app.ScreenName == "HomeScreenController", "the home screen");
+                Assert.Equal(DorladexClientStatus.SignedIn, app.Client.Status);
+                Assert.Equal(Phone, app.Client.Settings.Username);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void SignOut_SigningOutThisDevice_EndsTheSessionAtStart()
+        {
+            using (var app = AppSession.Start())
+            {
+                KnownUser(app, Phone, Password);
+                SignIn(app, Phone, Password);
+                app.Phone.Open("dorladex://open/devices");
+                app.WaitFor(() => app.ScreenName == "DevicesController", "the devices");
+                app.Tap("This device");
+                app.WaitFor(() => app.ScreenName == "DeviceController", "this device's screen");
+                // The navigation bar's options button, then its action sheet.
+                Tap(app, "#0.0.0.2.2");
+                app.Tap(Strings.CommandSignOutDevice);
+                WaitForMessage(app, Strings.SignOutDeviceLocalDescription);
+                app.Tap(Strings.SignOutDeviceConfirm);
+
+                // A debug build starts each session at the environment picker, a new session after signing out too.
+                app.WaitFor(() => app.ScreenName == "EnvironmentController", "the environment picker");
+                Assert.NotEqual(DorladexClientStatus.SignedIn, app.Client.Status);
+                app.Tap("PIB");
+                app.Type("Host", "127.0.0.1:" + app.Server.Port);
+                app.Phone.Back();
+                app.Tap("Continue");
+                app.WaitFor(() => app.ScreenName == "StartController" && app.Shows(Strings.CommandGetStarted) && app.Shows(Strings.CommandSignIn), "the Start screen");
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        /// <summary>Get started on the Start screen: the ZIP code, then its go button.</summary>
+        private static void GetStarted(AppSession app, string zipCode)
+        {
+            app.Tap(Strings.CommandGetStarted);
+            var field = (ViewGroup)app.ViewWithText(Strings.SignUpZipCode);
+            app.Type(Strings.SignUpZipCode, zipCode);
+            app.Tap(Enumerable.Range(0, field.ChildCount).Select(field.GetChildAt).Last(v => v.Visibility == ViewStates.Visible));
+            app.WaitFor(() => app.Client.Status == DorladexClientStatus.SignedIn && app.ScreenName != "StartController", "the new user");
+        }
+
+        /// <summary>Signs in from the Start screen and waits for the home screen.</summary>
+        private static void SignIn(AppSession app, string username, string password)
+        {
+            app.Tap(Strings.CommandSignIn);
+            app.WaitFor(() => app.ScreenName == "SignInController", "the sign-in screen");
+            app.Type(Strings.SignInUsername, username);
+            app.Type(Strings.SignInPassword, password);
+            Tap(app, "button-submit");
+            app.WaitFor(() => app.ScreenName == "HomeScreenController", "the home screen");
+        }
+
+        /// <summary>Waits for a message box (or any view) whose text, its wrapped lines joined, holds message.</summary>
+        private static void WaitForMessage(AppSession app, string message)
+        {
+            app.WaitFor(() => Screen.Views(app.Phone.TopActivity).Any(v => string.Join(" ", Screen.TextOf(v.View)).Contains(message)), "\"" + message + "\"");
+        }
+
+        /// <summary>A tap on the view with this id (its Control.Id).</summary>
+        private static void Tap(AppSession app, string id)
+        {
+            app.WaitFor(() => Screen.Find(app.Phone.TopActivity, id) != null, id);
+            app.Tap(Screen.Find(app.Phone.TopActivity, id));
+        }
+
+        /// <summary>
+        /// A registered user made on the server, as another phone would have made it, with its first run finished there.
+        /// </summary>
+        private static void KnownUser(AppSession app, string username, string password)
+        {
+            using (var http = new HttpClient())
+            {
+                var created = Post(http, app.Server.BaseUrl + "users/create", null, new JObject { ["Username"] = username, ["Password"] = password, ["ZipCode"] = "98101" });
+                Post(http, app.Server.BaseUrl + "settings", (string)created["Session"]["AccessToken"], new JObject { ["FirstRunViewed"] = true });
+            }
+        }
+
+        private static JObject Post(HttpClient http, string url, string token, JObject body)
+        {
+            var request = new HttpRequestMessage(HttpMethod.Post, url) { Content = new StringContent(body.ToString(), Encoding.UTF8, "application/json") };
+            if (token != null)
+            {
+                request.Headers.Add("Authorization", "Bearer " + token);
+            }
+
+            var reply = JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
+            Assert.Null(reply["Error"]);
+            return reply;
+        }
+    }
+}
