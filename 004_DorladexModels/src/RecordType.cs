@@ -23,13 +23,17 @@ namespace Dorladex.Models
 		/// The next type must be 8, not 5, to stay a single bit.
 		/// </summary>
 		Reminders = 4,
-		All = 8,
-		Bill = 16,
-		MyAccount = 32,
-		Payment = 64,
-		Refund = 128,
-		Service = 256,
-		Undefined = 512,
-		Unknown = 1024,
+		/// <summary>
+		/// The callers' filters are masks of the types above: a record passes when it has one of their bits, and
+		/// None (Undefined, Unknown) keeps every record.
+		/// </summary>
+		All = Bills | Balances | Reminders,
+		Bill = Bills,
+		MyAccount = Balances,
+		Payment = Bills,
+		Refund = Balances,
+		Service = Bills | Balances,
+		Undefined = None,
+		Unknown = None,
 	}
 }

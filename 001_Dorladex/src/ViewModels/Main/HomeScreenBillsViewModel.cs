@@ -640,6 +640,8 @@ namespace Dorladex.ViewModels.Main
 
         protected override void OnInitialized()
         {
+            // Disposing clears the settings, and the home screen initializes this model again when it comes back.
+            this.settings = this.Client.Settings;
             this.settings.PropertyChanged += this.OnSettingsPropertyChanged;
             var billers = this.Client.Billers;
             billers.CollectionChanged += this.OnBillersCollectionChanged;

@@ -337,13 +337,14 @@ namespace Dorladex.ViewModels.Services.Bills
 				{
 					return Strings.ViewBillTotal;
 				}
-				if (bill.Dismissed)
-				{
-					return Strings.ViewBillDismissed;
-				}
+				// A skipped bill is a dismissed one marked as skipped.
 				if (bill.Skipped)
 				{
 					return Strings.ViewBillSkipped;
+				}
+				if (bill.Dismissed)
+				{
+					return Strings.ViewBillDismissed;
 				}
 				if (payable.Paid)
 				{
@@ -511,13 +512,13 @@ namespace Dorladex.ViewModels.Services.Bills
 				{
 					return string.Format(Strings.ViewBillNoticePaymentDisabledFormat, payable.BillerDisplayName);
 				}
-				if (bill.Dismissed)
-				{
-					return string.Format(Strings.BillDismissedFormat, bill.DismissedDate.ToDateString());
-				}
 				if (bill.Skipped)
 				{
 					return Strings.BillSkipped;
+				}
+				if (bill.Dismissed)
+				{
+					return string.Format(Strings.BillDismissedFormat, bill.DismissedDate.ToDateString());
 				}
 				if (payable.ScheduledAutomatic)
 				{
@@ -599,10 +600,10 @@ namespace Dorladex.ViewModels.Services.Bills
 			{
 				if (bill == null || !Client.Settings.PayAnytimeAvailable)
 					return null;
-				if (bill.Dismissed)
-					return string.Format(Strings.PayBillMakePaymentDismissed, bill.DismissedDate.ToDateString());
 				if (bill.Skipped)
 					return Strings.PayBillMakePaymentSkipped;
+				if (bill.Dismissed)
+					return string.Format(Strings.PayBillMakePaymentDismissed, bill.DismissedDate.ToDateString());
 				return null;
 			}
 		}
