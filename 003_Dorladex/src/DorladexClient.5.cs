@@ -134,10 +134,10 @@ namespace Dorladex
                 DeviceSecurityCodeKey = Session.DeviceSecurityCodeKey,
             };
 
-            // The custom amount is sent only for the CustomAmount type. If any other type is
-            // chosen, customAmount is ignored. If CustomAmount is chosen with a null amount, the
+            // The custom amount is sent only for the Custom type. If any other type is
+            // chosen, customAmount is ignored. If Custom is chosen with a null amount, the
             // request field is left unset.
-            if (amountType == AutoPayAmountType.CustomAmount && customAmount.HasValue)
+            if (amountType == AutoPayAmountType.Custom && customAmount.HasValue)
             {
                 request.AutoPayCustomAmount = customAmount.Value;
             }

@@ -6,10 +6,6 @@ namespace Dorladex.Models
         AmountDue,
         Balance,
         Custom,
-        CustomAmount,
         MinimumDue,
-        Other,
-        TotalDue,
-        Undefined,
     }
 }

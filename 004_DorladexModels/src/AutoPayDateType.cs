@@ -4,12 +4,7 @@ namespace Dorladex.Models
     {
         Unknown,
         DueDate,
-        OneDayBefore,
         OneDayBeforeDueDate,
-        OneDayEarly,
-        ThreeDaysBefore,
         ThreeDaysBeforeDueDate,
-        ThreeDaysEarly,
-        Undefined,
     }
 }

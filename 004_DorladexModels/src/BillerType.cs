@@ -21,7 +21,6 @@ namespace Dorladex.Models
         InternetLocal,
         Investment,
         Landlord,
-        Manual,
         MarkAsPaid,
         MyProviders,
         OnlineBank,
@@ -52,5 +51,7 @@ namespace Dorladex.Models
         WebsiteUserSuggestion,
         Webview,
         WindfallPurchase,
+        // The billers list's name for a reminder: a biller the user keeps by hand.
+        Manual = Reminder,
     }
 }

@@ -4,6 +4,7 @@
 // and (see Screen) touching the screen.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using Android.App;
@@ -52,6 +53,13 @@ namespace Device
             if (ActivityThread.Application != null)
             {
                 ActivityThread.EndProcess();
+            }
+
+            // The phone's language: Mono on Android takes .NET's culture from the device's locale; a host with none (the
+            // invariant culture) is a US phone, Android's fallback.
+            if (string.IsNullOrEmpty(CultureInfo.CurrentCulture.Name))
+            {
+                CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("en-US");
             }
 
             Directory.CreateDirectory(dataFolder);

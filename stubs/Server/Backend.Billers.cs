@@ -55,7 +55,7 @@ namespace Dorladex.Server
                 RecordId = (string)record?["Id"],
                 LogoId = (string)record?["Id"],
                 Name = name,
-                Nickname = record != null ? nickname : null,
+                Nickname = nickname,
                 DisplayName = nickname ?? name,
                 Category = category ?? (record != null ? E("BillerCategory." + record["Category"]) : E("BillerCategory.Other")),
                 SyncStatus = E("SyncStatus.None"),
@@ -190,7 +190,7 @@ namespace Dorladex.Server
                     {
                         Id = subId,
                         Type = E("SubServiceType." + subType),
-                        DisplayName = (string)account["Name"],
+                        ServiceName = (string)account["Name"],
                         BillName = subType != "Balance" ? (string)account["Name"] : null,
                         BalanceName = account["Balance"] != null ? (string)account["Name"] : null,
                         Hidden = false,

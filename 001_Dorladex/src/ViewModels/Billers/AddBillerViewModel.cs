@@ -303,12 +303,12 @@ namespace Dorladex.ViewModels.Billers
 
 		public string AddServiceCommandText
 		{
-			get { return Strings.AddServiceAddService; }
+			get { return Strings.CommandAddService; }
 		}
 
 		public string AddReminderCommandText
 		{
-			get { return Strings.AddServiceAddReminder; }
+			get { return Strings.CommandAddReminder; }
 		}
 
 		public bool IsResetPasswordCommandVisible

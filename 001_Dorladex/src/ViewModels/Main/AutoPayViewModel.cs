@@ -293,8 +293,8 @@ namespace Dorladex.ViewModels.Main
             {
                 var text = BillName;
 
-                Models.AutoPayAmountType amountType = Models.AutoPayAmountType.Undefined;
-                Models.AutoPayDateType dateType = Models.AutoPayDateType.Undefined;
+                Models.AutoPayAmountType amountType = Models.AutoPayAmountType.Unknown;
+                Models.AutoPayDateType dateType = Models.AutoPayDateType.Unknown;
                 decimal? customAmount = null;
 
                 // Autopay settings come from the sub-service when there is one, otherwise from the
@@ -317,7 +317,7 @@ namespace Dorladex.ViewModels.Main
                 // enrolled line naming the title.
                 if (IsPrismAutoPay || IsMarkAsPaid)
                 {
-                    if (amountType != Models.AutoPayAmountType.Undefined)
+                    if (amountType != Models.AutoPayAmountType.Unknown)
                     {
                         // A line break goes in only between non-empty parts, so the text never
                         // starts with a blank line.
@@ -329,7 +329,7 @@ namespace Dorladex.ViewModels.Main
                         text += GetTextForAmountType(amountType, customAmount);
                     }
 
-                    if (dateType != Models.AutoPayDateType.Undefined)
+                    if (dateType != Models.AutoPayDateType.Unknown)
                     {
                         if (!string.IsNullOrEmpty(text))
                         {
@@ -422,7 +422,7 @@ namespace Dorladex.ViewModels.Main
         {
             switch (amountType)
             {
-                case Models.AutoPayAmountType.TotalDue:
+                case Models.AutoPayAmountType.AmountDue:
                 {
                     return Resources.Strings.AutoPayAmountDue;
                 }
@@ -452,11 +452,11 @@ namespace Dorladex.ViewModels.Main
         {
             switch (dateType)
             {
-                case Models.AutoPayDateType.ThreeDaysEarly:
+                case Models.AutoPayDateType.ThreeDaysBeforeDueDate:
                 {
                     return Resources.Strings.AutoPayThreeDaysText;
                 }
-                case Models.AutoPayDateType.OneDayEarly:
+                case Models.AutoPayDateType.OneDayBeforeDueDate:
                 {
                     return Resources.Strings.AutoPayOneDayText;
                 }

@@ -78,10 +78,10 @@ namespace Dorladex.ViewModels.Settings
          // Asks for a settings refresh without a callback. Any later theme or unlock change
          // arrives through OnSettingsPropertyChanged.
          Client.UpdateSettings();
-         var values=Enum.GetValues(typeof(Theme)).Cast<Theme>();
+         var values=Enum.GetValues(typeof(Theme)).Cast<Theme>().Distinct();
          items=new ProjectedObservableCollection<Theme,ThemeColorViewModel>(values,c=>new ThemeColorViewModel(c));
-         // Indexes by the enum's numeric value, which assumes Theme values run 0..n-1 in
-         // declaration order, the same order Enum.GetValues produces.
+         // Indexes by the enum's numeric value: the distinct Theme values run 0..n-1, in the
+         // order Enum.GetValues produces (the named themes are aliases of them).
          currentTheme=items[(Int32)settings.Theme];
          selectedTheme=currentTheme;
          // An empty property name tells bindings that every property may have changed, because the

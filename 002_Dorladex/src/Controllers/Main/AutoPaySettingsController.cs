@@ -301,8 +301,8 @@ namespace Dorladex.Controllers.Main
 			this.ActionSheet.IsHelpVisible = true;
 			this.ActionSheet.HelpCommand = model.DateHelpCommand;
 			this.ActionSheet.Show(
-				new ActionSheetTextItem(Strings.PayBillDateThreeDaysBefore, command, AutoPayDateType.ThreeDaysBefore),
-				new ActionSheetTextItem(Strings.PayBillDateOneDayBefore, command, AutoPayDateType.OneDayBefore),
+				new ActionSheetTextItem(Strings.PayBillDateThreeDaysBefore, command, AutoPayDateType.ThreeDaysBeforeDueDate),
+				new ActionSheetTextItem(Strings.PayBillDateOneDayBefore, command, AutoPayDateType.OneDayBeforeDueDate),
 				new ActionSheetTextItem(Strings.CalendarDueDate, command, AutoPayDateType.DueDate)
 			);
 		}
@@ -335,7 +335,7 @@ namespace Dorladex.Controllers.Main
 			}
 
 			if (model.IsOtherAmountAvailable) {
-				items.Add(new ActionSheetTextItem(Strings.ChooseAmountOther, command, AutoPayAmountType.Other));
+				items.Add(new ActionSheetTextItem(Strings.ChooseAmountOther, command, AutoPayAmountType.Custom));
 			}
 
 			this.ActionSheet.Show(items.ToArray());

@@ -1,0 +1,164 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text.RegularExpressions;
+using Android.Views;
+using Device;
+using Dorladex.Resources;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Dorladex.Android.Tests
+{
+    /// <summary>Bank and card accounts (jobs.md I) and settings (jobs.md J), on the device stand-in against the server stand-in.</summary>
+    public class AccountsAndSettingsJobsTests
+    {
+        [Fact]
+        public void AddCard_InTheFirstRun_RegistersTheUserAndShowsTheCardInTheAccountsList()
+        {
+            using (var app = AppSession.Start())
+            {
+                string code = null;
+                app.Server.Log = line => { var m = Regex.Match(line, @"^code Verify .*: (\d+)$"); if (m.Success) code = m.Groups[1].Value; };
+                ToAddAccountStep(app);
+
+                TapWrapped(app, Strings.CommandAddCardLong);
+                app.Type(Strings.AccountCardNumber, "4111111111111111");
+                app.Type(Strings.AccountCardholdersNameShort, "Alex Volt");
+                app.Type(Strings.AccountExpirationDate, "1230");
+                app.Type(Strings.AccountSecurityCodeConfirm, "123");
+                app.Type(Strings.AccountSecurityCode, "123");
+                app.Type(Strings.AddressAddress1, "1 Main St");
+                app.Phone.Back();
+                app.Tap(Strings.AccountAccountType);
+                app.Tap(Strings.AccountCardOwnerTypePersonal);
+                app.WaitFor(() => app.ScreenName == "AddAccountController", "the card form");
+                Assert.True(Shows(app, string.Format(Strings.AddCardAccountTermsOfSevice, string.Format(Strings.EndingIn, "1111"))), app.Dump);
+                app.Tap(Strings.CommandAddCard);
+
+                // Adding a card needs a registered user: the app asks for one, then for the code sent to the phone.
+                app.Type(Strings.SignUpUsername, "2065550100");
+                app.Type(Strings.SignUpPassword, "secret123");
+                app.Type(Strings.EmailPlaceholder, "alex@example.com");
+                app.Phone.Back();
+                app.Tap(Strings.CommandCreateAccount);
+                app.WaitFor(() => code != null, "the code");
+                app.Type(Strings.VerifyCodeName, code);
+                app.Phone.Back();
+                app.Tap(Strings.CommandVerifyNumber);
+                app.WaitFor(() => app.ScreenName == "HomeScreenController", "Home");
+
+                var card = (JObject)ServerGet(app, "accounts")["Accounts"].Single();
+                Assert.Equal("1111", (string)card["Number"]);
+                app.Phone.Open("dorladex://open/accounts");
+                app.WaitFor(Strings.AccountsSectionPayment);
+                app.WaitFor("1111");
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void Notifications_ASavedSwitch_ChangesTheServersSettings()
+        {
+            using (var app = AppSession.Start())
+            {
+                ToHome(app);
+                var before = (bool?)ServerGet(app, "settings")["Settings"]["NotificationsEnabled"] ?? false;
+
+                app.Phone.Open("dorladex://open/settings/notifications");
+                app.WaitFor(() => app.ScreenName == "NotificationsController", "Notifications");
+                app.Tap(Toggle(app, Strings.NotificationsOptionName));
+                app.Tap(Strings.CommandSave);
+                app.WaitFor(Strings.NotificationsUpdatedTitle);
+
+                Assert.Equal(!before, (bool)ServerGet(app, "settings")["Settings"]["NotificationsEnabled"]);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void Theme_LockedUntilTheAppIsShared_ThenSavedOnTheServer()
+        {
+            using (var app = AppSession.Start())
+            {
+                ToHome(app);
+                app.Phone.Open("dorladex://open/settings/theme");
+                app.WaitFor(() => app.ScreenName == "ThemeController", "Theme");
+                app.Tap(ThemeRow(app, 3));
+                app.Tap(Strings.CommandSave);
+
+                // A locked theme offers sharing the app, which unlocks every theme.
+                app.WaitFor(Strings.ThemeShareTitle);
+                app.Tap(Strings.CommandShareApp);
+                app.WaitFor(() => app.ScreenName == "ShareController", "Share");
+                app.Tap(Strings.InvitesCopyDescription);
+                app.WaitFor(() => (bool?)ServerGet(app, "settings")["Settings"]["ThemeEnabled"] == true, "the unlock");
+                app.Phone.Back();
+                app.WaitFor(() => app.ScreenName == "ThemeController", "Theme");
+                app.Tap(ThemeRow(app, 3));
+                app.Tap(Strings.CommandSave);
+                app.WaitFor(() => app.ScreenName == "HomeScreenController", "Home");
+
+                Assert.Equal(3, (int)ServerGet(app, "settings")["Settings"]["Theme"]);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        private static View ThemeRow(AppSession app, int index)
+        {
+            app.WaitFor(() => Screen.Views(app.Phone.TopActivity).Count(v => v.View.GetType().Name == "MBThemeColorsTableViewCell") > index, "the themes");
+            return Screen.Views(app.Phone.TopActivity).Where(v => v.View.GetType().Name == "MBThemeColorsTableViewCell").ElementAt(index).View;
+        }
+
+        /// <summary>Get started with a ZIP code, and the payday step of the first run left for later.</summary>
+        private static void ToAddAccountStep(AppSession app)
+        {
+            app.Tap(Strings.CommandGetStarted);
+            var zipCode = (ViewGroup)app.ViewWithText(Strings.SignUpZipCode);
+            app.Type(Strings.SignUpZipCode, "98101");
+            app.Tap(Enumerable.Range(0, zipCode.ChildCount).Select(zipCode.GetChildAt).Last(v => v.Visibility == ViewStates.Visible));
+            app.WaitFor(() => app.ScreenName == "AddPaydayController", "the payday step");
+            app.Tap(Strings.CommandDoItLater);
+            app.WaitFor(() => app.ScreenName == "AddAccountController", "the account step");
+        }
+
+        private static void ToHome(AppSession app)
+        {
+            ToAddAccountStep(app);
+            app.Tap(Strings.CommandDoItLater);
+            app.WaitFor(() => app.ScreenName == "HomeScreenController", "Home");
+        }
+
+        /// <summary>Whether a view drew the text, which may wrap over several lines.</summary>
+        private static bool Shows(AppSession app, string text)
+        {
+            return Screen.Views(app.Phone.TopActivity).Any(v => string.Join(" ", Screen.TextOf(v.View)) == text);
+        }
+
+        private static void TapWrapped(AppSession app, string text)
+        {
+            app.WaitFor(() => Shows(app, text), "\"" + text + "\"");
+            app.Tap(Screen.Views(app.Phone.TopActivity).Last(v => string.Join(" ", Screen.TextOf(v.View)) == text).View);
+        }
+
+        /// <summary>The switch of the settings row with this name.</summary>
+        private static View Toggle(AppSession app, string name)
+        {
+            ViewGroup row = null;
+            app.WaitFor(() => (row = Screen.Views(app.Phone.TopActivity).Select(v => v.View).OfType<ViewGroup>().FirstOrDefault(v => v.ChildCount > 0 && Screen.TextOf(v).Contains(name))) != null, "the switch " + name);
+            return row.GetChildAt(0);
+        }
+
+        /// <summary>The server's answer to a GET as the signed-in user.</summary>
+        private static JObject ServerGet(AppSession app, string path)
+        {
+            using (var http = new HttpClient())
+            using (var request = new HttpRequestMessage(HttpMethod.Get, app.Server.BaseUrl + path))
+            {
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", app.Client.Session.AccessToken);
+                return JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
+            }
+        }
+    }
+}

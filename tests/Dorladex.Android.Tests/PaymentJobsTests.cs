@@ -1,0 +1,151 @@
+using System;
+using System.Linq;
+using Android.Views;
+using Dorladex.Models;
+using Dorladex.Resources;
+using Xunit;
+
+namespace Dorladex.Android.Tests
+{
+    /// <summary>
+    /// Payments and autopay (jobs.md E and F) on the device stand-in: a signed-in registered user with a profile name, a
+    /// biller synced with its bills, and a card to pay from.
+    /// </summary>
+    public class PaymentJobsTests
+    {
+        [Fact]
+        public void PayBill_ChoosesTheDateReviewsAndPays_TheBillShowsThePaymentScheduled()
+        {
+            using (var app = AppSession.Start())
+            {
+                var (biller, bill, _) = ReadyToPay(app);
+                OpenBill(app, biller, bill);
+                app.WaitFor("Visa");
+                app.Tap("Today");
+                app.WaitFor(() => app.ScreenName == "PayBillChooseDateController", "the date picker");
+                app.Tap("Tomorrow");
+                app.WaitFor(() => app.ScreenName == "PayBillController" && app.Shows("Tomorrow"), "tomorrow chosen");
+                app.Tap(Options(app));
+                app.Tap("Pay $84.17");
+                app.WaitFor("Review payment");
+                Assert.True(app.Shows("Visa 1111") && app.Shows("$84.17"), app.Dump);
+                app.Tap("Pay $84.17 tomorrow");
+
+                // The first payment leads to sharing the app, then home, where the bill opens with its payment.
+                app.WaitFor(() => app.ScreenName == "ShareController", "the share upsell");
+                app.Tap("Done");
+                app.WaitFor(() => app.ScreenName == "HomeScreenController" && app.Shows("Riverside Power"), "home");
+                app.Tap("Riverside Power");
+                app.WaitFor(() => app.ScreenName == "PayBillController" && app.Shows(string.Format(Strings.ViewBillNoticeScheduledFormat, string.Empty).Trim()), "the scheduled bill");
+                Assert.True(app.Shows("Paid with Visa 1111") && app.Shows(Strings.CommandCancelPayment), app.Dump);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void SkipBill_FromTheOptions_TheBillIsSkipped()
+        {
+            using (var app = AppSession.Start())
+            {
+                var (biller, bill, _) = ReadyToPay(app);
+                OpenBill(app, biller, bill);
+                app.WaitFor("Visa");
+                app.Tap(Options(app));
+                app.Tap(Strings.CommandSkipBill);
+                app.WaitFor(Strings.SkipTitle);
+                app.Tap(Strings.SkipConfirm);
+                app.WaitFor(Strings.BillSkippedDescription);
+
+                // The bill loads again, skipped, with the way to pay it anyway.
+                app.WaitFor(() => app.Shows(Strings.PayBillMakePaymentSkipped) && !app.Shows(Strings.PayBillPullToPay), "the skipped bill");
+                Assert.True(app.Shows(Strings.ViewBillSkipped) && app.Shows(Strings.CommandMakeAPayment), app.Dump);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void CancelPayment_OfAScheduledBill_TheBillCanBePaidAgain()
+        {
+            using (var app = AppSession.Start())
+            {
+                var (biller, bill, card) = ReadyToPay(app);
+                // The payment to cancel, scheduled for tomorrow through the client (the pay job above does it on screen).
+                Assert.Null(app.Call<ServiceError>(done => app.Client.PayBill(biller, bill, 84.17m, card, DateTime.Today.AddDays(1), done)));
+                OpenBill(app, biller, bill);
+                app.WaitFor(string.Format(Strings.ViewBillNoticeScheduledFormat, string.Empty).Trim());
+                app.Tap(Strings.CommandCancelPayment);
+                app.WaitFor(Strings.CancelBillTitle);
+                app.Tap(Strings.CancelBillConfirm);
+                app.WaitFor(Strings.BillCanceledDescription);
+
+                // The bill loads again, to be paid: its pickers and the pull to pay are back.
+                app.WaitFor(() => app.Shows(Strings.PayBillPullToPay) && !app.Shows(Strings.CommandCancelPayment), "the bill to pay again");
+                Assert.True(app.Shows("Visa") && app.Shows("$84.17"), app.Dump);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact(Skip = "Autopay set-up does not complete on the device yet (see the issue note)")]
+        public void AutoPay_SetUpFromTheAutoPayList_ThenTurnedOff()
+        {
+            using (var app = AppSession.Start())
+            {
+                var (biller, bill, _) = ReadyToPay(app);
+                app.Phone.Open("dorladex://open/autopay");
+                app.WaitFor(() => app.ScreenName == "AutoPayController", "the autopay list");
+                app.Tap(Strings.CommandSetUp);
+                app.WaitFor(() => app.ScreenName == "AutoPayAddSubServiceController", "the bills to choose from");
+                app.Tap("Home electric");
+                app.WaitFor(() => app.ScreenName == "AutoPaySettingsController", "the autopay settings");
+                app.Tap("Choose amount");
+                app.Tap("Minimum due");
+                app.WaitFor(() => !app.Shows("Choose amount"), "the amount chosen");
+                app.Tap("Choose date");
+                app.Tap("1 day before due date");
+                app.WaitFor(() => !app.Shows("Choose date"), "the date chosen");
+                app.Tap("Turn on");
+                app.WaitFor(Strings.AutoPayConfirmTitle);
+                app.Tap("Turn on");
+                app.Phone.Settle(TimeSpan.FromMilliseconds(500), TimeSpan.FromSeconds(6));
+                Assert.Fail(app.Dump);
+            }
+        }
+
+        private static void OpenBill(AppSession app, Biller biller, Bill bill)
+        {
+            app.Phone.Open("dorladex://open/services/" + biller.Id + "/bills/" + bill.Id + "/pay");
+            app.WaitFor(() => app.ScreenName == "PayBillController", "the bill's screen");
+        }
+
+        /// <summary>The options (gear) button: the rightmost button of the navigation bar.</summary>
+        private static View Options(AppSession app)
+        {
+            return Device.Screen.Views(app.Phone.TopActivity).Select(v => v.View).Where(v => v.GetType().Name == "MBNavigationBarButton")
+                .OrderBy(v => { var at = new int[2]; v.GetLocationInWindow(at); return at[0]; }).Last();
+        }
+
+        /// <summary>
+        /// A user signed up from a ZIP code on the Start screen, then (through the app's client: the sign-up, profile,
+        /// biller and account screens are other jobs' areas) registered, named, with rpower linked and synced and a card.
+        /// </summary>
+        private static (Biller Biller, Bill Bill, Account Card) ReadyToPay(AppSession app)
+        {
+            app.Tap(Strings.CommandGetStarted);
+            var zipCode = (ViewGroup)app.ViewWithText(Strings.SignUpZipCode);
+            app.Type(Strings.SignUpZipCode, "94105");
+            app.Tap(Enumerable.Range(0, zipCode.ChildCount).Select(zipCode.GetChildAt).Last(v => v.Visibility == ViewStates.Visible));
+            app.WaitFor(() => app.Client.Status == DorladexClientStatus.SignedIn && app.ScreenName != "StartController", "the sign-up");
+
+            var client = app.Client;
+            Assert.Null(app.Call<ServiceError>(done => client.RegisterUser("alex@example.com", "secret12", "alex@example.com", null, false, done)));
+            Assert.Null(app.Call<ServiceError>(done => client.UpdateProfile(name: "Alex Rivera", address1: "1 Market St", city: "San Francisco", state: "CA", zipCode: "94105", callback: done)));
+            var biller = app.Call<Tuple<Biller, ServiceError>>(done => client.AddService("rpower", new[] { "alex", "volts123" }, null, (b, e) => done(Tuple.Create(b, e))));
+            Assert.Null(biller.Item2);
+            app.Call<object>(done => client.MonitorServiceUntilCompleted(biller.Item1, status => done(status)));
+            var card = app.Call<Tuple<Account, ServiceError>>(done => client.AddCardAccount(AccountOwnerType.Personal, "4111111111111111", "Alex Rivera", DateTime.Today.AddYears(2), "123", "1 Market St", null, "San Francisco", "CA", "94105", (a, e) => done(Tuple.Create(a, e))));
+            Assert.Null(card.Item2);
+            var synced = client.Billers.First(b => b.Id == biller.Item1.Id);
+            return (synced, synced.UnpaidBills.First(), card.Item1);
+        }
+    }
+}
