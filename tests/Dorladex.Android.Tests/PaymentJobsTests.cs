@@ -85,12 +85,12 @@ namespace Dorladex.Android.Tests
             }
         }
 
-        [Fact(Skip = "Autopay set-up does not complete on the device yet (see the issue note)")]
+        [Fact]
         public void AutoPay_SetUpFromTheAutoPayList_ThenTurnedOff()
         {
             using (var app = AppSession.Start())
             {
-                var (biller, bill, _) = ReadyToPay(app);
+                ReadyToPay(app);
                 app.Phone.Open("dorladex://open/autopay");
                 app.WaitFor(() => app.ScreenName == "AutoPayController", "the autopay list");
                 app.Tap(Strings.CommandSetUp);
@@ -106,8 +106,20 @@ namespace Dorladex.Android.Tests
                 app.Tap("Turn on");
                 app.WaitFor(Strings.AutoPayConfirmTitle);
                 app.Tap("Turn on");
-                app.Phone.Settle(TimeSpan.FromMilliseconds(500), TimeSpan.FromSeconds(6));
-                Assert.Fail(app.Dump);
+                app.Tap(Strings.CommandAgree);
+
+                // Back on the list, the bill is on autopay with its amount and date.
+                app.WaitFor(() => app.ScreenName == "AutoPayController" && app.Shows("Minimum due") && app.Shows("1 day before the due date"), "the bill on autopay");
+                app.Tap("Home electric");
+                app.WaitFor(() => app.ScreenName == "AutoPaySettingsController" && app.Shows(Strings.AutoPayPrismEnabled), "the autopay settings");
+
+                // Turned off from the options, the list is empty again.
+                app.Tap(Options(app));
+                app.Tap(Strings.AutoPayTurnOff);
+                app.WaitFor(Strings.AreYouSure);
+                app.Tap(Strings.CommandYes);
+                app.WaitFor(() => app.ScreenName == "AutoPayController" && app.Shows(Strings.AutoPayPrismEmptyTitle), "the empty autopay list");
+                Assert.Empty(app.Phone.Crashes);
             }
         }
 
