@@ -7,20 +7,12 @@ using MBImage = Dorladex.Controls.MBImage;
 using MBNavigationBarButton = Dorladex.Controls.MBNavigationBarButton;
 using Dorladex.Resources;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Dorladex.Android.Tests
 {
     /// <summary>Reminders, bills entered by hand (jobs.md G), and paydays (jobs.md H), from Home, on the device stand-in.</summary>
     public class ReminderAndPaydayJobsTests
     {
-        private readonly ITestOutputHelper output;
-
-        public ReminderAndPaydayJobsTests(ITestOutputHelper output)
-        {
-            this.output = output;
-        }
-
         [Fact]
         public void AddReminder_FromTheAddSheet_ShowsItsBillOnHome()
         {
@@ -50,11 +42,55 @@ namespace Dorladex.Android.Tests
             }
         }
 
-        private void Step(AppSession app, string text)
+        [Fact]
+        public void Reminder_FromBillers_ShowsItsUpcomingBills_AndOneIsMarkedPaid()
         {
-            app.Phone.Settle(TimeSpan.FromMilliseconds(400), TimeSpan.FromSeconds(2));
-            output.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff") + " " + app.Dump);
-            app.Tap(text);
+            using (var app = AppSession.Start())
+            {
+                OnHome(app);
+                AddReminder(app, "Valley Power", "42.50");
+                app.WaitFor(() => app.ScreenName == "HomeScreenController" && app.Shows("Valley Power"), "the reminder on Home");
+
+                app.Tap(Strings.HomeScreenTabAccount);
+                app.Tap(Strings.NavigationServices);
+                app.Tap("Valley Power");
+                var next = DateTime.Today.AddMonths(1);
+                app.WaitFor(() => app.ScreenName == "ReminderController" && app.Shows(next.ToString("MMMM d, yyyy")), "the reminder's upcoming bills");
+
+                app.Tap(next.ToString("MMMM d, yyyy"));
+                app.WaitFor(() => app.ScreenName == "PayBillController" && app.Shows("$42.50") && app.Shows(Strings.ViewBillAmountDue), "the reminder's bill");
+                app.Tap(NavigationButton(app, "Images/command_gear"));
+                app.Tap(Strings.CommandDismiss);
+                app.Tap(Button(app, Strings.DismissConfirm));
+                app.WaitFor(() => app.Shows(Strings.ViewBillPaid), "the bill marked paid");
+                Assert.Equal(Dorladex.Models.BillstubStatus.Paid, app.Client.Billers.Single(b => b.DisplayName == "Valley Power").Billstubs.Single(b => b.DueDate.Date == next).Status);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void Payday_FromPaydays_ShowsItsPaystubs_AndIsDeleted()
+        {
+            using (var app = AppSession.Start())
+            {
+                OnHome(app);
+                AddPayday(app, "Acme job", "1200");
+                app.WaitFor(() => app.ScreenName == "HomeScreenController" && app.Shows("Acme job"), "the payday on Home");
+
+                app.Tap(Strings.HomeScreenTabAccount);
+                app.Tap(Strings.NavigationPaydays);
+                app.WaitFor(() => app.ScreenName == "PaydaysController" && app.Shows("Acme job"), "the paydays");
+                app.Tap("Acme job");
+                var friday = DateTime.Today.AddDays(((int)DayOfWeek.Friday - (int)DateTime.Today.DayOfWeek + 7) % 7);
+                app.WaitFor(() => app.ScreenName == "PaydayController" && app.Shows(friday.ToString("MMMM d, yyyy")) && app.Shows(friday.AddDays(7).ToString("MMMM d, yyyy")), "the payday's paystubs");
+
+                app.Tap(NavigationButton(app, "Images/command_gear"));
+                app.Tap(Strings.CommandDeletePayday);
+                app.Tap(Button(app, Strings.DeletePaydayConfirm));
+                app.WaitFor(() => app.ScreenName == "PaydaysController" && !app.Shows("Acme job"), "the paydays without it");
+                Assert.Empty(app.Client.Paydays);
+                Assert.Empty(app.Phone.Crashes);
+            }
         }
 
         /// <summary>Add sheet ▸ Add a bill reminder: a monthly utility bill due today, for the amount.</summary>
@@ -113,8 +149,9 @@ namespace Dorladex.Android.Tests
         /// <summary>The button (not the title or a label) that shows the text.</summary>
         private static View Button(AppSession app, string text)
         {
-            app.WaitFor(text);
-            return Screen.Views(app.Phone.TopActivity).Select(v => v.View).OfType<MBButton>().Last(v => Screen.TextOf(v).Any(t => t.Contains(text)));
+            Func<View> find = () => Screen.Views(app.Phone.TopActivity).Select(v => v.View).OfType<MBButton>().LastOrDefault(v => Screen.TextOf(v).Any(t => t.Contains(text)));
+            app.WaitFor(() => find() != null, "a button \"" + text + "\"");
+            return find();
         }
 
         /// <summary>The navigation bar's button that shows the image.</summary>

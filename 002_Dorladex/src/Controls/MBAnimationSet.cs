@@ -45,9 +45,9 @@ namespace Dorladex.Controls
 
 		public Boolean IsCanceled
 		{
-			// Only reports canceled when every child was canceled; any completed child makes the
-			// set report completion instead.
-			get { return this.animations.All(a => a.IsCanceled); }
+			// Only reports canceled when every child was canceled (an empty set never is); any
+			// completed child makes the set report completion instead.
+			get { return this.animations.Count > 0 && this.animations.All(a => a.IsCanceled); }
 		}
 
 		public TimeSpan? Delay
@@ -86,6 +86,12 @@ namespace Dorladex.Controls
 				}
 				animation.Interpolator = this.interpolator;
 				animation.Execute(this.OnAnimationCompleted, this.OnAnimationCanceled);
+			}
+
+			// An empty set has no child to report back, so it completes at once.
+			if (this.animations.Count == 0)
+			{
+				this.OnCompleted();
 			}
 		}
 

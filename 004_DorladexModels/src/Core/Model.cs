@@ -12,9 +12,9 @@ namespace Dorladex.Models.Core
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// A null or empty name tells listeners that every property may have changed.
+        /// No name (an empty one) tells listeners that every property may have changed.
         /// </summary>
-        protected virtual void OnPropertyChanged(string propertyName = null)
+        protected virtual void OnPropertyChanged(string propertyName = "")
         {
             var handler = PropertyChanged;
             if (handler != null)

@@ -4,6 +4,7 @@ using Dorladex.Controls;
 using Dorladex.Controls.Specialized;
 using Dorladex.Data;
 using Dorladex.Resources;
+using Dorladex.Scheduling;
 using Dorladex.ViewModels.Reminders;
 
 namespace Dorladex.Controllers.Reminders
@@ -70,10 +71,16 @@ namespace Dorladex.Controllers.Reminders
 
 			AddDetails(billView);
 
-			// Readiness is bound last, once every row is on the view.
-			billView.IsReadyBinding = new Binding(model, nameof(model.IsReady));
-
+			// Readiness is bound last, once the view with every row is on the page and laid out: a
+			// bill already loaded animates in at once, from the frame it has then.
 			AddControlView(billView);
+			Scheduler.Defer(() =>
+			{
+				if (!IsDisposed)
+				{
+					billView.IsReadyBinding = new Binding(model, nameof(model.IsReady));
+				}
+			});
 			AddOverlay(followUpOverlay);
 		}
 

@@ -1,0 +1,126 @@
+using System;
+using System.Linq;
+using Android.Views;
+using Device;
+using Dorladex.Resources;
+using Xunit;
+
+namespace Dorladex.Android.Tests
+{
+    /// <summary>
+    /// The home screen (jobs.md C) and billers and services (jobs.md D) on the device stand-in: a user who got started
+    /// with a ZIP code and put off the first run's steps, then links Riverside Power (rpower) from Home.
+    /// </summary>
+    public class HomeAndBillerJobsTests
+    {
+        [Fact]
+        public void AddBiller_FromHome_LinksItSyncsAndShowsItsBillOnHome()
+        {
+            using (var app = AppSession.Start())
+            {
+                SignUp(app);
+                Assert.True(app.Shows("Calendar") && app.Shows("Money") && app.Shows("Notifications"), Dump(app));
+
+                AddRiversidePower(app, "volts123");
+                // The title wraps: each line is drawn on its own.
+                WaitFor(app, null, "Riverside Power is", "Home electric");
+
+                BackTo(app, "HomeScreenController");
+                WaitFor(app, "HomeScreenController", "Riverside Power");
+            }
+        }
+
+        [Fact]
+        public void AddBiller_WithAWrongPassword_ReturnsToTheLoginForm()
+        {
+            using (var app = AppSession.Start())
+            {
+                SignUp(app);
+                AddRiversidePower(app, "volts999");
+                // The sync's invalid login sends the user back to the filled-in form to try again, not to the summary.
+                // (The popup form binds no follow-up, so UpdateServiceProofsInvalidDescription is not drawn: see the report.)
+                app.Phone.RunUntil(() => app.Shows("Riverside Power is"), TimeSpan.FromSeconds(5));
+                WaitFor(app, "ChooseBillerController", "Your Riverside Power login", Strings.CommandAddService);
+                Assert.False(app.Shows("Riverside Power is"), Dump(app));
+            }
+        }
+
+        /// <summary>A new user: Get started with a ZIP code on the Start screen, then the first run's steps put off.</summary>
+        private static void SignUp(AppSession app)
+        {
+            TapWhenShown(app, Strings.CommandGetStarted);
+            WaitFor(app, null, Strings.SignUpZipCode);
+            var zipCode = (ViewGroup)app.ViewWithText(Strings.SignUpZipCode);
+            Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, zipCode, "94105"));
+            Tap(app, Enumerable.Range(0, zipCode.ChildCount).Select(zipCode.GetChildAt).Last(v => v.Visibility == ViewStates.Visible));
+            WaitFor(app, "AddPaydayController", Strings.CommandDoItLater);
+            TapWhenShown(app, Strings.CommandDoItLater);
+            WaitFor(app, "AddAccountController", Strings.CommandDoItLater);
+            TapWhenShown(app, Strings.CommandDoItLater);
+            WaitFor(app, "HomeScreenController", "Bills");
+        }
+
+        /// <summary>Home's "Add a biller", a search for the biller, and its website login (alex) with the password.</summary>
+        private static void AddRiversidePower(AppSession app, string password)
+        {
+            TapUntil(app, "Add a biller", "ChooseBillerController");
+            WaitFor(app, "ChooseBillerController", "Search billers");
+            Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Search billers"), "Riverside"));
+            TapWhenShown(app, "Riverside Power");
+            WaitFor(app, null, "Username", "Password");
+            Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Username"), "alex"));
+            Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Password"), password));
+            app.Phone.Back();
+            TapWhenShown(app, Strings.CommandAddService);
+        }
+
+        /// <summary>
+        /// A tap once the screen shows the text, after a short settle: a spinner's endless turn (MBProgressCircle)
+        /// keeps the main loop from ever going quiet, so the settle is bounded.
+        /// </summary>
+        private static void TapWhenShown(AppSession app, string text)
+        {
+            WaitFor(app, null, text);
+            Tap(app, app.ViewWithText(text));
+        }
+
+        /// <summary>Taps the text until the named screen comes (a tap during a screen's animation in is dropped).</summary>
+        private static void TapUntil(AppSession app, string text, string screen)
+        {
+            for (var i = 0; i < 3 && app.Phone.TopActivity?.GetType().Name != screen; i++)
+            {
+                TapWhenShown(app, text);
+                app.Phone.RunUntil(() => app.Phone.TopActivity?.GetType().Name == screen, TimeSpan.FromSeconds(3));
+            }
+        }
+
+        private static void Tap(AppSession app, View view)
+        {
+            app.Phone.Settle(TimeSpan.FromMilliseconds(300), TimeSpan.FromSeconds(1));
+            Screen.Tap(app.Phone, app.Phone.TopActivity, view);
+        }
+
+        /// <summary>The back key until the screen is the named one (the keyboard and popups take a press each).</summary>
+        private static void BackTo(AppSession app, string screen)
+        {
+            for (var i = 0; i < 4 && !app.Phone.RunUntil(() => app.Phone.TopActivity?.GetType().Name == screen, TimeSpan.FromSeconds(1)); i++)
+            {
+                app.Phone.Back();
+            }
+
+            WaitFor(app, screen);
+        }
+
+        /// <summary>Runs the app until the screen is the named one (null: any) showing every text; fails with the screen.</summary>
+        private static void WaitFor(AppSession app, string screen, params string[] texts)
+        {
+            Assert.True(app.Phone.RunUntil(() => (screen == null || app.Phone.TopActivity?.GetType().Name == screen) && texts.All(app.Shows), AppSession.Wait),
+                "Waited for " + screen + " \"" + string.Join("\", \"", texts) + "\"\n" + Dump(app));
+        }
+
+        private static string Dump(AppSession app)
+        {
+            return Screen.Dump(app.Phone.TopActivity) + string.Join("\n", app.Phone.Crashes);
+        }
+    }
+}
