@@ -285,15 +285,17 @@ namespace Dorladex.Models
                 case BillerCategory.AutoLoan:
                     return RecordCategories.AutoLoan;
 
-                // BalanceCash and Bank both map to Bank, so this mapping cannot be reversed one to
-                // one.
+                // BalanceCash (the bank or prepaid balance, BankPrepaid) and Bank both map to Bank,
+                // so this mapping cannot be reversed one to one.
                 case BillerCategory.BalanceCash:
+                case BillerCategory.BankPrepaid:
                     return RecordCategories.Bank;
 
                 case BillerCategory.BalanceCredit:
                     return RecordCategories.GroupCredit;
 
                 case BillerCategory.BalanceLoan:
+                case BillerCategory.Loan:
                     return RecordCategories.GroupLoans;
 
                 // BalanceOther maps to Toll.
@@ -405,14 +407,16 @@ namespace Dorladex.Models
                 case BillerCategory.AutoLoan:
                     return RecordCategories2.None;
 
-                // BalanceCash, Bank and Prepaid all map to Prepaid.
+                // BalanceCash (BankPrepaid), Bank and Prepaid all map to Prepaid.
                 case BillerCategory.BalanceCash:
+                case BillerCategory.BankPrepaid:
                     return RecordCategories2.Prepaid;
 
                 case BillerCategory.BalanceCredit:
                     return RecordCategories2.None;
 
                 case BillerCategory.BalanceLoan:
+                case BillerCategory.Loan:
                     return RecordCategories2.None;
 
                 // BalanceOther, Gift and Other all map to Gift.

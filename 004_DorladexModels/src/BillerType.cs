@@ -6,7 +6,6 @@ namespace Dorladex.Models
         Bank,
         Base,
         BillList,
-        Biller,
         BillerDirectConnect,
         CategorySuggestion,
         Chase,
@@ -53,5 +52,7 @@ namespace Dorladex.Models
         WindfallPurchase,
         // The billers list's name for a reminder: a biller the user keeps by hand.
         Manual = Reminder,
+        // The billers list's name for a service: a biller linked with the user's website login.
+        Biller = Service,
     }
 }

@@ -14,11 +14,12 @@ namespace Dorladex.Models
         HelpTopic,
         Profile,
         EmailAddress,
-        Input,
-        NumericInput,
         ProfileInformation,
         Rebar,
         Syncing,
         TextPhoneNumber,
+        // The view's names for the input kinds the view models ask for.
+        Input = InputText,
+        NumericInput = InputNumeric,
     }
 }

@@ -191,7 +191,7 @@ namespace Dorladex.Server
                         Id = subId,
                         Type = E("SubServiceType." + subType),
                         ServiceName = (string)account["Name"],
-                        BillName = subType != "Balance" ? (string)account["Name"] : null,
+                        BillName = subType != "Balance" ? (string)account["Bills"]?.FirstOrDefault()?["Name"] : null,
                         BalanceName = account["Balance"] != null ? (string)account["Name"] : null,
                         Hidden = false,
                         BalanceHidden = false,
@@ -366,7 +366,7 @@ namespace Dorladex.Server
         {
             var payments = Items(biller, "Payments").Where(p => !Is(p["Status"], "PaymentStatus.Canceled")).ToList();
             foreach (var bill in Items(biller, "UnpaidBills").Concat(Items(biller, "PaidBills")).Concat(Items(biller, "EmptyBills")).ToList())
-                bill["Payments"] = new JArray(Items(biller, "Payments").Where(p => (string)p["BillId"] == (string)bill["Id"]).Select(p => p.DeepClone()));
+                bill["Payments"] = new JArray(payments.Where(p => (string)p["BillId"] == (string)bill["Id"]).Select(p => p.DeepClone()));
 
             foreach (var bill in Items(biller, "UnpaidBills").ToList())
             {
@@ -506,7 +506,14 @@ namespace Dorladex.Server
                 ServiceId = (string)biller["Id"],
                 BillId = (string)bill["Id"],
                 PaymentId = (string)payment["Id"],
+                SubServiceId = (string)bill["SubServiceId"],
+                AccountId = (string)account?["Id"],
                 Status = E(date > Today ? "BillReceiptStatus.Scheduled" : "BillReceiptStatus.Processing"),
+                DueDate = bill["DueDate"],
+                AmountDue = bill["AmountDue"],
+                MinimumDue = bill["MinimumDue"],
+                PaidDate = D(date),
+                ScheduledDate = date > Today ? (JToken)D(date) : JValue.CreateNull(),
                 BillerDisplayName = (string)biller["DisplayName"],
                 BillDisplayName = (string)bill["DisplayName"],
                 LogoId = (string)biller["LogoId"],
@@ -525,8 +532,8 @@ namespace Dorladex.Server
                 {
                     Id = NewId("fu"),
                     Type = E("BillReceiptFollowUpType.None"),
-                    Text = (string)followUp["Text"],
-                    Responded = false,
+                    Title = "A question about your payment",
+                    Message = (string)followUp["Text"],
                     Fields = followUp["Fields"].Select(f => O(new { Name = (string)f["Name"], Text = (string)f["Text"], Type = E("BillReceiptFollowUpFieldType." + f["Type"]) })),
                     Actions = new[] { O(new { Name = "Action", Text = "Send", Value = "submit", Default = true }), O(new { Name = "Action", Text = "Cancel payment", Value = "cancel", Default = false }) },
                 })),
@@ -592,6 +599,7 @@ namespace Dorladex.Server
             {
                 Set(receipt, "Status", E("BillReceiptStatus.Canceled"));
                 receipt["Hold"] = false;
+                receipt["FollowUps"] = new JArray();
             }
             var bill = FindBillOrNull(biller, (string)payment["BillId"]);
             if (bill.List == "PaidBills" && !(bool)bill.Bill["Dismissed"])
@@ -627,8 +635,6 @@ namespace Dorladex.Server
         {
             var receipt = Find(c.User["Receipts"], c.Need("ReceiptId"), "Receipt");
             var followUp = Find(Items(receipt, "FollowUps"), c.Need("FollowUpId"), "Follow-up");
-            if ((bool)followUp["Responded"])
-                throw new ApiException("OperationNotAllowed", "This follow-up was already answered.");
             var answers = (c.Body["Responses"] as JArray ?? new JArray()).Cast<JObject>().ToDictionary(r => (string)r["Name"] ?? string.Empty, r => (string)r["Value"]);
             if (answers.TryGetValue("Action", out var action) && action == "cancel")
                 return CancelReceipt(c);
@@ -639,8 +645,9 @@ namespace Dorladex.Server
                     throw new ApiException("InputInvalid", field["Text"] + " is not valid.");
                 field["Value"] = value;
             }
-            followUp["Responded"] = true;
-            receipt["Hold"] = Items(receipt, "FollowUps").Any(f => !(bool)f["Responded"]);
+            // An answered question leaves the receipt; the payment is held while any is open.
+            followUp.Remove();
+            receipt["Hold"] = Items(receipt, "FollowUps").Any();
             return R("ReceiptsUpdated", new[] { Set(receipt, "Updated", D(Now)) });
         }
 
@@ -881,6 +888,7 @@ namespace Dorladex.Server
                 TippingType = EnumOf(c.Body["TippingType"], "TippingType") ?? E("TippingType.Normal"),
                 AmountPaid = amount,
                 AmountPaidIncludingFees = amount,
+                AccountId = (string)account["Id"],
                 AccountDisplayName = (string)account["DisplayName"],
                 DisplayDate = D(Today),
                 Text = "Thank you for your " + amount.ToString("C", CultureInfo.GetCultureInfo("en-US")) + " tip.",

@@ -1,4 +1,4 @@
-// Stands in for the backend's notifications, messages and support cases (answered by the catalogue's support agents),
+// Stands in for the backend's notifications, messages and support cases (answered by the catalogue's support agents, from its help topics),
 // the help topics, articles, support tree and biller issues of Data/catalog.json, the biller records users search
 // and pick from, and the home screen's month and balance shards computed from the user's state.
 using System;
@@ -131,7 +131,9 @@ namespace Dorladex.Server
                 Convert.FromBase64String(screenshot);
                 messages.Add(CaseMessage(c.User, "Screenshot attached", "Screenshot", null, false));
             }
-            messages.Add(CaseMessage(c.User, agent["Name"] + " is looking into this and will reply here.", "Support", agent, true));
+            var answer = Answering(text);
+            if (answer == null)
+                messages.Add(CaseMessage(c.User, agent["Name"] + " is looking into this and will reply here.", "Support", agent, true));
             var supportCase = O(new
             {
                 Id = NewId("sc"),
@@ -149,6 +151,8 @@ namespace Dorladex.Server
                 Updated = D(Now),
             });
             c.User["SupportCases"].Add(supportCase);
+            if (answer != null)
+                Resolve(c.User, supportCase, agent, answer);
             var note = Notify(c.User, "SupportCase", "Normal", agent["Name"] + " replied", (string)supportCase["Title"], "/support/" + supportCase["Id"]);
             note["CaseId"] = supportCase["Id"];
             return R("SupportCasesAdded", new[] { supportCase }, "NotificationsAdded", new[] { note });
@@ -169,7 +173,37 @@ namespace Dorladex.Server
                 supportCase["Closed"] = null;
             }
             supportCase["UserLastSent"] = true;
+            var answer = c.B("Rating") ? null : Answering(content);
+            if (answer != null)
+                Resolve(c.User, supportCase, agent, answer);
             return R("SupportCasesUpdated", new[] { Set(supportCase, "Updated", D(Now)) });
+        }
+
+        /// <summary>The help topic that answers a message: the first whose title's words (those longer than three letters) the message all holds.</summary>
+        private JObject Answering(string content)
+        {
+            var words = content.ToLowerInvariant().Split(content.Where(ch => !char.IsLetterOrDigit(ch)).Distinct().ToArray(), StringSplitOptions.RemoveEmptyEntries);
+            return catalog["HelpTopics"].Cast<JObject>().FirstOrDefault(t => ((string)t["Title"]).ToLowerInvariant()
+                .Split(((string)t["Title"]).Where(ch => !char.IsLetterOrDigit(ch)).Distinct().ToArray(), StringSplitOptions.RemoveEmptyEntries).Where(w => w.Length > 3).All(words.Contains));
+        }
+
+        /// <summary>The agent answers the case with the help topic, resolves it and asks the user to rate the answer.</summary>
+        private void Resolve(User user, JObject supportCase, JObject agent, JObject topic)
+        {
+            var messages = List(supportCase, "Messages");
+            var answer = CaseMessage(user, topic["Summary"] + " " + topic["Content"], "Support", agent, false);
+            answer["ActionText"] = (string)topic["Title"];
+            answer["ActionUrl"] = "/help/" + topic["Id"];
+            answer["ActionIcon"] = E("MessageActionIcon.Info");
+            messages.Add(answer);
+            var rating = CaseMessage(user, "Did this answer your question? Rate " + agent["Name"] + "'s answer.", "Support", agent, true);
+            rating["Rating"] = true;
+            rating["ActionIcon"] = E("MessageActionIcon.Star");
+            messages.Add(rating);
+            supportCase["Status"] = E("SupportCaseStatus.Resolved");
+            supportCase["Unread"] = true;
+            supportCase["UserLastSent"] = false;
+            supportCase["Updated"] = D(Now);
         }
 
         // ---- catalogue: support tree, help, articles, biller issues ----
@@ -266,7 +300,18 @@ namespace Dorladex.Server
         });
 
         private bool InCategory(JObject record, long category) => E("BillerCategory." + record["Category"]) == category
-            || record["Categories"].Any(n => enums["BillerCategory"].TryGetValue((string)n, out var v) && v == category);
+            || record["Categories"].Any(n => enums["BillerCategory"].TryGetValue((string)n, out var v) && v == category)
+            || CategoryGroups.Any(g => E("BillerCategory." + g.Key) == category && g.Value.Contains((string)record["Category"]));
+
+        /// <summary>The categories the app asks for that stand for several of the catalogue's (the balance kinds).</summary>
+        private static readonly Dictionary<string, string[]> CategoryGroups = new Dictionary<string, string[]>
+        {
+            ["BankPrepaid"] = new[] { "Bank", "Prepaid" },
+            ["BalanceCash"] = new[] { "Bank", "Prepaid" },
+            ["Loan"] = new[] { "AutoLoan", "StudentLoan", "Mortgage" },
+            ["BalanceLoan"] = new[] { "AutoLoan", "StudentLoan", "Mortgage" },
+            ["BalanceCredit"] = new[] { "Credit" },
+        };
 
         private object GetRecordsByCategory(Ctx c)
         {

@@ -138,6 +138,164 @@ namespace Dorladex.Android.Tests
             }
         }
 
+        [Fact]
+        public void ForgotPassword_TheTextedCodeAndANewPassword_SignTheUserIn()
+        {
+            using (var app = AppSession.Start())
+            {
+                string code = null;
+                app.Server.Log = line => { var m = System.Text.RegularExpressions.Regex.Match(line, @"^code Password for .*: (\d+)$"); if (m.Success) code = m.Groups[1].Value; };
+                KnownUser(app, Phone, Password);
+                app.Tap(Strings.CommandSignIn);
+                app.WaitFor(() => app.ScreenName == "SignInController", "the sign-in screen");
+                app.Tap(Strings.CommandGetNew);
+                app.WaitFor(() => app.ScreenName == "PasswordResetController", "the reset screen");
+                app.Type(Strings.PasswordResetUsername, Phone);
+                app.Tap(Strings.CommandSendCode);
+
+                app.WaitFor(() => app.ScreenName == "PasswordResetCodeController" && code != null, "the code screen and the texted code");
+                app.Type(Strings.PasswordResetCodeName, code);
+                app.Type(Strings.PasswordResetNewPassword, "fresh789");
+                app.Tap(Strings.CommandSaveNewPassword);
+                app.WaitFor(() => app.ScreenName == "HomeScreenController", "the home screen");
+                Assert.Equal(DorladexClientStatus.SignedIn, app.Client.Status);
+                Assert.False(app.Client.LocalSettings.PasswordResetInitiated);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void UpdateProfile_FromTheProfileItem_SavesTheNameOnTheServer()
+        {
+            using (var app = AppSession.Start())
+            {
+                KnownUser(app, Phone, Password);
+                SignIn(app, Phone, Password);
+                // The home screen's last tab holds the More items.
+                app.Tap("Account");
+                app.Tap(Strings.NavigationProfile);
+                app.WaitFor(() => app.ScreenName == "AccountController", "the account screen");
+                app.Tap(ChangeButtons(app).Last());
+                app.WaitFor(() => app.ScreenName == "UpdateProfileController", "the profile form");
+                // The name, birth year and street address are required; city, state and ZIP come from the user's ZIP code.
+                app.Type(Strings.ProfileName, "Alex Rivera");
+                app.Type(Strings.ProfileBirthYear, "1990");
+                app.Type(Strings.AddressAddress1, "1 Pike St");
+                app.Phone.Back();
+                app.Tap(Strings.CommandUpdateDetails);
+
+                app.WaitFor(() => app.ScreenName == "AccountController" && app.Shows("Alex Rivera"), "the account screen with the name");
+                Assert.Equal("Alex Rivera", (string)ServerGet(app, "settings")["Settings"]["Profile"]["Name"]);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void Devices_FromSettings_ListThisDevice_AndRemoveAnother()
+        {
+            using (var app = AppSession.Start())
+            {
+                KnownUser(app, Phone, Password);
+                SignIn(app, Phone, Password);
+                app.Phone.Open("dorladex://open/settings");
+                app.WaitFor(() => app.ScreenName == "SettingsController", "the settings");
+                app.Tap(Strings.SettingsDevices);
+                app.WaitFor(() => app.ScreenName == "DevicesController" && app.Shows("This device"), "the devices");
+                app.Tap("Alex's tablet");
+                app.WaitFor(() => app.ScreenName == "DeviceController", "the tablet's screen");
+                Tap(app, "#0.0.0.2.2");
+                app.Tap(Strings.CommandSignOutDevice);
+                WaitForMessage(app, Strings.SignOutDeviceDescription);
+                app.Tap(Strings.SignOutDeviceConfirm);
+
+                app.WaitFor(() => app.ScreenName == "DevicesController" && !app.Shows("Alex's tablet"), "the devices without the tablet");
+                Assert.Equal(app.Client.Session.DeviceId, (string)ServerGet(app, "devices")["Devices"].Single()["Id"]);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void DeleteAccount_FromTheProfile_RemovesTheUserFromTheServer()
+        {
+            using (var app = AppSession.Start())
+            {
+                KnownUser(app, Phone, Password);
+                SignIn(app, Phone, Password);
+                var token = app.Client.Session.AccessToken;
+                app.Tap("Account");
+                app.Tap(Strings.NavigationProfile);
+                app.WaitFor(() => app.ScreenName == "AccountController", "the account screen");
+                app.Tap(Strings.CommandDeletePrismAccount);
+                app.Tap(Strings.DeletePrismAccountConfirm);
+                app.Type(Strings.TypeAMessage, "I pay my bills elsewhere now");
+                app.Phone.Back();
+                app.Tap(DeviceInfo.IsNarrow ? Strings.CommandDelete : Strings.CommandDeleteAccount);
+
+                // A debug build starts each session at the environment picker, a new session after the deletion too.
+                app.WaitFor(() => app.ScreenName == "EnvironmentController", "the environment picker");
+                Assert.NotEqual(DorladexClientStatus.SignedIn, app.Client.Status);
+                using (var http = new HttpClient())
+                using (var request = new HttpRequestMessage(HttpMethod.Get, app.Server.BaseUrl + "settings"))
+                {
+                    request.Headers.Add("Authorization", "Bearer " + token);
+                    Assert.NotNull(JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result)["Error"]);
+                }
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void Pin_TurnedOnInSettings_AsksForAPinAndKeepsIt()
+        {
+            using (var app = AppSession.Start())
+            {
+                KnownUser(app, Phone, Password);
+                SignIn(app, Phone, Password);
+                app.Phone.Open("dorladex://open/settings");
+                app.WaitFor(() => app.ScreenName == "SettingsController", "the settings");
+                app.Tap(Strings.SettingsPin);
+                app.WaitFor(() => app.ScreenName == "PinController", "the PIN settings");
+                app.WaitFor(Strings.PinOptionName);
+                var row = Screen.Views(app.Phone.TopActivity).Select(v => v.View).OfType<ViewGroup>().First(v => v.ChildCount > 0 && Screen.TextOf(v).Contains(Strings.PinOptionName));
+                app.Tap(row.GetChildAt(0));
+
+                // The PIN pad animates and never goes idle: each tap waits out the settling time.
+                app.WaitFor(() => app.ScreenName == "AddPinController", "the PIN pad");
+                foreach (var digit in new[] { "2", "5", "8", "0" })
+                    TapExact(app, digit);
+                app.Tap(Strings.CommandSave);
+                app.WaitFor(() => app.ScreenName == "PinController", "the PIN settings");
+                Assert.True(app.Client.LocalSettings.PinEnabled);
+                Assert.Equal("2580", app.Client.LocalSettings.Pin);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        /// <summary>A tap on the deepest view whose only text is this one.</summary>
+        private static void TapExact(AppSession app, string text)
+        {
+            app.WaitFor(() => Screen.Views(app.Phone.TopActivity).Any(v => Screen.TextOf(v.View).SequenceEqual(new[] { text })), "\"" + text + "\"");
+            app.Tap(Screen.Views(app.Phone.TopActivity).Last(v => Screen.TextOf(v.View).SequenceEqual(new[] { text })).View);
+        }
+
+        /// <summary>The "Change" buttons of the account screen's sections, in order.</summary>
+        private static System.Collections.Generic.List<View> ChangeButtons(AppSession app)
+        {
+            app.WaitFor(Strings.CommandChange);
+            return Screen.Views(app.Phone.TopActivity).Where(v => Screen.TextOf(v.View).Contains(Strings.CommandChange)).Select(v => v.View).ToList();
+        }
+
+        /// <summary>The server's answer to a GET as the signed-in user.</summary>
+        private static JObject ServerGet(AppSession app, string path)
+        {
+            using (var http = new HttpClient())
+            using (var request = new HttpRequestMessage(HttpMethod.Get, app.Server.BaseUrl + path))
+            {
+                request.Headers.Add("Authorization", "Bearer " + app.Client.Session.AccessToken);
+                return JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
+            }
+        }
+
         /// <summary>Get started on the Start screen: the ZIP code, then its go button.</summary>
         private static void GetStarted(AppSession app, string zipCode)
         {
@@ -179,7 +337,7 @@ namespace Dorladex.Android.Tests
         {
             using (var http = new HttpClient())
             {
-                var created = Post(http, app.Server.BaseUrl + "users/create", null, new JObject { ["Username"] = username, ["Password"] = password, ["ZipCode"] = "98101" });
+                var created = Post(http, app.Server.BaseUrl + "users/create", null, new JObject { ["Username"] = username, ["Password"] = password, ["ZipCode"] = "98101", ["DeviceName"] = "Alex's tablet" });
                 Post(http, app.Server.BaseUrl + "settings", (string)created["Session"]["AccessToken"], new JObject { ["FirstRunViewed"] = true });
             }
         }

@@ -1,11 +1,14 @@
 using System;
 using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
 using Android.App;
 using Android.Content;
 using Android.Views;
 using Device;
 using Dorladex.Models;
 using Dorladex.Resources;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Dorladex.Android.Tests
@@ -85,6 +88,30 @@ namespace Dorladex.Android.Tests
         }
 
         [Fact]
+        public void Support_AProblemAHelpTopicAnswers_IsResolved_AndTheUserRatesIt()
+        {
+            using (var app = SignedInOnHome())
+            {
+                app.Phone.Open("dorladex://open/help");
+                app.Tap(Strings.CommandLetUsKnow);
+                app.WaitFor(() => app.ScreenName == "SupportTreeController", "the support questions");
+                app.Tap("Choose a topic");
+                app.Tap("Something else");
+                app.Tap(Strings.CommandDone);
+                app.Type("Describe the problem", "When will my payment to the water company arrive?");
+                app.Tap(Strings.CommandSendMessage);
+
+                // The agent answers from the help topic on payment timing and resolves the case.
+                app.WaitFor(() => app.ScreenName == "SupportCaseController" && app.Shows("Most payments reach the biller"), "the agent's answer");
+                Assert.Equal(SupportCaseStatus.Resolved, app.Client.SupportCases.Single().Status);
+                var stars = Screen.Views(app.Phone.TopActivity).Select(v => v.View).OfType<ViewGroup>().First(v => v.GetType().Name == "MBSupportRating");
+                app.Tap(stars.GetChildAt(3));
+                app.WaitFor(() => (int)ServerGet(app, "cases")["SupportCases"].Single()["Rating"] == 4, "the rating on the server");
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
         public void DeepLink_ToASettingsScreenWhileSignedIn_OpensIt()
         {
             using (var app = SignedInOnHome())
@@ -151,6 +178,17 @@ namespace Dorladex.Android.Tests
                 shade.Active.Last().ContentIntent.Send();
                 app.WaitFor(() => app.ScreenName == "HelpController", "the notification's screen");
                 app.WaitFor(Strings.BrowseTopics);
+            }
+        }
+
+        /// <summary>The server's answer to a GET as the signed-in user.</summary>
+        private static JObject ServerGet(AppSession app, string path)
+        {
+            using (var http = new HttpClient())
+            using (var request = new HttpRequestMessage(HttpMethod.Get, app.Server.BaseUrl + path))
+            {
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", app.Client.Session.AccessToken);
+                return JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
             }
         }
 

@@ -2,6 +2,9 @@ using System;
 using System.Linq;
 using Android.Views;
 using Device;
+using MBImage = Dorladex.Controls.MBImage;
+using MBNavigationBarButton = Dorladex.Controls.MBNavigationBarButton;
+using Dorladex.Models;
 using Dorladex.Resources;
 using Xunit;
 
@@ -42,6 +45,35 @@ namespace Dorladex.Android.Tests
                 app.Phone.RunUntil(() => app.Shows("Riverside Power is"), TimeSpan.FromSeconds(5));
                 WaitFor(app, "ChooseBillerController", "Your Riverside Power login", Strings.CommandAddService);
                 Assert.False(app.Shows("Riverside Power is"), Dump(app));
+            }
+        }
+
+        [Fact]
+        public void Service_RenamedFromItsScreen_ShowsTheNicknameInTheBillersList()
+        {
+            using (var app = AppSession.Start())
+            {
+                SignUp(app);
+                AddRiversidePower(app, "volts123");
+                WaitFor(app, null, "Riverside Power is", "Home electric");
+                BackTo(app, "HomeScreenController");
+                TapWhenShown(app, Strings.HomeScreenTabAccount);
+                // A biller with one account opens that account from the list; its own screen is /services/{id}.
+                app.Phone.Open("dorladex://open/services/" + app.Client.Billers.Single(b => b.Type == BillerType.Service).Id);
+                WaitFor(app, "ServiceController", "Riverside Power", "Home electric");
+                Tap(app, GearButton(app));
+                TapWhenShown(app, Strings.CommandAddNickname);
+                WaitFor(app, "ServiceNicknameController", Strings.ServiceNickname);
+                app.Type(Strings.NicknameDescription, "Our house");
+                app.Phone.Back();
+                TapWhenShown(app, Strings.CommandUpdateNickname);
+                WaitFor(app, "ServiceController", "Our house");
+
+                // The link opened the screen from Home's More tab.
+                BackTo(app, "HomeScreenController");
+                TapUntil(app, Strings.NavigationServices, "BillersController");
+                WaitFor(app, "BillersController", "Our house");
+                Assert.Equal("Our house", app.Client.Billers.Single(b => b.Type == BillerType.Service).Nickname);
             }
         }
 
@@ -92,6 +124,22 @@ namespace Dorladex.Android.Tests
                 TapWhenShown(app, text);
                 app.Phone.RunUntil(() => app.Phone.TopActivity?.GetType().Name == screen, TimeSpan.FromSeconds(3));
             }
+        }
+
+        /// <summary>The options (gear) button of the navigation bar, once it shows.</summary>
+        private static View GearButton(AppSession app)
+        {
+            return NavigationButton(app, "Images/command_gear");
+        }
+
+        /// <summary>The navigation bar's button with the image, once it shows.</summary>
+        private static View NavigationButton(AppSession app, string image)
+        {
+            var path = typeof(MBImage).GetField("path", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Func<View> find = () => Screen.Views(app.Phone.TopActivity).Select(v => v.View).OfType<MBNavigationBarButton>()
+                .FirstOrDefault(b => b.Visibility == ViewStates.Visible && b.Image != null && (string)path.GetValue(b.Image) == image);
+            app.WaitFor(() => find() != null, image);
+            return find();
         }
 
         private static void Tap(AppSession app, View view)

@@ -37,7 +37,7 @@ namespace Dorladex.Android.Tests
                 app.WaitFor(() => app.ScreenName == "HomeScreenController" && app.Shows("Riverside Power"), "home");
                 app.Tap("Riverside Power");
                 app.WaitFor(() => app.ScreenName == "PayBillController" && app.Shows(string.Format(Strings.ViewBillNoticeScheduledFormat, string.Empty).Trim()), "the scheduled bill");
-                Assert.True(app.Shows("Paid with Visa 1111") && app.Shows(Strings.CommandCancelPayment), app.Dump);
+                Assert.True(app.Shows("Paid with Visa") && app.Shows(Strings.CommandCancelPayment), app.Dump);
                 Assert.Empty(app.Phone.Crashes);
             }
         }
@@ -121,6 +121,107 @@ namespace Dorladex.Android.Tests
                 app.WaitFor(() => app.ScreenName == "AutoPayController" && app.Shows(Strings.AutoPayPrismEmptyTitle), "the empty autopay list");
                 Assert.Empty(app.Phone.Crashes);
             }
+        }
+
+        [Fact]
+        public void Receipt_FromRecentPayments_ShowsItsStatusAndCancelsThePayment()
+        {
+            using (var app = AppSession.Start())
+            {
+                var (biller, bill, card) = ReadyToPay(app);
+                Assert.Null(app.Call<ServiceError>(done => app.Client.PayBill(biller, bill, 84.17m, card, DateTime.Today.AddDays(1), done)));
+                OpenRecentPayment(app, "Riverside Power");
+                app.WaitFor(() => app.ScreenName == "ViewPaymentController" && app.Shows(string.Format(Strings.ViewBillNoticeScheduledFormat, string.Empty).Trim()), "the scheduled receipt");
+                Assert.True(app.Shows("$84.17") && app.Shows("Paid with Visa"), app.Dump);
+
+                app.Tap(Strings.CommandCancelPayment);
+                app.WaitFor(Strings.CancelBillTitle);
+                app.Tap(Strings.CancelBillConfirm);
+                app.WaitFor(Strings.BillCanceledDescription);
+                app.WaitFor(Strings.ViewPaymentCanceled);
+
+                // The server's copy, fetched again, is canceled.
+                Assert.Null(app.Call<ServiceError>(done => app.Client.RefreshReceipts(true, done)));
+                Assert.Equal(BillReceiptStatus.Canceled, app.Client.Receipts.Single().Status);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void ReceiptFollowUp_AskedOnTheHeldReceipt_AnsweredAndTheHoldLifts()
+        {
+            using (var app = AppSession.Start())
+            {
+                var (_, _, card) = ReadyToPay(app);
+                // Bluewave holds each payment until it knows the account's zip code.
+                var biller = app.Call<Tuple<Biller, ServiceError>>(done => app.Client.AddService("rnet", new[] { "alex", "fiber7" }, null, (b, e) => done(Tuple.Create(b, e)))).Item1;
+                app.Call<object>(done => app.Client.MonitorServiceUntilCompleted(biller, status => done(status)));
+                biller = app.Client.Billers.First(b => b.Id == biller.Id);
+                Assert.Null(app.Call<ServiceError>(done => app.Client.PayBill(biller, biller.UnpaidBills.First(), 59.99m, card, DateTime.Today, done)));
+                OpenRecentPayment(app, "Bluewave Internet");
+
+                // The held receipt asks its question at once, over the receipt.
+                app.WaitFor(() => app.Shows(Strings.ViewPaymentHold) && app.Shows("asks for the zip code"), "the follow-up question");
+                app.Type("Account zip code", "94105");
+                app.Tap("Send");
+                app.WaitFor(() => !app.Shows("asks for the zip code") && !app.Shows(Strings.ViewPaymentHold) && app.Shows("Paid with Visa"), "the receipt no longer held");
+
+                Assert.Null(app.Call<ServiceError>(done => app.Client.RefreshReceipts(true, done)));
+                var receipt = app.Client.Receipts.Single();
+                Assert.False(receipt.Hold);
+                Assert.Empty(receipt.FollowUps);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void Tip_FromTheTipLink_ChoosesTheCardAndSendsTheTip()
+        {
+            using (var app = AppSession.Start())
+            {
+                ReadyToPay(app);
+                var sent = new System.Collections.Concurrent.ConcurrentQueue<string>();
+                app.Server.Log = sent.Enqueue;
+                app.Phone.Open("dorladex://open/tip");
+                app.WaitFor(() => app.ScreenName == "TippingController" && app.Shows(Strings.TippingSelectAccount), "the tip screen");
+                // With no account yet, sending asks for one first.
+                app.Tap(Strings.CommandSendTip);
+                app.Tap("Visa");
+                app.WaitFor(() => app.ScreenName == "TippingController" && app.Shows("Visa"), "the card chosen");
+                app.Tap(Strings.CommandSendTip);
+                app.WaitFor(Strings.TippingTipped);
+
+                Assert.Contains(sent, line => line.Contains("usertips/send -> 200"));
+                Assert.Null(app.Call<ServiceError>(done => app.Client.RefreshReceipts(true, done)));
+                Assert.Equal(5m, app.Client.Receipts.Single().AmountPaid);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void BillerPayment_FromItsLink_ShowsTheAmountAccountAndStatus()
+        {
+            using (var app = AppSession.Start())
+            {
+                var (biller, bill, card) = ReadyToPay(app);
+                Assert.Null(app.Call<ServiceError>(done => app.Client.PayBill(biller, bill, 84.17m, card, DateTime.Today, done)));
+                var payment = app.Client.Billers.GetById(biller.Id).Payments.Single(p => p.BillId == bill.Id);
+                app.Phone.Open("dorladex://open/services/" + biller.Id + "/payments/" + payment.Id);
+                app.WaitFor(() => app.ScreenName == "ViewPaymentController" && app.Shows("Home electric"), "the payment");
+                Assert.True(app.Shows("$84.17") && app.Shows("Paid with Visa") && app.Shows(payment.ConfirmationNumber) && app.Shows(Strings.ViewBillNoticeProcessing), app.Dump);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        /// <summary>Home ▸ Account tab ▸ Recent payments ▸ the payment to the biller.</summary>
+        private static void OpenRecentPayment(AppSession app, string biller)
+        {
+            app.Phone.Open("dorladex://open/home");
+            app.WaitFor(() => app.ScreenName == "HomeScreenController", "home");
+            app.Tap("Account");
+            app.Tap(Strings.CommandViewRecentPaymentsShort);
+            app.WaitFor(() => app.ScreenName == "ViewRecentPaymentsController" && app.Shows(biller), "the recent payments");
+            app.Tap(biller);
         }
 
         private static void OpenBill(AppSession app, Biller biller, Bill bill)

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using Android.Views;
+using Android.Views.InputMethods;
+using Android.Widget;
 using Device;
 using MBButton = Dorladex.Controls.MBButton;
 using MBImage = Dorladex.Controls.MBImage;
@@ -91,6 +93,148 @@ namespace Dorladex.Android.Tests
                 Assert.Empty(app.Client.Paydays);
                 Assert.Empty(app.Phone.Crashes);
             }
+        }
+
+        [Fact]
+        public void Reminder_IsRenamedAndItsAmountChanged_ThenArchived()
+        {
+            using (var app = AppSession.Start())
+            {
+                OnHome(app);
+                AddReminder(app, "Valley Power", "42.50");
+                OpenReminder(app, "Valley Power");
+
+                app.Tap(NavigationButton(app, "Images/command_gear"));
+                app.Tap(Strings.CommandUpdateReminder);
+                app.WaitFor(() => app.ScreenName == "UpdateReminderController" && Button(app, Strings.CommandUpdateReminder).Enabled, "the update reminder screen");
+                Retype(app, Strings.ReminderNickname, "Valley Electric");
+                Retype(app, Strings.ReminderAmount, "55");
+                app.Phone.Back();
+                app.Tap(Button(app, Strings.CommandUpdateReminder));
+                app.WaitFor(() => app.ScreenName == "ReminderController" && app.Shows("Valley Electric"), "the renamed reminder");
+                var reminder = app.Client.Billers.Single(b => b.DisplayName == "Valley Electric");
+                Assert.Equal(55m, reminder.ReminderAmountDue);
+
+                app.Tap(NavigationButton(app, "Images/command_gear"));
+                app.Tap(Strings.CommandArchiveBiller);
+                app.Tap(Button(app, Strings.ArchiveReminderConfirm));
+                app.WaitFor(() => app.ScreenName == "BillersController" && !app.Shows("Valley Electric"), "Billers without the reminder");
+                Assert.True(app.Client.Billers.Single(b => b.Id == reminder.Id).Archived);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void ReminderBill_GetsANewAmountAndDueDate_ThenIsSkipped()
+        {
+            using (var app = AppSession.Start())
+            {
+                OnHome(app);
+                AddReminder(app, "Valley Power", "42.50");
+                OpenReminder(app, "Valley Power");
+                var next = DateTime.Today.AddMonths(1);
+                app.Tap(next.ToString("MMMM d, yyyy"));
+                app.WaitFor(() => app.ScreenName == "PayBillController" && app.Shows("$42.50"), "the reminder's bill");
+                Func<Dorladex.Models.Billstub> billstub = () => app.Client.Billers.Single(b => b.DisplayName == "Valley Power").Billstubs.Single(b => b.DueDate.Date == next || b.DueDate.Date == next.AddDays(2));
+
+                app.Tap(NavigationButton(app, "Images/command_gear"));
+                app.Tap(Strings.CommandUpdateAmountDue);
+                app.WaitFor(() => app.ScreenName == "UpdateAmountDueController" && Button(app, Strings.CommandUpdateAmountDue).Enabled, "the amount due popup");
+                Retype(app, Strings.CurrencyAmount, "60");
+                app.Tap(Button(app, Strings.CommandUpdateAmountDue));
+                app.Tap(Button(app, Strings.UpdateFutureReminderConfirm));
+                app.WaitFor(() => app.ScreenName == "PayBillController" && app.Shows("$60.00"), "the bill's new amount");
+                var later = app.Client.Billers.Single(b => b.DisplayName == "Valley Power").Billstubs.Single(b => b.DueDate.Date == next.AddMonths(1));
+                Assert.Equal(60m, later.AmountDue);
+
+                app.Tap(NavigationButton(app, "Images/command_gear"));
+                app.Tap(Strings.CommandUpdateDueDate);
+                app.Tap(next.AddDays(2).ToString(Strings.ChooseDueDateFormat));
+                app.Tap(Button(app, Strings.UpdateFutureReminderCancel));
+                app.WaitFor(() => app.ScreenName == "PayBillController" && billstub().DueDate.Date == next.AddDays(2), "the bill's new due date");
+                Assert.Equal(60m, billstub().AmountDue);
+                Assert.Equal(new[] { next.AddMonths(1) }, app.Client.Billers.Single(b => b.DisplayName == "Valley Power").Billstubs.Where(b => b.Id == later.Id).Select(b => b.DueDate.Date));
+
+                app.Tap(NavigationButton(app, "Images/command_gear"));
+                app.Tap(Strings.CommandSkipBill);
+                app.Tap(Button(app, Strings.SkipConfirm));
+                app.WaitFor(() => app.Shows(Strings.ViewBillSkipped), "the bill skipped");
+                Assert.Equal(Dorladex.Models.BillstubStatus.Skipped, billstub().Status);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void Payday_IsRenamed_ItsPaystubGetsANewAmountAndIsSkipped_ThenItIsArchived()
+        {
+            using (var app = AppSession.Start())
+            {
+                OnHome(app);
+                AddPayday(app, "Acme job", "1200");
+                app.WaitFor(() => app.ScreenName == "HomeScreenController" && app.Shows("Acme job"), "the payday on Home");
+                app.Tap(Strings.HomeScreenTabAccount);
+                app.Tap(Strings.NavigationPaydays);
+                app.Tap("Acme job");
+                var friday = DateTime.Today.AddDays(((int)DayOfWeek.Friday - (int)DateTime.Today.DayOfWeek + 7) % 7);
+                app.WaitFor(() => app.ScreenName == "PaydayController" && app.Shows(friday.ToString("MMMM d, yyyy")), "the payday's paystubs");
+
+                app.Tap(NavigationButton(app, "Images/command_gear"));
+                app.Tap(Strings.CommandUpdatePayday);
+                app.WaitFor(() => app.ScreenName == "UpdatePaydayController" && Button(app, Strings.CommandUpdatePayday).Enabled, "the update payday screen");
+                Retype(app, Strings.PaydayNickname, "Acme salary");
+                app.Phone.Back();
+                app.Tap(Button(app, Strings.CommandUpdatePayday));
+                app.WaitFor(() => app.ScreenName == "PaydayController" && app.Shows("Acme salary"), "the renamed payday");
+
+                app.Tap(friday.ToString("MMMM d, yyyy"));
+                app.Tap(Strings.CommandUpdateAmount);
+                app.WaitFor(() => app.ScreenName == "UpdatePaystubAmountController" && Button(app, Strings.CommandUpdatePaystubAmount).Enabled, "the paystub amount screen");
+                Retype(app, Strings.PaydayAmount, "1300");
+                app.Phone.Back();
+                app.Tap(Button(app, Strings.CommandUpdatePaystubAmount));
+                app.Tap(Button(app, Strings.UpdateFuturePaystubsCancel));
+                app.WaitFor(() => app.ScreenName == "ViewPaystubController" && app.Shows("$1,300"), "the paystub's new amount");
+                var payday = app.Client.Paydays.Single();
+                Assert.Equal(1300m, payday.UnpaidPaystubs.Single(p => p.Date.Date == friday).Amount);
+                Assert.Equal(1200m, payday.UnpaidPaystubs.Single(p => p.Date.Date == friday.AddDays(7)).Amount);
+
+                app.Tap(NavigationButton(app, "Images/command_gear"));
+                app.Tap(Strings.CommandSkipBill);
+                app.WaitFor(() => app.ScreenName == "PaydayController" && payday.UnpaidPaystubs.Single(p => p.Date.Date == friday).Skipped, "the paystub skipped");
+                app.Tap(friday.ToString("MMMM d, yyyy"));
+                app.Tap(Strings.CommandUnmarkSkipped);
+                app.WaitFor(() => !payday.UnpaidPaystubs.Single(p => p.Date.Date == friday).Skipped && app.Shows(Strings.CommandUpdateAmount), "the paystub back");
+                app.Phone.Settle(TimeSpan.FromMilliseconds(400), TimeSpan.FromSeconds(2));
+                app.Phone.Back();
+                app.WaitFor(() => app.ScreenName == "PaydayController", "the payday");
+                app.Tap(NavigationButton(app, "Images/command_gear"));
+                app.Tap(Strings.CommandArchivePayday);
+                app.Tap(Button(app, Strings.ArchivePaydayConfirm));
+                app.WaitFor(() => app.ScreenName == "PaydaysController" && payday.Archived, "the payday archived");
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        /// <summary>Account tab ▸ Billers ▸ the reminder, once Home shows it.</summary>
+        private static void OpenReminder(AppSession app, string name)
+        {
+            app.WaitFor(() => app.ScreenName == "HomeScreenController" && app.Shows(name), "the reminder on Home");
+            app.Tap(Strings.HomeScreenTabAccount);
+            app.Tap(Strings.NavigationServices);
+            app.Tap(name);
+            app.WaitFor(() => app.ScreenName == "ReminderController" && app.Shows(DateTime.Today.AddMonths(1).ToString("MMMM d, yyyy")), "the reminder's upcoming bills");
+        }
+
+        /// <summary>Replaces the text of the first field after the label, as select-all and typing do.</summary>
+        private static void Retype(AppSession app, string label, string text)
+        {
+            app.ViewWithText(label);
+            var views = Screen.Views(app.Phone.TopActivity).Select(v => v.View).ToList();
+            var field = views.Skip(views.FindIndex(v => Screen.TextOf(v).Any(t => t.Contains(label)))).OfType<EditText>().First();
+            Screen.Tap(app.Phone, app.Phone.TopActivity, field);
+            app.Phone.Settle(TimeSpan.FromMilliseconds(100), TimeSpan.FromSeconds(2));
+            field.SelectAll();
+            Assert.True(field.OnCreateInputConnection(new EditorInfo()).CommitText(new Java.Lang.String(text), 1));
         }
 
         /// <summary>Add sheet ▸ Add a bill reminder: a monthly utility bill due today, for the amount.</summary>

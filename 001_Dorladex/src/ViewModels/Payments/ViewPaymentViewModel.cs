@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using Dorladex.Models;
 using Dorladex.Resources;
+using Dorladex.ViewModels.Services.Bills;
 
 namespace Dorladex.ViewModels.Payments
 {
@@ -161,22 +162,22 @@ namespace Dorladex.ViewModels.Payments
 
 		public string MinimumDueText
 		{
-			get { return FormatAmount(Strings.ViewBillMinimumDueFormat, receipt?.MinimumDue); }
+			get { return PayBillViewModel.FormatAmount(Strings.ViewBillMinimumDueFormat, receipt?.MinimumDue); }
 		}
 
 		public string AmountDueText
 		{
-			get { return FormatAmount(Strings.ViewBillAmountDueFormatted, receipt?.AmountDue); }
+			get { return PayBillViewModel.FormatAmount(Strings.ViewBillAmountDueFormatted, receipt?.AmountDue); }
 		}
 
 		public string MinimumRemainingText
 		{
-			get { return FormatAmount(Strings.ViewBillMinimumRemainingFormatted, receipt?.RemainingMinimumDue); }
+			get { return PayBillViewModel.FormatAmount(Strings.ViewBillMinimumRemainingFormatted, receipt?.RemainingMinimumDue); }
 		}
 
 		public string AmountRemainingText
 		{
-			get { return FormatAmount(Strings.ViewBillAmountRemainingFormatted, receipt?.RemainingAmountDue); }
+			get { return PayBillViewModel.FormatAmount(Strings.ViewBillAmountRemainingFormatted, receipt?.RemainingAmountDue); }
 		}
 
 		public string AmountPaidText
@@ -186,14 +187,14 @@ namespace Dorladex.ViewModels.Payments
 				if (receipt == null || IsFailed)
 					return null;
 				if (IsVirtualBankUsed)
-					return FormatAmount(Strings.ViewBillAmountPaidToBillerFormatted, receipt.AmountPaid);
-				return FormatAmount(Strings.ViewBillAmountPaidFormatted, receipt.AmountPaid);
+					return PayBillViewModel.FormatAmount(Strings.ViewBillAmountPaidToBillerFormatted, receipt.AmountPaid);
+				return PayBillViewModel.FormatAmount(Strings.ViewBillAmountPaidFormatted, receipt.AmountPaid);
 			}
 		}
 
 		public string FeesPaidText
 		{
-			get { return FormatAmount(Strings.BillFeesPaid, receipt?.FeesPaid); }
+			get { return PayBillViewModel.FormatAmount(Strings.BillFeesPaid, receipt?.FeesPaid); }
 		}
 
 		public DateTime? DueDate { get { return receipt?.DueDate; } }
@@ -235,28 +236,7 @@ namespace Dorladex.ViewModels.Payments
 			}
 		}
 
-		/// <summary>
-		/// As on the payment screen, only the masked tail of the account number is shown.
-		/// </summary>
-		public string PaidWithText
-		{
-			get
-			{
-				var accountId = receipt?.AccountId;
-				if (accountId == null)
-					return null;
-				var account = Client.Accounts.GetById(accountId);
-				if (account == null)
-					return null;
-				var accountNumber = account.Number;
-				if (string.IsNullOrEmpty(accountNumber))
-					return string.Format(Strings.ViewBillPaidWithFormat, account.DisplayName);
-				int i = accountNumber.LastIndexOf("X", StringComparison.InvariantCultureIgnoreCase);
-				if (i != -1)
-					accountNumber = accountNumber.Substring(i);
-				return string.Format(Strings.ViewBillPaidWithNumberFormat, account.DisplayName, accountNumber);
-			}
-		}
+		public string PaidWithText { get { return PayBillViewModel.PaidWith(Client, receipt?.AccountId); } }
 
 		public string ConfirmationNumberText
 		{
@@ -438,6 +418,11 @@ namespace Dorladex.ViewModels.Payments
 
 				OnPropertyChanged(string.Empty);
 				MarkAsRead();
+
+				// An open question about the payment is asked at once; its answer reloads the receipt.
+				var followUp = receipt.FollowUps?.FirstOrDefault();
+				if (followUp != null && !IsInBackground)
+					Navigator.ViewReceiptFollowUp(receipt, followUp, () => Refresh(true));
 			});
 		}
 
@@ -458,8 +443,12 @@ namespace Dorladex.ViewModels.Payments
 			if (!IsNoticeCancelVisible)
 				return;
 
+			// The confirmation shows on the pending overlay; declining it ends the pending state.
+			IsOperationPending = true;
 			ShowConfirmationFollowUp(Strings.CancelBillTitle, Strings.CancelBillDescription, Strings.CancelBillConfirm, Strings.CommandNo, () =>
 			{
+				// The reply clears the hold, so it is read before.
+				var hold = receipt.Hold;
 				DeferActionStart(Strings.BillOperationPending, () =>
 				{
 					Client.CancelReceipt(receipt, error =>
@@ -474,7 +463,7 @@ namespace Dorladex.ViewModels.Payments
 						}
 
 						Analytics.OnCancelBillCompleted();
-						DeferActionEnd(receipt.Hold ? Strings.BillCanceledHoldDescription : Strings.BillCanceledDescription, () =>
+						DeferActionEnd(hold ? Strings.BillCanceledHoldDescription : Strings.BillCanceledDescription, () =>
 						{
 							IsOperationCompleted = false;
 							IsOperationPending = false;
@@ -482,7 +471,7 @@ namespace Dorladex.ViewModels.Payments
 						});
 					});
 				});
-			});
+			}, () => IsOperationPending = false);
 		}
 
 		private void Tip()
@@ -545,16 +534,6 @@ namespace Dorladex.ViewModels.Payments
 		#endregion
 
 		#region Helpers
-
-		/// <summary>
-		/// Zero and missing amounts give no line at all.
-		/// </summary>
-		private static string FormatAmount(string format, decimal? amount)
-		{
-			if (amount == null || amount.Value <= 0)
-				return null;
-			return string.Format(format, amount.Value.ToCurrencyUsd());
-		}
 
 		private void OnReceiptPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{

@@ -5,17 +5,13 @@ using Dorladex.Resources;
 namespace Dorladex.ViewModels.Reminders
 {
 	/// <summary>
-	/// Edits the amount due of one reminder bill or bill stub, found by the ReminderID and the
-	/// BillID or BillstubID navigation parameters.
+	/// Edits the amount due of one reminder bill or bill stub.
 	/// </summary>
-	public class UpdateAmountDueViewModel : ViewModel
+	public class UpdateAmountDueViewModel : UpdateReminderBillViewModel
 	{
 		#region Fields
 
 		private readonly ICommand submitCommand;
-		private Biller biller;
-		private Bill bill;
-		private Billstub billstub;
 		private decimal amountDue;
 
 		#endregion
@@ -50,11 +46,6 @@ namespace Dorladex.ViewModels.Reminders
 			}
 		}
 
-		public bool IsReady
-		{
-			get { return this.biller != null && (this.bill != null || this.billstub != null); }
-		}
-
 		public bool CanSubmit
 		{
 			get { return IsReady && !IsBusy && !HasErrors && !IsDisposed; }
@@ -64,31 +55,9 @@ namespace Dorladex.ViewModels.Reminders
 
 		#region Overrides
 
-		protected override void OnInitialized()
+		protected override void OnLoaded(decimal amountDue, DateTime dueDate)
 		{
-			var reminderId = GetParameter("ReminderID");
-			IsBusy = true;
-
-			if (HasParameter("BillstubID"))
-			{
-				Client.LoadReminderBillstub(reminderId, GetParameter("BillstubID"), (error, biller, billstub) =>
-				{
-					this.billstub = billstub;
-					this.amountDue = billstub != null ? billstub.AmountDue : 0;
-					OnLoadCompleted(error, biller);
-				});
-			}
-			else
-			{
-				Client.LoadReminderBill(reminderId, GetParameter("BillID"), (error, biller, bill) =>
-				{
-					this.bill = bill;
-					this.amountDue = bill != null ? bill.AmountDue : 0;
-					OnLoadCompleted(error, biller);
-				});
-			}
-
-			base.OnInitialized();
+			this.amountDue = amountDue;
 		}
 
 		/// <summary>
@@ -105,82 +74,12 @@ namespace Dorladex.ViewModels.Reminders
 
 		#region Actions
 
-		private void OnLoadCompleted(ServiceError error, Biller biller)
-		{
-			IsBusy = false;
-
-			if (IsDisposed)
-			{
-				return;
-			}
-
-			if (error != null)
-			{
-				MessageBox.ShowError(error, Close);
-				return;
-			}
-
-			this.biller = biller;
-			if (!IsReady)
-			{
-				Close();
-				return;
-			}
-
-			OnPropertyChanged("");
-		}
-
-		/// <summary>
-		/// The answer to the future-bills question is sent either way; it only says whether the
-		/// later bills of the reminder change too.
-		/// </summary>
 		private void Submit()
 		{
-			if (!CanSubmit)
+			if (CanSubmit)
 			{
-				return;
+				Update(this.amountDue, null, null, Strings.ReminderBillUpdatedAmountTitle, Strings.ReminderBillUpdatedAmountDescription);
 			}
-
-			MessageBox.ConfirmUpdateFutureReminders(updateFutureBills =>
-			{
-				if (IsDisposed)
-				{
-					return;
-				}
-
-				IsBusy = true;
-				Action<ServiceError> callback = error =>
-				{
-					IsBusy = false;
-
-					if (IsDisposed)
-					{
-						return;
-					}
-
-					if (error != null)
-					{
-						MessageBox.ShowError(error);
-						return;
-					}
-
-					Notifications.ShowNotificationToast(Strings.ReminderBillUpdatedAmountTitle, Strings.ReminderBillUpdatedAmountDescription, Close);
-				};
-
-				if (this.billstub != null)
-				{
-					Client.UpdateReminderBillstub(this.biller, this.billstub, this.amountDue, null, updateFutureBills, callback);
-				}
-				else
-				{
-					Client.UpdateReminderBill(this.biller, this.bill, this.amountDue, null, updateFutureBills, callback);
-				}
-			});
-		}
-
-		private void Close()
-		{
-			Navigator.Back();
 		}
 
 		#endregion

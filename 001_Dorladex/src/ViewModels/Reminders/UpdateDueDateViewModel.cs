@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Dorladex.Models;
 using Dorladex.Resources;
 
 namespace Dorladex.ViewModels.Reminders
@@ -11,16 +10,13 @@ namespace Dorladex.ViewModels.Reminders
 	/// Moves the due date of one reminder bill or bill stub within a seven-day window around its
 	/// current due date, like the paystub date picker.
 	/// </summary>
-	public class UpdateDueDateViewModel : ViewModel
+	public class UpdateDueDateViewModel : UpdateReminderBillViewModel
 	{
 		#region Fields
 
 		private readonly ICommand selectCommand;
 		private ObservableCollection<UpdateDueDateDateTimeViewModel> items;
 		private UpdateDueDateDateTimeViewModel selectedDate;
-		private Biller biller;
-		private Bill bill;
-		private Billstub billstub;
 
 		#endregion
 
@@ -50,67 +46,15 @@ namespace Dorladex.ViewModels.Reminders
 			get { return this.items; }
 		}
 
-		public bool IsReady
-		{
-			get { return this.biller != null && (this.bill != null || this.billstub != null); }
-		}
-
 		#endregion
 
 		#region Overrides
 
-		protected override void OnInitialized()
+		/// <summary>
+		/// Three days either side of the current due date; the current one starts selected.
+		/// </summary>
+		protected override void OnLoaded(decimal amountDue, DateTime dueDate)
 		{
-			var reminderId = GetParameter("ReminderID");
-			IsBusy = true;
-
-			if (HasParameter("BillstubID"))
-			{
-				Client.LoadReminderBillstub(reminderId, GetParameter("BillstubID"), (error, biller, billstub) =>
-				{
-					this.billstub = billstub;
-					OnLoadCompleted(error, biller, billstub != null ? billstub.DueDate : DateTime.MinValue);
-				});
-			}
-			else
-			{
-				Client.LoadReminderBill(reminderId, GetParameter("BillID"), (error, biller, bill) =>
-				{
-					this.bill = bill;
-					OnLoadCompleted(error, biller, bill != null ? bill.DueDate : DateTime.MinValue);
-				});
-			}
-
-			base.OnInitialized();
-		}
-
-		#endregion
-
-		#region Actions
-
-		private void OnLoadCompleted(ServiceError error, Biller biller, DateTime dueDate)
-		{
-			IsBusy = false;
-
-			if (IsDisposed)
-			{
-				return;
-			}
-
-			if (error != null)
-			{
-				MessageBox.ShowError(error, Close);
-				return;
-			}
-
-			this.biller = biller;
-			if (!IsReady)
-			{
-				Close();
-				return;
-			}
-
-			// Three days either side of the current due date; the current one starts selected.
 			var dates = new List<DateTime>();
 			for (int i = -3; i <= 3; i++)
 			{
@@ -119,9 +63,11 @@ namespace Dorladex.ViewModels.Reminders
 
 			this.items = new ObservableCollection<UpdateDueDateDateTimeViewModel>(dates.Select(d => new UpdateDueDateDateTimeViewModel(d)));
 			this.selectedDate = this.items.FirstOrDefault(d => d.Date == dueDate);
-
-			OnPropertyChanged("");
 		}
+
+		#endregion
+
+		#region Actions
 
 		private void Select(UpdateDueDateDateTimeViewModel item)
 		{
@@ -130,48 +76,11 @@ namespace Dorladex.ViewModels.Reminders
 				return;
 			}
 
-			MessageBox.ConfirmUpdateFutureReminders(updateFutureBills =>
+			Update(null, item.Date, () =>
 			{
-				if (IsDisposed)
-				{
-					return;
-				}
-
-				IsBusy = true;
-				Action<ServiceError> callback = error =>
-				{
-					IsBusy = false;
-
-					if (IsDisposed)
-					{
-						return;
-					}
-
-					if (error != null)
-					{
-						MessageBox.ShowError(error);
-						return;
-					}
-
-					this.selectedDate = item;
-					OnPropertyChanged("SelectedDate");
-					Notifications.ShowNotificationToast(Strings.ReminderBillUpdatedDateTitle, Strings.ReminderBillUpdatedDateDescription, Close);
-				};
-
-				if (this.billstub != null)
-				{
-					Client.UpdateReminderBillstub(this.biller, this.billstub, null, item.Date, updateFutureBills, callback);
-				}
-				else
-				{
-					Client.UpdateReminderBill(this.biller, this.bill, null, item.Date, updateFutureBills, callback);
-				}
-			});
-		}
-
-		private void Close()
-		{
-			Navigator.Back();
+				this.selectedDate = item;
+				OnPropertyChanged("SelectedDate");
+			}, Strings.ReminderBillUpdatedDateTitle, Strings.ReminderBillUpdatedDateDescription);
 		}
 
 		#endregion

@@ -332,79 +332,22 @@ namespace Dorladex.ViewModels.Reminders
 
 		private void ChooseCategory()
 		{
-			if (this.isPickerVisible)
-			{
-				return;
-			}
-
-			this.isPickerVisible = true;
-			Navigator.ChooseReminderCategory(
-				this.category,
-				category =>
-				{
-					Category = category;
-					this.isPickerVisible = false;
-				},
-				() =>
-				{
-					this.isPickerVisible = false;
-				}
-			);
+			Pick<BillerCategory>((callback, cancel) => Navigator.ChooseReminderCategory(this.category, callback, cancel), category => Category = category);
 		}
 
 		private void ChooseFrequency()
 		{
-			if (this.isPickerVisible)
-			{
-				return;
-			}
-
-			this.isPickerVisible = true;
-			Navigator.ChooseReminderFrequency(
-				this.frequency,
-				frequency =>
-				{
-					Frequency = frequency;
-					this.isPickerVisible = false;
-				},
-				() =>
-				{
-					this.isPickerVisible = false;
-				}
-			);
+			Pick<ReminderFrequency>((callback, cancel) => Navigator.ChooseReminderFrequency(this.frequency, callback, cancel), frequency => Frequency = frequency);
 		}
 
 		private void ChooseInterval()
 		{
-			if (this.isPickerVisible)
-			{
-				return;
-			}
-
-			this.isPickerVisible = true;
-			Navigator.ChooseReminderInterval(
-				this.interval,
-				interval =>
-				{
-					Interval = interval;
-					this.isPickerVisible = false;
-				},
-				() =>
-				{
-					this.isPickerVisible = false;
-				}
-			);
+			Pick<ReminderInterval>((callback, cancel) => Navigator.ChooseReminderInterval(this.interval, callback, cancel), interval => Interval = interval);
 		}
 
 		private void ChooseNextOccurence()
 		{
-			if (this.isPickerVisible)
-			{
-				return;
-			}
-
-			this.isPickerVisible = true;
-			Navigator.ChooseDate(
+			Pick<DateTime>((callback, cancel) => Navigator.ChooseDate(
 				Resources.Strings.ReminderNextOccurrence,
 				DateTime.Today,
 				null,
@@ -413,9 +356,26 @@ namespace Dorladex.ViewModels.Reminders
 				null,
 				null,
 				this.dueDate.IsEmpty() ? (DateTime?)null : this.dueDate,
-				selectedDate =>
+				callback,
+				cancel), selectedDate => DueDate = selectedDate);
+		}
+
+		/// <summary>
+		/// Opens one picker at a time: its choice goes through the property's setter, and either
+		/// answer lets the next picker open.
+		/// </summary>
+		private void Pick<T>(Action<Action<T>, Action> open, Action<T> set)
+		{
+			if (this.isPickerVisible)
+			{
+				return;
+			}
+
+			this.isPickerVisible = true;
+			open(
+				value =>
 				{
-					DueDate = selectedDate;
+					set(value);
 					this.isPickerVisible = false;
 				},
 				() =>

@@ -744,23 +744,22 @@ namespace Dorladex.ViewModels.Services.Bills
 			get { return PaidDate != null ? string.Format(Strings.ViewPaymentPaidDateFormat, PaidDate.Value.ToMonthDateOrdinalRelativeString()) : null; }
 		}
 
+		public string PaidWithText { get { return PaidWith(Client, Payment?.AccountId); } }
+
 		/// <summary>
-		/// Only the masked tail of the account number is shown, as on the payment screen.
+		/// As on the payment screen, an account with an account number shows the masked tail of
+		/// its number; the receipt screen shares this.
 		/// </summary>
-		public string PaidWithText
+		internal static string PaidWith(DorladexClient client, string accountId)
 		{
-			get
-			{
-				var accountId = Payment?.AccountId;
-				var account = accountId != null ? Client.Accounts.GetById(accountId) : null;
-				if (account == null)
-					return null;
-				var number = account.Number;
-				if (string.IsNullOrEmpty(number))
-					return string.Format(Strings.ViewBillPaidWithFormat, account.DisplayName);
-				var i = number.LastIndexOf("X", StringComparison.InvariantCultureIgnoreCase);
-				return string.Format(Strings.ViewBillPaidWithNumberFormat, account.DisplayName, i != -1 ? number.Substring(i) : number);
-			}
+			var account = accountId != null ? client.Accounts.GetById(accountId) : null;
+			if (account == null)
+				return null;
+			if (string.IsNullOrEmpty(account.AccountNumber))
+				return string.Format(Strings.ViewBillPaidWithFormat, account.DisplayName);
+			var number = account.Number;
+			var i = number.LastIndexOf("X", StringComparison.InvariantCultureIgnoreCase);
+			return string.Format(Strings.ViewBillPaidWithNumberFormat, account.DisplayName, i != -1 ? number.Substring(i) : number);
 		}
 
 		public string ConfirmationNumberText
@@ -1625,7 +1624,7 @@ namespace Dorladex.ViewModels.Services.Bills
 		/// <summary>
 		/// Zero and missing amounts give no line at all.
 		/// </summary>
-		static string FormatAmount(string format, decimal? amount)
+		internal static string FormatAmount(string format, decimal? amount)
 		{
 			if (amount == null || amount.Value <= 0)
 				return null;

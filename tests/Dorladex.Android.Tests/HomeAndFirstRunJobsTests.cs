@@ -1,0 +1,149 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using Android.OS;
+using Android.Views;
+using Device;
+using Dorladex.Controls;
+using Dorladex.Data;
+using Dorladex.Resources;
+using Dorladex.ViewModels.Main;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Dorladex.Android.Tests
+{
+    /// <summary>
+    /// The home screen's other tabs (jobs.md C: notifications, money, More) on the device stand-in, for a user who got
+    /// started with a ZIP code and put off the first run's steps.
+    /// </summary>
+    public class HomeAndFirstRunJobsTests
+    {
+        [Fact]
+        public void Notifications_TheInboxListsTheServersNotifications_AndOpensOne()
+        {
+            using (var app = AppSession.Start())
+            {
+                ToHome(app);
+                app.Tap("Notifications");
+                app.WaitFor("Welcome to Dorladex");
+                // Showing the tab marks the inbox seen on the server.
+                app.WaitFor(() => (bool)Notification(app, "Welcome to Dorladex")["Seen"], "the server's notification seen");
+
+                // A tap goes to the notification's link (the welcome message's: connect billers).
+                app.Tap("Welcome to Dorladex");
+                app.WaitFor(() => app.ScreenName == "ConnectBillersController", "the notification's link");
+                app.Phone.Back();
+                app.WaitFor(() => app.ScreenName == "HomeScreenController", "Home");
+
+                // A swipe's dismiss action takes it out of the inbox, on the server too.
+                SwipeAndPickAction(app, app.ViewWithText("Welcome to Dorladex"));
+                app.WaitFor(() => !app.Shows("Welcome to Dorladex"), "the notification gone");
+                Assert.True((bool)Notification(app, "Welcome to Dorladex")["InboxDismissed"]);
+            }
+        }
+
+        [Fact]
+        public void Money_AddABankBalance_ShowsItsBalances()
+        {
+            using (var app = AppSession.Start())
+            {
+                ToHome(app);
+                app.Tap("Money");
+                app.Tap("Add bank or prepaid balance");
+                app.WaitFor(() => app.ScreenName == "ChooseBillerFromCategoryController", "the bank billers");
+                app.WaitFor("Harbor Bank");
+                app.Tap("Harbor Bank");
+                app.WaitFor("Password");
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Username"), "alex"));
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Password"), "harbor1"));
+                app.Phone.Back();
+                app.Tap(Strings.CommandAddService);
+                // Linked and synced, the bank's summary shows its accounts' balances.
+                app.WaitFor(() => app.Shows("Harbor Bank is linked") && app.Shows("Everyday checking") && app.Shows("$2,450.33"), "the balances");
+            }
+        }
+
+        [Fact]
+        public void More_EachEntryOpensItsScreen()
+        {
+            using (var app = AppSession.Start())
+            {
+                ToHome(app);
+                app.Tap("Account");
+                var names = new HomeScreenMoreItemTypeToTextConverter();
+                foreach (var entry in new[]
+                {
+                    (HomeScreenMoreItemType.Profile, "AccountController"), (HomeScreenMoreItemType.Billers, "BillersController"),
+                    (HomeScreenMoreItemType.Accounts, "AccountsController"), (HomeScreenMoreItemType.Paydays, "PaydaysController"),
+                    (HomeScreenMoreItemType.Help, "HelpController"), (HomeScreenMoreItemType.Articles, "ArticlesController"),
+                    (HomeScreenMoreItemType.Settings, "SettingsController"), (HomeScreenMoreItemType.Invites, "ShareController"),
+                    (HomeScreenMoreItemType.RecentPayments, "ViewRecentPaymentsController"), (HomeScreenMoreItemType.AutoPay, "AutoPayController"),
+                })
+                {
+                    var name = (string)names.Convert(entry.Item1, typeof(string), null, null);
+                    app.WaitFor(() => app.ScreenName == "HomeScreenController" && app.Shows(name), "the More tab's " + name);
+                    app.Tap(Screen.Views(app.Phone.TopActivity).Select(v => v.View).OfType<MBTableViewCell>().Single(c => Screen.TextOf(c).Contains(name)));
+                    app.WaitFor(() => app.ScreenName == entry.Item2, name + "'s screen");
+                    app.Phone.Back();
+                }
+                app.WaitFor(() => app.ScreenName == "HomeScreenController", "Home");
+            }
+        }
+
+        /// <summary>Get started with a ZIP code, and the first run's steps put off.</summary>
+        private static void ToHome(AppSession app)
+        {
+            app.Tap(Strings.CommandGetStarted);
+            var zipCode = (ViewGroup)app.ViewWithText(Strings.SignUpZipCode);
+            app.Type(Strings.SignUpZipCode, "98101");
+            app.Tap(Enumerable.Range(0, zipCode.ChildCount).Select(zipCode.GetChildAt).Last(v => v.Visibility == ViewStates.Visible));
+            app.WaitFor(() => app.ScreenName == "AddPaydayController", "the payday step");
+            app.Tap(Strings.CommandDoItLater);
+            app.WaitFor(() => app.ScreenName == "AddAccountController", "the account step");
+            app.Tap(Strings.CommandDoItLater);
+            app.WaitFor(() => app.ScreenName == "HomeScreenController" && app.Shows("Money"), "Home");
+        }
+
+        /// <summary>A finger's drag to the left across a list row, then a tap on the action it uncovered at its right end.</summary>
+        private static void SwipeAndPickAction(AppSession app, global::Android.Views.View row)
+        {
+            var at = new int[2];
+            row.GetLocationInWindow(at);
+            float y = at[1] + row.Height / 2f, right = at[0] + row.Width - 5;
+            var window = (PhoneWindow)app.Phone.TopActivity.Window;
+            app.Phone.Settle(TimeSpan.FromMilliseconds(400), TimeSpan.FromSeconds(2));
+            var down = SystemClock.UptimeMillis();
+            window.DispatchTouchEvent(MotionEvent.Obtain(down, down, MotionEventActions.Down, right, y, 0));
+            for (var step = 1; step <= 10; step++)
+            {
+                app.Phone.RunOnce(TimeSpan.Zero);
+                window.DispatchTouchEvent(MotionEvent.Obtain(down, SystemClock.UptimeMillis(), MotionEventActions.Move, right - step * row.Height / 5f, y, 0));
+            }
+            window.DispatchTouchEvent(MotionEvent.Obtain(down, SystemClock.UptimeMillis(), MotionEventActions.Up, right - 2 * row.Height, y, 0));
+            app.Phone.Settle(TimeSpan.FromMilliseconds(400), TimeSpan.FromSeconds(2));
+            down = SystemClock.UptimeMillis();
+            window.DispatchTouchEvent(MotionEvent.Obtain(down, down, MotionEventActions.Down, right, y, 0));
+            app.Phone.RunOnce(TimeSpan.Zero);
+            window.DispatchTouchEvent(MotionEvent.Obtain(down, SystemClock.UptimeMillis(), MotionEventActions.Up, right, y, 0));
+        }
+
+        /// <summary>The server's notification with the title.</summary>
+        private static JObject Notification(AppSession app, string title)
+        {
+            return (JObject)ServerGet(app, "notifications")["Notifications"].Single(n => (string)n["Title"] == title);
+        }
+
+        /// <summary>The server's own state, read with the app's session.</summary>
+        private static JObject ServerGet(AppSession app, string path)
+        {
+            using (var http = new HttpClient())
+            using (var request = new HttpRequestMessage(HttpMethod.Get, app.Server.BaseUrl + path))
+            {
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", app.Client.Session.AccessToken);
+                return JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
+            }
+        }
+    }
+}
