@@ -9,13 +9,14 @@ namespace Dorladex.Models
         CreateAccount,
         Login,
         About,
-        Browser,
-        Email,
         Payment,
-        Phone,
         Support,
-        Url,
-        Web,
-        Website,
+        // The views' names for the three kinds they draw (ContactTypeConverter's texts): call, email, website.
+        Phone = CallCustomerSupport,
+        Email = EmailCustomerSupport,
+        Website = ViewWebsite,
+        Browser = ViewWebsite,
+        Url = ViewWebsite,
+        Web = ViewWebsite,
     }
 }

@@ -329,6 +329,8 @@ namespace Dorladex.Server
             Status = E(due < Today ? "BillStatus.Past" : "BillStatus.Current"),
             AmountDue = amountDue,
             MinimumDue = minimumDue,
+            // What the user plans to pay starts at the amount due (the client falls back the same way).
+            PlannedAmount = amountDue,
             DueDate = D(due),
             Dismissed = false,
             Skipped = false,

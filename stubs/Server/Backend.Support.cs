@@ -471,7 +471,7 @@ namespace Dorladex.Server
                         "Available" => balance["Available"]?.Type == JTokenType.Float || balance["Available"]?.Type == JTokenType.Integer,
                         "Outstanding" => balance["Outstanding"]?.Type == JTokenType.Float || balance["Outstanding"]?.Type == JTokenType.Integer,
                         "Credit" => kind == "Credit",
-                        "Cash" => kind == "Checking" || kind == "Savings",
+                        "Cash" or "BankPrepaid" => kind == "Checking" || kind == "Savings",
                         "Other" => kind == "Other",
                         _ => false,
                     };

@@ -6,6 +6,7 @@ using MBImage = Dorladex.Controls.MBImage;
 using MBNavigationBarButton = Dorladex.Controls.MBNavigationBarButton;
 using Dorladex.Models;
 using Dorladex.Resources;
+using Dorladex.Server;
 using Xunit;
 
 namespace Dorladex.Android.Tests
@@ -30,6 +31,9 @@ namespace Dorladex.Android.Tests
 
                 BackTo(app, "HomeScreenController");
                 WaitFor(app, "HomeScreenController", "Riverside Power");
+                // The bill's row shows its amount (the planned amount, which starts at the amount due), dollars and cents apart.
+                Assert.True(app.Phone.RunUntil(() => Screen.Views(app.Phone.TopActivity).Select(v => Screen.TextOf(v.View).ToList())
+                    .Any(t => t.Contains("Riverside Power") && t.Contains("$84") && t.Contains("17")), AppSession.Wait), Dump(app));
             }
         }
 
@@ -74,6 +78,43 @@ namespace Dorladex.Android.Tests
                 TapUntil(app, Strings.NavigationServices, "BillersController");
                 WaitFor(app, "BillersController", "Our house");
                 Assert.Equal("Our house", app.Client.Billers.Single(b => b.Type == BillerType.Service).Nickname);
+            }
+        }
+
+        [Fact]
+        public void UpdateBillerLogin_FromTheAccountsSyncButton_SendsItAndSyncsAgain()
+        {
+            using (var app = AppSession.Start())
+            {
+                var log = new System.Collections.Concurrent.ConcurrentQueue<string>();
+                app.Server.Log = log.Enqueue;
+                SignUp(app);
+                AddRiversidePower(app, "volts123");
+                WaitFor(app, null, "Riverside Power is", "Home electric");
+                BackTo(app, "HomeScreenController");
+                TapWhenShown(app, Strings.HomeScreenTabAccount);
+                TapUntil(app, Strings.NavigationServices, "BillersController");
+                TapUntil(app, "Riverside Power", "SubServiceController");
+                WaitFor(app, "SubServiceController", "Home electric");
+                var biller = app.Client.Billers.Single(b => b.Type == BillerType.Service);
+                var synced = biller.LastSynced;
+
+                // A synced biller's sync button asks for the login again (UpdateBillerPopup).
+                Tap(app, NavigationButton(app, "Images/progress_sync"));
+                WaitFor(app, null, Strings.UpdateServiceTitle, "Username", "Password");
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Username"), "alex"));
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Password"), "volts123"));
+                app.Phone.Back();
+                TapWhenShown(app, Strings.UpdateServiceTitle);
+                WaitFor(app, "SubServiceController", Strings.SyncingBiller);
+
+                // UpdateService starts the server's sync; the popup follows it to the end and closes.
+                Assert.True(app.Phone.RunUntil(() => !app.Shows(Strings.UpdateServiceTitle) && !app.Shows(Strings.SyncingBiller), AppSession.Wait), Dump(app));
+                WaitFor(app, "SubServiceController", string.Format(Strings.LastSyncedFormat, string.Empty), "Home electric");
+                Assert.Contains("POST " + ApiServer.BasePath + "services/" + biller.Id + " -> 200", log);
+                biller = app.Client.Billers.Single(b => b.Type == BillerType.Service);
+                Assert.Equal(SyncStatus.Success, biller.SyncStatus);
+                Assert.True(biller.LastSynced > synced, biller.LastSynced + " after " + synced);
             }
         }
 

@@ -30,6 +30,11 @@ namespace Dorladex.Android.Tests
                 app.WaitFor("Welcome to Dorladex");
                 // Showing the tab marks the inbox seen on the server.
                 app.WaitFor(() => (bool)Notification(app, "Welcome to Dorladex")["Seen"], "the server's notification seen");
+                // The gear's "mark all read" marks the inbox read on the server.
+                Assert.False((bool)Notification(app, "Welcome to Dorladex")["Read"]);
+                app.Tap(ImageButton(app, "Images/command_gear"));
+                app.Tap(Strings.CommandMarkAllAsRead);
+                app.WaitFor(() => (bool)Notification(app, "Welcome to Dorladex")["Read"], "the server's notification read");
 
                 // A tap goes to the notification's link (the welcome message's: connect billers).
                 app.Tap("Welcome to Dorladex");
@@ -62,6 +67,15 @@ namespace Dorladex.Android.Tests
                 app.Tap(Strings.CommandAddService);
                 // Linked and synced, the bank's summary shows its accounts' balances.
                 app.WaitFor(() => app.Shows("Harbor Bank is linked") && app.Shows("Everyday checking") && app.Shows("$2,450.33"), "the balances");
+
+                // The summary's close goes back Home (a Back would return to the bank chooser, whose Back asks "Can't find it?").
+                app.Tap(ImageButton(app, "Images/command_close"));
+                app.WaitFor(() => app.ScreenName == "HomeScreenController", "Home");
+                // The Money tab's tile for the account opens its sub-service.
+                app.Tap("Money");
+                app.WaitFor(() => Screen.Views(app.Phone.TopActivity).Any(v => v.View is MBTableViewCell && Screen.TextOf(v.View).SequenceEqual(new[] { "Harbor Bank", "Everyday checking", "$2,450", "33", "Available" })), "the checking balance's tile");
+                app.Tap("Everyday checking");
+                app.WaitFor(() => app.ScreenName == "SubServiceController" && app.Shows("Everyday checking"), "the checking account's screen");
             }
         }
 
@@ -127,6 +141,16 @@ namespace Dorladex.Android.Tests
             window.DispatchTouchEvent(MotionEvent.Obtain(down, down, MotionEventActions.Down, right, y, 0));
             app.Phone.RunOnce(TimeSpan.Zero);
             window.DispatchTouchEvent(MotionEvent.Obtain(down, SystemClock.UptimeMillis(), MotionEventActions.Up, right, y, 0));
+        }
+
+        /// <summary>The visible button (a popup's close, the navigation bar's gear) that draws the image, once it shows.</summary>
+        private static global::Android.Views.View ImageButton(AppSession app, string image)
+        {
+            var path = typeof(MBImage).GetField("path", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Func<global::Android.Views.View> find = () => Screen.Views(app.Phone.TopActivity).Select(v => v.View).Where(v => v.Visibility == ViewStates.Visible)
+                .FirstOrDefault(v => ((v as MBButton)?.Image ?? (v as MBNavigationBarButton)?.Image) is MBImage i && (string)path.GetValue(i) == image);
+            app.WaitFor(() => find() != null, "the " + image + " button");
+            return find();
         }
 
         /// <summary>The server's notification with the title.</summary>
