@@ -543,27 +543,8 @@ namespace Dorladex
 		/// </summary>
 		public void LoadLogo(string logoId, Action<Logo> callback)
 		{
-			if (string.IsNullOrEmpty(logoId))
-			{
-				callback(null);
-				return;
-			}
-
-			cache.LoadLogos(() =>
-			{
-				var logo = cache.Logos.GetById(logoId);
-				if (IsCachedLogoValid(logo))
-				{
-					callback(logo);
-					return;
-				}
-
-				Execute(onResponse => service.GetLogo(Session, logoId, onResponse), response =>
-				{
-					UpdateFromResponse(response);
-					callback(cache.Logos.GetById(logoId) ?? logo);
-				});
-			});
+			LoadImage(logoId, cache.LoadLogos, () => cache.Logos.GetById(logoId), IsCachedLogoValid,
+				onResponse => service.GetLogo(Session, logoId, onResponse), callback);
 		}
 
 		/// <summary>
@@ -571,27 +552,8 @@ namespace Dorladex
 		/// </summary>
 		public void LoadLargeLogo(string logoId, Action<Logo> callback)
 		{
-			if (string.IsNullOrEmpty(logoId))
-			{
-				callback(null);
-				return;
-			}
-
-			cache.LoadLargeLogos(() =>
-			{
-				var logo = cache.LargeLogos.GetById(logoId);
-				if (IsCachedLogoValid(logo))
-				{
-					callback(logo);
-					return;
-				}
-
-				Execute(onResponse => service.GetLargeLogo(Session, logoId, onResponse), response =>
-				{
-					UpdateFromResponse(response);
-					callback(cache.LargeLogos.GetById(logoId) ?? logo);
-				});
-			});
+			LoadImage(logoId, cache.LoadLargeLogos, () => cache.LargeLogos.GetById(logoId), IsCachedLogoValid,
+				onResponse => service.GetLargeLogo(Session, logoId, onResponse), callback);
 		}
 
 		/// <summary>
@@ -599,25 +561,32 @@ namespace Dorladex
 		/// </summary>
 		public void LoadAgentImage(string agentId, Action<AgentImage> callback)
 		{
-			if (string.IsNullOrEmpty(agentId))
+			LoadImage(agentId, cache.LoadAgentImages, () => cache.AgentImages.GetById(agentId), IsCachedAgentImageValid,
+				onResponse => service.GetAgentImage(Session, agentId, onResponse), callback);
+		}
+
+		private void LoadImage<T>(string id, Action<Action> load, Func<T> cached, Func<T, bool> isValid,
+			Action<Action<ServiceResponse>> fetch, Action<T> callback) where T : class
+		{
+			if (string.IsNullOrEmpty(id))
 			{
 				callback(null);
 				return;
 			}
 
-			cache.LoadAgentImages(() =>
+			load(() =>
 			{
-				var image = cache.AgentImages.GetById(agentId);
-				if (IsCachedAgentImageValid(image))
+				var image = cached();
+				if (isValid(image))
 				{
 					callback(image);
 					return;
 				}
 
-				Execute(onResponse => service.GetAgentImage(Session, agentId, onResponse), response =>
+				Execute(fetch, response =>
 				{
 					UpdateFromResponse(response);
-					callback(cache.AgentImages.GetById(agentId) ?? image);
+					callback(cached() ?? image);
 				});
 			});
 		}
