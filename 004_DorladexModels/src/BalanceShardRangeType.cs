@@ -1,7 +1,8 @@
 namespace Dorladex.Models
 {
     /// <summary>
-    /// All and the four balance tabs come first, in the order the tabs are shown.
+    /// All and the four balance tabs come first, in the order the tabs are shown. Cash and Loans are the
+    /// tab pivot's names of the BankPrepaid and Loan tabs (BalanceShardTypePivot), the same values.
     /// </summary>
     public enum BalanceShardRangeType
     {
@@ -13,10 +14,10 @@ namespace Dorladex.Models
         Other,
         Available,
         Card,
-        Cash,
-        CreditAndOutstanding,
-        Loans,
-        Organizational,
+        Cash = BankPrepaid,
+        CreditAndOutstanding = 9,
+        Loans = Loan,
+        Organizational = 11,
         Outstanding,
     }
 }

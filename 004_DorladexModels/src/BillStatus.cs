@@ -27,6 +27,7 @@ namespace Dorladex.Models
         Pending,
         Scheduled,
         ScheduledAutomatic,
-        Unpaid,
+        // The Service screen's name for a current bill of the biller's UnpaidBills (its upcoming bill).
+        Unpaid = Current,
     }
 }

@@ -37,8 +37,9 @@ namespace Dorladex.Models
         ShardCategorySuggestion,
         SingleBill,
         Suggested,
-        Suggestion,
-        TelevisionLocal,
+        // The server's and the navigator's name for a suggested service (IsSuggestion knows it as ServiceSuggestion).
+        Suggestion = ServiceSuggestion,
+        TelevisionLocal = 36,
         TvInternetPhone,
         UserSuggestion,
         UserSuggestionCategory,

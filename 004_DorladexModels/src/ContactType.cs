@@ -8,9 +8,6 @@ namespace Dorladex.Models
         ResetPassword,
         CreateAccount,
         Login,
-        About,
-        Payment,
-        Support,
         // The views' names for the three kinds they draw (ContactTypeConverter's texts): call, email, website.
         Phone = CallCustomerSupport,
         Email = EmailCustomerSupport,
@@ -18,5 +15,10 @@ namespace Dorladex.Models
         Browser = ViewWebsite,
         Url = ViewWebsite,
         Web = ViewWebsite,
+        // The Service screen's names for the same three (SubServiceContactViewModel): support's phone line, the billing
+        // (payment) office's email, the website's about page.
+        Support = CallCustomerSupport,
+        Payment = EmailCustomerSupport,
+        About = ViewWebsite,
     }
 }

@@ -18,7 +18,10 @@ namespace Dorladex.Server
             return biller;
         }
 
-        private bool IsSuggestion(JObject biller) => Is(biller["Type"], "BillerType.Suggestion") || Is(biller["Type"], "BillerType.UserSuggestion");
+        private bool IsSuggestion(JObject biller) => Is(biller["Type"], "BillerType.Suggestion") || Is(biller["Type"], "BillerType.UserSuggestion") || IsCategorySuggestion(biller);
+
+        /// <summary>A category the first run asks the user about (Insurance): it stays until the first run clears it, marked Released once answered.</summary>
+        private bool IsCategorySuggestion(JObject biller) => Is(biller["Type"], "BillerType.Insurance");
 
         private JObject Suggestion(User user, string id)
         {

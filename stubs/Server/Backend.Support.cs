@@ -465,6 +465,7 @@ namespace Dorladex.Server
                     var sub = Items(biller, "SubServices").FirstOrDefault(s => (string)s["Id"] == (string)balance["SubServiceId"]);
                     if ((bool?)sub?["BalanceHidden"] == true) continue;
                     var kind = NameOf("BalanceType", balance["Type"]);
+                    var loan = BalanceRange(biller) == "Loan";
                     bool fits = typeName switch
                     {
                         "All" => true,
@@ -472,7 +473,8 @@ namespace Dorladex.Server
                         "Outstanding" => balance["Outstanding"]?.Type == JTokenType.Float || balance["Outstanding"]?.Type == JTokenType.Integer,
                         "Credit" => kind == "Credit",
                         "Cash" or "BankPrepaid" => kind == "Checking" || kind == "Savings",
-                        "Other" => kind == "Other",
+                        "Loan" or "Loans" => loan,
+                        "Other" => kind == "Other" && !loan,
                         _ => false,
                     };
                     if (!fits) continue;
@@ -499,7 +501,35 @@ namespace Dorladex.Server
                         Updated = D(Now),
                     }));
                 }
+            // A suggested biller that has balances on its website, under its category's range, for the user to connect or delete.
+            foreach (var biller in user["Billers"].Where(b => Is(b["Type"], "BillerType.Suggestion") && (Record((string)b["RecordId"])?["Type"] as JArray)?.Any(t => (string)t == "Balances") == true))
+            {
+                var range = BalanceRange(biller);
+                if (typeName != "All" && typeName != range && !(typeName == "Cash" && range == "BankPrepaid")) continue;
+                shards.Add(O(new
+                {
+                    Id = "bs" + biller["Id"],
+                    Type = E("BalanceType.ServiceSuggestion"),
+                    RangeType = type,
+                    SuggestionId = (string)biller["Id"],
+                    DisplayName = (string)biller["DisplayName"],
+                    LogoId = (string)biller["LogoId"],
+                    RecordId = (string)biller["RecordId"],
+                    Synced = (string)biller["Created"],
+                    SyncStatus = (long)biller["SyncStatus"],
+                    SyncStatusCode = E("SyncStatusCode.None"),
+                    Uri = "/suggestions/" + biller["Id"],
+                    Updated = D(Now),
+                }));
+            }
             return O(new { Type = type, Shards = shards, Updated = D(Now) });
+        }
+
+        /// <summary>The Money tab range a biller's balances fall under, by its catalogue category (as the app's ToBalanceShardRangeType groups them).</summary>
+        private string BalanceRange(JObject biller)
+        {
+            var category = (string)Record((string)biller["RecordId"])?["Category"];
+            return new[] { "BankPrepaid", "Loan" }.FirstOrDefault(g => CategoryGroups[g].Contains(category)) ?? (category == "Credit" ? "Credit" : "Other");
         }
     }
 }

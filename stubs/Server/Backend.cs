@@ -29,7 +29,7 @@ namespace Dorladex.Server
         public string Id;
         public string Password;
         public JObject Settings = new JObject();
-        /// <summary>The user's entities by list name: Billers, Accounts, Paydays, Notifications, Messages, SupportCases, Receipts, Coupons, Invites.</summary>
+        /// <summary>The user's entities by list name: Billers, Accounts, Paydays, Notifications, Messages, SupportCases, Receipts, Coupons, Invites, Logs (uploaded by the app).</summary>
         public readonly Dictionary<string, List<JObject>> Lists = new Dictionary<string, List<JObject>>();
         /// <summary>The website login (proofs) given for each biller.</summary>
         public readonly Dictionary<string, string[]> Proofs = new Dictionary<string, string[]>();
@@ -38,7 +38,7 @@ namespace Dorladex.Server
         /// <summary>Codes sent by text or e-mail, by purpose (Verify, Username, Password), and when each went out.</summary>
         public readonly Dictionary<string, string> Codes = new Dictionary<string, string>();
         public readonly List<(string Purpose, DateTime At)> CodesSent = new List<(string, DateTime)>();
-        public int Crashes, Logs, Feedback;
+        public int Crashes, Feedback;
 
         public List<JObject> this[string list]
         {
@@ -398,9 +398,9 @@ namespace Dorladex.Server
             Map("POST /location", GetLocation, 0);
             Map("POST /app/download", SendDownloadLink);
             Map("POST /diagnostics/crashes", c => { c.User.Crashes += (c.Body["Crashes"] as JArray)?.Count ?? 0; return R(); });
-            Map("POST /diagnostics/logs", c => { c.User.Logs++; return R(); });
+            Map("POST /diagnostics/logs", c => { c.User["Logs"].Add(c.Body); Log?.Invoke("logs from " + c.User.Id + ": " + (c.S("Logs") ?? string.Empty).Length + " characters"); return R(); });
             Map("POST /feedback/create", c => { c.Need("Description"); c.User.Feedback++; return R(); });
-            Map("GET /diagnostics/test-notifications", c => R("NotificationsAdded", new[] { Notify(c.User, "Test", "Normal", "Test notification", "Notifications reach this device.", "/home") }));
+            Map("GET /diagnostics/test-notifications", c => R("NotificationsAdded", new[] { Notify(c.User, "DevelopmentTest", "Normal", "Test notification", "Notifications reach this device.", "/home") }));
 
             // billers: services, suggestions, sub-services, bills, payments, receipts, statements (Backend.Billers.cs)
             Map("GET /billers", c => R("Billers", c.User["Billers"]));
@@ -440,8 +440,8 @@ namespace Dorladex.Server
             Map("POST /suggestions/read", c => R("BillersUpdated", new[] { Set(Suggestion(c.User, c.Need("SuggestionId")), "Read", true) }));
             Map("POST /suggestions/confirm", c => R("BillersUpdated", new[] { ConfirmSuggestion(c, true) }));
             Map("POST /suggestions/unconfirm", c => R("BillersUpdated", new[] { ConfirmSuggestion(c, false) }));
-            Map("POST /suggestions/dismiss", c => { var s = Suggestion(c.User, c.Need("SuggestionId")); c.User["Billers"].Remove(s); return R("BillersRemoved", new[] { s }, "ShardsInvalidated", true); });
-            Map("POST /suggestions/clear", c => { var gone = c.User["Billers"].Where(IsSuggestion).ToList(); c.User["Billers"].RemoveAll(gone.Contains); return R("BillersRemoved", gone, "ShardsInvalidated", true); });
+            Map("POST /suggestions/dismiss", c => { var s = Suggestion(c.User, c.Need("SuggestionId")); if (IsCategorySuggestion(s)) return R("BillersUpdated", new[] { Set(s, "SyncStatus", E("SyncStatus.Released")) }); c.User["Billers"].Remove(s); return R("BillersRemoved", new[] { s }, "ShardsInvalidated", true); });
+            Map("POST /suggestions/clear", c => { var gone = c.User["Billers"].Where(IsCategorySuggestion).ToList(); c.User["Billers"].RemoveAll(gone.Contains); return R("BillersRemoved", gone, "ShardsInvalidated", true); });
             Map("POST /suggestions/update", UpdateSuggestions);
             Map("POST /suggestions/forward", ForwardSuggestion);
             Map("POST /suggestions/syncbillers", c => R("BillersUpdated", c.User["Billers"].Where(b => !Is(b["Type"], "BillerType.Service") && (Record((string)b["RecordId"])?["Type"] as JArray)?.Any(t => (string)t == "Bills") == true)));

@@ -23,7 +23,6 @@ namespace Dorladex.Android.Tests
             using (var app = AppSession.Start())
             {
                 GetStarted(app, "98101");
-                // The server's first step, picking billers, has no categories to offer here and finishes at once.
                 app.WaitFor(() => app.ScreenName == "AddPaydayController", "the first run's payday step");
                 app.WaitFor("STEP 2 OF 3");
                 Assert.Equal("98101", app.Client.Settings.ZipCode);
@@ -271,6 +270,37 @@ namespace Dorladex.Android.Tests
             }
         }
 
+        [Fact]
+        public void PickBillers_PickingTheSuggestedInsurer_KeepsItAndMovesOnToPayday()
+        {
+            using (var app = AppSession.Start())
+            {
+                GetStarted(app, "98101", true);
+                app.WaitFor(() => app.ScreenName == "PickBillersController", "the pick-billers step");
+                app.Tap("Keystone Auto Insurance");
+                app.WaitFor(Strings.CommandNext);
+                app.Tap(Strings.CommandNext);
+                app.WaitFor(() => app.ScreenName == "AddPaydayController", "the payday step");
+                // The picked insurer stays; the insurance question itself is cleared with the step.
+                var billers = (JArray)ServerGet(app, "billers")["Billers"];
+                Assert.Equal(new[] { "rauto" }, billers.Select(b => (string)b["RecordId"]).ToArray());
+                Assert.True(app.Client.Settings.FirstRunPickerViewed);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void PickBillers_DontHaveOne_AnswersTheQuestionAndKeepsNoBiller()
+        {
+            using (var app = AppSession.Start())
+            {
+                GetStarted(app, "98101");
+                app.WaitFor(() => app.ScreenName == "AddPaydayController", "the payday step");
+                Assert.Empty((JArray)ServerGet(app, "billers")["Billers"]);
+                Assert.True(app.Client.Settings.FirstRunPickerViewed);
+            }
+        }
+
         /// <summary>A tap on the deepest view whose only text is this one.</summary>
         private static void TapExact(AppSession app, string text)
         {
@@ -296,14 +326,16 @@ namespace Dorladex.Android.Tests
             }
         }
 
-        /// <summary>Get started on the Start screen: the ZIP code, then its go button.</summary>
-        private static void GetStarted(AppSession app, string zipCode)
+        /// <summary>Get started on the Start screen: the ZIP code, then its go button; then, unless asked to stop there, no insurance.</summary>
+        private static void GetStarted(AppSession app, string zipCode, bool toPickBillers = false)
         {
             app.Tap(Strings.CommandGetStarted);
             var field = (ViewGroup)app.ViewWithText(Strings.SignUpZipCode);
             app.Type(Strings.SignUpZipCode, zipCode);
             app.Tap(Enumerable.Range(0, field.ChildCount).Select(field.GetChildAt).Last(v => v.Visibility == ViewStates.Visible));
             app.WaitFor(() => app.Client.Status == DorladexClientStatus.SignedIn && app.ScreenName != "StartController", "the new user");
+            if (!toPickBillers)
+                app.NoInsurance();
         }
 
         /// <summary>Signs in from the Start screen and waits for the home screen.</summary>

@@ -105,6 +105,38 @@ namespace Dorladex.Android.Tests
             }
         }
 
+        [Fact]
+        public void Diagnostics_UploadsTheLogs_AndTheTestNotificationArrives()
+        {
+            using (var app = AppSession.Start())
+            {
+                string logs = null;
+                app.Server.Log = line => { if (line.StartsWith("logs from ")) logs = line; };
+                ToHome(app);
+                app.Phone.Open("dorladex://open/settings/diagnostics");
+                app.WaitFor(() => app.ScreenName == "DiagnosticsController", "Diagnostics");
+                app.Tap(Strings.CommandUploadLogs);
+                app.WaitFor(Strings.UploadLogsTitle);
+                Assert.Matches(@": [1-9]\d* characters$", logs);
+                app.Tap(Strings.OK);
+
+                // The server queues the test notification; the push service hands it to the device as a push.
+                app.Tap(Strings.DiagnosticsTestNotificationButton);
+                app.WaitFor(() => app.Client.Notifications.Any(n => n.Type == Dorladex.Models.NotificationType.DevelopmentTest), "the test notification");
+                var sent = app.Client.Notifications.Single(n => n.Type == Dorladex.Models.NotificationType.DevelopmentTest);
+                var push = new global::Android.Content.Intent("com.google.firebase.MESSAGING_EVENT");
+                push.PutExtra("id", sent.Id);
+                push.PutExtra("type", sent.Type.ToString());
+                push.PutExtra("title", sent.Title);
+                push.PutExtra("uri", sent.Uri);
+                push.PutExtra("user", app.Client.Session.UserId);
+                global::Android.App.ActivityThread.StartService(push);
+                app.WaitFor(Strings.DiagnosticsTestNotificationWorkingTitle);
+                app.WaitFor(() => ServerGet(app, "notifications")["Notifications"].Any(n => (string)n["Id"] == sent.Id && n["ReceivedDeviceIds"].Any()), "the notification marked received");
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
         private static View ThemeRow(AppSession app, int index)
         {
             app.WaitFor(() => Screen.Views(app.Phone.TopActivity).Count(v => v.View.GetType().Name == "MBThemeColorsTableViewCell") > index, "the themes");
@@ -118,6 +150,7 @@ namespace Dorladex.Android.Tests
             var zipCode = (ViewGroup)app.ViewWithText(Strings.SignUpZipCode);
             app.Type(Strings.SignUpZipCode, "98101");
             app.Tap(Enumerable.Range(0, zipCode.ChildCount).Select(zipCode.GetChildAt).Last(v => v.Visibility == ViewStates.Visible));
+            app.NoInsurance();
             app.WaitFor(() => app.ScreenName == "AddPaydayController", "the payday step");
             app.Tap(Strings.CommandDoItLater);
             app.WaitFor(() => app.ScreenName == "AddAccountController", "the account step");

@@ -54,7 +54,8 @@ namespace Dorladex.Android.Tests
 
         public bool Shows(string text)
         {
-            return Screen.Views(Phone.TopActivity).Any(v => Screen.TextOf(v.View).Any(t => t.Contains(text)));
+            // A view's wrapped lines are joined, so a long text is found whole.
+            return Screen.Views(Phone.TopActivity).Any(v => string.Join(" ", Screen.TextOf(v.View)).Contains(text));
         }
 
         public void WaitFor(Func<bool> condition, string what)
@@ -94,6 +95,14 @@ namespace Dorladex.Android.Tests
             var field = views.Skip(views.FindIndex(v => Screen.TextOf(v).Any(t => t.Contains(label)))).OfType<EditText>().First();
             Phone.Settle(TimeSpan.FromMilliseconds(400), Settling);
             Assert.True(Screen.Type(Phone, Phone.TopActivity, field, text));
+        }
+
+        /// <summary>The first run's pick-billers step as a user with no insurance passes it.</summary>
+        public void NoInsurance()
+        {
+            WaitFor(() => ScreenName == "PickBillersController", "the pick-billers step");
+            Tap(Strings.CommandDontHaveOne);
+            WaitFor(() => ScreenName != "PickBillersController", "the step after picking billers");
         }
 
         /// <summary>Runs a client operation and the main loop until its callback has answered.</summary>

@@ -96,6 +96,9 @@ namespace Dorladex.Android.Tests
                 TapUntil(app, Strings.NavigationServices, "BillersController");
                 TapUntil(app, "Riverside Power", "SubServiceController");
                 WaitFor(app, "SubServiceController", "Home electric");
+                // The account's upcoming bill (its current bill) and the biller's contacts.
+                var due = DateTime.Today.AddDays(9);
+                WaitFor(app, "SubServiceController", string.Format(Strings.SummaryUpcomingBillMinimumFormat, "Home electric", 84.17m.ToCurrencyUsdShort(), due.ToDaysString(), due), Strings.CallCustomerSupportShort, Strings.ViewWebsiteShort);
                 var biller = app.Client.Billers.Single(b => b.Type == BillerType.Service);
                 var synced = biller.LastSynced;
 
@@ -118,6 +121,145 @@ namespace Dorladex.Android.Tests
             }
         }
 
+        [Fact]
+        public void Money_AddALoanFromTheLoansTab_ShowsItsLoanTile()
+        {
+            using (var app = AppSession.Start())
+            {
+                SignUp(app);
+                OpenMoneyTab(app);
+                // The pivot's Loans is the Loan range: its add goes to the loan billers.
+                TapPivotItem(app, Strings.BalanceTypeLoans);
+                TapUntil(app, Strings.CommandAddLoanBalance, "ChooseBillerFromCategoryController");
+                TapWhenShown(app, "Cedar Auto Finance");
+                WaitFor(app, null, "Username", "Password");
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Username"), "alex"));
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Password"), "miles88"));
+                app.Phone.Back();
+                TapWhenShown(app, Strings.CommandAddService);
+                WaitFor(app, null, "Cedar Auto Finance is", "Auto loan");
+                // The summary's close goes back Home, to the Money tab's Loans, which shows the loan's outstanding balance.
+                CloseSummary(app);
+                WaitFor(app, "HomeScreenController", Strings.BalanceTypeLoans);
+                Assert.True(app.Phone.RunUntil(() => Screen.Views(app.Phone.TopActivity).Any(v => Screen.TextOf(v.View).SequenceEqual(new[] { "Cedar Auto Finance", "Auto loan", "$14,250", "00", "Outstanding" })), AppSession.Wait), Dump(app));
+            }
+        }
+
+        [Fact]
+        public void Money_AFailedLoginsTile_FixedWithTheRightPassword_SyncsAgain()
+        {
+            using (var app = AppSession.Start())
+            {
+                SignUp(app);
+                AddRiversidePower(app, "volts123");
+                WaitFor(app, null, "Riverside Power is", "Home electric");
+                CloseSummary(app);
+                // The website's password changed: the next sync's login fails (at once on the server).
+                app.Server.SyncDuration = TimeSpan.Zero;
+                var biller = app.Client.Billers.Single(b => b.Type == BillerType.Service);
+                Assert.Null(app.Call<ServiceError>(done => app.Client.UpdateService(biller, new[] { "alex", "volts000" }, done)));
+                app.WaitFor(() => app.Client.Billers.Single(b => b.Type == BillerType.Service).SyncStatus == SyncStatus.ProofsInvalid, "the failed login");
+
+                OpenMoneyTab(app);
+                // Other starts off the pivot's right edge: Loans first brings it in.
+                TapPivotItem(app, Strings.BalanceTypeLoans);
+                TapPivotItem(app, Strings.BalanceTypeOther);
+                Func<SyncStatus?> tile = () => app.Client.BalanceShardRanges.GetByType(BalanceShardRangeType.Other)?.Shards.Single().SyncStatus;
+                Assert.True(app.Phone.RunUntil(() => tile() == SyncStatus.ProofsInvalid, AppSession.Wait), tile() + "\n" + Dump(app));
+
+                // The tile opens its account, whose notice's Update now asks for the login (UpdateService); the right password syncs it.
+                TapWhenShown(app, "Home electric");
+                WaitFor(app, "SubServiceController", string.Format(Strings.BalanceProofsMissingInvalid, "Home electric").Split(' ')[0]);
+                TapWhenShown(app, Strings.CommandUpdateNow);
+                WaitFor(app, null, Strings.UpdateServiceTitle, "Username", "Password");
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Username"), "alex"));
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Password"), "volts123"));
+                app.Phone.Back();
+                TapWhenShown(app, Strings.UpdateServiceTitle);
+                Assert.True(app.Phone.RunUntil(() => !app.Shows(Strings.UpdateServiceTitle), AppSession.Wait), Dump(app));
+                BackTo(app, "HomeScreenController");
+                // Back on the Money tab, Loans and Other again reload Other from the server.
+                TapPivotItem(app, Strings.BalanceTypeLoans);
+                TapPivotItem(app, Strings.BalanceTypeOther);
+                Assert.True(app.Phone.RunUntil(() => tile() == SyncStatus.Success, AppSession.Wait), tile() + " " + app.Client.Billers.Single(b => b.Type == BillerType.Service).SyncStatus + "\n" + Dump(app));
+                WaitFor(app, "HomeScreenController", "Riverside Power", "Home electric", "$84");
+            }
+        }
+
+        [Fact]
+        public void Money_ASuggestedBanksTile_Removed_LeavesTheTab()
+        {
+            using (var app = AppSession.Start())
+            {
+                SignUp(app);
+                // A bank picked earlier (as the first run's biller picker does) stays a suggestion: Money's Cash shows its tile.
+                Assert.Null(app.Call<ServiceError>(done => app.Client.AddSuggestion(new Dorladex.Models.Record { Id = "rbank" }, BillerCategory.Bank, false, true, (biller, error) => done(error))));
+                OpenMoneyTab(app);
+                // Credit and Cash again reload Cash from the server (Home loaded it before the suggestion).
+                TapPivotItem(app, Strings.BalanceTypeCredit);
+                TapPivotItem(app, Strings.BalanceTypeCash);
+                WaitFor(app, "HomeScreenController", Strings.BalanceShardSectionSuggestions, "Harbor Bank", Strings.BalanceDetailsServiceSuggestion);
+                // The tile opens the suggestion's add form, whose Remove asks first, then removes it (RemoveSuggestion).
+                app.WaitFor(() => DorladexApplication.Current.Controller?.IsAnimationRunning == false, "the end of the screen's animations");
+                TapWhenShown(app, "Harbor Bank");
+                TapWhenShown(app, Strings.CommandDeleteService);
+                TapWhenShown(app, Strings.DeleteSuggestionConfirm);
+                app.WaitFor(() => app.ScreenName == "HomeScreenController" && !app.Shows(Strings.DeleteSuggestionConfirm) && !app.Shows("Your Harbor Bank login"), "Home");
+                Assert.DoesNotContain(app.Client.Billers, b => b.RecordId == "rbank");
+                // Credit and Cash again reload Cash from the server: the tile is gone.
+                TapPivotItem(app, Strings.BalanceTypeCredit);
+                TapPivotItem(app, Strings.BalanceTypeCash);
+                WaitFor(app, "HomeScreenController", Strings.CommandAddBankPrepaidBalance);
+                Assert.False(app.Shows("Harbor Bank"), Dump(app));
+            }
+        }
+
+        /// <summary>Home's Money tab, once no screen animation runs (a tap during one is dropped).</summary>
+        private static void OpenMoneyTab(AppSession app)
+        {
+            for (var i = 0; i < 3 && !app.Shows(Strings.BalanceTypeLoans); i++)
+            {
+                app.WaitFor(() => DorladexApplication.Current.Controller?.IsAnimationRunning == false, "the end of the screen's animations");
+                TapWhenShown(app, "Money");
+                app.Phone.RunUntil(() => app.Shows(Strings.BalanceTypeLoans), TimeSpan.FromSeconds(3));
+            }
+        }
+
+        /// <summary>The close button of the biller's summary popup.</summary>
+        private static void CloseSummary(AppSession app)
+        {
+            var path = typeof(MBImage).GetField("path", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Func<View> find = () => Screen.Views(app.Phone.TopActivity).Select(v => v.View).OfType<Dorladex.Controls.MBButton>()
+                .FirstOrDefault(b => b.Visibility == ViewStates.Visible && b.Image != null && (string)path.GetValue(b.Image) == "Images/command_close");
+            for (var i = 0; i < 3 && app.ScreenName != "HomeScreenController"; i++)
+            {
+                app.WaitFor(() => find() != null, "the close button");
+                Tap(app, find());
+                app.Phone.RunUntil(() => app.ScreenName == "HomeScreenController", TimeSpan.FromSeconds(3));
+            }
+        }
+
+        /// <summary>
+        /// A tap on one of the pivot's items (the Money tab's Cash, Credit, Loans, Other), which it draws side by side in one
+        /// view, once no screen animation runs (the pivot's gesture detector drops touches during one).
+        /// </summary>
+        private static void TapPivotItem(AppSession app, string text)
+        {
+            var pivot = app.ViewWithText(text);
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var item = ((System.Collections.IEnumerable)pivot.GetType().GetField("items", flags).GetValue(pivot)).Cast<object>().Single(i => (string)i.GetType().GetField("Text").GetValue(i) == text);
+            var rect = (Dorladex.Controls.MBRectangleF)item.GetType().GetField("Rect").GetValue(item);
+            app.Phone.Settle(TimeSpan.FromMilliseconds(300), TimeSpan.FromSeconds(1));
+            app.WaitFor(() => DorladexApplication.Current.Controller?.IsAnimationRunning == false, "the end of the screen's animations");
+            var at = new int[2];
+            pivot.GetLocationInWindow(at);
+            float x = at[0] + rect.X + (float)pivot.GetType().GetField("panningX", flags).GetValue(pivot) + rect.Width / 2, y = at[1] + pivot.Height / 2f;
+            var window = (PhoneWindow)app.Phone.TopActivity.Window;
+            var down = global::Android.OS.SystemClock.UptimeMillis();
+            window.DispatchTouchEvent(MotionEvent.Obtain(down, down, MotionEventActions.Down, x, y, 0));
+            window.DispatchTouchEvent(MotionEvent.Obtain(down, global::Android.OS.SystemClock.UptimeMillis(), MotionEventActions.Up, x, y, 0));
+        }
+
         /// <summary>A new user: Get started with a ZIP code on the Start screen, then the first run's steps put off.</summary>
         private static void SignUp(AppSession app)
         {
@@ -126,6 +268,7 @@ namespace Dorladex.Android.Tests
             var zipCode = (ViewGroup)app.ViewWithText(Strings.SignUpZipCode);
             Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, zipCode, "94105"));
             Tap(app, Enumerable.Range(0, zipCode.ChildCount).Select(zipCode.GetChildAt).Last(v => v.Visibility == ViewStates.Visible));
+            app.NoInsurance();
             WaitFor(app, "AddPaydayController", Strings.CommandDoItLater);
             TapWhenShown(app, Strings.CommandDoItLater);
             WaitFor(app, "AddAccountController", Strings.CommandDoItLater);

@@ -113,6 +113,7 @@ namespace Dorladex.Android.Tests
             var zipCode = (ViewGroup)app.ViewWithText(Strings.SignUpZipCode);
             app.Type(Strings.SignUpZipCode, "98101");
             app.Tap(Enumerable.Range(0, zipCode.ChildCount).Select(zipCode.GetChildAt).Last(v => v.Visibility == ViewStates.Visible));
+            app.NoInsurance();
             app.WaitFor(() => app.ScreenName == "AddPaydayController", "the payday step");
             app.Tap(Strings.CommandDoItLater);
             app.WaitFor(() => app.ScreenName == "AddAccountController", "the account step");

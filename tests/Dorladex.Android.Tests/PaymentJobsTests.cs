@@ -213,6 +213,76 @@ namespace Dorladex.Android.Tests
             }
         }
 
+        [Fact]
+        public void PayBill_WithFingerprintsRequiredForPayments_PaysOnceTheFingerTouchesTheSensor()
+        {
+            Environment.SetEnvironmentVariable("ANDROID_FINGERPRINTS", "1");
+            try
+            {
+                using (var app = AppSession.Start())
+                {
+                    var (biller, bill, _) = ReadyToPay(app);
+                    app.Client.UpdateLocalSettings(pin: "2580", biometricsEnabled: true);
+                    Assert.Null(app.Call<ServiceError>(done => app.Client.UpdateSettings(paymentBiometricsRequired: true, callback: done)));
+                    var paid = biller.Payments.Count(p => p.BillId == bill.Id);
+                    OpenBill(app, biller, bill);
+                    app.WaitFor("Visa");
+                    app.Tap(Options(app));
+                    app.Tap("Pay $84.17");
+                    app.WaitFor("Review payment");
+                    app.Tap(Device.Screen.Views(app.Phone.TopActivity).Last(v => Device.Screen.TextOf(v.View).Any(t => t.StartsWith("Pay $84.17 "))).View);
+
+                    // The prompt wraps over two lines.
+                    var prompt = string.Format(Strings.BiometricsPayBillMessage, Strings.BiometricsNameYourFingerprints);
+                    app.WaitFor(() => Device.Screen.Views(app.Phone.TopActivity).Any(v => string.Join(" ", Device.Screen.TextOf(v.View)) == prompt), "the fingerprint prompt");
+                    Assert.Equal(paid, app.Client.Billers.GetById(biller.Id).Payments.Count(p => p.BillId == bill.Id));
+                    Assert.True(global::Android.Support.V4.Hardware.Fingerprint.FingerprintManagerCompat.Touch(true));
+                    app.WaitFor(() => app.ScreenName == "ShareController", "the share upsell after the payment");
+                    Assert.Equal(paid + 1, app.Client.Billers.GetById(biller.Id).Payments.Count(p => p.BillId == bill.Id));
+                    Assert.Empty(app.Phone.Crashes);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ANDROID_FINGERPRINTS", null);
+            }
+        }
+
+        [Fact]
+        public void PayBill_AnUnknownFingerOffersThePin_AndTheRightPinPays()
+        {
+            Environment.SetEnvironmentVariable("ANDROID_FINGERPRINTS", "1");
+            try
+            {
+                using (var app = AppSession.Start())
+                {
+                    var (biller, bill, _) = ReadyToPay(app);
+                    app.Client.UpdateLocalSettings(pin: "2580", biometricsEnabled: true);
+                    Assert.Null(app.Call<ServiceError>(done => app.Client.UpdateSettings(paymentBiometricsRequired: true, callback: done)));
+                    var paid = biller.Payments.Count(p => p.BillId == bill.Id);
+                    OpenBill(app, biller, bill);
+                    app.WaitFor("Visa");
+                    app.Tap(Options(app));
+                    app.Tap("Pay $84.17");
+                    app.WaitFor("Review payment");
+                    app.Tap(Device.Screen.Views(app.Phone.TopActivity).Last(v => Device.Screen.TextOf(v.View).Any(t => t.StartsWith("Pay $84.17 "))).View);
+                    app.WaitFor(() => global::Android.Support.V4.Hardware.Fingerprint.FingerprintManagerCompat.Touch(false), "the fingerprint check");
+
+                    app.Tap(Strings.EnterPin);
+                    app.WaitFor(() => Device.Screen.Views(app.Phone.TopActivity).Any(v => Device.Screen.TextOf(v.View).SequenceEqual(new[] { "2" })), "the PIN pad");
+                    foreach (var digit in new[] { "2", "5", "8", "0" })
+                        app.Tap(Device.Screen.Views(app.Phone.TopActivity).Last(v => Device.Screen.TextOf(v.View).SequenceEqual(new[] { digit })).View);
+                    app.WaitFor(() => app.ScreenName == "ShareController", "the share upsell after the payment");
+                    Assert.Equal(paid + 1, app.Client.Billers.GetById(biller.Id).Payments.Count(p => p.BillId == bill.Id));
+                    Assert.Empty(app.Phone.Crashes);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ANDROID_FINGERPRINTS", null);
+            }
+        }
+
         /// <summary>Home ▸ Account tab ▸ Recent payments ▸ the payment to the biller.</summary>
         private static void OpenRecentPayment(AppSession app, string biller)
         {
@@ -248,6 +318,7 @@ namespace Dorladex.Android.Tests
             app.Type(Strings.SignUpZipCode, "94105");
             app.Tap(Enumerable.Range(0, zipCode.ChildCount).Select(zipCode.GetChildAt).Last(v => v.Visibility == ViewStates.Visible));
             app.WaitFor(() => app.Client.Status == DorladexClientStatus.SignedIn && app.ScreenName != "StartController", "the sign-up");
+            app.NoInsurance();
 
             var client = app.Client;
             Assert.Null(app.Call<ServiceError>(done => client.RegisterUser("alex@example.com", "secret12", "alex@example.com", null, false, done)));

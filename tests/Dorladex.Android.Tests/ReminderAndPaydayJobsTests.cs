@@ -204,6 +204,10 @@ namespace Dorladex.Android.Tests
                 app.Tap(friday.ToString("MMMM d, yyyy"));
                 app.Tap(Strings.CommandUnmarkSkipped);
                 app.WaitFor(() => !payday.UnpaidPaystubs.Single(p => p.Date.Date == friday).Skipped && app.Shows(Strings.CommandUpdateAmount), "the paystub back");
+                app.Tap(Strings.CommandUpdateDate);
+                app.Tap(friday.AddDays(1).ToString(Strings.ChooseDueDateFormat));
+                app.WaitFor(() => app.ScreenName == "ViewPaystubController" && payday.UnpaidPaystubs.Any(p => p.Date.Date == friday.AddDays(1)), "the paystub's new date");
+                Assert.Equal(friday, payday.UnpaidPaystubs.Single(p => p.Date.Date == friday.AddDays(1)).InitialDate.Date);
                 app.Phone.Settle(TimeSpan.FromMilliseconds(400), TimeSpan.FromSeconds(2));
                 app.Phone.Back();
                 app.WaitFor(() => app.ScreenName == "PaydayController", "the payday");
@@ -211,6 +215,25 @@ namespace Dorladex.Android.Tests
                 app.Tap(Strings.CommandArchivePayday);
                 app.Tap(Button(app, Strings.ArchivePaydayConfirm));
                 app.WaitFor(() => app.ScreenName == "PaydaysController" && payday.Archived, "the payday archived");
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void Reminder_IsDeletedFromItsScreen()
+        {
+            using (var app = AppSession.Start())
+            {
+                OnHome(app);
+                AddReminder(app, "Valley Power", "42.50");
+                OpenReminder(app, "Valley Power");
+
+                app.Tap(NavigationButton(app, "Images/command_gear"));
+                app.Tap(Strings.CommandDeleteReminder);
+                app.Tap(Button(app, Strings.DeleteReminderConfirm));
+                app.WaitFor(() => app.ScreenName == "BillersController" && !app.Shows("Valley Power"), "Billers without the reminder");
+                Assert.Null(app.Call<Dorladex.Models.ServiceError>(done => app.Client.RefreshBillers(true, done)));
+                Assert.DoesNotContain(app.Client.Billers, b => b.DisplayName == "Valley Power");
                 Assert.Empty(app.Phone.Crashes);
             }
         }
@@ -278,6 +301,7 @@ namespace Dorladex.Android.Tests
             var zipCode = (ViewGroup)app.ViewWithText(Strings.SignUpZipCode);
             app.Type(Strings.SignUpZipCode, "84101");
             app.Tap(Enumerable.Range(0, zipCode.ChildCount).Select(zipCode.GetChildAt).Last(v => v.Visibility == ViewStates.Visible));
+            app.NoInsurance();
             while (app.ScreenName != "HomeScreenController")
             {
                 app.WaitFor(() => app.Shows(Strings.CommandDoItLater) || app.ScreenName == "HomeScreenController", "a first-run step or Home");

@@ -26,6 +26,7 @@ namespace Dorladex.Collections
         private readonly List<bool> isIncluded = new List<bool>();
 
         private bool isFrozen;
+        private bool isDisposed;
 
         #endregion
 
@@ -47,6 +48,7 @@ namespace Dorladex.Collections
 
         public void Dispose()
         {
+            this.isDisposed = true;
             this.collection.CollectionChanged -= OnCollectionChanged;
             foreach (T item in this.collection)
             {
@@ -151,6 +153,12 @@ namespace Dorladex.Collections
 
         private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            // A change under way still reaches a collection that an earlier handler disposed.
+            if (this.isDisposed)
+            {
+                return;
+            }
+
             // Events without indexes carry too little to follow item by item.
             bool hasIndexes = (e.NewItems == null || e.NewStartingIndex >= 0) && (e.OldItems == null || e.OldStartingIndex >= 0);
             if (!hasIndexes || e.Action == NotifyCollectionChangedAction.Reset)

@@ -41,10 +41,11 @@ namespace Dorladex.ViewModels.Start
             commandConfirm = new Command(Confirm);
             commandSuggest = new Command(Suggest);
 
-            // Both collections filter by this category. DirectConnect billers are excluded from
-            // the list, and so never make the category count as having billers.
+            // Both collections filter by this category. DirectConnect billers and the category's own
+            // Insurance entry are excluded from the list, and so never make the category count as
+            // having billers.
             this.suggestions = new FilteredProjectedObservableCollection<SuggestedRecord, PickBillersBillerViewModel>(suggestions, s => s.SuggestedCategories.Contains(this.biller.Category), s => new PickBillersBillerViewModel(this.biller.Category, s));
-            billers = new FilteredProjectedObservableCollection<Biller, PickBillersBillerViewModel>(Client.Billers, b => b.Category == this.biller.Category && b.Type != BillerType.DirectConnect, b => new PickBillersBillerViewModel(this.biller.Category, b));
+            billers = new FilteredProjectedObservableCollection<Biller, PickBillersBillerViewModel>(Client.Billers, b => b.Category == this.biller.Category && b.Type != BillerType.DirectConnect && b.Type != BillerType.Insurance, b => new PickBillersBillerViewModel(this.biller.Category, b));
             // The Next button label depends on whether any billers remain, so it must refresh
             // whenever the filtered list changes.
             billers.CollectionChanged += OnBillersCollectionChanged;

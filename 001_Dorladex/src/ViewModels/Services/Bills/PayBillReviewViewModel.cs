@@ -253,17 +253,19 @@ namespace Dorladex.ViewModels.Services.Bills
 							}
 							else
 							{
-								// The caller's callback runs before navigating back, while the
-								// parameters still hold the reviewed values.
-								InvokeCallback();
+								// Back closes the top popup, so it runs before the caller's
+								// callback, which may open a popup of its own (the payment's
+								// fingerprint or PIN check); the parameters still hold the
+								// reviewed values.
 								Navigator.Back();
+								InvokeCallback();
 							}
 						});
 			}
 			else
 			{
-				InvokeCallback();
 				Navigator.Back();
+				InvokeCallback();
 			}
 		}
 
