@@ -310,6 +310,7 @@ namespace Dorladex.Server
             s["InvitesSent"] = user["Invites"].Count;
             s["InvitesAccepted"] = user["Invites"].Count(i => Is(i["Status"], "InviteStatus.Accepted"));
             var steps = new JArray();
+            if (!(bool?)s["AskIntentViewed"] ?? true) steps.Add(E("FirstRunStep.AskIntent"));
             if (!(bool?)s["FirstRunPickerViewed"] ?? true) steps.Add(E("FirstRunStep.PickBillers"));
             if (!(bool?)s["FirstRunAddPaydayViewed"] ?? true) steps.Add(E("FirstRunStep.AddPayday"));
             if (!(bool?)s["FirstRunAddAccountViewed"] ?? true) steps.Add(E("FirstRunStep.AddPaymentAccount"));

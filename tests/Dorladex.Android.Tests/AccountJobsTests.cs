@@ -27,6 +27,7 @@ namespace Dorladex.Android.Tests
                 app.WaitFor("STEP 2 OF 3");
                 Assert.Equal("98101", app.Client.Settings.ZipCode);
                 Assert.Equal("Seattle", app.Client.Settings.City);
+                Assert.Equal(new[] { app.Client.Settings.AskIntentChoices[0].Id }, app.Client.Settings.AskIntentChoicesPicked);
                 Assert.False(app.Client.Settings.IsRegistered);
                 Assert.Empty(app.Phone.Crashes);
             }
@@ -326,7 +327,7 @@ namespace Dorladex.Android.Tests
             }
         }
 
-        /// <summary>Get started on the Start screen: the ZIP code, then its go button; then, unless asked to stop there, no insurance.</summary>
+        /// <summary>Get started on the Start screen: the ZIP code, then its go button; then the intent question and, unless asked to stop at the pick-billers step, no insurance.</summary>
         private static void GetStarted(AppSession app, string zipCode, bool toPickBillers = false)
         {
             app.Tap(Strings.CommandGetStarted);
@@ -334,7 +335,9 @@ namespace Dorladex.Android.Tests
             app.Type(Strings.SignUpZipCode, zipCode);
             app.Tap(Enumerable.Range(0, field.ChildCount).Select(field.GetChildAt).Last(v => v.Visibility == ViewStates.Visible));
             app.WaitFor(() => app.Client.Status == DorladexClientStatus.SignedIn && app.ScreenName != "StartController", "the new user");
-            if (!toPickBillers)
+            if (toPickBillers)
+                app.AnswerIntent();
+            else
                 app.NoInsurance();
         }
 

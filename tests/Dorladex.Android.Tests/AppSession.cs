@@ -97,9 +97,18 @@ namespace Dorladex.Android.Tests
             Assert.True(Screen.Type(Phone, Phone.TopActivity, field, text));
         }
 
-        /// <summary>The first run's pick-billers step as a user with no insurance passes it.</summary>
+        /// <summary>The first run's question of what the user wants most, answered with its first choice.</summary>
+        public void AnswerIntent()
+        {
+            WaitFor(() => ScreenName == "AskIntentController", "the intent question");
+            Tap(Client.Settings.AskIntentChoices[0].Description);
+            WaitFor(() => ScreenName != "AskIntentController", "the step after the intent question");
+        }
+
+        /// <summary>The first run's intent question, then its pick-billers step as a user with no insurance passes it.</summary>
         public void NoInsurance()
         {
+            AnswerIntent();
             WaitFor(() => ScreenName == "PickBillersController", "the pick-billers step");
             Tap(Strings.CommandDontHaveOne);
             WaitFor(() => ScreenName != "PickBillersController", "the step after picking billers");
