@@ -96,7 +96,7 @@ namespace Dorladex.Android.Tests
                 app.Type(Strings.SignInUsername, Phone);
                 app.Type(Strings.SignInPassword, "wrong1");
                 Tap(app, "button-submit");
-                WaitForMessage(app, "The username or password is not correct.");
+                app.WaitFor("The username or password is not correct.");
                 app.Tap("OK");
                 app.WaitFor(() => !Screen.Views(app.Phone.TopActivity).Any(v => v.View.GetType().Name == "MBMessageBox"), "the message to close");
 
@@ -123,7 +123,7 @@ namespace Dorladex.Android.Tests
                 // The navigation bar's options button, then its action sheet.
                 Tap(app, "#0.0.0.2.2");
                 app.Tap(Strings.CommandSignOutDevice);
-                WaitForMessage(app, Strings.SignOutDeviceLocalDescription);
+                app.WaitFor(Strings.SignOutDeviceLocalDescription);
                 app.Tap(Strings.SignOutDeviceConfirm);
 
                 // A debug build starts each session at the environment picker, a new session after signing out too.
@@ -205,7 +205,7 @@ namespace Dorladex.Android.Tests
                 app.WaitFor(() => app.ScreenName == "DeviceController", "the tablet's screen");
                 Tap(app, "#0.0.0.2.2");
                 app.Tap(Strings.CommandSignOutDevice);
-                WaitForMessage(app, Strings.SignOutDeviceDescription);
+                app.WaitFor(Strings.SignOutDeviceDescription);
                 app.Tap(Strings.SignOutDeviceConfirm);
 
                 app.WaitFor(() => app.ScreenName == "DevicesController" && !app.Shows("Alex's tablet"), "the devices without the tablet");
@@ -350,12 +350,6 @@ namespace Dorladex.Android.Tests
             app.Type(Strings.SignInPassword, password);
             Tap(app, "button-submit");
             app.WaitFor(() => app.ScreenName == "HomeScreenController", "the home screen");
-        }
-
-        /// <summary>Waits for a message box (or any view) whose text, its wrapped lines joined, holds message.</summary>
-        private static void WaitForMessage(AppSession app, string message)
-        {
-            app.WaitFor(() => Screen.Views(app.Phone.TopActivity).Any(v => string.Join(" ", Screen.TextOf(v.View)).Contains(message)), "\"" + message + "\"");
         }
 
         /// <summary>A tap on the view with this id (its Control.Id).</summary>
