@@ -1,7 +1,7 @@
 // Stands in for the device's part of Android: it installs the app (its data folder, with the isolated storage that
 // Mono keeps there, and its package), boots it as Android does (the application class, then the launcher activity
 // with its intent), runs the main loop, and does what the user does with the phone: the back key, opening a link,
-// and (see Screen) touching the screen.
+// a screenshot, and (see Screen) touching the screen.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,6 +10,7 @@ using System.Reflection;
 using Android.App;
 using Android.Content;
 using Android.OS;
+using Android.Provider;
 using Android.Views.InputMethods;
 
 namespace Device
@@ -170,6 +171,32 @@ namespace Device
             }
 
             return ActivityThread.Back();
+        }
+
+        /// <summary>
+        /// A screenshot as Android takes one: a blank PNG of the screen's size in Pictures/Screenshots of the data folder,
+        /// added to the media store's images (display name "Screenshot_...", file path, date added in seconds), whose
+        /// observers are notified. Returns the file's path.
+        /// </summary>
+        public string Screenshot()
+        {
+            var name = "Screenshot_" + DateTime.Now.ToString("yyyyMMdd-HHmmss", CultureInfo.InvariantCulture) + ".png";
+            var path = Path.Combine(Application.DataRoot, "Pictures", "Screenshots", name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+
+            using (var file = File.Create(path))
+            {
+                Android.Graphics.Bitmap.CreateBitmap(ActivityThread.ScreenWidth, ActivityThread.ScreenHeight, Android.Graphics.Bitmap.Config.Argb8888)
+                    .Compress(Android.Graphics.Bitmap.CompressFormat.Png, 100, file);
+            }
+
+            var values = new ContentValues();
+            values.Put("_display_name", name);
+            values.Put("_data", path);
+            values.Put("mime_type", "image/png");
+            values.Put("date_added", DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            Application.ContentResolver.Insert(MediaStore.Images.Media.ExternalContentUri, values);
+            return path;
         }
 
         /// <summary>A link opened from another app: a VIEW intent for the url, to the app's launcher activity.</summary>

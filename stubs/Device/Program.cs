@@ -7,6 +7,7 @@
 //   type ID TEXT      a tap on the text field, then TEXT typed on the keyboard
 //   back              the back key
 //   open URL          a link opened from another app (a VIEW intent to the launcher activity)
+//   screenshot        a screenshot (see Phone.Screenshot): a PNG added to the media store's images
 //   quit              the end (so is the end of the input)
 using System;
 using System.Collections.Concurrent;
@@ -107,6 +108,9 @@ namespace Device
                     break;
                 case "open" when parts.Length > 1:
                     phone.Open(command.Substring(command.IndexOf(parts[1], StringComparison.Ordinal)).Trim());
+                    break;
+                case "screenshot":
+                    phone.Screenshot();
                     break;
                 case "tap" when parts.Length == 2:
                 case "type" when parts.Length == 3:

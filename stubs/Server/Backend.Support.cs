@@ -126,11 +126,9 @@ namespace Dorladex.Server
             var topic = c.S("HelpTopicId") != null ? catalog["HelpTopics"].FirstOrDefault(t => (string)t["Id"] == c.S("HelpTopicId")) : null;
             var agent = Agent(c.User);
             var messages = new JArray(CaseMessage(c.User, text + (text != answered && !string.IsNullOrEmpty(answered) ? "\n(" + answered + ")" : string.Empty), "User", null, false));
-            if (screenshot != null)
-            {
-                Convert.FromBase64String(screenshot);
+            var image = screenshot != null ? Convert.FromBase64String(screenshot) : null;
+            if (image != null)
                 messages.Add(CaseMessage(c.User, "Screenshot attached", "Screenshot", null, false));
-            }
             var answer = Answering(text);
             if (answer == null)
                 messages.Add(CaseMessage(c.User, agent["Name"] + " is looking into this and will reply here.", "Support", agent, true));
@@ -151,6 +149,12 @@ namespace Dorladex.Server
                 Updated = D(Now),
             });
             c.User["SupportCases"].Add(supportCase);
+            if (image != null)
+            {
+                // The image stays with the case on the server; the app's copy has the message that tells of it.
+                c.User["Screenshots"].Add(O(new { SupportCaseId = (string)supportCase["Id"], Data = screenshot }));
+                Log?.Invoke("screenshot with case " + supportCase["Id"] + ": " + image.Length + " bytes");
+            }
             if (answer != null)
                 Resolve(c.User, supportCase, agent, answer);
             var note = Notify(c.User, "SupportCase", "Normal", agent["Name"] + " replied", (string)supportCase["Title"], "/support/" + supportCase["Id"]);

@@ -29,7 +29,7 @@ namespace Dorladex.Server
         public string Id;
         public string Password;
         public JObject Settings = new JObject();
-        /// <summary>The user's entities by list name: Billers, Accounts, Paydays, Notifications, Messages, SupportCases, Receipts, Coupons, Invites, Logs (uploaded by the app).</summary>
+        /// <summary>The user's entities by list name: Billers, Accounts, Paydays, Notifications, Messages, SupportCases, Receipts, Coupons, Invites, Logs (uploaded by the app), Screenshots (the images sent with support cases).</summary>
         public readonly Dictionary<string, List<JObject>> Lists = new Dictionary<string, List<JObject>>();
         /// <summary>The website login (proofs) given for each biller.</summary>
         public readonly Dictionary<string, string[]> Proofs = new Dictionary<string, string[]>();

@@ -1,4 +1,4 @@
-// Stands in for Mono.Android: Android.Provider (the device's Settings tables).
+// Stands in for Mono.Android: Android.Provider (the device's Settings tables, the media store's images).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -91,6 +91,19 @@ namespace Android.Provider
                     File.WriteAllText(path, id);
                     return id;
                 }
+            }
+        }
+    }
+
+    /// <summary>The media store's tables, kept by the ContentResolver (authority "media").</summary>
+    public sealed class MediaStore
+    {
+        public sealed class Images
+        {
+            public sealed class Media
+            {
+                /// <summary>The images on the device's shared storage.</summary>
+                public static Android.Net.Uri ExternalContentUri { get; } = Android.Net.Uri.Parse("content://media/external/images/media");
             }
         }
     }
