@@ -17,6 +17,7 @@ using Dorladex.Messaging;
 using Dorladex.Models;
 using Dorladex.Navigation;
 using Dorladex.Notifications;
+using Dorladex.Observers;
 using Dorladex.Permissions;
 using Dorladex.Threading;
 
@@ -45,6 +46,7 @@ namespace Dorladex
 		private MessagingService messaging;
 		private NotificationService notifications;
 		private PermissionsService permissions;
+		private ScreenshotObserver screenshotObserver;
 
 		private DorladexController controller;
 		private DorladexController resumedController;
@@ -182,6 +184,7 @@ namespace Dorladex
 				isInBackground = true;
 				enteredBackground = DateTime.UtcNow;
 				notifications.OnEnteredBackground();
+				UpdateScreenshotObserver();
 			}
 		}
 
@@ -198,6 +201,7 @@ namespace Dorladex
 			this.controller = controller;
 			resumedController = controller;
 			navigator.OnControllerResumed(controller);
+			UpdateScreenshotObserver();
 
 			if (controller is SplashController)
 			{
@@ -229,6 +233,43 @@ namespace Dorladex
 				PinRequired = true;
 				pinEntryPending = true;
 			}
+		}
+
+		/// <summary>
+		/// The media store's images are watched for screenshots while the app is in the foreground,
+		/// the support prompt is enabled (Diagnostics) and the permission to read them is granted.
+		/// </summary>
+		private void UpdateScreenshotObserver()
+		{
+			bool enabled = !isInBackground && !client.LocalSettings.SupportScreenshotDisabled && permissions.HasPermission(PermissionType.DetectScreenshot);
+			if (enabled && screenshotObserver == null)
+			{
+				screenshotObserver = new ScreenshotObserver(logger, new Android.OS.Handler());
+				screenshotObserver.ScreenshotTaken += OnScreenshotTaken;
+				ContentResolver.RegisterContentObserver(Android.Provider.MediaStore.Images.Media.ExternalContentUri, true, screenshotObserver);
+			}
+			else if (!enabled && screenshotObserver != null)
+			{
+				ContentResolver.UnregisterContentObserver(screenshotObserver);
+				screenshotObserver = null;
+			}
+		}
+
+		/// <summary>
+		/// The newest image in the media store is the screenshot: its file is kept for the support
+		/// case that the popup offers to send.
+		/// </summary>
+		private void OnScreenshotTaken(object sender, EventArgs e)
+		{
+			analytics.OnScreenshotTaken();
+			using (var cursor = ContentResolver.Query(Android.Provider.MediaStore.Images.Media.ExternalContentUri, new[] { "_data" }, null, null, "date_added DESC"))
+			{
+				if (cursor != null && cursor.MoveToFirst())
+				{
+					client.SaveScreenshot(System.IO.File.ReadAllBytes(cursor.GetString(0)));
+				}
+			}
+			navigator.ViewSupportScreenshotPopup();
 		}
 
 		/// <summary>
