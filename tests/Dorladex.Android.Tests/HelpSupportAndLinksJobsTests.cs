@@ -112,6 +112,48 @@ namespace Dorladex.Android.Tests
         }
 
         [Fact]
+        public void Support_ScreenshotWithThePromptOn_SendsACaseWithItsImage_AndNoPromptOnceOff()
+        {
+            using (var app = SignedInOnHome())
+            {
+                string kept = null;
+                app.Server.Log = line => { if (line.StartsWith("screenshot with case ")) kept = line; };
+                ToggleScreenshotPrompt(app, Strings.On);
+                var png = app.Phone.Screenshot();
+                app.WaitFor(Strings.SupportScreenshotDescription);
+                app.Tap(Strings.CommandYes);
+
+                // Without a message the button stays disabled: the tap sends nothing.
+                app.Tap(Strings.CommandSendMessage);
+                app.Phone.Settle(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(3));
+                Assert.True(app.Shows(Strings.SupportScreenshotProblem));
+                Assert.Empty(app.Client.SupportCases);
+
+                app.Type(Strings.TypeAMessage, "The bill total looks wrong");
+                app.Tap(Strings.CommandSendMessage);
+                app.WaitFor(() => app.ScreenName == "SupportCaseController" && app.Shows("The bill total looks wrong"), "the new case");
+                Assert.Equal("screenshot with case " + app.Client.SupportCases.Single().Id + ": " + new System.IO.FileInfo(png).Length + " bytes", kept);
+
+                ToggleScreenshotPrompt(app, Strings.Off);
+                app.Phone.Screenshot();
+                app.Phone.Settle(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(3));
+                Assert.False(app.Shows(Strings.SupportScreenshotDescription));
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        /// <summary>Diagnostics' "help when I take a screenshot" switch turned to state, then back out of Diagnostics.</summary>
+        private static void ToggleScreenshotPrompt(AppSession app, string state)
+        {
+            app.Phone.Open("dorladex://open/settings/diagnostics");
+            app.WaitFor(Strings.ScreenshotOptionName);
+            app.Tap(Screen.Views(app.Phone.TopActivity).First(v => v.View.GetType().Name == "MBToggleSwitch").View);
+            app.WaitFor(state);
+            app.Phone.Back();
+            app.WaitFor(() => app.ScreenName != "DiagnosticsController", "the screen after Diagnostics");
+        }
+
+        [Fact]
         public void DeepLink_ToASettingsScreenWhileSignedIn_OpensIt()
         {
             using (var app = SignedInOnHome())
