@@ -1,11 +1,13 @@
 // Stands in for the device's part of Android: it installs the app (its data folder, with the isolated storage that
 // Mono keeps there, and its package), boots it as Android does (the application class, then the launcher activity
-// with its intent), runs the main loop, and does what the user does with the phone: the back key, opening a link,
-// and (see Screen) touching the screen.
+// with its intent), runs the main loop, and does what the user does with the phone: the back and home keys, opening a
+// link, the notification shade, and (see Screen) touching the screen. It stands in for the push service too: at the
+// app's first start it issues the app a messaging token, and it delivers pushes to the app.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Android.App;
 using Android.Content;
@@ -70,6 +72,13 @@ namespace Device
 
             var phone = new Phone(ActivityThread.Boot());
             ActivityThread.StartActivity(null, ActivityThread.CreateLauncherIntent(), null);
+
+            // The push service issues the app its token at its first start (Firebase's INSTANCE_ID_EVENT).
+            if (Firebase.Iid.FirebaseInstanceId.Instance.Token == null)
+            {
+                ActivityThread.StartService(new Intent("com.google.firebase.INSTANCE_ID_EVENT").PutExtra("token", Guid.NewGuid().ToString("N")));
+            }
+
             return phone;
         }
 
@@ -170,6 +179,45 @@ namespace Device
             }
 
             return ActivityThread.Back();
+        }
+
+        /// <summary>The home key: the app's task goes to the background.</summary>
+        public void Home()
+        {
+            if (TopActivity != null)
+            {
+                ActivityThread.MoveTaskToBack(TopActivity, true);
+            }
+        }
+
+        /// <summary>A push from the push service: the MESSAGING_EVENT intent with the message's data as extras.</summary>
+        public void Push(IEnumerable<KeyValuePair<string, string>> data)
+        {
+            var intent = new Intent("com.google.firebase.MESSAGING_EVENT");
+
+            foreach (var field in data)
+            {
+                intent.PutExtra(field.Key, field.Value);
+            }
+
+            ActivityThread.StartService(intent);
+        }
+
+        /// <summary>The notification shade, newest first.</summary>
+        public IList<Notification> Shade
+        {
+            get { return ((NotificationManager)Application.GetSystemService(Context.NotificationService)).Active.Reverse().ToList(); }
+        }
+
+        /// <summary>A tap on a notification in the shade: it leaves the shade if it cancels itself, and its content intent is sent.</summary>
+        public void TapNotification(Notification notification)
+        {
+            if (notification.AutoCancel)
+            {
+                ((NotificationManager)Application.GetSystemService(Context.NotificationService)).Remove(notification);
+            }
+
+            notification.ContentIntent?.Send();
         }
 
         /// <summary>A link opened from another app: a VIEW intent for the url, to the app's launcher activity.</summary>

@@ -2,15 +2,22 @@
 // (its files and preferences in FOLDER, else in a new temporary folder), runs its main loop, and reads commands from
 // standard input, one a line, each once the app has settled after the one before (its main loop idle for 0.4 s,
 // or 5 s at most):
-//   screen            the activity on screen and its visible views: id, type, drawn text
+//   screen            the activity on screen and its visible views: id, type, drawn text; then the notification
+//                     shade, if it has any: a number, title and text for each, newest first
 //   tap ID            a tap at the centre of the view
 //   type ID TEXT      a tap on the text field, then TEXT typed on the keyboard
 //   back              the back key
 //   open URL          a link opened from another app (a VIEW intent to the launcher activity)
+//   home              the home key: the app goes to the background
+//   push K=V K=V ...  a push from the push service with these data fields (title=.. uri=.. user=.. id=.. type=..)
+//   notification N    a tap on the shade's notification number N
 //   quit              the end (so is the end of the input)
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace Device
@@ -100,13 +107,32 @@ namespace Device
                 case "quit":
                     return false;
                 case "screen":
-                    Console.Write(Screen.Dump(activity));
+                    Console.Write(Screen.Dump(activity) + Screen.Shade(phone));
                     break;
                 case "back":
                     phone.Back();
                     break;
                 case "open" when parts.Length > 1:
                     phone.Open(command.Substring(command.IndexOf(parts[1], StringComparison.Ordinal)).Trim());
+                    break;
+                case "home":
+                    phone.Home();
+                    break;
+                case "push" when parts.Length > 1:
+                    phone.Push(Regex.Matches(command.Substring(4), @"(\w+)=(.*?)(?=\s+\w+=|$)").Select(m => new KeyValuePair<string, string>(m.Groups[1].Value, m.Groups[2].Value.Trim())));
+                    break;
+                case "notification" when parts.Length == 2:
+                    var shade = phone.Shade;
+
+                    if (int.TryParse(parts[1], out var number) && number >= 0 && number < shade.Count)
+                    {
+                        phone.TapNotification(shade[number]);
+                    }
+                    else
+                    {
+                        Console.WriteLine("no notification " + parts[1] + " in the shade");
+                    }
+
                     break;
                 case "tap" when parts.Length == 2:
                 case "type" when parts.Length == 3:
@@ -127,7 +153,7 @@ namespace Device
 
                     break;
                 default:
-                    Console.WriteLine("commands: screen | tap ID | type ID TEXT | back | open URL | quit");
+                    Console.WriteLine("commands: screen | tap ID | type ID TEXT | back | home | open URL | push K=V ... | notification N | quit");
                     break;
             }
 

@@ -1,6 +1,6 @@
 // Stands in for the device's screen and the user's finger: it reads the activity on screen as the tree of its
 // visible views (each with its id and the text drawn into it), and touches and types into those views through
-// the window, as the touchscreen and the keyboard do.
+// the window, as the touchscreen and the keyboard do; and the notification shade, as text.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -82,6 +82,20 @@ namespace Device
                 }
 
                 text.Append('\n');
+            }
+
+            return text.ToString();
+        }
+
+        /// <summary>The notification shade as text, if it has any: "shade", then a number, title and text for each, newest first.</summary>
+        public static string Shade(Phone phone)
+        {
+            var text = new StringBuilder();
+            var shade = phone.Shade;
+
+            for (var i = 0; i < shade.Count; i++)
+            {
+                text.Append(i == 0 ? "shade\n" : string.Empty).Append("  ").Append(i).Append(" Notification \"").Append(shade[i].Title).Append("\" \"").Append(shade[i].Text).Append("\"\n");
             }
 
             return text.ToString();

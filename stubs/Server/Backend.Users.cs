@@ -171,6 +171,8 @@ namespace Dorladex.Server
             if (!devices.TryGetValue(c.S("DeviceId") ?? string.Empty, out var device) || device.User.Id != c.S("UserId") || device.Key != c.S("DeviceKey"))
                 throw new ApiException("ResourceNotFound", "This device is no longer signed in.");
             var m = device.Model;
+            if (c.S("ChannelUri") != null && c.S("ChannelUri") != (string)m["ChannelUri"])
+                Log?.Invoke("channel " + c.S("ChannelUri") + " for " + device.User.Id);
             foreach (var key in new[] { "AppVersion", "TimeZone", "AdvertisingId", "ChannelUri" })
                 if (c.S(key) != null) m[key] = c.S(key);
             if (c.S("DeviceName") != null) m["Name"] = c.S("DeviceName");

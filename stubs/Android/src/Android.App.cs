@@ -886,6 +886,15 @@ namespace Android.App
             }
         }
 
+        /// <summary>The user's tap took the notification out of the shade.</summary>
+        internal void Remove(Notification notification)
+        {
+            lock (posted)
+            {
+                posted.RemoveAll(p => p.Value == notification);
+            }
+        }
+
         /// <summary>What the shade shows, oldest first.</summary>
         internal IList<Notification> Active
         {
