@@ -124,13 +124,7 @@ namespace Dorladex.Android.Tests
                 app.Tap(Strings.DiagnosticsTestNotificationButton);
                 app.WaitFor(() => app.Client.Notifications.Any(n => n.Type == Dorladex.Models.NotificationType.DevelopmentTest), "the test notification");
                 var sent = app.Client.Notifications.Single(n => n.Type == Dorladex.Models.NotificationType.DevelopmentTest);
-                var push = new global::Android.Content.Intent("com.google.firebase.MESSAGING_EVENT");
-                push.PutExtra("id", sent.Id);
-                push.PutExtra("type", sent.Type.ToString());
-                push.PutExtra("title", sent.Title);
-                push.PutExtra("uri", sent.Uri);
-                push.PutExtra("user", app.Client.Session.UserId);
-                global::Android.App.ActivityThread.StartService(push);
+                app.Phone.Push(new System.Collections.Generic.Dictionary<string, string> { ["id"] = sent.Id, ["type"] = sent.Type.ToString(), ["title"] = sent.Title, ["uri"] = sent.Uri, ["user"] = app.Client.Session.UserId });
                 app.WaitFor(Strings.DiagnosticsTestNotificationWorkingTitle);
                 app.WaitFor(() => ServerGet(app, "notifications")["Notifications"].Any(n => (string)n["Id"] == sent.Id && n["ReceivedDeviceIds"].Any()), "the notification marked received");
                 Assert.Empty(app.Phone.Crashes);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -117,7 +118,7 @@ namespace Dorladex.Android.Tests
             using (var app = SignedInOnHome())
             {
                 app.Phone.Open("dorladex://open/settings/notifications");
-                app.WaitFor(() => app.ScreenName == "NotificationsController", "the notification settings");
+                app.WaitFor(Strings.NotificationsOptionDetails);
                 app.WaitFor(Strings.SettingsPaymentConfirmationsDescription);
             }
         }
@@ -164,18 +165,19 @@ namespace Dorladex.Android.Tests
         {
             using (var app = SignedInOnHome())
             {
-                app.Phone.Back();
+                // Notifications on: the app registers the token that the device was issued at its first boot.
+                app.Phone.Open("dorladex://open/settings/notifications");
+                app.WaitFor(Strings.NotificationsOptionDetails);
+                app.Tap(Screen.Views(app.Phone.TopActivity).First(v => v.View.GetType().Name == "MBToggleSwitch").View);
+                app.Tap(Strings.CommandSave);
+                app.WaitFor(() => app.Client.Session.ChannelUri != null && app.Client.Session.ChannelUri == Firebase.Iid.FirebaseInstanceId.Instance.Token, "the channel registered");
+
+                app.Phone.Home();
                 app.WaitFor(() => app.Phone.TopActivity == null, "the app in the background");
+                app.Phone.Push(new Dictionary<string, string> { ["title"] = "New help topics", ["uri"] = "/help", ["user"] = app.Client.Session.UserId });
+                app.WaitFor(() => app.Phone.Shade.Count > 0, "the notification in the shade");
 
-                var push = new Intent("com.google.firebase.MESSAGING_EVENT");
-                push.PutExtra("title", "New help topics");
-                push.PutExtra("uri", "/help");
-                push.PutExtra("user", app.Client.Session.UserId);
-                ActivityThread.StartService(push);
-                var shade = (NotificationManager)app.Phone.Application.GetSystemService(Context.NotificationService);
-                app.WaitFor(() => shade.Active.Count > 0, "the notification in the shade");
-
-                shade.Active.Last().ContentIntent.Send();
+                app.Phone.TapNotification(app.Phone.Shade[0]);
                 app.WaitFor(() => app.ScreenName == "HelpController", "the notification's screen");
                 app.WaitFor(Strings.BrowseTopics);
             }
