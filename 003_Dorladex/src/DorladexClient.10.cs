@@ -177,9 +177,9 @@ namespace Dorladex
 		#region Session
 
 		/// <summary>
-		/// Creates an anonymous user on this device. A group other than None replaces the split-test
-		/// group drawn at start-up. The request goes without a session; the reply carries the new
-		/// one.
+		/// Creates an anonymous user on this device. A group other than None joins the split-test
+		/// groups already held (the environment picker's, or the one drawn at start-up). The request
+		/// goes without a session; the reply carries the new one.
 		/// </summary>
 		public void AddUser(string zipCode, SplitTestGroups4 splitTestGroups4, Action<ServiceError> callback)
 		{
@@ -187,7 +187,7 @@ namespace Dorladex
 
 			if (splitTestGroups4 != SplitTestGroups4.None)
 			{
-				UpdateLocalSettings(splitTestGroups4: splitTestGroups4);
+				UpdateLocalSettings(splitTestGroups4: LocalSettings.SplitTestGroups4 | splitTestGroups4);
 			}
 
 			// Attribution and deep link data are read after SigningIn was announced, so values

@@ -126,7 +126,7 @@ namespace Dorladex.Models
 		QuarterHalfQuarter_Group3 = 1099511627776,
 		QuarterHalfQuarter_Group4 = 2199023255552,
 		ReminderUI = 4398046511104,
-		SplitTestNewStartScreensMask = 8796093022208,
+		SplitTestNewStartScreensMask = NewFirstRun,
 		Tutorial = 17592186044416,
 	}
 }

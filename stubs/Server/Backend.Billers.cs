@@ -20,8 +20,8 @@ namespace Dorladex.Server
 
         private bool IsSuggestion(JObject biller) => Is(biller["Type"], "BillerType.Suggestion") || Is(biller["Type"], "BillerType.UserSuggestion") || IsCategorySuggestion(biller);
 
-        /// <summary>A category the first run asks the user about (Insurance): it stays until the first run clears it, marked Released once answered.</summary>
-        private bool IsCategorySuggestion(JObject biller) => Is(biller["Type"], "BillerType.Insurance");
+        /// <summary>A category the first run asks the user about (Insurance; Suggested in the new first run): it stays until the first run clears it, marked Released once answered.</summary>
+        private bool IsCategorySuggestion(JObject biller) => Is(biller["Type"], "BillerType.Insurance") || Is(biller["Type"], "BillerType.Suggested");
 
         private JObject Suggestion(User user, string id)
         {

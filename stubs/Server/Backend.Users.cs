@@ -74,8 +74,9 @@ namespace Dorladex.Server
             s["Profile"] = O(new { ZipCode = zip, City = (string)place?["City"], State = (string)place?["State"] });
             foreach (JObject offer in catalog["Coupons"])
                 user["Coupons"].Add(O(new { Id = NewId("cp"), Name = (string)offer["Name"], Description = (string)offer["Description"], Amount = (decimal)offer["Amount"], Status = E("CouponStatus.Active"), Expiration = D(Today.AddDays((int)offer["ExpiresInDays"])), LogoId = (string)null, Created = D(Now), Updated = D(Now), _MinimumBill = (decimal)offer["MinimumBill"] }));
-            foreach (var category in catalog["InsuranceCategories"])
-                user["Billers"].Add(NewBiller(user, "BillerType.Insurance", null, null, E("BillerCategory." + category), null));
+            var newFirstRun = groups.Any(g => (string)g == "NewFirstRun");
+            foreach (var category in catalog[newFirstRun ? "NewFirstRunCategories" : "InsuranceCategories"])
+                user["Billers"].Add(NewBiller(user, newFirstRun ? "BillerType.Suggested" : "BillerType.Insurance", null, null, E("BillerCategory." + category), null));
             Notify(user, "System", "Normal", "Welcome to Dorladex", "Add your billers to see every bill in one place.", "/billers/connect");
 
             if (username != null)

@@ -82,9 +82,9 @@ namespace Dorladex.ViewModels.StartNew
 					return new FirstRunPickBillersSuggestionViewModel(s, existing);
 				}));
 			// Non-manual billers in this category that no suggestion covers, such as ones added
-			// via search, are shown too so they can be removed.
+			// via search, are shown too so they can be removed; the Suggested rows are categories.
 			items.AddRange(Client.Billers
-				.Where(b => b.Category == biller.Category && b.Type != BillerType.Manual &&
+				.Where(b => b.Category == biller.Category && b.Type != BillerType.Manual && b.Type != BillerType.Suggested &&
 				!records.Any(r => r.Id == b.RecordId))
 				.Select(b => new FirstRunPickBillersSuggestionViewModel(b)));
 			if (isSearchLast)
