@@ -33,8 +33,11 @@ namespace Dorladex.Android.Tests
 
         public DorladexClient Client => DorladexApplication.Current.Client;
 
-        /// <summary>Starts a server and a fresh phone, picks the preview environment with the server's host, and waits for Start.</summary>
-        public static AppSession Start()
+        /// <summary>
+        /// Starts a server and a fresh phone, picks the preview environment with the server's host (and "Use new first
+        /// run"), and waits for Start.
+        /// </summary>
+        public static AppSession Start(bool newFirstRun = false)
         {
             var app = new AppSession(ApiServer.Start(), Phone.Boot(Path.Combine(Path.GetTempPath(), "device-test-" + Guid.NewGuid().ToString("N"))));
             // The last environment is the preview one, the only one that takes a host.
@@ -43,8 +46,10 @@ namespace Dorladex.Android.Tests
             app.WaitFor("Host");
             app.Type("Host", "127.0.0.1:" + app.Server.Port);
             app.Phone.Back();
+            if (newFirstRun)
+                app.Tap("Use new first run");
             app.Tap("Continue");
-            app.WaitFor(Strings.CommandGetStarted);
+            app.WaitFor(newFirstRun ? "Get Started!" : Strings.CommandGetStarted);
             return app;
         }
 

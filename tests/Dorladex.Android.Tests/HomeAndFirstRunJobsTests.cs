@@ -106,6 +106,43 @@ namespace Dorladex.Android.Tests
             }
         }
 
+        [Fact]
+        public void NewFirstRun_PicksBillersAddsAPaydayAndSignsUp_ToHome()
+        {
+            using (var app = AppSession.Start(newFirstRun: true))
+            {
+                app.Tap("Get Started!");
+                app.WaitFor(() => app.ScreenName == "FirstRunGetOrganizedController", "the get-organized step");
+                app.Tap("Next");
+                app.WaitFor(() => app.ScreenName == "FirstRunPickBillersAllController", "the pick-billers step");
+                app.Type("Enter your zip code", "98101");
+                app.Tap("Next");
+                // One biller picked from its category's suggestions, one found by the phone category's search.
+                app.Tap("Riverside");
+                app.Tap("Search");
+                app.Type("Enter your biller name", "North");
+                app.Tap("Northcell Wireless");
+                app.WaitFor(() => app.Client.Billers.Count(b => b.Name == "Riverside Power" || b.Name == "Northcell Wireless") == 2, "the picked billers");
+                app.Tap("Next");
+                app.WaitFor(() => app.ScreenName == "FirstRunAddPaydayController", "the payday step");
+                app.Tap("How often do you get paid?");
+                app.Tap("Monthly");
+                app.Tap("Last business day");
+                app.Tap("Next");
+                app.WaitFor(() => app.ScreenName == "FirstRunNotificationsController", "the notifications step");
+                app.Tap("Next");
+                app.WaitFor(() => app.ScreenName == "FirstRunConfigureNotificationsController", "the notification times");
+                app.Tap("Next");
+                app.WaitFor(() => app.ScreenName == "FirstRunSignUpController", "the sign-up step");
+                app.Type("Your mobile number", "2065550142");
+                app.Type("Choose a password", "secret12");
+                app.Type("Your email address", "new@example.com");
+                app.Tap("Let's go!");
+                app.WaitFor(() => app.ScreenName == "HomeScreenController" && app.Shows("Payday"), "Home with the payday");
+                Assert.True(app.Client.Settings.IsRegistered && app.Client.Settings.FirstRunViewed);
+            }
+        }
+
         /// <summary>Get started with a ZIP code, and the first run's steps put off.</summary>
         private static void ToHome(AppSession app)
         {
