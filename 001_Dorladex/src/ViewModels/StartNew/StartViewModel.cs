@@ -60,7 +60,7 @@ namespace Dorladex.ViewModels.StartNew
 		private void SignIn()
 		{
 			Analytics.OnStartNewSignIn();
-			Navigator.SignIn(true);
+			Navigator.SignIn(false);
 		}
 	}
 }
