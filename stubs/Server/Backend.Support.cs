@@ -153,7 +153,7 @@ namespace Dorladex.Server
             c.User["SupportCases"].Add(supportCase);
             if (answer != null)
                 Resolve(c.User, supportCase, agent, answer);
-            var note = Notify(c.User, "SupportCase", "Normal", agent["Name"] + " replied", (string)supportCase["Title"], "/support/" + supportCase["Id"]);
+            var note = Notify(c.User, "SupportCase", "Normal", agent["Name"] + " replied", (string)supportCase["Title"], "/cases/" + supportCase["Id"]);
             note["CaseId"] = supportCase["Id"];
             return R("SupportCasesAdded", new[] { supportCase }, "NotificationsAdded", new[] { note });
         }

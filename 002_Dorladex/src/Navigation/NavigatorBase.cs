@@ -1929,16 +1929,18 @@ namespace Dorladex.Navigation {
         /// <summary>
         /// Deep links into the app.
         /// </summary>
-        /// <returns>Whether or not the entry point should be viewed.</returns>
+        /// <returns>Whether the link was opened; false when it waits in deepLinkUrl.</returns>
         public bool ViewDeepLinkUrl(string url) {
-            // Opens now if allowed and returns whether the caller should run EntryPoint. This is
-            // true only when a popup was queued, so home can show it. Otherwise the URL waits in
-            // deepLinkUrl.
+            // Opens now if allowed. A popup target is queued in popupUrl, and EntryPoint reaches
+            // the home screen, which shows it.
             if (CanShowDeepLinkUrl(url, false)) {
                 deepLinkUrl = null;
                 ClearStack();
                 ViewNavigationUri(url, true, true);
-                return popupUrl == null;
+                if (popupUrl != null) {
+                    EntryPoint();
+                }
+                return true;
             }
             deepLinkUrl = url;
             return false;
@@ -1978,9 +1980,11 @@ namespace Dorladex.Navigation {
                     return true;
                 } else {
                     ViewNavigationUri(notification.Uri, true, true);
-                    // Same meaning as in ViewDeepLinkUrl: true asks the caller to run EntryPoint
-                    // for a queued popup.
-                    return popupUrl == null;
+                    // As in ViewDeepLinkUrl: a queued popup is shown by the home screen.
+                    if (popupUrl != null) {
+                        EntryPoint();
+                    }
+                    return true;
                 }
             } else {
                 // A blocked notification replaces any earlier pending navigationUrl. Only the
@@ -2852,7 +2856,13 @@ namespace Dorladex.Navigation {
             match = Regex.Match(navigationUri, 
                 @"^/billers/linknext$");
             if (match.Success) {
-                LinkNextBiller();
+                // The biller's add sheet is a popup: from a link it waits for the home screen.
+                if (!fromDeepLinkOrNotification || CanShowDeepLinkOrNotificationPopup) {
+                    LinkNextBiller();
+                } else {
+                    logger.LogInfo("NavigatorBase", "Queueing popup navigation for {0}", navigationUri);
+                    popupUrl = navigationUri;
+                }
                 return;
             }
             match = Regex.Match(navigationUri,
