@@ -123,6 +123,34 @@ namespace Dorladex.Android.Tests
         }
 
         [Fact]
+        public void DeepLink_ToAPopupThenToAScreen_OpensBoth()
+        {
+            using (var app = SignedInOnHome())
+            {
+                // A linked biller for the summary popup: Home's "Add a biller", Riverside Power and its website login.
+                app.Tap("Add a biller");
+                app.WaitFor(() => app.ScreenName == "ChooseBillerController" && app.Shows("Search billers"), "the biller search");
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Search billers"), "Riverside"));
+                // The results list settles before its row is tapped.
+                app.WaitFor("riverside-power.example");
+                app.Phone.Settle(TimeSpan.FromMilliseconds(400), TimeSpan.FromSeconds(2));
+                app.Tap("Riverside Power");
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Username"), "alex"));
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Password"), "volts123"));
+                app.Phone.Back();
+                app.Tap(Strings.CommandAddService);
+                app.WaitFor(() => app.Client.Billers.Any(b => b.Type == BillerType.Service), "the linked biller");
+
+                app.Phone.Open("dorladex://open/settings");
+                app.WaitFor(() => app.ScreenName == "SettingsController", "settings");
+                app.Phone.Open("dorladex://open/services/" + app.Client.Billers.First(b => b.Type == BillerType.Service).Id + "/summary");
+                app.WaitFor(() => app.ScreenName == "HomeScreenController" && app.Shows("Here's what we found at your"), "the summary popup over home");
+                app.Phone.Open("dorladex://open/invite");
+                app.WaitFor(() => app.ScreenName == "ShareController", "the invite screen");
+            }
+        }
+
+        [Fact]
         public void Articles_ReadOneAndShareItByEmail_MarksItShared()
         {
             using (var app = SignedInOnHome())
