@@ -10,6 +10,6 @@ namespace Dorladex.Models
         /// </summary>
         ThirtyMinutes = 4,
         SixtyMinutes,
-        FiveSeconds = 6,
+        FiveSeconds = Immediate,
     }
 }

@@ -50,6 +50,9 @@ namespace Dorladex.Server
             foreach (var name in new[] { "SplitTestGroups", "SplitTestGroups2", "SplitTestGroups3", "SplitTestGroups4", "SplitTestGroups5", "SplitTestGroups6" })
                 foreach (var group in GroupNames(name, c.Body[name]))
                     groups.Add(group);
+            var newUser = catalog["NewUser"];
+            foreach (var group in newUser["SplitTestGroups"])
+                groups.Add(group);
             var s = user.Settings;
             s["Username"] = username?.Trim();
             s["IsRegistered"] = username != null;
@@ -64,7 +67,8 @@ namespace Dorladex.Server
             s["HomeScreenMinimumDate"] = D(Today.AddYears(-1));
             s["HomeScreenMaximumDate"] = D(Today.AddYears(1));
             s["InvitesEnabled"] = s["CardPaymentsAvailable"] = s["PayAnytimeAvailable"] = s["CouponPaymentAvailable"] = s["ThemeAvailable"] = true;
-            s["SubscriptionStatus"] = E("SubscriptionStatus.Free");
+            s["PricingPlan"] = E("PricingPlan." + newUser["PricingPlan"]);
+            s["SubscriptionStatus"] = E("SubscriptionStatus." + newUser["SubscriptionStatus"]);
             s["SplitTestGroups"] = groups;
             s["TipMaximum"] = 20;
             s["TipDefaultLow"] = 2;
@@ -314,6 +318,7 @@ namespace Dorladex.Server
             if (!(bool?)s["FirstRunPickerViewed"] ?? true) steps.Add(E("FirstRunStep.PickBillers"));
             if (!(bool?)s["FirstRunAddPaydayViewed"] ?? true) steps.Add(E("FirstRunStep.AddPayday"));
             if (!(bool?)s["FirstRunAddAccountViewed"] ?? true) steps.Add(E("FirstRunStep.AddPaymentAccount"));
+            if (!(bool?)s["SyncBillersViewed"] ?? true) steps.Add(E("FirstRunStep.SyncBillers"));
             s["FirstRunSteps"] = steps;
             return s;
         }

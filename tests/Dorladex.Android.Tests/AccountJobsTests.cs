@@ -245,7 +245,7 @@ namespace Dorladex.Android.Tests
         }
 
         [Fact]
-        public void Pin_TurnedOnInSettings_AsksForAPinAndKeepsIt()
+        public void Pin_TurnedOnInSettings_AsksForAPinAndKeepsItAndItsTimeout()
         {
             using (var app = AppSession.Start())
             {
@@ -267,6 +267,13 @@ namespace Dorladex.Android.Tests
                 app.WaitFor(() => app.ScreenName == "PinController", "the PIN settings");
                 Assert.True(app.Client.LocalSettings.PinEnabled);
                 Assert.Equal("2580", app.Client.LocalSettings.Pin);
+
+                // "Ask for PIN" lists the timeouts; the one picked is kept.
+                app.Tap(string.Format(Strings.PinTimeoutMinutes, 5));
+                app.WaitFor(() => app.ScreenName == "ChoosePinTimeoutController" && app.Shows(string.Format(Strings.PinTimeoutMinutes, 60)), "the PIN timeouts");
+                app.Tap(Strings.PinTimeoutImmediate);
+                app.WaitFor(() => app.ScreenName == "PinController" && app.Shows(Strings.PinTimeoutImmediate), "the timeout picked");
+                Assert.Equal(Models.PinTimeout.Immediate, app.Client.LocalSettings.PinTimeout);
                 Assert.Empty(app.Phone.Crashes);
             }
         }

@@ -286,6 +286,15 @@ namespace Dorladex.ViewModels.Settings
       public ChoosePinTimeoutViewModel()
       {
       }
+      protected override void OnInitialized()
+      {
+         Values=new[] { PinTimeout.Immediate,PinTimeout.FiveMinutes,PinTimeout.FifteenMinutes,PinTimeout.ThirtyMinutes,PinTimeout.SixtyMinutes };
+         if(HasParameter("InitialValue"))
+         {
+            SelectByValue((PinTimeout)GetParameterAsInt32("InitialValue"));
+         }
+         base.OnInitialized();
+      }
    }
    public class DeleteAccountViewModel:ViewModel
    {
