@@ -317,8 +317,8 @@ namespace Dorladex.Server
             if (!(bool?)s["AskIntentViewed"] ?? true) steps.Add(E("FirstRunStep.AskIntent"));
             if (!(bool?)s["FirstRunPickerViewed"] ?? true) steps.Add(E("FirstRunStep.PickBillers"));
             if (!(bool?)s["FirstRunAddPaydayViewed"] ?? true) steps.Add(E("FirstRunStep.AddPayday"));
-            if (!(bool?)s["FirstRunAddAccountViewed"] ?? true) steps.Add(E("FirstRunStep.AddPaymentAccount"));
             if (!(bool?)s["SyncBillersViewed"] ?? true) steps.Add(E("FirstRunStep.SyncBillers"));
+            if (!(bool?)s["FirstRunAddAccountViewed"] ?? true) steps.Add(E("FirstRunStep.AddPaymentAccount"));
             s["FirstRunSteps"] = steps;
             return s;
         }
