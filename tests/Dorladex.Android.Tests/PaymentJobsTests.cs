@@ -43,6 +43,36 @@ namespace Dorladex.Android.Tests
         }
 
         [Fact]
+        public void PayBill_AnAccountAddedFromTheAccountPicker_IsTheBillsAccount()
+        {
+            using (var app = AppSession.Start())
+            {
+                var (biller, bill, _) = ReadyToPay(app);
+                OpenBill(app, biller, bill);
+                app.WaitFor("Visa");
+                app.Tap("Visa");
+                app.WaitFor(() => app.ScreenName == "PayBillChooseAccountController" && app.Shows("Add a checking account"), "the account picker");
+                app.Tap("Add a checking account");
+                app.WaitFor(() => app.ScreenName == "AddAccountPopupController", "the bank account form");
+                app.Tap("Account type");
+                app.Tap("Personal Checking");
+                app.WaitFor(() => app.ScreenName == "AddAccountPopupController" && app.Shows("Personal Checking"), "the account type");
+                app.Type("Account holder's name", "Alex Rivera");
+                app.Type("Routing number", "011000015");
+                app.Type("Account number", "1234567");
+                app.Type("Confirm account number", "1234567");
+                app.Type("Street address", "1 Market St");
+                app.Phone.Back();
+                app.Tap("Add bank account");
+
+                // Back on the bill, the new account is the one it is paid with.
+                app.WaitFor(() => app.ScreenName == "PayBillController" && app.Shows("4567"), "the new account on the bill");
+                Assert.False(app.Shows("Visa"), app.Dump);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
         public void SkipBill_FromTheOptions_TheBillIsSkipped()
         {
             using (var app = AppSession.Start())

@@ -238,9 +238,9 @@ namespace Dorladex.ViewModels.Services.Bills
 		}
 
 		/// <summary>
-		/// The optional continuation runs once the lists have been rebuilt from the new payable.
+		/// The optional continuation gets the new payable once the lists have been rebuilt from it.
 		/// </summary>
-		void Load(bool force, Action loaded)
+		void Load(bool force, Action<Payable> loaded)
 		{
 			IsBusy = true;
 			var billId = GetParameter("BillID");
@@ -256,11 +256,20 @@ namespace Dorladex.ViewModels.Services.Bills
 			}
 		}
 
-		void OnLoadCompleted(ServiceError error, Payable payable, Action loaded)
+		void OnLoadCompleted(ServiceError error, Payable payable, Action<Payable> loaded)
 		{
 			IsBusy = false;
 			if (IsDisposed)
+			{
+				// A picker closed before its load ends still hands the continuation the payable,
+				// which it then disposes as it would its own.
+				if (error == null && loaded != null)
+				{
+					loaded(payable);
+					payable.Dispose();
+				}
 				return;
+			}
 
 			if (error != null)
 			{
@@ -290,7 +299,7 @@ namespace Dorladex.ViewModels.Services.Bills
 
 			if (loaded != null)
 			{
-				loaded();
+				loaded(payable);
 			}
 		}
 
@@ -364,7 +373,9 @@ namespace Dorladex.ViewModels.Services.Bills
 
 		/// <summary>
 		/// The new account becomes a payment option only once the payable is loaded again, so it
-		/// is looked up in the fresh list.
+		/// is looked up in the fresh list. The add-account popup's Back closes this picker with it
+		/// (as the new-account picker's does), so the account is reported without going back again,
+		/// even once the picker is gone.
 		/// </summary>
 		void OnNewAccountAdded(Account account)
 		{
@@ -376,12 +387,12 @@ namespace Dorladex.ViewModels.Services.Bills
 			Analytics.OnPayBillChooseNewAccountCompleted();
 			isReady = false;
 			OnPropertyChanged("IsReady");
-			Load(true, () =>
+			Load(true, payable =>
 			{
-				var added = accounts.FirstOrDefault(a => a.AccountId == account.Id);
+				var added = payable.AvailableAccounts.FirstOrDefault(a => a.AccountId == account.Id);
 				if (added != null)
 				{
-					Complete(added.PayableAccount);
+					InvokeCallback(added);
 				}
 			});
 		}
