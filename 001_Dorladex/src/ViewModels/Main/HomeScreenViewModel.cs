@@ -228,13 +228,13 @@ namespace Dorladex.ViewModels.Main
         }
 
         /// <summary>
-        /// After a payment the screen names the date the bill is paid on, and offers autopay for
-        /// the bill when the payment suggested it.
+        /// After a payment the screen names the date the bill is paid on (a payment dated today is
+        /// sent, not scheduled), and offers autopay for the bill when the payment suggested it.
         /// </summary>
         private void ShowScheduledBill()
         {
             var date = this.GetParameterAsDateTime("BillScheduledDate");
-            var text = date != null
+            var text = date != null && !date.Value.IsToday()
                 ? string.Format(Strings.BillScheduledFormat, date.Value.ToMonthDateOrdinalRelativeString())
                 : Strings.BillPaymentCompletedLong;
             this.Notifications.ShowNotificationToast(Strings.BillPaymentCompletedShort, text, () =>
