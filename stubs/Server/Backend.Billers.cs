@@ -200,7 +200,8 @@ namespace Dorladex.Server
                         BalanceHidden = false,
                         ShowAutoPayUpsell = subType != "Balance",
                         PaidBillNotificationsDisabled = false,
-                        BankAutomaticPaymentEnabled = false,
+                        // An account that the site shows paid automatically by the user's bank.
+                        BankAutomaticPaymentEnabled = (bool?)account["BankAutomatic"] ?? false,
                         AutoPayType = E("AutoPayType.None"),
                         AutoPayAmountType = E("AutoPayAmountType.Unknown"),
                         AutoPayDateType = E("AutoPayDateType.Unknown"),
@@ -228,6 +229,9 @@ namespace Dorladex.Server
                         continue;
                     }
                     var bill = NewBill(billId, subId, (string)found["Name"], (decimal)found["AmountDue"], Money(found["MinimumDue"]), due);
+                    bill["BankAutomaticPaymentEnabled"] = sub["BankAutomaticPaymentEnabled"];
+                    // A payment the site shows pending, of unknown origin: the user is asked whether it is theirs.
+                    bill["_PaymentPending"] = (bool?)found["PaymentPending"] ?? false;
                     List(biller, "Documents").Add(O(new { Id = billId + "d", Name = found["Name"] + " (" + due.ToString("MMM yyyy", CultureInfo.InvariantCulture) + ")", SubServiceId = subId, Date = D(due.AddDays(-21)) }));
                     if (found["PaidInDays"] != null)
                     {
@@ -394,6 +398,8 @@ namespace Dorladex.Server
                     bill["Status"] = E(coming.Any(p => Is(p["PaidVia"], "BillPaidVia.AutoPay")) ? "BillStatus.ScheduledAutomatic" : "BillStatus.Scheduled");
                 else if (paid > 0)
                     bill["Status"] = E("BillStatus.Partial");
+                else if ((bool?)bill["_PaymentPending"] == true && (bool?)bill["PaidPaymentPendingConfirmed"] != true)
+                    bill["Status"] = E("BillStatus.Pending");
                 else
                     bill["Status"] = E(Date(bill, "DueDate") < Today ? "BillStatus.Past" : "BillStatus.Current");
             }
@@ -450,6 +456,8 @@ namespace Dorladex.Server
             var sub = Items(biller, "SubServices").FirstOrDefault(s => (string)s["Id"] == (string)bill["SubServiceId"]);
             var balance = Items(biller, "Balances").FirstOrDefault(b => (string)b["Id"] == (string)sub?["BalanceId"]);
             if (Money(balance?["Outstanding"]) is decimal outstanding && outstanding > 0 && outstanding != amountDue) amounts.Add(O(new { Amount = outstanding, Type = E("PayableAmountType.Balance") }));
+            // Any other amount, typed in the app within the limits (no amount until then).
+            amounts.Add(O(new { Amount = 0m, Type = E("PayableAmountType.Other") }));
 
             var due = Date(bill, "DueDate") ?? Today;
             var dates = new List<JObject> { O(new { Date = D(Today), Type = E("PayableDateType.Today") }), O(new { Date = D(Today.AddDays(1)), Type = E("PayableDateType.Tomorrow") }) };
@@ -577,10 +585,9 @@ namespace Dorladex.Server
             if (c.S("CouponId") != null)
             {
                 coupon = Find(user["Coupons"], c.S("CouponId"), "Coupon");
+                // The app sends the coupon alone, without an account: the coupon pays the payment.
                 if (!CouponUsable(coupon, amount))
                     throw new ApiException("OperationNotAllowed", coupon["Name"] + " can't be used for this payment.");
-                if (account == null && amount > (decimal)coupon["Amount"])
-                    throw new ApiException("InputInvalid", coupon["Name"] + " covers " + ((decimal)coupon["Amount"]).ToString("C", CultureInfo.GetCultureInfo("en-US")) + "; choose an account for the rest.");
                 coupon["Status"] = E("CouponStatus.Redeemed");
                 coupon["Updated"] = D(Now);
             }

@@ -231,8 +231,8 @@ namespace Dorladex.ViewModels.Services.Bills
 		private void Submit()
 		{
 			// Linked bank billers always go through terms acceptance; other accounts only do when no
-			// terms acceptance is recorded yet.
-			if (this.account.Type == PayableAccountType.Biller || !this.account.TermsAccepted.HasValue)
+			// terms acceptance is recorded yet, and a coupon, which has no account, never does.
+			if (this.account.Type == PayableAccountType.Biller || (this.account.Type != PayableAccountType.Coupon && !this.account.TermsAccepted.HasValue))
 			{
 				IsBusy = true;
 				this.Client.AcceptAccountTerms(
