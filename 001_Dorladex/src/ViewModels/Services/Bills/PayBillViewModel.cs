@@ -1132,6 +1132,17 @@ namespace Dorladex.ViewModels.Services.Bills
 			}
 
 			Analytics.OnPayBillGestureCompleted();
+			// Paying with a coupon asks for the coupon terms the first time; accepting them (the
+			// terms screen tells the server) goes on with the payment.
+			if (selectedAccount.PayableAccount.Type == PayableAccountType.Coupon && Client.Settings.CouponPaymentTermsAccepted == null)
+			{
+				Navigator.ViewCouponPaymentTerms(() =>
+				{
+					if (!IsDisposed)
+						ValidateRegistered();
+				}, null);
+				return;
+			}
 			ValidateRegistered();
 		}
 
