@@ -34,6 +34,14 @@ namespace Dorladex.Controllers.Billers
 
             AddHeader(content);
             AddSmallHeader(content);
+            // The operation and its follow-up (such as a rejected login) show above the form, as the
+            // full screen's overlay shows them; the follow-up's OK ends the operation.
+            content.Add(MBGridSizing.Auto, new FollowUpPanel
+            {
+                FollowUpBinding = new Binding(viewModel, "FollowUp"),
+                IsOperationPendingBinding = new Binding(viewModel, "IsOperationPending"),
+                OperationPendingTextBinding = new Binding(viewModel, "OperationPendingText")
+            });
             AddForms(content);
 
             var overlay = new PopupOverlay();
