@@ -38,17 +38,20 @@ namespace Dorladex.Android.Tests
         }
 
         [Fact]
-        public void AddBiller_WithAWrongPassword_ReturnsToTheLoginForm()
+        public void AddBiller_WithAWrongPassword_ShowsTheErrorAndLinksWithTheCorrectedOne()
         {
             using (var app = AppSession.Start())
             {
                 SignUp(app);
-                AddRiversidePower(app, "volts999");
-                // The sync's invalid login sends the user back to the filled-in form to try again, not to the summary.
-                // (The popup form binds no follow-up, so UpdateServiceProofsInvalidDescription is not drawn: see the report.)
-                app.Phone.RunUntil(() => app.Shows("Riverside Power is"), TimeSpan.FromSeconds(5));
-                WaitFor(app, "ChooseBillerController", "Your Riverside Power login", Strings.CommandAddService);
-                Assert.False(app.Shows("Riverside Power is"), Dump(app));
+                AddRiversidePower(app, "volts12");
+                // The sync's invalid login shows its error on the popup, over the filled-in form; OK lets the user correct it.
+                WaitFor(app, "ChooseBillerController", Strings.ErrorTitle, Strings.UpdateServiceProofsInvalidDescription, Strings.CommandAddService);
+                TapWhenShown(app, Strings.OK);
+                app.WaitFor(() => !Screen.Views(app.Phone.TopActivity).Any(v => v.View is Dorladex.Controls.Specialized.MBFollowUpPanel), "the error's end");
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Password"), "3"));
+                Tap(app, app.ViewWithText(Strings.CommandAddService));
+                WaitFor(app, null, "Riverside Power is", "Home electric");
+                Assert.Equal(SyncStatus.Success, app.Client.Billers.Single(b => b.Type == BillerType.Service).SyncStatus);
             }
         }
 

@@ -697,7 +697,6 @@ namespace Dorladex.ViewModels.Billers
 			{
 				case SyncStatus.InvalidProofs:
 				case SyncStatus.MissingProofs:
-				case SyncStatus.AuthenticationError:
 					ShowErrorFollowUp(Strings.UpdateServiceProofsInvalidDescription, () =>
 					{
 						IsOperationPending = false;
