@@ -220,7 +220,7 @@ namespace Dorladex.Models
 		PartialError = 108,
 		PassedAccountDetails = 109,
 		PassedMoreAccountDetails = 110,
-		PassedSubServiceDetails = 111,
+		PassedSubServiceDetails = Synced,
 		PaymentEnabled = 112,
 		PaymentLowBalance = 113,
 		PendingConfirmSetup = 114,

@@ -298,6 +298,43 @@ namespace Dorladex.Android.Tests
         }
 
         [Fact]
+        public void LinkBillers_InTheFirstRun_UpdatesAFailedLoginAndLeavesTheRestForLater()
+        {
+            using (var app = AppSession.Start())
+            {
+                // A user whose billers were added elsewhere, one with a wrong password, signs in before the first run.
+                using (var http = new HttpClient())
+                {
+                    var token = (string)Post(http, app.Server.BaseUrl + "users/create", null, new JObject { ["Username"] = Phone, ["Password"] = Password, ["ZipCode"] = "98101" })["Session"]["AccessToken"];
+                    Post(http, app.Server.BaseUrl + "services/create", token, new JObject { ["Id"] = "rwater", ["Proofs"] = new JArray("alex", "drops41") });
+                    Post(http, app.Server.BaseUrl + "suggestions/create", token, new JObject { ["RecordId"] = "rnet" });
+                }
+                app.Tap(Strings.CommandSignIn);
+                app.Type(Strings.SignInUsername, Phone);
+                app.Type(Strings.SignInPassword, Password);
+                Tap(app, "button-submit");
+                app.NoInsurance();
+                app.WaitFor(() => app.ScreenName == "AddPaydayController", "the payday step");
+                app.Tap(Strings.CommandDoItLater);
+                app.WaitFor(() => app.ScreenName == "LinkBillersController" && app.Shows("Bluewave Internet"), "the link-billers step");
+
+                app.Tap("City Water");
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Username"), "alex"));
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Password"), "drops42"));
+                app.Tap(Strings.UpdateServiceTitle);
+                // Synced, it moves to the linked billers; the suggestion is left for later.
+                app.WaitFor(() => !app.Shows(Strings.UpdateServiceTitle) && app.Dump.IndexOf("City Water") < app.Dump.IndexOf("\"Not linked\""), "City Water linked");
+                app.Tap(Strings.CommandDoItLater);
+                // With fewer than two billers linked, the skip is asked again (ViewWithText takes the popup's).
+                app.WaitFor("Skip for now?");
+                app.Tap(Strings.CommandDoItLater);
+                app.WaitFor(() => app.ScreenName == "AddAccountController", "the account step");
+                Assert.True(app.Client.Settings.SyncBillersViewed);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
         public void PickBillers_DontHaveOne_AnswersTheQuestionAndKeepsNoBiller()
         {
             using (var app = AppSession.Start())

@@ -199,10 +199,11 @@ namespace Dorladex.Collections
             }
 
             int position = this.GetPosition(item, index);
-            if (position != index)
-            {
-                this.Move(index, position);
-            }
+            // A changed sort key places the item again, as a Remove and then an Add of it, even at
+            // the same index: the lists' owners regroup on it (LinkBillersViewModel takes no Move;
+            // a table source reads the pair as a move).
+            this.RemoveAt(index);
+            this.Insert(position, item);
         }
 
         #endregion
