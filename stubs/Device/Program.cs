@@ -3,8 +3,10 @@
 // standard input, one a line, each once the app has settled after the one before (its main loop idle for 0.4 s,
 // or 5 s at most):
 //   screen            the activity on screen and its visible views: id, type, drawn text
-//   tap ID            a tap at the centre of the view
+//   tap ID [X Y]      a tap at the centre of the view, or at X, Y within it (fractions of its width and height)
+//   swipe ID TOWARD   a finger dragged across the view toward left, right, up or down
 //   type ID TEXT      a tap on the text field, then TEXT typed on the keyboard
+//   clear ID          a tap on the text field, its text all selected, then deleted
 //   back              the back key
 //   open URL          a link opened from another app (a VIEW intent to the launcher activity)
 //   screenshot        a screenshot (see Phone.Screenshot): a PNG added to the media store's images
@@ -112,7 +114,9 @@ namespace Device
                 case "screenshot":
                     phone.Screenshot();
                     break;
-                case "tap" when parts.Length == 2:
+                case "tap" when parts.Length == 2 || (parts.Length == 3 && parts[2].Split(' ').Length == 2):
+                case "swipe" when parts.Length == 3:
+                case "clear" when parts.Length == 2:
                 case "type" when parts.Length == 3:
                     var view = Screen.Find(activity, parts[1]);
 
@@ -122,16 +126,21 @@ namespace Device
                     }
                     else if (parts[0] == "tap")
                     {
-                        Screen.Tap(phone, activity, view);
+                        var at = parts.Length == 3 ? Array.ConvertAll(parts[2].Split(' '), float.Parse) : new[] { 0.5f, 0.5f };
+                        Screen.Tap(phone, activity, view, at[0], at[1]);
                     }
-                    else if (!Screen.Type(phone, activity, view, parts[2]))
+                    else if (parts[0] == "swipe")
+                    {
+                        Screen.Swipe(phone, activity, view, parts[2]);
+                    }
+                    else if (!Screen.Type(phone, activity, view, parts[0] == "clear" ? "" : parts[2], parts[0] == "clear"))
                     {
                         Console.WriteLine("view " + parts[1] + " takes no text");
                     }
 
                     break;
                 default:
-                    Console.WriteLine("commands: screen | tap ID | type ID TEXT | back | open URL | quit");
+                    Console.WriteLine("commands: screen | tap ID [X Y] | swipe ID TOWARD | type ID TEXT | clear ID | back | open URL | screenshot | quit");
                     break;
             }
 

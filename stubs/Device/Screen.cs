@@ -94,13 +94,14 @@ namespace Device
         }
 
         /// <summary>
-        /// A finger's tap on the view: down and up at its centre, dispatched from the window's root so the app's own
-        /// touch handling decides what it hits. A view outside the visible part of the screen is first scrolled into
-        /// it, as the user would swipe.
+        /// A finger's tap on the view: down and up at its centre, or at (across, down) as fractions of its width and
+        /// height, dispatched from the window's root so the app's own touch handling decides what it hits. A view
+        /// outside the visible part of the screen is first scrolled into it, as the user would swipe.
         /// </summary>
-        public static void Tap(Phone phone, Activity activity, View view)
+        public static void Tap(Phone phone, Activity activity, View view, float across = 0.5f, float down = 0.5f)
         {
             var (x, y) = CentreOnScreen(activity, view);
+            (x, y) = (x + (across - 0.5f) * view.Width, y + (down - 0.5f) * view.Height);
             var window = (PhoneWindow)activity.Window;
             var downTime = SystemClock.UptimeMillis();
 
@@ -109,8 +110,32 @@ namespace Device
             window.DispatchTouchEvent(MotionEvent.Obtain(downTime, SystemClock.UptimeMillis(), MotionEventActions.Up, x, y, 0));
         }
 
-        /// <summary>Types text into the view (or the first text field inside it): a tap to focus it, then the keyboard's text.</summary>
-        public static bool Type(Phone phone, Activity activity, View view, string text)
+        /// <summary>
+        /// A finger's drag across the view, in steps, through its centre: from near one edge to near the other, toward
+        /// "left", "right", "up" or "down".
+        /// </summary>
+        public static void Swipe(Phone phone, Activity activity, View view, string toward)
+        {
+            var (x, y) = CentreOnScreen(activity, view);
+            var (dx, dy) = toward == "left" ? (-1, 0) : toward == "right" ? (1, 0) : toward == "up" ? (0, -1) : (0, 1);
+            float fromX = x - dx * 0.4f * view.Width, fromY = y - dy * 0.4f * view.Height;
+            var window = (PhoneWindow)activity.Window;
+            var downTime = SystemClock.UptimeMillis();
+            window.DispatchTouchEvent(MotionEvent.Obtain(downTime, downTime, MotionEventActions.Down, fromX, fromY, 0));
+
+            for (var step = 1; step <= 10; step++)
+            {
+                phone.RunOnce(TimeSpan.Zero);
+                var action = step < 10 ? MotionEventActions.Move : MotionEventActions.Up;
+                window.DispatchTouchEvent(MotionEvent.Obtain(downTime, SystemClock.UptimeMillis(), action, fromX + dx * 0.08f * step * view.Width, fromY + dy * 0.08f * step * view.Height, 0));
+            }
+        }
+
+        /// <summary>
+        /// Types text into the view (or the first text field inside it): a tap to focus it, then the keyboard's text;
+        /// with replace, the field's text is first all selected (a long press's "Select all"), so the text replaces it.
+        /// </summary>
+        public static bool Type(Phone phone, Activity activity, View view, string text, bool replace = false)
         {
             var field = view as EditText ?? (view as ViewGroup == null ? null : Views(activity).Select(v => v.View).OfType<EditText>().FirstOrDefault(v => IsInside(v, view)));
 
@@ -126,6 +151,11 @@ namespace Device
             if (connection == null)
             {
                 return false;
+            }
+
+            if (replace)
+            {
+                field.SelectAll();
             }
 
             connection.CommitText(new Java.Lang.String(text), 1);

@@ -1,9 +1,12 @@
 // Stand-in for the Mixpanel SDK's Mixpanel class (Mixpanel), which Dorladex.Analytics.AnalyticsService and
 // Dorladex.Marketing.MarketingServiceBase track events and people properties with. No Mixpanel service is reached:
-// events wait in a queue as the SDK keeps them, and a flush writes them to the Android log; no in-app notifications
-// are ever delivered.
+// events wait in a queue as the SDK keeps them, and a flush writes them to the Android log. The in-app notifications
+// the project's Mixpanel campaigns would send are those in mixpanel.json of the device's data folder (a JSON array of
+// {id, type ("Mini" or "Takeover"), title, body, imageUrl, callToAction, callToActionUrl}); one marked seen is
+// recorded in mixpanel-seen.txt there and, as Mixpanel's campaign delivery, not handed back again.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Android.Content;
 using Android.Util;
@@ -17,6 +20,7 @@ namespace Mixpanel
 		private static readonly Dictionary<string, Mixpanel> instances = new Dictionary<string, Mixpanel>();
 
 		private readonly string token;
+		private readonly string dataFolder;
 		private readonly List<string> queue = new List<string>();
 		private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 		private string identity;
@@ -25,9 +29,10 @@ namespace Mixpanel
 		private TimeSpan flushInterval = TimeSpan.FromSeconds(60);
 		private DateTime queuedSince;
 
-		private Mixpanel(string token)
+		private Mixpanel(string token, string dataFolder)
 		{
 			this.token = token;
+			this.dataFolder = dataFolder;
 		}
 
 		public event EventHandler<MixpanelEventArgs> Updated;
@@ -46,7 +51,7 @@ namespace Mixpanel
 			{
 				if (!instances.TryGetValue(token, out var instance))
 				{
-					instance = new Mixpanel(token);
+					instance = new Mixpanel(token, context.FilesDir.Parent);
 					instances[token] = instance;
 				}
 
@@ -136,18 +141,27 @@ namespace Mixpanel
 		}
 
 		/// <summary>
-		/// Hands back the in-app notifications and surveys waiting for the user: none reach this device.
+		/// Hands back the in-app notifications waiting for the user (those of mixpanel.json not yet seen), and no
+		/// surveys.
 		/// </summary>
 		public void CheckForUpdates(Action<InAppNotification[], Survey[]> callback)
 		{
-			callback(new InAppNotification[0], new Survey[0]);
+			var path = Path.Combine(dataFolder, "mixpanel.json");
+			var seen = Path.Combine(dataFolder, "mixpanel-seen.txt");
+			var seenIds = File.Exists(seen) ? File.ReadAllLines(seen) : new string[0];
+			var notifications = !File.Exists(path) ? new InAppNotification[0] : Newtonsoft.Json.JsonConvert
+				.DeserializeObject<InAppNotification[]>(File.ReadAllText(path))
+				.Where(n => !seenIds.Contains(n.Id.ToString()))
+				.ToArray();
+			callback(notifications, new Survey[0]);
 		}
 
 		/// <summary>
-		/// Records that the notice was shown, as the SDK's campaign delivery event.
+		/// Records that the notice was shown, as the SDK's campaign delivery event; Mixpanel sends it no more.
 		/// </summary>
 		public void MarkNotificationAsSeen(uint id)
 		{
+			File.AppendAllLines(Path.Combine(dataFolder, "mixpanel-seen.txt"), new[] { id.ToString() });
 			Enqueue("$campaign_delivery campaign_id=" + id);
 		}
 
