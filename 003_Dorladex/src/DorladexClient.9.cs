@@ -123,7 +123,7 @@ namespace Dorladex
 			// is increased.
 			CheckCachedAppVersion();
 			UpdateLaunches();
-			UpdateStatusInternal(true);
+			UpdateStatusInternal();
 
 			// Assign a group once, only while not signed in. NextDouble is in [0, 1), so below
 			// 0.25 gives Group3 (25%) and the rest give Group4 (75%).
@@ -140,6 +140,9 @@ namespace Dorladex
 			CheckSettings();
 			CheckDeviceProperties();
 			OnPropertyChanged(nameof(Status));
+			// The waiting callbacks (the navigator's entry point) run once the status's listeners have started
+			// (Mixpanel's in-app notices among them).
+			ClearPendingCallbacks();
 		}
 
 		private void ClearPendingCallbacks()
