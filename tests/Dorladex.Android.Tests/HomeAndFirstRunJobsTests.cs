@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using Android.OS;
 using Android.Views;
 using Device;
 using Dorladex.Controls;
@@ -124,24 +123,10 @@ namespace Dorladex.Android.Tests
         /// <summary>A finger's drag to the left across a list row, then a tap on the action it uncovered at its right end.</summary>
         private static void SwipeAndPickAction(AppSession app, global::Android.Views.View row)
         {
-            var at = new int[2];
-            row.GetLocationInWindow(at);
-            float y = at[1] + row.Height / 2f, right = at[0] + row.Width - 5;
-            var window = (PhoneWindow)app.Phone.TopActivity.Window;
             app.Phone.Settle(TimeSpan.FromMilliseconds(400), TimeSpan.FromSeconds(2));
-            var down = SystemClock.UptimeMillis();
-            window.DispatchTouchEvent(MotionEvent.Obtain(down, down, MotionEventActions.Down, right, y, 0));
-            for (var step = 1; step <= 10; step++)
-            {
-                app.Phone.RunOnce(TimeSpan.Zero);
-                window.DispatchTouchEvent(MotionEvent.Obtain(down, SystemClock.UptimeMillis(), MotionEventActions.Move, right - step * row.Height / 5f, y, 0));
-            }
-            window.DispatchTouchEvent(MotionEvent.Obtain(down, SystemClock.UptimeMillis(), MotionEventActions.Up, right - 2 * row.Height, y, 0));
+            Screen.Swipe(app.Phone, app.Phone.TopActivity, row, "left");
             app.Phone.Settle(TimeSpan.FromMilliseconds(400), TimeSpan.FromSeconds(2));
-            down = SystemClock.UptimeMillis();
-            window.DispatchTouchEvent(MotionEvent.Obtain(down, down, MotionEventActions.Down, right, y, 0));
-            app.Phone.RunOnce(TimeSpan.Zero);
-            window.DispatchTouchEvent(MotionEvent.Obtain(down, SystemClock.UptimeMillis(), MotionEventActions.Up, right, y, 0));
+            Screen.Tap(app.Phone, app.Phone.TopActivity, row, 0.99f, 0.5f);
         }
 
         /// <summary>The visible button (a popup's close, the navigation bar's gear) that draws the image, once it shows.</summary>

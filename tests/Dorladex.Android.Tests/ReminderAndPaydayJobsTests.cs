@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Android.Views;
-using Android.Views.InputMethods;
 using Android.Widget;
 using Device;
 using MBButton = Dorladex.Controls.MBButton;
@@ -254,10 +253,7 @@ namespace Dorladex.Android.Tests
             app.ViewWithText(label);
             var views = Screen.Views(app.Phone.TopActivity).Select(v => v.View).ToList();
             var field = views.Skip(views.FindIndex(v => Screen.TextOf(v).Any(t => t.Contains(label)))).OfType<EditText>().First();
-            Screen.Tap(app.Phone, app.Phone.TopActivity, field);
-            app.Phone.Settle(TimeSpan.FromMilliseconds(100), TimeSpan.FromSeconds(2));
-            field.SelectAll();
-            Assert.True(field.OnCreateInputConnection(new EditorInfo()).CommitText(new Java.Lang.String(text), 1));
+            Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, field, text, true));
         }
 
         /// <summary>Add sheet ▸ Add a bill reminder: a monthly utility bill due today, for the amount.</summary>
