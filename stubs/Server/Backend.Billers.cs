@@ -881,9 +881,10 @@ namespace Dorladex.Server
             CheckSecurityKey(c);
             var account = PaymentAccount(c.User, c.Need("AccountId"));
             var amount = c.M("Amount") ?? 0m;
+            var minimum = (int?)c.User.Settings["TipMinimum"] ?? 1;
             var maximum = (int?)c.User.Settings["TipMaximum"] ?? 20;
-            if (amount < 1m || amount > maximum)
-                throw new ApiException("InputInvalid", "A tip can be $1 to $" + maximum + ".");
+            if (amount < minimum || amount > maximum)
+                throw new ApiException("InputInvalid", "A tip can be $" + minimum + " to $" + maximum + ".");
             var receipt = O(new
             {
                 Id = NewId("rc"),

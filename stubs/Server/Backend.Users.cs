@@ -66,6 +66,7 @@ namespace Dorladex.Server
             s["InvitesEnabled"] = s["CardPaymentsAvailable"] = s["PayAnytimeAvailable"] = s["CouponPaymentAvailable"] = s["ThemeAvailable"] = true;
             s["SubscriptionStatus"] = E("SubscriptionStatus.Free");
             s["SplitTestGroups"] = groups;
+            s["TipMinimum"] = 1;
             s["TipMaximum"] = 20;
             s["TipDefaultLow"] = 2;
             s["TipDefaultMiddle"] = 5;
@@ -309,6 +310,7 @@ namespace Dorladex.Server
             s["PaymentsCompleted"] = user["Billers"].SelectMany(b => Items(b, "Payments")).Count(p => (string)p["_By"] == "app" && !Is(p["Status"], "PaymentStatus.Canceled"));
             s["InvitesSent"] = user["Invites"].Count;
             s["InvitesAccepted"] = user["Invites"].Count(i => Is(i["Status"], "InviteStatus.Accepted"));
+            s["ShouldShowTipPrompt"] = Is(s["SubscriptionStatus"], "SubscriptionStatus.Free");
             var steps = new JArray();
             if (!(bool?)s["AskIntentViewed"] ?? true) steps.Add(E("FirstRunStep.AskIntent"));
             if (!(bool?)s["FirstRunPickerViewed"] ?? true) steps.Add(E("FirstRunStep.PickBillers"));
