@@ -484,6 +484,12 @@ namespace Dorladex.Server
         private JObject NewPayment(User user, JObject biller, JObject bill, JObject account, decimal amount, DateTime date, string via, bool couponUsed)
         {
             var feeTotal = FeesOf(Record((string)biller["RecordId"]), account, amount);
+            // A biller whose record takes payments on its website only is paid there by the backend: with a virtual card
+            // for a card payment, else from the backend's own bank account; the user's account is charged as usual.
+            var paidOnSite = (bool?)Record((string)biller["RecordId"])?["VirtualPayment"] == true && account != null;
+            var byCard = paidOnSite && Is(account["Type"], "AccountType.Card");
+            var onSite = biller["DisplayName"] + " takes payments on its website only, so Dorladex paid it there "
+                + (byCard ? "with a single-use virtual Visa card" : "from its own bank account") + "; your " + account?["DisplayName"] + " is charged as usual.";
             var payment = O(new
             {
                 Id = NewId("py"),
@@ -499,6 +505,11 @@ namespace Dorladex.Server
                 ConfirmationNumber = "DX" + (100000 + next).ToString(CultureInfo.InvariantCulture),
                 CouponUsed = couponUsed,
                 PaidVia = E("BillPaidVia." + via),
+                VirtualCardUsed = byCard,
+                VirtualCardSubtype = E(byCard ? "AccountSubtype.Visa" : "AccountSubtype.Unknown"),
+                VirtualCardText = byCard ? onSite : null,
+                VirtualBankUsed = paidOnSite && !byCard,
+                VirtualBankText = paidOnSite && !byCard ? onSite : null,
                 Deleted = false,
                 Created = D(Now),
                 Updated = D(Now),
@@ -528,7 +539,17 @@ namespace Dorladex.Server
                 AccountDisplayName = (string)account?["DisplayName"] ?? (couponUsed ? "Coupon" : null),
                 DisplayDate = D(date),
                 ConfirmationNumber = (string)payment["ConfirmationNumber"],
-                Text = "Payment of " + amount.ToString("C", CultureInfo.GetCultureInfo("en-US")) + " to " + biller["DisplayName"] + (date > Today ? " is scheduled for " : " was sent on ") + date.ToString("MMM d, yyyy", CultureInfo.InvariantCulture) + ".",
+                VirtualCardUsed = payment["VirtualCardUsed"],
+                VirtualCardSubtype = payment["VirtualCardSubtype"],
+                VirtualCardText = payment["VirtualCardText"],
+                VirtualBankUsed = payment["VirtualBankUsed"],
+                VirtualBankText = payment["VirtualBankText"],
+                // The detailed receipt: what was paid, from where, and how it reached the biller.
+                Text = "Payment of " + amount.ToString("C", CultureInfo.GetCultureInfo("en-US")) + " to " + biller["DisplayName"] + (date > Today ? " is scheduled for " : " was sent on ") + date.ToString("MMM d, yyyy", CultureInfo.InvariantCulture) + "."
+                    + "\n\nBill: " + bill["DisplayName"] + "\nAmount: " + amount.ToString("C", CultureInfo.GetCultureInfo("en-US")) + "\nFees: " + feeTotal.ToString("C", CultureInfo.GetCultureInfo("en-US"))
+                    + "\nTotal: " + (amount + feeTotal).ToString("C", CultureInfo.GetCultureInfo("en-US")) + "\nPaid from: " + ((string)account?["DisplayName"] ?? (couponUsed ? "Coupon" : null))
+                    + (paidOnSite ? "\nPaid to " + biller["DisplayName"] + ": " + (byCard ? "virtual Visa card" : "Dorladex bank account") : string.Empty)
+                    + "\nConfirmation number: " + payment["ConfirmationNumber"],
                 Hold = followUp != null,
                 Deleted = false,
                 Read = false,
@@ -587,7 +608,7 @@ namespace Dorladex.Server
             var receipt = NewPayment(user, biller, bill, account, amount, date, "OnlinePayment", coupon != null);
             Touch(user, biller);
             var note = Notify(user, date > Today ? "ServiceScheduledBill" : "ServicePaidBillPaymentPending", "Success",
-                (date > Today ? "Payment scheduled to " : "Payment sent to ") + biller["DisplayName"], (string)receipt["Text"], "/receipts/" + receipt["Id"], biller, bill);
+                (date > Today ? "Payment scheduled to " : "Payment sent to ") + biller["DisplayName"], ((string)receipt["Text"]).Split('\n')[0], "/receipts/" + receipt["Id"], biller, bill);
             note["ReceiptId"] = receipt["Id"];
             return R("BillersUpdated", new[] { biller }, "ReceiptsAdded", new[] { receipt }, "NotificationsAdded", new[] { note },
                 "CouponsUpdated", coupon != null ? new[] { CouponOut(user, coupon) } : null, "Settings", SettingsOut(user), "ShardsInvalidated", true);

@@ -33,7 +33,7 @@ namespace Dorladex.Server
                         if (receipt != null) Set(receipt, "Status", E("BillReceiptStatus.Processing"));
                         changed = true;
                     }
-                    if (Is(payment["Status"], "PaymentStatus.Processing") && Date(payment, "PaidDate") < Today && (bool?)receipt?["Hold"] != true)
+                    if (Is(payment["Status"], "PaymentStatus.Processing") && Reached(biller, payment) && (bool?)receipt?["Hold"] != true)
                     {
                         Set(payment, "Status", E("PaymentStatus.Charged"));
                         if (receipt != null) Set(receipt, "Status", E("BillReceiptStatus.Completed"));
@@ -46,6 +46,19 @@ namespace Dorladex.Server
             if (newDay)
                 foreach (var payday in user["Paydays"])
                     Paystubs(payday);
+        }
+
+        /// <summary>
+        /// Whether a sent payment has reached the biller: the day after its date, or, where the biller's record gives
+        /// ProcessingMinutes, that many minutes after it went out (its date, or when it was made if later).
+        /// </summary>
+        private bool Reached(JObject biller, JObject payment)
+        {
+            var minutes = (double?)Record((string)biller["RecordId"])?["ProcessingMinutes"];
+            if (minutes == null)
+                return Date(payment, "PaidDate") < Today;
+            var sent = new[] { Date(payment, "PaidDate") ?? Today, Date(payment, "Created") ?? Now }.Max();
+            return sent.AddMinutes(minutes.Value) <= Now;
         }
 
         // ---- payment accounts ----

@@ -175,6 +175,30 @@ namespace Dorladex.Android.Tests
         }
 
         [Fact]
+        public void DetailedReceipt_OfAPaymentMadeOnTheBillersWebsite_ShowsThePaymentsFigures()
+        {
+            using (var app = AppSession.Start())
+            {
+                var (_, _, card) = ReadyToPay(app);
+                // Bluewave takes payments on its website only: a card payment reaches it by virtual card.
+                var biller = app.Call<Tuple<Biller, ServiceError>>(done => app.Client.AddService("rnet", new[] { "alex", "fiber7" }, null, (b, e) => done(Tuple.Create(b, e)))).Item1;
+                app.Call<object>(done => app.Client.MonitorServiceUntilCompleted(biller, status => done(status)));
+                biller = app.Client.Billers.First(b => b.Id == biller.Id);
+                Assert.Null(app.Call<ServiceError>(done => app.Client.PayBill(biller, biller.UnpaidBills.First(), 59.99m, card, DateTime.Today, done)));
+                OpenRecentPayment(app, "Bluewave Internet");
+                app.WaitFor("asks for the zip code");
+                app.Type("Account zip code", "94105");
+                app.Tap("Send");
+
+                app.WaitFor(() => !app.Shows("asks for the zip code") && app.Shows("virtual Visa card") && app.Shows(Strings.CommandViewDetailedReceipt), "the virtual card's row");
+                app.Tap(Strings.CommandViewDetailedReceipt);
+                app.WaitFor(() => app.Shows(Strings.DetailedReceiptTitle) && app.Shows("Total: $59.99"), "the detailed receipt");
+                Assert.True(app.Shows("Paid from: Visa") && app.Shows(app.Client.Receipts.Single().ConfirmationNumber), app.Dump);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
         public void Tip_FromTheTipLink_ChoosesTheCardAndSendsTheTip()
         {
             using (var app = AppSession.Start())
