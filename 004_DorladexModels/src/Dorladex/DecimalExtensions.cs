@@ -33,11 +33,11 @@ namespace Dorladex
         }
 
         /// <summary>
-        /// Whole dollars, rounded to the nearest: $1,235 for 1234.50.
+        /// In dollars, never rounded: $1,234 but $1,234.50 (an autopay amount is shown with it as it will be debited).
         /// </summary>
         public static string ToCurrencyUsdDollars(this decimal value)
         {
-            return Math.Round(value, 0, MidpointRounding.AwayFromZero).ToString("C0", UsCulture);
+            return value.ToCurrencyUsdShort();
         }
 
         public static string ToCurrencyUsdTruncated(this decimal value, bool includeCents = true)
