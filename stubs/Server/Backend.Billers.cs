@@ -211,6 +211,7 @@ namespace Dorladex.Server
                     sub = Items(biller, "SubServices").Last();
                 }
                 sub["Synced"] = sub["Updated"] = D(Now);
+                sub["_ZipCode"] = account["ZipCode"];
                 biller["Number"] = biller["Number"] ?? account["Number"];
 
                 foreach (JObject found in account["Bills"] ?? new JArray())
@@ -664,11 +665,16 @@ namespace Dorladex.Server
             var answers = (c.Body["Responses"] as JArray ?? new JArray()).Cast<JObject>().ToDictionary(r => (string)r["Name"] ?? string.Empty, r => (string)r["Value"]);
             if (answers.TryGetValue("Action", out var action) && action == "cancel")
                 return CancelReceipt(c);
+            // A zip code is checked against the one on the biller's account, where the biller's website shows it.
+            var biller = c.User["Billers"].FirstOrDefault(b => (string)b["Id"] == (string)receipt["ServiceId"]);
+            var accountZip = (string)biller?["SubServices"]?.FirstOrDefault(s => (string)s["Id"] == (string)receipt["SubServiceId"])?["_ZipCode"];
             foreach (JObject field in followUp["Fields"])
             {
                 answers.TryGetValue((string)field["Name"], out var value);
                 if (string.IsNullOrWhiteSpace(value) || (Is(field["Type"], "BillReceiptFollowUpFieldType.ZipCode") && !System.Text.RegularExpressions.Regex.IsMatch(value, @"^\d{5}$")))
                     throw new ApiException("InputInvalid", field["Text"] + " is not valid.");
+                if (Is(field["Type"], "BillReceiptFollowUpFieldType.ZipCode") && accountZip != null && value != accountZip)
+                    throw new ApiException("InputInvalid", field["Text"] + " doesn't match the " + biller["DisplayName"] + " account.");
                 field["Value"] = value;
             }
             // An answered question leaves the receipt; the payment is held while any is open.
