@@ -212,6 +212,7 @@ namespace Dorladex.Server
                     sub = Items(biller, "SubServices").Last();
                 }
                 sub["Synced"] = sub["Updated"] = D(Now);
+                sub["_ZipCode"] = account["ZipCode"];
                 biller["Number"] = biller["Number"] ?? account["Number"];
 
                 foreach (JObject found in account["Bills"] ?? new JArray())
@@ -492,6 +493,12 @@ namespace Dorladex.Server
         private JObject NewPayment(User user, JObject biller, JObject bill, JObject account, decimal amount, DateTime date, string via, bool couponUsed)
         {
             var feeTotal = FeesOf(Record((string)biller["RecordId"]), account, amount);
+            // A biller whose record takes payments on its website only is paid there by the backend: with a virtual card
+            // for a card payment, else from the backend's own bank account; the user's account is charged as usual.
+            var paidOnSite = (bool?)Record((string)biller["RecordId"])?["VirtualPayment"] == true && account != null;
+            var byCard = paidOnSite && Is(account["Type"], "AccountType.Card");
+            var onSite = biller["DisplayName"] + " takes payments on its website only, so Dorladex paid it there "
+                + (byCard ? "with a single-use virtual Visa card" : "from its own bank account") + "; your " + account?["DisplayName"] + " is charged as usual.";
             var payment = O(new
             {
                 Id = NewId("py"),
@@ -507,6 +514,11 @@ namespace Dorladex.Server
                 ConfirmationNumber = "DX" + (100000 + next).ToString(CultureInfo.InvariantCulture),
                 CouponUsed = couponUsed,
                 PaidVia = E("BillPaidVia." + via),
+                VirtualCardUsed = byCard,
+                VirtualCardSubtype = E(byCard ? "AccountSubtype.Visa" : "AccountSubtype.Unknown"),
+                VirtualCardText = byCard ? onSite : null,
+                VirtualBankUsed = paidOnSite && !byCard,
+                VirtualBankText = paidOnSite && !byCard ? onSite : null,
                 Deleted = false,
                 Created = D(Now),
                 Updated = D(Now),
@@ -536,7 +548,17 @@ namespace Dorladex.Server
                 AccountDisplayName = (string)account?["DisplayName"] ?? (couponUsed ? "Coupon" : null),
                 DisplayDate = D(date),
                 ConfirmationNumber = (string)payment["ConfirmationNumber"],
-                Text = "Payment of " + amount.ToString("C", CultureInfo.GetCultureInfo("en-US")) + " to " + biller["DisplayName"] + (date > Today ? " is scheduled for " : " was sent on ") + date.ToString("MMM d, yyyy", CultureInfo.InvariantCulture) + ".",
+                VirtualCardUsed = payment["VirtualCardUsed"],
+                VirtualCardSubtype = payment["VirtualCardSubtype"],
+                VirtualCardText = payment["VirtualCardText"],
+                VirtualBankUsed = payment["VirtualBankUsed"],
+                VirtualBankText = payment["VirtualBankText"],
+                // The detailed receipt: what was paid, from where, and how it reached the biller.
+                Text = "Payment of " + amount.ToString("C", CultureInfo.GetCultureInfo("en-US")) + " to " + biller["DisplayName"] + (date > Today ? " is scheduled for " : " was sent on ") + date.ToString("MMM d, yyyy", CultureInfo.InvariantCulture) + "."
+                    + "\n\nBill: " + bill["DisplayName"] + "\nAmount: " + amount.ToString("C", CultureInfo.GetCultureInfo("en-US")) + "\nFees: " + feeTotal.ToString("C", CultureInfo.GetCultureInfo("en-US"))
+                    + "\nTotal: " + (amount + feeTotal).ToString("C", CultureInfo.GetCultureInfo("en-US")) + "\nPaid from: " + ((string)account?["DisplayName"] ?? (couponUsed ? "Coupon" : null))
+                    + (paidOnSite ? "\nPaid to " + biller["DisplayName"] + ": " + (byCard ? "virtual Visa card" : "Dorladex bank account") : string.Empty)
+                    + "\nConfirmation number: " + payment["ConfirmationNumber"],
                 Hold = followUp != null,
                 Deleted = false,
                 Read = false,
@@ -594,7 +616,7 @@ namespace Dorladex.Server
             var receipt = NewPayment(user, biller, bill, account, amount, date, "OnlinePayment", coupon != null);
             Touch(user, biller);
             var note = Notify(user, date > Today ? "ServiceScheduledBill" : "ServicePaidBillPaymentPending", "Success",
-                (date > Today ? "Payment scheduled to " : "Payment sent to ") + biller["DisplayName"], (string)receipt["Text"], "/receipts/" + receipt["Id"], biller, bill);
+                (date > Today ? "Payment scheduled to " : "Payment sent to ") + biller["DisplayName"], ((string)receipt["Text"]).Split('\n')[0], "/receipts/" + receipt["Id"], biller, bill);
             note["ReceiptId"] = receipt["Id"];
             return R("BillersUpdated", new[] { biller }, "ReceiptsAdded", new[] { receipt }, "NotificationsAdded", new[] { note },
                 "CouponsUpdated", coupon != null ? new[] { CouponOut(user, coupon) } : null, "Settings", SettingsOut(user), "ShardsInvalidated", true);
@@ -650,11 +672,16 @@ namespace Dorladex.Server
             var answers = (c.Body["Responses"] as JArray ?? new JArray()).Cast<JObject>().ToDictionary(r => (string)r["Name"] ?? string.Empty, r => (string)r["Value"]);
             if (answers.TryGetValue("Action", out var action) && action == "cancel")
                 return CancelReceipt(c);
+            // A zip code is checked against the one on the biller's account, where the biller's website shows it.
+            var biller = c.User["Billers"].FirstOrDefault(b => (string)b["Id"] == (string)receipt["ServiceId"]);
+            var accountZip = (string)biller?["SubServices"]?.FirstOrDefault(s => (string)s["Id"] == (string)receipt["SubServiceId"])?["_ZipCode"];
             foreach (JObject field in followUp["Fields"])
             {
                 answers.TryGetValue((string)field["Name"], out var value);
                 if (string.IsNullOrWhiteSpace(value) || (Is(field["Type"], "BillReceiptFollowUpFieldType.ZipCode") && !System.Text.RegularExpressions.Regex.IsMatch(value, @"^\d{5}$")))
                     throw new ApiException("InputInvalid", field["Text"] + " is not valid.");
+                if (Is(field["Type"], "BillReceiptFollowUpFieldType.ZipCode") && accountZip != null && value != accountZip)
+                    throw new ApiException("InputInvalid", field["Text"] + " doesn't match the " + biller["DisplayName"] + " account.");
                 field["Value"] = value;
             }
             // An answered question leaves the receipt; the payment is held while any is open.
@@ -888,9 +915,10 @@ namespace Dorladex.Server
             CheckSecurityKey(c);
             var account = PaymentAccount(c.User, c.Need("AccountId"));
             var amount = c.M("Amount") ?? 0m;
+            var minimum = (int?)c.User.Settings["TipMinimum"] ?? 1;
             var maximum = (int?)c.User.Settings["TipMaximum"] ?? 20;
-            if (amount < 1m || amount > maximum)
-                throw new ApiException("InputInvalid", "A tip can be $1 to $" + maximum + ".");
+            if (amount < minimum || amount > maximum)
+                throw new ApiException("InputInvalid", "A tip can be $" + minimum + " to $" + maximum + ".");
             var receipt = O(new
             {
                 Id = NewId("rc"),
