@@ -317,7 +317,7 @@ namespace Dorladex.Server
             s["PaymentsCompleted"] = user["Billers"].SelectMany(b => Items(b, "Payments")).Count(p => (string)p["_By"] == "app" && !Is(p["Status"], "PaymentStatus.Canceled"));
             s["InvitesSent"] = user["Invites"].Count;
             s["InvitesAccepted"] = user["Invites"].Count(i => Is(i["Status"], "InviteStatus.Accepted"));
-            s["ShouldShowTipPrompt"] = Is(s["SubscriptionStatus"], "SubscriptionStatus.Free");
+            s["ShouldShowTipPrompt"] = !Is(s["SubscriptionStatus"], "SubscriptionStatus.Enrolled");
             var steps = new JArray();
             if (!(bool?)s["AskIntentViewed"] ?? true) steps.Add(E("FirstRunStep.AskIntent"));
             if (!(bool?)s["FirstRunPickerViewed"] ?? true) steps.Add(E("FirstRunStep.PickBillers"));
