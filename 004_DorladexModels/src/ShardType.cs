@@ -89,7 +89,7 @@ namespace Dorladex.Models
 		Approval = 24,
 		ApprovalRequest = 25,
 		AuthorizationNeeded_AuthorizeAccess = 26,
-		Bill = 27,
+		Bill = UnpaidBill, // The app's name for an unpaid bill (the shards the server sends as UnpaidBill)
 		BillPayment = 28,
 		BillPaymentRealized = 29,
 		BillPrediction = 30,

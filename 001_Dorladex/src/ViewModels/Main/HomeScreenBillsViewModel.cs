@@ -892,6 +892,7 @@ namespace Dorladex.ViewModels.Main
             this.OnPropertyChanged("TotalExpenses");
             this.OnPropertyChanged("TotalIncome");
             this.OnPropertyChanged("RemainingExpenses");
+            this.OnPropertyChanged("RemainingExpenseCount");
             this.OnPropertyChanged("RemainingIncome");
             this.OnPropertyChanged("Items");
             this.OnPropertyChanged("DisplayItems");
