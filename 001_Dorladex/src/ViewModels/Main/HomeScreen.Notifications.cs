@@ -264,6 +264,8 @@ namespace Dorladex.ViewModels.Main {
 						if (error != null) {
 							LogWarning("Unable to mark notifications as seen.");
 						}
+						// Refresh bound properties (the tab's badge counts the unseen ones).
+						OnPropertyChanged(string.Empty);
 					});
 				}
 			}
