@@ -76,7 +76,8 @@ namespace Dorladex.Server
                 user["Coupons"].Add(O(new { Id = NewId("cp"), Name = (string)offer["Name"], Description = (string)offer["Description"], Amount = (decimal)offer["Amount"], Status = E("CouponStatus.Active"), Expiration = D(Today.AddDays((int)offer["ExpiresInDays"])), LogoId = (string)null, Created = D(Now), Updated = D(Now), _MinimumBill = (decimal)offer["MinimumBill"] }));
             foreach (var category in catalog["InsuranceCategories"])
                 user["Billers"].Add(NewBiller(user, "BillerType.Insurance", null, null, E("BillerCategory." + category), null));
-            Notify(user, "System", "Normal", "Welcome to Dorladex", "Add your billers to see every bill in one place.", "/billers/connect");
+            // The app shows its welcome card for the welcome notification's topic.
+            Notify(user, "System", "Normal", "Welcome to Dorladex", "Add your billers to see every bill in one place.", "/billers/connect")["TopicId"] = "b197b33c21f74ebaa5785f4c42ef79a1";
 
             if (username != null)
             {
