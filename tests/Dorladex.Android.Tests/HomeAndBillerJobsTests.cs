@@ -38,6 +38,34 @@ namespace Dorladex.Android.Tests
         }
 
         [Fact]
+        public void Home_TwoLinkedBills_TheTimelineHeaderCountsThem()
+        {
+            using (var app = AppSession.Start())
+            {
+                SignUp(app);
+                AddRiversidePower(app, "volts123");
+                WaitFor(app, null, "Riverside Power is", "Home electric");
+                BackTo(app, "HomeScreenController");
+                // Cedar Auto Finance from Money's Loans; its summary's close goes back Home, then to the Bills tab.
+                OpenMoneyTab(app);
+                TapPivotItem(app, Strings.BalanceTypeLoans);
+                TapUntil(app, Strings.CommandAddLoanBalance, "ChooseBillerFromCategoryController");
+                TapWhenShown(app, "Cedar Auto Finance");
+                WaitFor(app, null, "Username", "Password");
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Username"), "alex"));
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Password"), "miles88"));
+                app.Phone.Back();
+                TapWhenShown(app, Strings.CommandAddService);
+                WaitFor(app, null, "Cedar Auto Finance is", "Auto loan");
+                CloseSummary(app);
+                app.WaitFor(() => DorladexApplication.Current.Controller?.IsAnimationRunning == false, "the end of the screen's animations");
+                TapWhenShown(app, "Bills");
+                // The timeline header counts both unpaid bills and sums them ($84.17 and $389.00, dollars only).
+                Assert.True(app.Phone.RunUntil(() => Screen.Views(app.Phone.TopActivity).Any(v => Screen.TextOf(v.View).SequenceEqual(new[] { "Remaining Bills:", "2", "Amount:", "$473" })), AppSession.Wait), Dump(app));
+            }
+        }
+
+        [Fact]
         public void AddBiller_WithAWrongPassword_ReturnsToTheLoginForm()
         {
             using (var app = AppSession.Start())
