@@ -27,6 +27,9 @@ namespace Dorladex.Android.Tests
             {
                 ToHome(app);
                 app.Tap("Notifications");
+                // A new user's inbox opens on the welcome card (the welcome notification's topic); its back arrow shows the list.
+                app.WaitFor(Strings.WelcomeV2Title);
+                app.Tap(ImageButton(app, "Images/arrow_back"));
                 app.WaitFor("Welcome to Dorladex");
                 // Showing the tab marks the inbox seen on the server.
                 app.WaitFor(() => (bool)Notification(app, "Welcome to Dorladex")["Seen"], "the server's notification seen");
@@ -36,11 +39,11 @@ namespace Dorladex.Android.Tests
                 app.Tap(Strings.CommandMarkAllAsRead);
                 app.WaitFor(() => (bool)Notification(app, "Welcome to Dorladex")["Read"], "the server's notification read");
 
-                // A tap goes to the notification's link (the welcome message's: connect billers).
+                // A tap on the welcome notification shows the welcome card again, inline.
                 app.Tap("Welcome to Dorladex");
-                app.WaitFor(() => app.ScreenName == "ConnectBillersController", "the notification's link");
-                app.Phone.Back();
-                app.WaitFor(() => app.ScreenName == "HomeScreenController", "Home");
+                app.WaitFor(Strings.WelcomeV2Title);
+                app.Tap(ImageButton(app, "Images/arrow_back"));
+                app.WaitFor("Welcome to Dorladex");
 
                 // A swipe's dismiss action takes it out of the inbox, on the server too.
                 SwipeAndPickAction(app, app.ViewWithText("Welcome to Dorladex"));
