@@ -82,7 +82,8 @@ namespace Dorladex.Server
             var newFirstRun = groups.Any(g => (string)g == "NewFirstRun");
             foreach (var category in catalog[newFirstRun ? "NewFirstRunCategories" : "InsuranceCategories"])
                 user["Billers"].Add(NewBiller(user, newFirstRun ? "BillerType.Suggested" : "BillerType.Insurance", null, null, E("BillerCategory." + category), null));
-            Notify(user, "System", "Normal", "Welcome to Dorladex", "Add your billers to see every bill in one place.", "/billers/connect");
+            // The app shows its welcome card for the welcome notification's topic.
+            Notify(user, "System", "Normal", "Welcome to Dorladex", "Add your billers to see every bill in one place.", "/billers/connect")["TopicId"] = "b197b33c21f74ebaa5785f4c42ef79a1";
 
             if (username != null)
             {
