@@ -15,7 +15,7 @@ namespace Dorladex.Android.Tests
     public class AccountsAndSettingsJobsTests
     {
         [Fact]
-        public void AddCard_InTheFirstRun_RegistersTheUserAndShowsTheCardInTheAccountsList()
+        public void AddCard_InTheFirstRun_RegistersTheUserAndShowsTheCardInTheAccountsListAndItsSummary()
         {
             using (var app = AppSession.Start())
             {
@@ -53,7 +53,9 @@ namespace Dorladex.Android.Tests
                 Assert.Equal("1111", (string)card["Number"]);
                 app.Phone.Open("dorladex://open/accounts");
                 app.WaitFor(Strings.AccountsSectionPayment);
-                app.WaitFor("1111");
+                // The card's own screen shows its summary once the account has loaded.
+                app.Tap("1111");
+                app.WaitFor(() => app.ScreenName == "AccountController" && app.Shows("Summary") && app.Shows("12/2030") && app.Shows("ALEX VOLT"), "the card's summary");
                 Assert.Empty(app.Phone.Crashes);
             }
         }

@@ -260,8 +260,9 @@ namespace Dorladex.Controllers.Accounts
 		{
 			switch (e.PropertyName)
 			{
-				// Only Logo and IsReady trigger a retry. Once contentInitialized is set, further
-				// changes do nothing.
+				// Logo, IsReady and an empty name (every property, as when the account has loaded)
+				// trigger a retry. Once contentInitialized is set, further changes do nothing.
+				case "":
 				case nameof(AccountViewModel.Logo):
 				case nameof(AccountViewModel.IsReady):
 					AddChildViews();
