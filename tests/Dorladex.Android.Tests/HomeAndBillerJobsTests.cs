@@ -48,15 +48,7 @@ namespace Dorladex.Android.Tests
                 BackTo(app, "HomeScreenController");
                 // Cedar Auto Finance from Money's Loans; its summary's close goes back Home, then to the Bills tab.
                 OpenMoneyTab(app);
-                TapPivotItem(app, Strings.BalanceTypeLoans);
-                TapUntil(app, Strings.CommandAddLoanBalance, "ChooseBillerFromCategoryController");
-                TapWhenShown(app, "Cedar Auto Finance");
-                WaitFor(app, null, "Username", "Password");
-                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Username"), "alex"));
-                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Password"), "miles88"));
-                app.Phone.Back();
-                TapWhenShown(app, Strings.CommandAddService);
-                WaitFor(app, null, "Cedar Auto Finance is", "Auto loan");
+                AddCedarAutoFinance(app);
                 CloseSummary(app);
                 app.WaitFor(() => DorladexApplication.Current.Controller?.IsAnimationRunning == false, "the end of the screen's animations");
                 TapWhenShown(app, "Bills");
@@ -159,16 +151,7 @@ namespace Dorladex.Android.Tests
             {
                 SignUp(app);
                 OpenMoneyTab(app);
-                // The pivot's Loans is the Loan range: its add goes to the loan billers.
-                TapPivotItem(app, Strings.BalanceTypeLoans);
-                TapUntil(app, Strings.CommandAddLoanBalance, "ChooseBillerFromCategoryController");
-                TapWhenShown(app, "Cedar Auto Finance");
-                WaitFor(app, null, "Username", "Password");
-                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Username"), "alex"));
-                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Password"), "miles88"));
-                app.Phone.Back();
-                TapWhenShown(app, Strings.CommandAddService);
-                WaitFor(app, null, "Cedar Auto Finance is", "Auto loan");
+                AddCedarAutoFinance(app);
                 // The summary's close goes back Home, to the Money tab's Loans, which shows the loan's outstanding balance.
                 CloseSummary(app);
                 WaitFor(app, "HomeScreenController", Strings.BalanceTypeLoans);
@@ -305,6 +288,20 @@ namespace Dorladex.Android.Tests
             WaitFor(app, "AddAccountController", Strings.CommandDoItLater);
             TapWhenShown(app, Strings.CommandDoItLater);
             WaitFor(app, "HomeScreenController", "Bills");
+        }
+
+        /// <summary>Cedar Auto Finance from the Money tab's Loans (the pivot's Loans is the Loan range), linked to its summary.</summary>
+        private static void AddCedarAutoFinance(AppSession app)
+        {
+            TapPivotItem(app, Strings.BalanceTypeLoans);
+            TapUntil(app, Strings.CommandAddLoanBalance, "ChooseBillerFromCategoryController");
+            TapWhenShown(app, "Cedar Auto Finance");
+            WaitFor(app, null, "Username", "Password");
+            Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Username"), "alex"));
+            Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Password"), "miles88"));
+            app.Phone.Back();
+            TapWhenShown(app, Strings.CommandAddService);
+            WaitFor(app, null, "Cedar Auto Finance is", "Auto loan");
         }
 
         /// <summary>Home's "Add a biller", a search for the biller, and its website login (alex) with the password.</summary>

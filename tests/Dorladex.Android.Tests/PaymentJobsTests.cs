@@ -178,7 +178,7 @@ namespace Dorladex.Android.Tests
         }
 
         [Fact]
-        public void ReceiptFollowUp_AskedOnTheHeldReceipt_AnsweredAndTheHoldLifts()
+        public void ReceiptFollowUp_AskedOnTheHeldReceipt_AnsweredAndTheHoldLifts_ThenTheDetailedReceipt()
         {
             using (var app = AppSession.Start())
             {
@@ -200,30 +200,13 @@ namespace Dorladex.Android.Tests
                 var receipt = app.Client.Receipts.Single();
                 Assert.False(receipt.Hold);
                 Assert.Empty(receipt.FollowUps);
-                Assert.Empty(app.Phone.Crashes);
-            }
-        }
 
-        [Fact]
-        public void DetailedReceipt_OfAPaymentMadeOnTheBillersWebsite_ShowsThePaymentsFigures()
-        {
-            using (var app = AppSession.Start())
-            {
-                var (_, _, card) = ReadyToPay(app);
-                // Bluewave takes payments on its website only: a card payment reaches it by virtual card.
-                var biller = app.Call<Tuple<Biller, ServiceError>>(done => app.Client.AddService("rnet", new[] { "alex", "fiber7" }, null, (b, e) => done(Tuple.Create(b, e)))).Item1;
-                app.Call<object>(done => app.Client.MonitorServiceUntilCompleted(biller, status => done(status)));
-                biller = app.Client.Billers.First(b => b.Id == biller.Id);
-                Assert.Null(app.Call<ServiceError>(done => app.Client.PayBill(biller, biller.UnpaidBills.First(), 59.99m, card, DateTime.Today, done)));
-                OpenRecentPayment(app, "Bluewave Internet");
-                app.WaitFor("asks for the zip code");
-                app.Type("Account zip code", "94105");
-                app.Tap("Send");
-
-                app.WaitFor(() => !app.Shows("asks for the zip code") && app.Shows("virtual Visa card") && app.Shows(Strings.CommandViewDetailedReceipt), "the virtual card's row");
+                // Bluewave takes payments on its website only: the card's payment reached it by virtual card, whose
+                // detailed receipt has the payment's figures.
+                app.WaitFor(() => app.Shows("virtual Visa card") && app.Shows(Strings.CommandViewDetailedReceipt), "the virtual card's row");
                 app.Tap(Strings.CommandViewDetailedReceipt);
                 app.WaitFor(() => app.Shows(Strings.DetailedReceiptTitle) && app.Shows("Total: $59.99"), "the detailed receipt");
-                Assert.True(app.Shows("Paid from: Visa") && app.Shows(app.Client.Receipts.Single().ConfirmationNumber), app.Dump);
+                Assert.True(app.Shows("Paid from: Visa") && app.Shows(receipt.ConfirmationNumber), app.Dump);
                 Assert.Empty(app.Phone.Crashes);
             }
         }
