@@ -11,11 +11,11 @@ namespace Dorladex.Models
         Default,
         Invites,
         Money,
-        Pay,
         Payments,
         Timeline,
         Upcoming,
         Home = Bills,
+        Pay = Bills,
         PayingBills = Calendar,
         More = Account,
     }
