@@ -46,6 +46,9 @@ namespace Dorladex.Android.Tests
                 AddRiversidePower(app, "volts123");
                 WaitFor(app, null, "Riverside Power is", "Home electric");
                 BackTo(app, "HomeScreenController");
+                // The first bill is highlighted with its title and description until "OK, got it".
+                WaitFor(app, "HomeScreenController", Strings.BillShardHighlightTitle, Strings.BillShardHighlightDescription);
+                DismissHighlight(app);
                 // Cedar Auto Finance from Money's Loans; its summary's close goes back Home, then to the Bills tab.
                 OpenMoneyTab(app);
                 AddCedarAutoFinance(app);
@@ -54,6 +57,7 @@ namespace Dorladex.Android.Tests
                 TapWhenShown(app, "Bills");
                 // The timeline header counts both unpaid bills and sums them ($84.17 and $389.00, dollars only).
                 Assert.True(app.Phone.RunUntil(() => Screen.Views(app.Phone.TopActivity).Any(v => Screen.TextOf(v.View).SequenceEqual(new[] { "Remaining Bills:", "2", "Amount:", "$473" })), AppSession.Wait), Dump(app));
+                Assert.False(app.Shows(Strings.CommandOKGotIt), Dump(app));
             }
         }
 
@@ -84,6 +88,7 @@ namespace Dorladex.Android.Tests
                 AddRiversidePower(app, "volts123");
                 WaitFor(app, null, "Riverside Power is", "Home electric");
                 BackTo(app, "HomeScreenController");
+                DismissHighlight(app);
                 TapWhenShown(app, Strings.HomeScreenTabAccount);
                 // A biller with one account opens that account from the list; its own screen is /services/{id}.
                 app.Phone.Open("dorladex://open/services/" + app.Client.Billers.Single(b => b.Type == BillerType.Service).Id);
@@ -115,6 +120,7 @@ namespace Dorladex.Android.Tests
                 AddRiversidePower(app, "volts123");
                 WaitFor(app, null, "Riverside Power is", "Home electric");
                 BackTo(app, "HomeScreenController");
+                DismissHighlight(app);
                 TapWhenShown(app, Strings.HomeScreenTabAccount);
                 TapUntil(app, Strings.NavigationServices, "BillersController");
                 TapUntil(app, "Riverside Power", "SubServiceController");
@@ -168,6 +174,7 @@ namespace Dorladex.Android.Tests
                 AddRiversidePower(app, "volts123");
                 WaitFor(app, null, "Riverside Power is", "Home electric");
                 CloseSummary(app);
+                DismissHighlight(app);
                 // The website's password changed: the next sync's login fails (at once on the server).
                 app.Server.SyncDuration = TimeSpan.Zero;
                 var biller = app.Client.Billers.Single(b => b.Type == BillerType.Service);
@@ -237,6 +244,13 @@ namespace Dorladex.Android.Tests
                 TapWhenShown(app, "Money");
                 app.Phone.RunUntil(() => app.Shows(Strings.BalanceTypeLoans), TimeSpan.FromSeconds(3));
             }
+        }
+
+        /// <summary>Home's first-bill highlight, which covers Home until its "OK, got it" is tapped.</summary>
+        private static void DismissHighlight(AppSession app)
+        {
+            TapWhenShown(app, Strings.CommandOKGotIt);
+            Assert.True(app.Phone.RunUntil(() => !app.Shows(Strings.CommandOKGotIt), AppSession.Wait), Dump(app));
         }
 
         /// <summary>The close button of the biller's summary popup.</summary>
