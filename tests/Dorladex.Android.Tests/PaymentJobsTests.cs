@@ -325,6 +325,9 @@ namespace Dorladex.Android.Tests
         {
             app.Phone.Open("dorladex://open/home");
             app.WaitFor(() => app.ScreenName == "HomeScreenController", "home");
+            // A bill still unpaid is highlighted over Home until "OK, got it".
+            if (app.Phone.RunUntil(() => app.Shows(Strings.CommandOKGotIt), TimeSpan.FromSeconds(3)))
+                app.Tap(Strings.CommandOKGotIt);
             app.Tap("Account");
             app.Tap(Strings.CommandViewRecentPaymentsShort);
             app.WaitFor(() => app.ScreenName == "ViewRecentPaymentsController" && app.Shows(biller), "the recent payments");
