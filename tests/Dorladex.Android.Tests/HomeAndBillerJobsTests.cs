@@ -125,7 +125,15 @@ namespace Dorladex.Android.Tests
                 var biller = app.Client.Billers.Single(b => b.Type == BillerType.Service);
                 var synced = biller.LastSynced;
 
-                // A synced biller's sync button asks for the login again (UpdateBillerPopup).
+                // A synced biller's sync button syncs it.
+                Tap(app, NavigationButton(app, "Images/progress_sync"));
+                Assert.True(app.Phone.RunUntil(() => app.Client.Billers.Single(b => b.Type == BillerType.Service).LastSynced > synced, AppSession.Wait), Dump(app));
+                // The website's password changed: the next sync's login fails (at once on the server), and the sync button
+                // asks for the login again (UpdateBillerPopup).
+                app.Server.SyncDuration = TimeSpan.Zero;
+                Assert.Null(app.Call<ServiceError>(done => app.Client.UpdateService(biller, new[] { "alex", "volts000" }, done)));
+                app.WaitFor(() => app.Client.Billers.Single(b => b.Type == BillerType.Service).SyncStatus == SyncStatus.ProofsInvalid, "the failed login");
+                app.Server.SyncDuration = TimeSpan.FromSeconds(1);
                 Tap(app, NavigationButton(app, "Images/progress_sync"));
                 WaitFor(app, null, Strings.UpdateServiceTitle, "Username", "Password");
                 Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Username"), "alex"));

@@ -612,9 +612,8 @@ namespace Dorladex.ViewModels.Services
 				return;
 			}
 
-			// Authentication errors and successful syncs send the user to the update screen
-			// instead of starting a sync.
-			if (biller.SyncStatus == SyncStatus.AuthenticationError || biller.SyncStatus == SyncStatus.Success)
+			// Authentication errors send the user to the update screen instead of starting a sync.
+			if (biller.SyncStatus == SyncStatus.AuthenticationError)
 			{
 				Navigator.UpdateService(biller, false);
 				return;

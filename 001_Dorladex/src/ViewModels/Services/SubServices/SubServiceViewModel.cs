@@ -322,7 +322,7 @@ namespace Dorladex.ViewModels.Services.SubServices {
 				return;
 			}
 
-			if (this.biller.SyncStatus == SyncStatus.AuthenticationError || this.biller.SyncStatus == SyncStatus.Success) {
+			if (this.biller.SyncStatus == SyncStatus.AuthenticationError) {
 				this.Navigator.UpdateService(this.biller, false);
 				return;
 			}
