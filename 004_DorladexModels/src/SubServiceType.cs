@@ -12,7 +12,7 @@ namespace Dorladex.Models
 		BillBalance = 4,
 		Agent = 5,
 		BalanceEcheck = 6,
-		Billable = 7,
+		Billable = BillBalance,
 		ChangeTracking = 8,
 		CreditCard = 9,
 		CreditCardDynamicPayment = 10,

@@ -110,7 +110,8 @@ namespace Device
         /// <summary>
         /// A finger's tap on the view: down and up at its centre, or at (across, down) as fractions of its width and
         /// height, dispatched from the window's root so the app's own touch handling decides what it hits. A view
-        /// outside the visible part of the screen is first scrolled into it, as the user would swipe.
+        /// outside the visible part of the screen, or of a scroll view it is in, is first scrolled into it, as the user
+        /// would swipe.
         /// </summary>
         public static void Tap(Phone phone, Activity activity, View view, float across = 0.5f, float down = 0.5f)
         {
@@ -195,24 +196,22 @@ namespace Device
             ((PhoneWindow)activity.Window).GetVisibleDisplayFrame(frame);
             var (x, y) = Centre(view);
 
-            if (!frame.Contains((int)x, (int)y))
+            for (var parent = view.Parent as View; parent != null; parent = parent.Parent as View)
             {
-                for (var parent = view.Parent as View; parent != null; parent = parent.Parent as View)
+                if (parent is ScrollView scroll)
                 {
-                    if (parent is ScrollView scroll)
-                    {
-                        var (_, top) = Centre(scroll);
-                        var visibleTop = Math.Max(frame.Top, top - scroll.Height / 2f);
-                        var visibleBottom = Math.Min(frame.Bottom, top + scroll.Height / 2f);
-                        var by = (int)(y - (visibleTop + visibleBottom) / 2);
-                        scroll.ScrollTo(scroll.ScrollX, Math.Max(0, scroll.ScrollY + by));
-                        (x, y) = Centre(view);
+                    var (_, top) = Centre(scroll);
+                    var visibleTop = Math.Max(frame.Top, top - scroll.Height / 2f);
+                    var visibleBottom = Math.Min(frame.Bottom, top + scroll.Height / 2f);
 
-                        if (frame.Contains((int)x, (int)y))
-                        {
-                            break;
-                        }
+                    if (y >= visibleTop && y <= visibleBottom)
+                    {
+                        continue;
                     }
+
+                    var by = (int)(y - (visibleTop + visibleBottom) / 2);
+                    scroll.ScrollTo(scroll.ScrollX, Math.Max(0, scroll.ScrollY + by));
+                    (x, y) = Centre(view);
                 }
             }
 

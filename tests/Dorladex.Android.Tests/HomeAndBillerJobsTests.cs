@@ -28,6 +28,9 @@ namespace Dorladex.Android.Tests
                 AddRiversidePower(app, "volts123");
                 // The title wraps: each line is drawn on its own.
                 WaitFor(app, null, "Riverside Power is", "Home electric");
+                // The summary's "View or pay bill" (below the card's fold) opens the bill.
+                TapWhenShown(app, Strings.CommandViewOrPayBill);
+                WaitFor(app, "PayBillController", "Riverside Power", "$84.17");
 
                 BackTo(app, "HomeScreenController");
                 WaitFor(app, "HomeScreenController", "Riverside Power");
