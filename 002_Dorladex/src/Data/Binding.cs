@@ -589,8 +589,12 @@ namespace Dorladex.Data
 				PropertyInfo property;
 				if (!properties.TryGetValue(path, out property))
 				{
-					// Non-public and static properties are found as well as public instance ones.
-					properties[path] = property = type.GetProperty(path, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+					// Non-public and static properties are found as well as public instance ones; a base class's
+					// private ones are looked up on the base class itself.
+					for (var declaring = type; property == null && declaring != null; declaring = declaring.BaseType)
+					{
+						properties[path] = property = declaring.GetProperty(path, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+					}
 				}
 
 				return property;
