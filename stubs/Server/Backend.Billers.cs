@@ -104,7 +104,7 @@ namespace Dorladex.Server
             var replaced = c.User["Billers"].Where(b => IsSuggestion(b) && ((string)b["Id"] == c.S("SuggestionId") || (string)b["RecordId"] == (string)record["Id"])).ToList();
             c.User["Billers"].RemoveAll(replaced.Contains);
             StartSync(c.User, biller);
-            return R("BillersAdded", new[] { biller }, "BillersRemoved", replaced.Count > 0 ? replaced : null, "ShardsInvalidated", true);
+            return R("BillersAdded", new[] { biller }, "BillersRemoved", replaced.Count > 0 ? replaced : null, "AccountsAdded", AccountsAdded(c.User), "ShardsInvalidated", true);
         }
 
         private object UpdateService(Ctx c)
@@ -127,7 +127,7 @@ namespace Dorladex.Server
                 biller["Username"] = proofs[0];
                 StartSync(c.User, biller);
             }
-            return R("BillersUpdated", new[] { Set(biller, "Updated", D(Now)) }, "ShardsInvalidated", true);
+            return R("BillersUpdated", new[] { Set(biller, "Updated", D(Now)) }, "AccountsAdded", AccountsAdded(c.User), "ShardsInvalidated", true);
         }
 
         private object RemoveBiller(Ctx c, string type)
@@ -305,7 +305,8 @@ namespace Dorladex.Server
                     Type = E("AccountType.Bank"),
                     Subtype = E("AccountSubtype." + kind),
                     FundingType = E("AccountFundingType.Debit"),
-                    Status = E("AccountStatus.None"),
+                    // Only its balance is known: the user completes its numbers to pay from it.
+                    Status = E("AccountStatus.Partial"),
                     Name = (string)found["Name"],
                     DisplayName = biller["DisplayName"] + " " + found["Name"],
                     Number = (string)found["Number"],
@@ -317,6 +318,7 @@ namespace Dorladex.Server
                     Detailed = true,
                     Created = D(Now),
                     _BalanceOnly = true,
+                    _Added = true,
                 });
                 user["Accounts"].Add(account);
             }
@@ -326,6 +328,13 @@ namespace Dorladex.Server
             account["SyncStatus"] = E("SyncStatus.Success");
             account["BalanceSyncStatusCode"] = E("SyncStatusCode.Success");
             account["Updated"] = D(Now);
+        }
+
+        /// <summary>The accounts syncs added that no reply has reported yet (as AccountsAdded), marked reported.</summary>
+        private static List<JObject> AccountsAdded(User user)
+        {
+            var added = user["Accounts"].Where(a => a.Remove("_Added")).ToList();
+            return added.Count > 0 ? added : null;
         }
 
         private JObject NewBill(string id, string subServiceId, string name, decimal amountDue, decimal? minimumDue, DateTime due) => O(new

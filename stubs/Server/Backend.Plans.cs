@@ -46,6 +46,9 @@ namespace Dorladex.Server
             if (newDay)
                 foreach (var payday in user["Paydays"])
                     Paystubs(payday);
+            if (newDay)
+                foreach (var card in user["Accounts"].Where(a => a["ExpirationDate"] != null))
+                    Expiry(card);
         }
 
         /// <summary>
@@ -131,6 +134,7 @@ namespace Dorladex.Server
                     if (end < Today)
                         throw new ApiException("InputInvalid", "The card has expired.");
                     account["ExpirationDate"] = D(end);
+                    Expiry(account);
                 }
                 if (adding || c.S("SecurityCode") != null)
                 {
@@ -143,6 +147,19 @@ namespace Dorladex.Server
                     throw new ApiException("InputInvalid", "The cardholder's name is required.");
             }
             account["DisplayName"] = ((string)account["Nickname"] ?? (string)account["Name"]) + " " + account["Number"];
+        }
+
+        /// <summary>A card that expires this month is Expiring, and once past its month Expired.</summary>
+        private void Expiry(JObject card)
+        {
+            var end = Date(card, "ExpirationDate").Value;
+            if (end < Today)
+                card["Status"] = E("AccountStatus.Expired");
+            else if (end.Year == Today.Year && end.Month == Today.Month)
+                card["Status"] = E("AccountStatus.Expiring");
+            else if (Is(card["Status"], "AccountStatus.Expiring") || Is(card["Status"], "AccountStatus.Expired"))
+                card["Status"] = E("AccountStatus.None");
+            card["Updated"] = D(Now);
         }
 
         private void FillHolder(Ctx c, JObject account)
@@ -173,6 +190,13 @@ namespace Dorladex.Server
             FillNumbers(c, account, true);
             if (c.User["Accounts"].Any(a => (long)a["Type"] == type && (string)a["_AccountNumber"] == (string)account["_AccountNumber"] && (string)a["RoutingNumber"] == (string)account["RoutingNumber"]))
                 throw new ApiException("ResourceAlreadyExists", account["DisplayName"] + " is already added.");
+            // A bank whose website the backend can read (its routing number in the catalogue) can sync the new account's balance.
+            var banks = catalog["Records"].Where(r => r["RoutingNumbers"]?.Any(n => (string)n == (string)account["RoutingNumber"]) == true).Select(r => (string)r["Id"]).ToArray();
+            if (banks.Length > 0)
+            {
+                account["SyncStatus"] = E("SyncStatus.NewAccount");
+                account["PossibleRecordIds"] = new JArray(banks);
+            }
             account["Balances"] = new JArray();
             account["Contacts"] = new JArray();
             account["Updated"] = D(Now);
@@ -188,7 +212,14 @@ namespace Dorladex.Server
             if (c.Body["Nickname"] != null)
                 account["Nickname"] = string.IsNullOrWhiteSpace(c.S("Nickname")) ? null : c.S("Nickname").Trim();
             FillHolder(c, account);
-            if ((bool?)account["_BalanceOnly"] != true)
+            // A balance found on a bank's website (Partial) becomes a payment account once its numbers are given.
+            if ((bool?)account["_BalanceOnly"] == true && c.S("AccountNumber") != null && c.S("RoutingNumber") != null)
+            {
+                account.Remove("_BalanceOnly");
+                account["Status"] = E("AccountStatus.None");
+                FillNumbers(c, account, true);
+            }
+            else if ((bool?)account["_BalanceOnly"] != true)
                 FillNumbers(c, account, false);
             else
                 account["DisplayName"] = (string)account["Nickname"] ?? (string)account["Name"];

@@ -405,9 +405,9 @@ namespace Dorladex.Server
             // billers: services, suggestions, sub-services, bills, payments, receipts, statements (Backend.Billers.cs)
             Map("GET /billers", c => R("Billers", c.User["Billers"]));
             Map("GET /services", c => R("Services", c.User["Billers"].Where(b => Is(b["Type"], "BillerType.Service")).Select(AsService)));
-            Map("GET /services/{id}", c => R("BillersUpdated", new[] { Biller(c.User, c.Id, "BillerType.Service") }));
+            Map("GET /services/{id}", c => R("BillersUpdated", new[] { Biller(c.User, c.Id, "BillerType.Service") }, "AccountsAdded", AccountsAdded(c.User)));
             Map("POST /services/create", AddService);
-            Map("POST /services/sync", c => R("BillersUpdated", new[] { StartSync(c.User, Biller(c.User, c.Need("Id"), "BillerType.Service")) }));
+            Map("POST /services/sync", c => R("BillersUpdated", new[] { StartSync(c.User, Biller(c.User, c.Need("Id"), "BillerType.Service")) }, "AccountsAdded", AccountsAdded(c.User)));
             Map("POST /services/read", c => { var b = Biller(c.User, c.Need("ServiceId"), null); b["Read"] = true; if (c.B("SummaryRead")) b["SummaryRead"] = true; return R("BillersUpdated", new[] { b }); });
             Map("POST /services/archive", c => R("BillersUpdated", new[] { Set(Biller(c.User, c.Need("ServiceId"), "BillerType.Service"), "Archived", true) }));
             Map("POST /services/{id}", UpdateService);
