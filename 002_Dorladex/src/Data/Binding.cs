@@ -589,8 +589,9 @@ namespace Dorladex.Data
 				PropertyInfo property;
 				if (!properties.TryGetValue(path, out property))
 				{
-					// Non-public and static properties are found as well as public instance ones.
-					properties[path] = property = type.GetProperty(path, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+					// Non-public and static properties are found as well as public instance ones, a base type's private ones too.
+					for (var declaring = type; property == null && declaring != null; declaring = declaring.BaseType)
+						properties[path] = property = declaring.GetProperty(path, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly);
 				}
 
 				return property;

@@ -69,11 +69,11 @@ namespace Dorladex.Controllers.Accounts
 
         private void AddHeader(VerticalGrid content)
         {
-            // The header text is always the first-run step description, no matter which mode the
-            // model is in.
+            // The header is the first-run step description, shown only in the first run.
             VerticalGrid grid = new VerticalGrid()
             {
                 BackgroundColor = Colors.ThemeDark,
+                IsVisibleBinding = new Binding(GetViewModel<AddAccountViewModel>(), "IsFirstRun")
             };
 
             grid.Add(MBGridSizing.Fixed, 10f);
