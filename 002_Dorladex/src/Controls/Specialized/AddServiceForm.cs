@@ -10,6 +10,11 @@ namespace Dorladex.Controls.Specialized
 	/// </summary>
 	internal class AddServiceForm : AddServiceBrandedForm
 	{
+		public AddServiceForm()
+		{
+			IsAddCommandEnabled = true;
+		}
+
 		public ICommand AccountCommand
 		{
 			get { return ForgetPasswordCommand; }
