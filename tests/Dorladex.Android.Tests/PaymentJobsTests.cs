@@ -236,6 +236,30 @@ namespace Dorladex.Android.Tests
         }
 
         [Fact]
+        public void Tip_FromThePaidBill_SendsTheTip_AndTheBillShowsAgain()
+        {
+            using (var app = AppSession.Start())
+            {
+                var (biller, bill, card) = ReadyToPay(app);
+                Assert.Null(app.Call<ServiceError>(done => app.Client.PayBill(biller, bill, 84.17m, card, DateTime.Today, done)));
+                var sent = new System.Collections.Concurrent.ConcurrentQueue<string>();
+                app.Server.Log = sent.Enqueue;
+                OpenBill(app, biller, bill);
+                app.WaitFor(Strings.CommandSendTipLong);
+                app.Tap(Strings.CommandSendTipLong);
+                app.WaitFor(() => app.ScreenName == "TippingController" && app.Shows("Visa"), "the tip screen with the bill's card");
+                app.Tap("$2");
+                app.Tap(Strings.CommandSendTip);
+                app.WaitFor(Strings.TippingTipped);
+
+                // Back on the bill, its screen is built again.
+                app.WaitFor(() => app.ScreenName == "PayBillController" && app.Shows("Paid with Visa"), "the paid bill");
+                Assert.Contains(sent, line => line.Contains("usertips/send -> 200"));
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
         public void BillerPayment_FromItsLink_ShowsTheAmountAccountAndStatus()
         {
             using (var app = AppSession.Start())

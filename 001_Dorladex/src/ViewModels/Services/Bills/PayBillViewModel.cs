@@ -873,6 +873,7 @@ namespace Dorladex.ViewModels.Services.Bills
 				payable.Dispose();
 				payable = null;
 			}
+			bill = null;
 			BillerLogo = null;
 			VirtualCardLogo = null;
 			base.OnDisposed();
