@@ -1132,15 +1132,35 @@ namespace Dorladex.ViewModels.Services.Bills
 			}
 
 			Analytics.OnPayBillGestureCompleted();
-			// Paying with a coupon asks for the coupon terms the first time; accepting them (the
-			// terms screen tells the server) goes on with the payment.
-			if (selectedAccount.PayableAccount.Type == PayableAccountType.Coupon && Client.Settings.CouponPaymentTermsAccepted == null)
+			var settings = Client.Settings;
+			// A payment with a fee is offered, once, a coupon that this bill takes; taking the
+			// offer picks the coupon to pay with.
+			if (Fee != null && settings.CouponPaymentPromptDismissed == null && payable.AvailableAccounts.Any(a => a.Type == PayableAccountType.Coupon))
 			{
-				Navigator.ViewCouponPaymentTerms(() =>
+				Analytics.OnPayBillCouponPaymentsUpsellViewed();
+				Navigator.ViewBillCouponPaymentsUpsell(() => Navigator.ChoosePayBillAccount(payable, PaymentOptionType.Coupon, selectedAmount.PayableAmount, true, account =>
 				{
 					if (!IsDisposed)
-						ValidateRegistered();
-				}, null);
+						SetAccount(account);
+				}, null), null);
+				return;
+			}
+			// Paying with a coupon, or with a card (a payment option offered exclusively here), asks
+			// for its terms the first time; accepting them (the terms screen tells the server) goes
+			// on with the payment.
+			Action accepted = () =>
+			{
+				if (!IsDisposed)
+					ValidateRegistered();
+			};
+			if (selectedAccount.PayableAccount.Type == PayableAccountType.Coupon && settings.CouponPaymentTermsAccepted == null)
+			{
+				Navigator.ViewCouponPaymentTerms(accepted, null);
+				return;
+			}
+			if (selectedAccount.PaymentOptionType == PaymentOptionType.CardPayment && settings.ExclusivePaymentOptionsTermsAccepted == null)
+			{
+				Navigator.ViewExclusivePaymentOptionsTerms(accepted, null);
 				return;
 			}
 			ValidateRegistered();
@@ -1605,7 +1625,10 @@ namespace Dorladex.ViewModels.Services.Bills
 		void ViewFees()
 		{
 			var fee = Fee;
-			if (fee != null)
+			// A card's fee is explained by the card payments help, any other by the biller's notice.
+			if (fee?.Type == FeeType.Card)
+				Navigator.ViewBillCardPaymentsHelp();
+			else if (fee != null)
 				MessageBox.ShowMessage(Strings.BillFeesNoticeTitle, string.Format(Strings.BillFeesNotice, payable.BillerDisplayName, fee.GetDescription(SelectedAmountValue)), null);
 		}
 
