@@ -30,6 +30,9 @@ namespace Dorladex.Android.Tests
                 app.WaitFor("Review payment");
                 Assert.True(app.Shows("Visa 1111") && app.Shows("$84.17"), app.Dump);
                 app.Tap("Pay $84.17 tomorrow");
+                // The first card payment asks for the exclusive payment options terms; accepting them pays.
+                app.WaitFor(Strings.ExclusivePaymentTermsDescription);
+                app.Tap(Strings.CommandAccept);
 
                 // The first payment leads to sharing the app, then home, where the bill opens with its payment.
                 app.WaitFor(() => app.ScreenName == "ShareController", "the share upsell");
@@ -261,6 +264,7 @@ namespace Dorladex.Android.Tests
                     var (biller, bill, _) = ReadyToPay(app);
                     app.Client.UpdateLocalSettings(pin: "2580", biometricsEnabled: true);
                     Assert.Null(app.Call<ServiceError>(done => app.Client.UpdateSettings(paymentBiometricsRequired: true, callback: done)));
+                    Assert.Null(app.Call<ServiceError>(done => app.Client.AcceptExclusivePaymentOptionsTerms(done)));
                     var paid = biller.Payments.Count(p => p.BillId == bill.Id);
                     OpenBill(app, biller, bill);
                     app.WaitFor("Visa");
@@ -296,6 +300,7 @@ namespace Dorladex.Android.Tests
                     var (biller, bill, _) = ReadyToPay(app);
                     app.Client.UpdateLocalSettings(pin: "2580", biometricsEnabled: true);
                     Assert.Null(app.Call<ServiceError>(done => app.Client.UpdateSettings(paymentBiometricsRequired: true, callback: done)));
+                    Assert.Null(app.Call<ServiceError>(done => app.Client.AcceptExclusivePaymentOptionsTerms(done)));
                     var paid = biller.Payments.Count(p => p.BillId == bill.Id);
                     OpenBill(app, biller, bill);
                     app.WaitFor("Visa");
