@@ -202,10 +202,9 @@ namespace Dorladex.ViewModels.Services.Bills
 					LogInfo("Type={0}, Selected={1}", model.Type, amount);
 
 					// The chosen amount is written into the listed "Other" entry, which is then
-					// returned.
+					// returned; the amount screen's own Back closes this list with it.
 					model.Amount = amount;
 					InvokeCallback(model.PayableAmount);
-					Navigator.Back();
 				},
 				null);
 		}
