@@ -61,6 +61,53 @@ namespace Dorladex.Android.Tests
         }
 
         [Fact]
+        public void UpdateCard_ACardExpiringThisMonth_UpdateNowSavesTheNewExpiry()
+        {
+            using (var app = AppSession.Start())
+            {
+                string code = null;
+                app.Server.Log = line => { var m = Regex.Match(line, @"^code Verify .*: (\d+)$"); if (m.Success) code = m.Groups[1].Value; };
+                ToAddAccountStep(app);
+                TapWrapped(app, Strings.CommandAddCardLong);
+                app.Type(Strings.AccountCardNumber, "5555555555554444");
+                app.Type(Strings.AccountCardholdersNameShort, "Alex Rivera");
+                app.Type(Strings.AccountExpirationDate, DateTime.Now.ToString("MMyy"));
+                app.Type(Strings.AccountSecurityCodeConfirm, "123");
+                app.Type(Strings.AccountSecurityCode, "123");
+                app.Type(Strings.AddressAddress1, "1 Main St");
+                app.Phone.Back();
+                app.Tap(Strings.AccountAccountType);
+                app.Tap(Strings.AccountCardOwnerTypePersonal);
+                app.WaitFor(() => app.ScreenName == "AddAccountController", "the card form");
+                app.Tap(Strings.CommandAddCard);
+                app.Type(Strings.SignUpUsername, "2065550100");
+                app.Type(Strings.SignUpPassword, "secret123");
+                app.Type(Strings.EmailPlaceholder, "alex@example.com");
+                app.Phone.Back();
+                app.Tap(Strings.CommandCreateAccount);
+                app.WaitFor(() => code != null, "the code");
+                app.Type(Strings.VerifyCodeName, code);
+                app.Phone.Back();
+                app.Tap(Strings.CommandVerifyNumber);
+                app.WaitFor(() => app.ScreenName == "HomeScreenController", "Home");
+
+                // The server stand-in marks a card expiring this month Expiring: its summary asks to update it.
+                app.Phone.Open("dorladex://open/accounts");
+                app.WaitFor(Strings.AccountsSectionPayment);
+                app.Tap("4444");
+                app.WaitFor(() => app.ScreenName == "AccountController" && app.Shows("Update now"), "the update notice");
+                app.Tap("Update now");
+                app.WaitFor(() => app.ScreenName == "UpdateCardAccountController", "the update form");
+                app.Type(Strings.AccountExpirationDate, "0829");
+                app.Type(Strings.AccountSecurityCode, "123");
+                app.Type(Strings.AccountSecurityCodeConfirm, "123");
+                app.Tap(Strings.CommandUpdateInformation);
+                app.WaitFor(() => app.ScreenName == "AccountController" && app.Shows("08/2029") && !app.Shows("Update now"), "the updated summary");
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
         public void Notifications_ASavedSwitch_ChangesTheServersSettings()
         {
             using (var app = AppSession.Start())
