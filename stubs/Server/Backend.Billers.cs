@@ -310,6 +310,7 @@ namespace Dorladex.Server
                     Name = (string)found["Name"],
                     DisplayName = biller["DisplayName"] + " " + found["Name"],
                     Number = (string)found["Number"],
+                    AccountNumber = Mask((string)found["Number"]),
                     ServiceId = (string)biller["Id"],
                     RecordId = (string)biller["RecordId"],
                     LogoId = (string)biller["LogoId"],
