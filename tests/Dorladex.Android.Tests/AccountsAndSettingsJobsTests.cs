@@ -19,35 +19,7 @@ namespace Dorladex.Android.Tests
         {
             using (var app = AppSession.Start())
             {
-                string code = null;
-                app.Server.Log = line => { var m = Regex.Match(line, @"^code Verify .*: (\d+)$"); if (m.Success) code = m.Groups[1].Value; };
-                ToAddAccountStep(app);
-
-                TapWrapped(app, Strings.CommandAddCardLong);
-                app.Type(Strings.AccountCardNumber, "4111111111111111");
-                app.Type(Strings.AccountCardholdersNameShort, "Alex Volt");
-                app.Type(Strings.AccountExpirationDate, "1230");
-                app.Type(Strings.AccountSecurityCodeConfirm, "123");
-                app.Type(Strings.AccountSecurityCode, "123");
-                app.Type(Strings.AddressAddress1, "1 Main St");
-                app.Phone.Back();
-                app.Tap(Strings.AccountAccountType);
-                app.Tap(Strings.AccountCardOwnerTypePersonal);
-                app.WaitFor(() => app.ScreenName == "AddAccountController", "the card form");
-                Assert.True(Shows(app, string.Format(Strings.AddCardAccountTermsOfSevice, string.Format(Strings.EndingIn, "1111"))), app.Dump);
-                app.Tap(Strings.CommandAddCard);
-
-                // Adding a card needs a registered user: the app asks for one, then for the code sent to the phone.
-                app.Type(Strings.SignUpUsername, "2065550100");
-                app.Type(Strings.SignUpPassword, "secret123");
-                app.Type(Strings.EmailPlaceholder, "alex@example.com");
-                app.Phone.Back();
-                app.Tap(Strings.CommandCreateAccount);
-                app.WaitFor(() => code != null, "the code");
-                app.Type(Strings.VerifyCodeName, code);
-                app.Phone.Back();
-                app.Tap(Strings.CommandVerifyNumber);
-                app.WaitFor(() => app.ScreenName == "HomeScreenController", "Home");
+                AddCardAndRegister(app, "4111111111111111", "Alex Volt", "1230");
 
                 var card = (JObject)ServerGet(app, "accounts")["Accounts"].Single();
                 Assert.Equal("1111", (string)card["Number"]);
@@ -65,31 +37,7 @@ namespace Dorladex.Android.Tests
         {
             using (var app = AppSession.Start())
             {
-                string code = null;
-                app.Server.Log = line => { var m = Regex.Match(line, @"^code Verify .*: (\d+)$"); if (m.Success) code = m.Groups[1].Value; };
-                ToAddAccountStep(app);
-                TapWrapped(app, Strings.CommandAddCardLong);
-                app.Type(Strings.AccountCardNumber, "5555555555554444");
-                app.Type(Strings.AccountCardholdersNameShort, "Alex Rivera");
-                app.Type(Strings.AccountExpirationDate, DateTime.Now.ToString("MMyy"));
-                app.Type(Strings.AccountSecurityCodeConfirm, "123");
-                app.Type(Strings.AccountSecurityCode, "123");
-                app.Type(Strings.AddressAddress1, "1 Main St");
-                app.Phone.Back();
-                app.Tap(Strings.AccountAccountType);
-                app.Tap(Strings.AccountCardOwnerTypePersonal);
-                app.WaitFor(() => app.ScreenName == "AddAccountController", "the card form");
-                app.Tap(Strings.CommandAddCard);
-                app.Type(Strings.SignUpUsername, "2065550100");
-                app.Type(Strings.SignUpPassword, "secret123");
-                app.Type(Strings.EmailPlaceholder, "alex@example.com");
-                app.Phone.Back();
-                app.Tap(Strings.CommandCreateAccount);
-                app.WaitFor(() => code != null, "the code");
-                app.Type(Strings.VerifyCodeName, code);
-                app.Phone.Back();
-                app.Tap(Strings.CommandVerifyNumber);
-                app.WaitFor(() => app.ScreenName == "HomeScreenController", "Home");
+                AddCardAndRegister(app, "5555555555554444", "Alex Rivera", DateTime.Now.ToString("MMyy"));
 
                 // The server stand-in marks a card expiring this month Expiring: its summary asks to update it.
                 app.Phone.Open("dorladex://open/accounts");
@@ -197,6 +145,40 @@ namespace Dorladex.Android.Tests
             app.WaitFor(() => app.ScreenName == "AddPaydayController", "the payday step");
             app.Tap(Strings.CommandDoItLater);
             app.WaitFor(() => app.ScreenName == "AddAccountController", "the account step");
+        }
+
+        /// <summary>Adds a card at the first run's account step, and registers the user it asks for.</summary>
+        private static void AddCardAndRegister(AppSession app, string number, string name, string expiry)
+        {
+            string code = null;
+            app.Server.Log = line => { var m = Regex.Match(line, @"^code Verify .*: (\d+)$"); if (m.Success) code = m.Groups[1].Value; };
+            ToAddAccountStep(app);
+
+            TapWrapped(app, Strings.CommandAddCardLong);
+            app.Type(Strings.AccountCardNumber, number);
+            app.Type(Strings.AccountCardholdersNameShort, name);
+            app.Type(Strings.AccountExpirationDate, expiry);
+            app.Type(Strings.AccountSecurityCodeConfirm, "123");
+            app.Type(Strings.AccountSecurityCode, "123");
+            app.Type(Strings.AddressAddress1, "1 Main St");
+            app.Phone.Back();
+            app.Tap(Strings.AccountAccountType);
+            app.Tap(Strings.AccountCardOwnerTypePersonal);
+            app.WaitFor(() => app.ScreenName == "AddAccountController", "the card form");
+            Assert.True(Shows(app, string.Format(Strings.AddCardAccountTermsOfSevice, string.Format(Strings.EndingIn, number.Substring(number.Length - 4)))), app.Dump);
+            app.Tap(Strings.CommandAddCard);
+
+            // Adding a card needs a registered user: the app asks for one, then for the code sent to the phone.
+            app.Type(Strings.SignUpUsername, "2065550100");
+            app.Type(Strings.SignUpPassword, "secret123");
+            app.Type(Strings.EmailPlaceholder, "alex@example.com");
+            app.Phone.Back();
+            app.Tap(Strings.CommandCreateAccount);
+            app.WaitFor(() => code != null, "the code");
+            app.Type(Strings.VerifyCodeName, code);
+            app.Phone.Back();
+            app.Tap(Strings.CommandVerifyNumber);
+            app.WaitFor(() => app.ScreenName == "HomeScreenController", "Home");
         }
 
         private static void ToHome(AppSession app)
