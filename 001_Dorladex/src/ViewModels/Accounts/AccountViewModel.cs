@@ -330,9 +330,8 @@ namespace Dorladex.ViewModels.Accounts
             {
                 return;
             }
-            // These statuses need user input, so the sync screen opens instead of syncing
-            // directly.
-            if (account.SyncStatus == SyncStatus.Mfa || account.SyncStatus == SyncStatus.Success)
+            // A status that needs user input opens the sync screen instead of syncing directly.
+            if (account.SyncStatus == SyncStatus.Mfa)
             {
                 Navigator.UpdateAccountSync(account);
                 return;
