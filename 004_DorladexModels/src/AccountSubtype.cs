@@ -3,9 +3,10 @@ namespace Dorladex.Models
     public enum AccountSubtype
     {
         Unknown,
-        AmericanExpress,
         Checking,
+        Savings,
         CheckingOrSavings,
+        AmericanExpress,
         CommercialChecking,
         CreditCard,
         CreditCardAmex,
@@ -18,7 +19,6 @@ namespace Dorladex.Models
         NotDefined,
         PayPal,
         PrepaidCard,
-        Savings,
         Square,
         Universal,
         Unspecified,

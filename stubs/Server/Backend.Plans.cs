@@ -207,7 +207,8 @@ namespace Dorladex.Server
         private object UpdateAccount(Ctx c)
         {
             var account = Find(c.User["Accounts"], c.Id, "Account");
-            if (c.S("AccountNumber") != null || c.S("RoutingNumber") != null || c.S("CardNumber") != null || c.S("SecurityCode") != null)
+            // The device key goes with a card's numbers (the client sends none with a bank account's update).
+            if (c.S("CardNumber") != null || c.S("SecurityCode") != null)
                 CheckSecurityKey(c);
             if (c.Body["Nickname"] != null)
                 account["Nickname"] = string.IsNullOrWhiteSpace(c.S("Nickname")) ? null : c.S("Nickname").Trim();
