@@ -180,6 +180,58 @@ namespace Dorladex.Android.Tests
             }
         }
 
+        [Fact]
+        public void UpdateBank_ABalanceASyncFound_UpdateNowSavesItsNumbers()
+        {
+            using (var app = AppSession.Start())
+            {
+                string code = null;
+                app.Server.Log = line => { var m = Regex.Match(line, @"^code Verify .*: (\d+)$"); if (m.Success) code = m.Groups[1].Value; };
+                ToHome(app);
+                app.Tap("Money");
+                app.Tap("Add bank or prepaid balance");
+                app.WaitFor("Harbor Bank");
+                app.Tap("Harbor Bank");
+                app.WaitFor("Password");
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Username"), "alex"));
+                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Password"), "harbor1"));
+                app.Phone.Back();
+                app.Tap(Strings.CommandAddService);
+                app.WaitFor("Harbor Bank is linked");
+
+                // The bank's checking account shows only its balance (Partial): kept, its summary offers to complete it.
+                app.Phone.Open("dorladex://open/accounts");
+                app.Tap("2210");
+                app.Tap(Strings.CommandKeepAccount);
+                app.Tap("Update now");
+                app.WaitFor(() => app.ScreenName == "UpdateBankAccountController", "the update form");
+                app.Tap(Strings.AccountAccountType);
+                app.Tap("Personal Checking");
+                app.Type(Strings.AccountAccountHoldersNameShort, "Alex Rivera");
+                app.Type(Strings.AccountRoutingNumber, "125000105");
+                app.Type(Strings.AccountAccountNumber, "5500112210");
+                app.Type(Strings.AccountAccountNumberConfirm, "5500112210");
+                app.Type(Strings.AddressAddress1, "1 Market St");
+                app.Phone.Back();
+                app.Tap(Strings.CommandUpdateInformation);
+                // Updating an account needs a registered user.
+                app.Type(Strings.SignUpUsername, "2065550100");
+                app.Type(Strings.SignUpPassword, "secret123");
+                app.Type(Strings.EmailPlaceholder, "alex@example.com");
+                app.Phone.Back();
+                app.Tap(Strings.CommandCreateAccount);
+                app.WaitFor(() => code != null, "the code");
+                app.Type(Strings.VerifyCodeName, code);
+                app.Tap(Strings.CommandVerifyNumber);
+                app.WaitFor(() => app.ScreenName == "AccountController" && app.Shows("125000105") && !app.Shows("Update now"), "the completed summary");
+
+                var account = (JObject)ServerGet(app, "accounts")["Accounts"].Single(a => (string)a["Number"] == "2210");
+                Assert.Equal("125000105", (string)account["RoutingNumber"]);
+                Assert.Equal((int)Dorladex.Models.AccountStatus.None, (int)account["Status"]);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
         private static View ThemeRow(AppSession app, int index)
         {
             app.WaitFor(() => Screen.Views(app.Phone.TopActivity).Count(v => v.View.GetType().Name == "MBThemeColorsTableViewCell") > index, "the themes");
