@@ -134,7 +134,8 @@ namespace Dorladex.Android.Tests
             using (var app = AppSession.Start())
             {
                 string code = null;
-                app.Server.Log = line => { var m = Regex.Match(line, @"^code Verify .*: (\d+)$"); if (m.Success) code = m.Groups[1].Value; };
+                var synced = false;
+                app.Server.Log = line => { var m = Regex.Match(line, @"^code Verify .*: (\d+)$"); if (m.Success) code = m.Groups[1].Value; synced |= line.Contains("services/sync"); };
                 ToHome(app);
                 app.Tap("Money");
                 app.Tap("Add bank or prepaid balance");
@@ -150,6 +151,10 @@ namespace Dorladex.Android.Tests
                 // The bank's checking account shows only its balance (Partial): kept, its summary offers to complete it.
                 app.Phone.Open("dorladex://open/accounts");
                 app.Tap("2210");
+                // Its sync button syncs the bank again.
+                synced = false;
+                app.Tap(HomeAndBillerJobsTests.NavigationButton(app, "Images/progress_sync"));
+                app.WaitFor(() => synced && app.ScreenName == "AccountController", "the sync");
                 app.Tap(Strings.CommandKeepAccount);
                 app.Tap("Update now");
                 app.WaitFor(() => app.ScreenName == "UpdateBankAccountController", "the update form");

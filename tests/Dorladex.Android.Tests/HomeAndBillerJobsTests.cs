@@ -370,7 +370,7 @@ namespace Dorladex.Android.Tests
         }
 
         /// <summary>The navigation bar's button with the image, once it shows.</summary>
-        private static View NavigationButton(AppSession app, string image)
+        internal static View NavigationButton(AppSession app, string image)
         {
             var path = typeof(MBImage).GetField("path", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             Func<View> find = () => Screen.Views(app.Phone.TopActivity).Select(v => v.View).OfType<MBNavigationBarButton>()
