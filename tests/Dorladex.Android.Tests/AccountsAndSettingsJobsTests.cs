@@ -137,15 +137,7 @@ namespace Dorladex.Android.Tests
                 var synced = false;
                 app.Server.Log = line => { var m = Regex.Match(line, @"^code Verify .*: (\d+)$"); if (m.Success) code = m.Groups[1].Value; synced |= line.Contains("services/sync"); };
                 ToHome(app);
-                app.Tap("Money");
-                app.Tap("Add bank or prepaid balance");
-                app.WaitFor("Harbor Bank");
-                app.Tap("Harbor Bank");
-                app.WaitFor("Password");
-                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Username"), "alex"));
-                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Password"), "harbor1"));
-                app.Phone.Back();
-                app.Tap(Strings.CommandAddService);
+                HomeAndFirstRunJobsTests.AddHarborBank(app);
                 app.WaitFor("Harbor Bank is linked");
 
                 // The bank's checking account shows only its balance (Partial): kept, its summary offers to complete it.
@@ -168,13 +160,7 @@ namespace Dorladex.Android.Tests
                 app.Phone.Back();
                 app.Tap(Strings.CommandUpdateInformation);
                 // Updating an account needs a registered user.
-                app.Type(Strings.SignUpUsername, "2065550100");
-                app.Type(Strings.SignUpPassword, "secret123");
-                app.Type(Strings.EmailPlaceholder, "alex@example.com");
-                app.Phone.Back();
-                app.Tap(Strings.CommandCreateAccount);
-                app.WaitFor(() => code != null, "the code");
-                app.Type(Strings.VerifyCodeName, code);
+                SignUp(app, () => code);
                 app.Tap(Strings.CommandVerifyNumber);
                 app.WaitFor(() => app.ScreenName == "AccountController" && app.Shows("125000105") && !app.Shows("Update now"), "the completed summary");
 
@@ -226,16 +212,22 @@ namespace Dorladex.Android.Tests
             app.Tap(Strings.CommandAddCard);
 
             // Adding a card needs a registered user: the app asks for one, then for the code sent to the phone.
+            SignUp(app, () => code);
+            app.Phone.Back();
+            app.Tap(Strings.CommandVerifyNumber);
+            app.WaitFor(() => app.ScreenName == "HomeScreenController", "Home");
+        }
+
+        /// <summary>The sign-up form filled and sent, and the code the server logged typed in.</summary>
+        private static void SignUp(AppSession app, Func<string> code)
+        {
             app.Type(Strings.SignUpUsername, "2065550100");
             app.Type(Strings.SignUpPassword, "secret123");
             app.Type(Strings.EmailPlaceholder, "alex@example.com");
             app.Phone.Back();
             app.Tap(Strings.CommandCreateAccount);
-            app.WaitFor(() => code != null, "the code");
-            app.Type(Strings.VerifyCodeName, code);
-            app.Phone.Back();
-            app.Tap(Strings.CommandVerifyNumber);
-            app.WaitFor(() => app.ScreenName == "HomeScreenController", "Home");
+            app.WaitFor(() => code() != null, "the code");
+            app.Type(Strings.VerifyCodeName, code());
         }
 
         private static void ToHome(AppSession app)

@@ -57,16 +57,7 @@ namespace Dorladex.Android.Tests
             using (var app = AppSession.Start())
             {
                 ToHome(app);
-                app.Tap("Money");
-                app.Tap("Add bank or prepaid balance");
-                app.WaitFor(() => app.ScreenName == "ChooseBillerFromCategoryController", "the bank billers");
-                app.WaitFor("Harbor Bank");
-                app.Tap("Harbor Bank");
-                app.WaitFor("Password");
-                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Username"), "alex"));
-                Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Password"), "harbor1"));
-                app.Phone.Back();
-                app.Tap(Strings.CommandAddService);
+                AddHarborBank(app);
                 // Linked and synced, the bank's summary shows its accounts' balances.
                 app.WaitFor(() => app.Shows("Harbor Bank is linked") && app.Shows("Everyday checking") && app.Shows("$2,450.33"), "the balances");
 
@@ -146,6 +137,21 @@ namespace Dorladex.Android.Tests
         }
 
         /// <summary>Get started with a ZIP code, and the first run's steps put off.</summary>
+        /// <summary>Money's "Add bank or prepaid balance", Harbor Bank, and its login sent.</summary>
+        internal static void AddHarborBank(AppSession app)
+        {
+            app.Tap("Money");
+            app.Tap("Add bank or prepaid balance");
+            app.WaitFor(() => app.ScreenName == "ChooseBillerFromCategoryController", "the bank billers");
+            app.WaitFor("Harbor Bank");
+            app.Tap("Harbor Bank");
+            app.WaitFor("Password");
+            Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Username"), "alex"));
+            Assert.True(Screen.Type(app.Phone, app.Phone.TopActivity, app.ViewWithText("Password"), "harbor1"));
+            app.Phone.Back();
+            app.Tap(Strings.CommandAddService);
+        }
+
         private static void ToHome(AppSession app)
         {
             app.Tap(Strings.CommandGetStarted);
