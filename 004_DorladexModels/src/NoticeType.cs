@@ -8,9 +8,9 @@ namespace Dorladex.Models
         Text,
         Progress,
         AmountDue,
-        InProgress,
-        Ok,
-        Other,
-        WealthGenerator,
+        InProgress = Progress,
+        Ok = Uri,
+        Other = Uri,
+        WealthGenerator = Uri,
     }
 }

@@ -100,6 +100,20 @@ namespace Dorladex.Android.Tests
         }
 
         [Fact]
+        public void Notice_AddEmail_OpensTheEmailScreen()
+        {
+            using (var app = AppSession.Start())
+            {
+                ToHome(app);
+                // A new user's Home shows the notice "Add your email"; its button opens its Uri, the Email screen. Settings
+                // saved on the way Home re-place its card (a fade), so the tap waits for the card that stays.
+                app.Phone.Settle(TimeSpan.FromMilliseconds(400), TimeSpan.FromSeconds(5));
+                app.Tap(Strings.CommandAddEmail);
+                app.WaitFor(() => app.ScreenName == "EmailController", "the Email screen");
+            }
+        }
+
+        [Fact]
         public void NewFirstRun_PicksBillersAddsAPaydayAndSignsUp_ToHome()
         {
             using (var app = AppSession.Start(newFirstRun: true))

@@ -196,8 +196,7 @@ namespace Dorladex.ViewModels.Main
                     throw new NotSupportedException();
                 }
 
-                case NoticeType.WealthGenerator:
-                case NoticeType.Other:
+                case NoticeType.Uri:
                 {
                     var uri = this.notice.Uri;
                     // A null or empty URI does nothing beyond the tracking and dismissal above.
