@@ -13,7 +13,7 @@ namespace Dorladex.Models
         /// </summary>
         None = 0,
         DismissOnAction = 1,
-        Dismissible = 2,
-        Modal = 4,
+        Dismissible = DismissOnAction,
+        Modal = DismissOnAction,
     }
 }
