@@ -547,12 +547,27 @@ namespace Dorladex.Server
             }
             var known = unpaid.Concat(paid).Cast<JObject>().Select(s => Date(s, "InitialDate")).ToHashSet();
             foreach (var date in PaydayDates(payday).Where(d => d >= Today).Take(3).Where(d => !known.Contains(d)))
-                unpaid.Add(O(new { Id = payday["Id"] + "p" + date.ToString("yyyyMMdd"), Date = D(date), InitialDate = D(date), Amount = Money(payday["Amount"]), Status = E("PaystubStatus.Unpaid"), Skipped = false, Read = false, Created = D(Now), Updated = D(Now) }));
+                unpaid.Add(Paystub(payday, date, "PaystubStatus.Unpaid"));
             var sorted = unpaid.Cast<JObject>().OrderBy(s => Date(s, "Date")).ToList();
             unpaid.Clear();
             foreach (var stub in sorted) unpaid.Add(stub);
             payday["NextPaydayDate"] = sorted.FirstOrDefault(s => !(bool)s["Skipped"])?["Date"];
             payday["Updated"] = D(Now);
+        }
+
+        private JObject Paystub(JObject payday, DateTime date, string status) =>
+            O(new { Id = payday["Id"] + "p" + date.ToString("yyyyMMdd"), Date = D(date), InitialDate = D(date), Amount = Money(payday["Amount"]), Status = E(status), Skipped = false, Read = false, Created = D(Now), Updated = D(Now) });
+
+        /// <summary>The payday of the period before the payday's first date, as a payroll's history has it (none for one time).</summary>
+        private DateTime? PaydayBefore(JObject payday)
+        {
+            var frequency = NameOf("PaydayFrequency", payday["Frequency"]);
+            if (frequency == "OneTime")
+                return null;
+            var first = PaydayDates(payday).First();
+            var earlier = (JObject)payday.DeepClone();
+            earlier["StartDate"] = D(frequency == "Weekly" ? first.AddDays(-7) : frequency == "Biweekly" ? first.AddDays(-14) : new DateTime(first.Year, first.Month, 1).AddMonths(-1));
+            return PaydayDates(earlier).TakeWhile(d => d < first).Last();
         }
 
         private void Schedule(Ctx c, JObject payday)
@@ -592,6 +607,8 @@ namespace Dorladex.Server
             Schedule(c, payday);
             payday["UnpaidPaystubs"] = new JArray();
             payday["PaidPaystubs"] = new JArray();
+            if (PaydayBefore(payday) is DateTime before)
+                List(payday, "PaidPaystubs").Add(Paystub(payday, before, "PaystubStatus.Paid"));
             Paystubs(payday);
             c.User["Paydays"].Add(payday);
             return R("PaydaysAdded", new[] { payday }, "ShardsInvalidated", true);
