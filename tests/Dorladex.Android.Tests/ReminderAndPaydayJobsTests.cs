@@ -77,10 +77,25 @@ namespace Dorladex.Android.Tests
                 OnHome(app);
                 AddPayday(app, "Acme job", "1200");
                 app.WaitFor(() => app.ScreenName == "HomeScreenController" && app.Shows("Acme job"), "the payday on Home");
+                AddPayday(app, "Acme bonus", "300", 15);
+                app.WaitFor(() => app.ScreenName == "HomeScreenController" && app.Shows("Acme bonus"), "the monthly payday on Home");
 
                 app.Tap(Strings.HomeScreenTabAccount);
                 app.Tap(Strings.NavigationPaydays);
-                app.WaitFor(() => app.ScreenName == "PaydaysController" && app.Shows("Acme job"), "the paydays");
+                var monthly = string.Format(Strings.PaydayDetailsMonthly, "15th");
+                app.WaitFor(() => app.ScreenName == "PaydaysController" && app.Shows("Acme job") && app.Shows(monthly), "the paydays, the monthly one on its day");
+                app.Tap("Acme bonus");
+                var fifteenth = DateTime.Today.AddDays(15 - DateTime.Today.Day);
+                fifteenth = fifteenth < DateTime.Today ? fifteenth.AddMonths(1) : fifteenth;
+                app.WaitFor(() => app.ScreenName == "PaydayController" && app.Shows(monthly) && app.Shows(fifteenth.ToString("MMMM d, yyyy")), "the monthly payday on its day");
+                app.Tap(fifteenth.ToString("MMMM d, yyyy"));
+                app.WaitFor(() => app.ScreenName == "ViewPaystubController" && app.Shows(monthly), "its paystub on its day");
+                app.Phone.Settle(TimeSpan.FromMilliseconds(400), TimeSpan.FromSeconds(2));
+                app.Phone.Back();
+                app.WaitFor(() => app.ScreenName == "PaydayController", "the monthly payday");
+                app.Phone.Settle(TimeSpan.FromMilliseconds(400), TimeSpan.FromSeconds(2));
+                app.Phone.Back();
+                app.WaitFor(() => app.ScreenName == "PaydaysController", "the paydays");
                 app.Tap("Acme job");
                 var friday = DateTime.Today.AddDays(((int)DayOfWeek.Friday - (int)DateTime.Today.DayOfWeek + 7) % 7);
                 app.WaitFor(() => app.ScreenName == "PaydayController" && app.Shows(friday.ToString("MMMM d, yyyy")) && app.Shows(friday.AddDays(7).ToString("MMMM d, yyyy")), "the payday's paystubs");
@@ -89,7 +104,7 @@ namespace Dorladex.Android.Tests
                 app.Tap(Strings.CommandDeletePayday);
                 app.Tap(Button(app, Strings.DeletePaydayConfirm));
                 app.WaitFor(() => app.ScreenName == "PaydaysController" && !app.Shows("Acme job"), "the paydays without it");
-                Assert.Empty(app.Client.Paydays);
+                Assert.Equal(new[] { "Acme bonus" }, app.Client.Paydays.Select(p => p.DisplayName));
                 Assert.Empty(app.Phone.Crashes);
             }
         }
@@ -274,16 +289,33 @@ namespace Dorladex.Android.Tests
             app.Tap(Strings.CommandCreateReminder);
         }
 
-        /// <summary>Add sheet ▸ Add payday: weekly, on Fridays, with a nickname and an amount.</summary>
-        private static void AddPayday(AppSession app, string nickname, string amount)
+        /// <summary>Add sheet ▸ Add payday: weekly, on Fridays (or monthly on the day, tapped on the day grid), with a nickname and an amount.</summary>
+        private static void AddPayday(AppSession app, string nickname, string amount, int? day = null)
         {
             app.Tap(NavigationButton(app, "Images/command_plus"));
             app.Tap(Strings.CommandAddPayday);
             app.WaitFor(() => app.ScreenName == "AddPaydayController", "the add payday screen");
             app.Tap(Strings.PaydayFrequency);
-            app.Tap(Strings.PaydayFrequencyWeekly);
-            app.Tap(Strings.PaydayDayOfWeek);
-            app.Tap("Friday");
+            if (day is int d)
+            {
+                app.Tap(Strings.PaydayFrequencyMonthly);
+                app.Tap(Strings.PaydayDayOfMonth);
+                app.Tap(Strings.PaydayDayOfMonthSpecificDay);
+                app.WaitFor(() => app.ScreenName == "AddPaydayController" && app.Shows(Strings.PaydayDayOfMonthSpecificDay), "a specific day chosen");
+                app.Tap(Strings.PaydayDay);
+                Func<View> grid = () => Screen.Views(app.Phone.TopActivity).Select(v => v.View).OfType<Dorladex.Controls.MBDayOfMonthPicker>().FirstOrDefault();
+                app.WaitFor(() => grid() != null, "the day grid");
+                app.Phone.Settle(TimeSpan.FromMilliseconds(400), TimeSpan.FromSeconds(2));
+                // Seven columns, rows 50 (scaled) tall from the grid's top.
+                Screen.Tap(app.Phone, app.Phone.TopActivity, grid(), ((d - 1) % 7 + 0.5f) / 7, ((d - 1) / 7 + 0.5f) * Dorladex.Controls.MBMetrics.Scale(50) / grid().Height);
+                app.WaitFor(() => app.ScreenName == "AddPaydayController" && app.Shows(Strings.PaydayDay), "the day chosen");
+            }
+            else
+            {
+                app.Tap(Strings.PaydayFrequencyWeekly);
+                app.Tap(Strings.PaydayDayOfWeek);
+                app.Tap("Friday");
+            }
             app.Type(Strings.PaydayNickname, nickname);
             app.Type(Strings.PaydayAmount, amount);
             app.Phone.Back();
