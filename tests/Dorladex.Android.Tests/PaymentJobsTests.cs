@@ -46,6 +46,31 @@ namespace Dorladex.Android.Tests
         }
 
         [Fact]
+        public void PayBill_TheFirstPaymentWithoutAName_AsksForTheNameSavesItAndPays()
+        {
+            using (var app = AppSession.Start())
+            {
+                var (biller, bill, _) = ReadyToPay(app, named: false);
+                Assert.Null(app.Call<ServiceError>(done => app.Client.AcceptExclusivePaymentOptionsTerms(done)));
+                OpenBill(app, biller, bill);
+                app.WaitFor("Visa");
+                app.Tap(Options(app));
+                app.Tap("Pay $84.17");
+                app.WaitFor("Review payment");
+                app.Tap(Device.Screen.Views(app.Phone.TopActivity).Last(v => Device.Screen.TextOf(v.View).Any(t => t.StartsWith("Pay $84.17 "))).View);
+
+                // The server needs a name on the profile: the payment asks for it, saves it and is sent again.
+                app.WaitFor(Strings.PayBillProfileDescription);
+                app.Type(Strings.ProfileName, "Alex Rivera");
+                app.Tap(Strings.CommandSave);
+                app.WaitFor(() => app.ScreenName == "ShareController", "the share upsell after the payment");
+                Assert.Equal("Alex Rivera", app.Client.Settings.Profile.Name);
+                Assert.Single(app.Client.Billers.GetById(biller.Id).Payments, p => p.BillId == bill.Id);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
         public void PayBill_AnAccountAddedFromTheAccountPicker_IsTheBillsAccount()
         {
             using (var app = AppSession.Start())
@@ -378,9 +403,9 @@ namespace Dorladex.Android.Tests
 
         /// <summary>
         /// A user signed up from a ZIP code on the Start screen, then (through the app's client: the sign-up, profile,
-        /// biller and account screens are other jobs' areas) registered, named, with rpower linked and synced and a card.
+        /// biller and account screens are other jobs' areas) registered, named (unless named is false), with rpower linked and synced and a card.
         /// </summary>
-        private static (Biller Biller, Bill Bill, Account Card) ReadyToPay(AppSession app)
+        private static (Biller Biller, Bill Bill, Account Card) ReadyToPay(AppSession app, bool named = true)
         {
             app.Tap(Strings.CommandGetStarted);
             var zipCode = (ViewGroup)app.ViewWithText(Strings.SignUpZipCode);
@@ -391,7 +416,8 @@ namespace Dorladex.Android.Tests
 
             var client = app.Client;
             Assert.Null(app.Call<ServiceError>(done => client.RegisterUser("alex@example.com", "secret12", "alex@example.com", null, false, done)));
-            Assert.Null(app.Call<ServiceError>(done => client.UpdateProfile(name: "Alex Rivera", address1: "1 Market St", city: "San Francisco", state: "CA", zipCode: "94105", callback: done)));
+            if (named)
+                Assert.Null(app.Call<ServiceError>(done => client.UpdateProfile(name: "Alex Rivera", address1: "1 Market St", city: "San Francisco", state: "CA", zipCode: "94105", callback: done)));
             var biller = app.Call<Tuple<Biller, ServiceError>>(done => client.AddService("rpower", new[] { "alex", "volts123" }, null, (b, e) => done(Tuple.Create(b, e))));
             Assert.Null(biller.Item2);
             app.Call<object>(done => client.MonitorServiceUntilCompleted(biller.Item1, status => done(status)));

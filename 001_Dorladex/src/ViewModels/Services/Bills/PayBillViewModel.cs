@@ -1369,7 +1369,7 @@ namespace Dorladex.ViewModels.Services.Bills
 			callback(true);
 		}
 
-		void Submit()
+		void Submit(bool profileOptionalOverride = false, bool nameVerificationOverride = false)
 		{
 			var amount = selectedAmount.PayableAmount;
 			var account = selectedAccount.PayableAccount;
@@ -1377,11 +1377,21 @@ namespace Dorladex.ViewModels.Services.Bills
 			var fee = Fee;
 			var firstBill = !Client.Settings.PayBillViewed;
 
-			Client.PayBill(payable, amount, account, date, false, false, false, error =>
+			Client.PayBill(payable, amount, account, date, false, profileOptionalOverride, nameVerificationOverride, error =>
 			{
 				if (IsDisposed)
 					return;
 
+				if (error?.Code == ServiceErrorCode.ProfileNeeded)
+				{
+					UpdateProfile();
+					return;
+				}
+				if (error?.Code == ServiceErrorCode.NameVerificationNeeded)
+				{
+					NameVerification();
+					return;
+				}
 				if (error != null)
 				{
 					DeferActionError(error);
@@ -1400,6 +1410,56 @@ namespace Dorladex.ViewModels.Services.Bills
 					: string.Format(Strings.BillScheduledFormat, date.Date.GetValueOrDefault().ToMonthDateOrdinalRelativeString());
 				DeferActionEnd(Strings.BillPaymentCompletedShort, text, () => ShowCompleted(date, account, firstBill));
 			});
+		}
+
+		/// <summary>
+		/// A profile without a name is asked for one before the payment is sent again; the profile
+		/// is optional, so Skip sends it with the override.
+		/// </summary>
+		void UpdateProfile()
+		{
+			Analytics.OnPayBillProfileNeeded(ProfileFields.Name);
+			ShowProfileFollowUp(Strings.PayBillProfileTitle, Strings.PayBillProfileDescription, Strings.CommandSave, Strings.CommandSkip, ProfileFields.Name,
+				profile =>
+				{
+					Analytics.OnPayBillProfileNeededUpdated();
+					Client.UpdateProfile(name: profile.Name, overrideNameVerification: true, callback: error => SubmitAfterProfile(error, false));
+				},
+				() =>
+				{
+					Analytics.OnPayBillProfileNeededSkipped();
+					Submit(profileOptionalOverride: true);
+				});
+		}
+
+		/// <summary>
+		/// A name the biller can't verify is asked for again, first and last; the payment is sent
+		/// again with the name as entered.
+		/// </summary>
+		void NameVerification()
+		{
+			ShowProfileFollowUp(Strings.PayBillProfileTitle, Strings.PayBillNameVerification, Strings.CommandSave, Strings.CommandCancel, ProfileFields.FirstName | ProfileFields.LastName,
+				profile =>
+				{
+					Analytics.OnPayBillProfileNeededUpdated();
+					Client.UpdateProfile(name: profile.Name, overrideNameVerification: true, callback: error => SubmitAfterProfile(error, true));
+				},
+				() =>
+				{
+					Analytics.OnPayBillProfileNeededCanceled();
+					IsOperationPending = false;
+				});
+		}
+
+		void SubmitAfterProfile(ServiceError error, bool nameVerificationOverride)
+		{
+			if (IsDisposed)
+				return;
+
+			if (error != null)
+				DeferActionError(error);
+			else
+				Submit(nameVerificationOverride: nameVerificationOverride);
 		}
 
 		/// <summary>
