@@ -479,7 +479,7 @@ namespace Dorladex.Controllers.Services.Bills
 				BoxBackgroundColor = Colors.BillItemBoxedBackground,
 				BoxBorderColor = Colors.BillItemBoxedBorder,
 				IsPrimaryActionVisible = true,
-				IsVisibleBinding = new Binding(model, nameof(model.IsCancelPaymentCommandVisible)),
+				IsItemVisibleBinding = new Binding(model, nameof(model.IsCancelPaymentCommandVisible)),
 				PrimaryActionCommand = model.CancelPaymentCommand,
 				PrimaryActionText = Strings.CommandCancelPayment,
 				TextBinding = new Binding(model, nameof(model.Notice)),
