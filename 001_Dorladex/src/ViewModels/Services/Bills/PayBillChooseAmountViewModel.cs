@@ -187,7 +187,7 @@ namespace Dorladex.ViewModels.Services.Bills
 			var initial = model.Amount != 0 ? model.Amount : (decimal?)null;
 
 			Navigator.ChooseAmount(
-				Strings.ChooseAmountOther,
+				null,
 				initial,
 				softMin,
 				amountDue,

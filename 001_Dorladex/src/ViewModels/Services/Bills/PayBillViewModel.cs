@@ -1332,10 +1332,16 @@ namespace Dorladex.ViewModels.Services.Bills
 		}
 
 		/// <summary>
-		/// Paying more than is owed, or less than the minimum, needs a confirmation.
+		/// Paying more than is owed, or less than the minimum, needs a confirmation; the amount
+		/// screen has already asked it of an amount entered there.
 		/// </summary>
 		void ValidateAmount(Action<bool> callback)
 		{
+			if (selectedAmount.Type == PayableAmountType.Other)
+			{
+				callback(true);
+				return;
+			}
 			var amount = selectedAmount.Amount;
 			var owed = payable.AmountDue;
 			var minimum = payable.MinimumDue ?? owed;
