@@ -59,7 +59,7 @@ namespace Android.App
             get { return taskInBackground ? null : activities.LastOrDefault(a => !a.IsFinishing); }
         }
 
-        /// <summary>Intents that went to other apps (browser, dialer, share sheet, settings), oldest first.</summary>
+        /// <summary>Intents that went to other apps (browser, store, dialer, share sheet, settings), oldest first.</summary>
         public static IList<Intent> ExternalIntents
         {
             get { return externalIntents.ToList(); }
@@ -357,6 +357,8 @@ namespace Android.App
             {
                 case Intent.ActionView when scheme == "http" || scheme == "https":
                     return new ResolveInfo("com.android.browser", "com.android.browser.BrowserActivity");
+                case Intent.ActionView when scheme == "market":
+                    return new ResolveInfo("com.android.vending", "com.google.android.finsky.activities.MainActivity");
                 case Intent.ActionView when intent.Type == "application/pdf":
                     return new ResolveInfo("com.android.documentsui", "com.android.documentsui.ViewerActivity");
                 case Intent.ActionDial:
