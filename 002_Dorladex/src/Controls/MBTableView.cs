@@ -603,6 +603,9 @@ namespace Dorladex.Controls
         // positionFirst and positionLast keep their old values.
         if (!this.IsSourceNullOrEmpty())
           this.FillFromTop();
+        // The empty view shows only while there are no rows; under rows it would show through.
+        if (this.emptyView != null)
+          this.emptyView.SetVisibility(this.IsSourceNullOrEmpty());
         if (this.isPressed)
         {
           this.isPressed = false;
