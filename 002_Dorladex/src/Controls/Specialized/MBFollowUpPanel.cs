@@ -46,8 +46,10 @@ namespace Dorladex.Controls.Specialized
         {
             animVisibility.AnimateOut(() =>
             {
-                // The panel is hidden only after the fade-out, so it stays visible while fading.
+                // The panel is hidden only after the fade-out, so it stays visible while fading;
+                // its superviews are laid out again, so a popup sized to its content shrinks back.
                 SetVisibility(false);
+                this.SetNeedsLayoutOnSuperviews();
 
                 if (callback != null)
                     callback();
