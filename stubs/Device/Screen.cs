@@ -127,7 +127,7 @@ namespace Device
 
         /// <summary>
         /// A finger's drag across the view, in steps, through its centre: from near one edge to near the other, toward
-        /// "left", "right", "up" or "down".
+        /// "left", "right", "up" or "down", where it rests and lifts.
         /// </summary>
         public static void Swipe(Phone phone, Activity activity, View view, string toward)
         {
@@ -141,9 +141,12 @@ namespace Device
             for (var step = 1; step <= 10; step++)
             {
                 phone.RunOnce(TimeSpan.Zero);
-                var action = step < 10 ? MotionEventActions.Move : MotionEventActions.Up;
-                window.DispatchTouchEvent(MotionEvent.Obtain(downTime, SystemClock.UptimeMillis(), action, fromX + dx * 0.08f * step * view.Width, fromY + dy * 0.08f * step * view.Height, 0));
+                window.DispatchTouchEvent(MotionEvent.Obtain(downTime, SystemClock.UptimeMillis(), MotionEventActions.Move, fromX + dx * 0.08f * step * view.Width, fromY + dy * 0.08f * step * view.Height, 0));
             }
+
+            // The finger rests before it lifts, so the drag ends where it is (a list is not flung on).
+            phone.Settle(TimeSpan.FromMilliseconds(150), TimeSpan.FromMilliseconds(150));
+            window.DispatchTouchEvent(MotionEvent.Obtain(downTime, SystemClock.UptimeMillis(), MotionEventActions.Up, fromX + dx * 0.8f * view.Width, fromY + dy * 0.8f * view.Height, 0));
         }
 
         /// <summary>

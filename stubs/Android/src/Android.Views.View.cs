@@ -81,7 +81,7 @@ namespace Android.Views
         private bool forceLayout = true;
         private bool layoutRequired;
         private bool willNotDraw;
-        private bool dirty = true;
+        internal bool dirty = true;
         private ViewStates visibility = ViewStates.Visible;
         private bool enabled = true;
         private bool focusable;
@@ -336,9 +336,17 @@ namespace Android.Views
         {
         }
 
+        /// <summary>Shows the scroll bars again: as on Android, a view that has them is drawn again (so a fling's ComputeScroll runs on to its end).</summary>
         protected virtual bool AwakenScrollBars()
         {
-            return VerticalScrollBarEnabled || HorizontalScrollBarEnabled;
+            var awakened = VerticalScrollBarEnabled || HorizontalScrollBarEnabled;
+
+            if (awakened)
+            {
+                InvalidateInternal();
+            }
+
+            return awakened;
         }
 
         // ---- background -----------------------------------------------------------------------------------

@@ -367,6 +367,8 @@ namespace Android.Views
 
         protected virtual bool DrawChild(Canvas canvas, View child, long drawingTime)
         {
+            // Cleared first, as on Android, so a view that ComputeScroll invalidates (a fling on its way) is drawn again.
+            child.dirty = false;
             child.ComputeScroll();
             canvas.Save();
             canvas.Translate(child.Left - ScrollX, child.Top - ScrollY);
