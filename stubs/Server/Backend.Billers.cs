@@ -321,9 +321,13 @@ namespace Dorladex.Server
                     _BalanceOnly = true,
                     _Added = true,
                 });
+                // The bank reports its holder: the user, with the user's name and address.
+                var holder = (JObject)user.Settings["Profile"];
+                foreach (var key in new[] { "Address1", "Address2", "City", "State", "ZipCode" })
+                    account[key] = holder[key];
+                account["AccountHoldersName"] = holder["Name"];
                 user["Accounts"].Add(account);
             }
-            account["BalanceName"] = found["Name"];
             account["Available"] = balance["Available"];
             account["BalanceSynced"] = D(Now);
             account["SyncStatus"] = E("SyncStatus.Success");

@@ -275,8 +275,11 @@ namespace Dorladex.Server
             var payment = synced == one ? two : one;
             if ((bool?)synced["_BalanceOnly"] != true || (bool?)payment["_BalanceOnly"] == true || !Is(payment["Type"], "AccountType.Bank"))
                 throw new ApiException("OperationNotAllowed", "Only a bank account can be linked with a bank balance.");
-            foreach (var key in new[] { "ServiceId", "RecordId", "LogoId", "BalanceName", "Available", "BalanceSynced", "SyncStatus", "BalanceSyncStatusCode" })
+            foreach (var key in new[] { "ServiceId", "RecordId", "LogoId", "Available", "BalanceSynced", "SyncStatus", "BalanceSyncStatusCode" })
                 payment[key] = synced[key];
+            // A link the user made is not one the bank verified: the user may undo it.
+            payment["BalanceName"] = synced["Name"];
+            payment["BalanceNameUnverified"] = true;
             payment["LinkedAccountId"] = synced["Id"];
             synced["LinkedAccountId"] = payment["Id"];
             synced["Hidden"] = true;
@@ -287,6 +290,7 @@ namespace Dorladex.Server
         {
             foreach (var key in (bool?)account["_BalanceOnly"] == true ? new[] { "LinkedAccountId" } : new[] { "LinkedAccountId", "ServiceId", "RecordId", "LogoId", "BalanceName", "Available", "BalanceSynced", "SyncStatus", "BalanceSyncStatusCode" })
                 account[key] = null;
+            account["BalanceNameUnverified"] = false;
             if ((bool?)account["_BalanceOnly"] == true)
                 account["Hidden"] = false;
             account["Updated"] = D(Now);
