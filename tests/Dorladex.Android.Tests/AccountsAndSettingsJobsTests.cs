@@ -129,7 +129,7 @@ namespace Dorladex.Android.Tests
         }
 
         [Fact]
-        public void UpdateBank_ABalanceASyncFound_UpdateNowSavesItsNumbers()
+        public void UpdateBank_ABalanceASyncFound_UpdateNowSavesItsNumbers_AndALinkTheUserMadeIsUndone()
         {
             using (var app = AppSession.Start())
             {
@@ -167,6 +167,27 @@ namespace Dorladex.Android.Tests
                 var account = (JObject)ServerGet(app, "accounts")["Accounts"].Single(a => (string)a["Number"] == "2210");
                 Assert.Equal("125000105", (string)account["RoutingNumber"]);
                 Assert.Equal((int)Dorladex.Models.AccountStatus.None, (int)account["Status"]);
+
+                // A checking account added at the same bank, linked by the user to the savings balance the sync found, can be unlinked.
+                app.Phone.Open("dorladex://open/accounts/add");
+                TapWrapped(app, Strings.CommandAddBankLong);
+                app.Tap(Strings.AccountAccountType);
+                app.Tap("Personal Checking");
+                app.Type(Strings.AccountAccountHoldersNameShort, "Alex Rivera");
+                app.Type(Strings.AccountRoutingNumber, "125000105");
+                app.Type(Strings.AccountAccountNumber, "7700123987");
+                app.Type(Strings.AccountAccountNumberConfirm, "7700123987");
+                app.Type(Strings.AddressAddress1, "1 Market St");
+                app.Phone.Back();
+                app.Tap("Add bank account");
+                app.Tap("Rainy day savings");
+                app.WaitFor(Strings.ConfirmLinkAccountTitle);
+                app.Tap(Strings.ConfirmLinkAccountConfirm);
+                app.WaitFor(() => ServerGet(app, "accounts")["Accounts"].Any(a => (string)a["Number"] == "3987" && (string)a["LinkedAccountId"] != null), "the link");
+                app.Phone.Open("dorladex://open/accounts/" + (string)ServerGet(app, "accounts")["Accounts"].First(a => (string)a["Number"] == "3987")["Id"]);
+                app.Tap(Strings.CommandUnlink);
+                app.WaitFor(Strings.AccountUnlinkedTitle);
+                Assert.All(ServerGet(app, "accounts")["Accounts"].Where(a => (string)a["Number"] == "3987" || (string)a["Number"] == "5530"), a => Assert.Null((string)a["LinkedAccountId"]));
                 Assert.Empty(app.Phone.Crashes);
             }
         }
