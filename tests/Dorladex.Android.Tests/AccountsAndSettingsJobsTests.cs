@@ -150,14 +150,7 @@ namespace Dorladex.Android.Tests
                 app.Tap(Strings.CommandKeepAccount);
                 app.Tap("Update now");
                 app.WaitFor(() => app.ScreenName == "UpdateBankAccountController", "the update form");
-                app.Tap(Strings.AccountAccountType);
-                app.Tap("Personal Checking");
-                app.Type(Strings.AccountAccountHoldersNameShort, "Alex Rivera");
-                app.Type(Strings.AccountRoutingNumber, "125000105");
-                app.Type(Strings.AccountAccountNumber, "5500112210");
-                app.Type(Strings.AccountAccountNumberConfirm, "5500112210");
-                app.Type(Strings.AddressAddress1, "1 Market St");
-                app.Phone.Back();
+                FillBankAccount(app, "5500112210");
                 app.Tap(Strings.CommandUpdateInformation);
                 // Updating an account needs a registered user.
                 SignUp(app, () => code);
@@ -171,14 +164,7 @@ namespace Dorladex.Android.Tests
                 // A checking account added at the same bank, linked by the user to the savings balance the sync found, can be unlinked.
                 app.Phone.Open("dorladex://open/accounts/add");
                 TapWrapped(app, Strings.CommandAddBankLong);
-                app.Tap(Strings.AccountAccountType);
-                app.Tap("Personal Checking");
-                app.Type(Strings.AccountAccountHoldersNameShort, "Alex Rivera");
-                app.Type(Strings.AccountRoutingNumber, "125000105");
-                app.Type(Strings.AccountAccountNumber, "7700123987");
-                app.Type(Strings.AccountAccountNumberConfirm, "7700123987");
-                app.Type(Strings.AddressAddress1, "1 Market St");
-                app.Phone.Back();
+                FillBankAccount(app, "7700123987");
                 app.Tap("Add bank account");
                 app.Tap("Rainy day savings");
                 app.WaitFor(Strings.ConfirmLinkAccountTitle);
@@ -237,6 +223,19 @@ namespace Dorladex.Android.Tests
             app.Phone.Back();
             app.Tap(Strings.CommandVerifyNumber);
             app.WaitFor(() => app.ScreenName == "HomeScreenController", "Home");
+        }
+
+        /// <summary>The bank account form filled as a personal checking account at Harbor Bank, with this account number.</summary>
+        private static void FillBankAccount(AppSession app, string number)
+        {
+            app.Tap(Strings.AccountAccountType);
+            app.Tap("Personal Checking");
+            app.Type(Strings.AccountAccountHoldersNameShort, "Alex Rivera");
+            app.Type(Strings.AccountRoutingNumber, "125000105");
+            app.Type(Strings.AccountAccountNumber, number);
+            app.Type(Strings.AccountAccountNumberConfirm, number);
+            app.Type(Strings.AddressAddress1, "1 Market St");
+            app.Phone.Back();
         }
 
         /// <summary>The sign-up form filled and sent, and the code the server logged typed in.</summary>

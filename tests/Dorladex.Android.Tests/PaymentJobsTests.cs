@@ -52,12 +52,7 @@ namespace Dorladex.Android.Tests
             {
                 var (biller, bill, _) = ReadyToPay(app, named: false);
                 Assert.Null(app.Call<ServiceError>(done => app.Client.AcceptExclusivePaymentOptionsTerms(done)));
-                OpenBill(app, biller, bill);
-                app.WaitFor("Visa");
-                app.Tap(Options(app));
-                app.Tap("Pay $84.17");
-                app.WaitFor("Review payment");
-                app.Tap(Device.Screen.Views(app.Phone.TopActivity).Last(v => Device.Screen.TextOf(v.View).Any(t => t.StartsWith("Pay $84.17 "))).View);
+                PayFromReview(app, biller, bill);
 
                 // The server needs a name on the profile: the payment asks for it, saves it and is sent again.
                 app.WaitFor(Strings.PayBillProfileDescription);
@@ -315,12 +310,7 @@ namespace Dorladex.Android.Tests
                     Assert.Null(app.Call<ServiceError>(done => app.Client.UpdateSettings(paymentBiometricsRequired: true, callback: done)));
                     Assert.Null(app.Call<ServiceError>(done => app.Client.AcceptExclusivePaymentOptionsTerms(done)));
                     var paid = biller.Payments.Count(p => p.BillId == bill.Id);
-                    OpenBill(app, biller, bill);
-                    app.WaitFor("Visa");
-                    app.Tap(Options(app));
-                    app.Tap("Pay $84.17");
-                    app.WaitFor("Review payment");
-                    app.Tap(Device.Screen.Views(app.Phone.TopActivity).Last(v => Device.Screen.TextOf(v.View).Any(t => t.StartsWith("Pay $84.17 "))).View);
+                    PayFromReview(app, biller, bill);
 
                     // The prompt wraps over two lines.
                     var prompt = string.Format(Strings.BiometricsPayBillMessage, Strings.BiometricsNameYourFingerprints);
@@ -351,12 +341,7 @@ namespace Dorladex.Android.Tests
                     Assert.Null(app.Call<ServiceError>(done => app.Client.UpdateSettings(paymentBiometricsRequired: true, callback: done)));
                     Assert.Null(app.Call<ServiceError>(done => app.Client.AcceptExclusivePaymentOptionsTerms(done)));
                     var paid = biller.Payments.Count(p => p.BillId == bill.Id);
-                    OpenBill(app, biller, bill);
-                    app.WaitFor("Visa");
-                    app.Tap(Options(app));
-                    app.Tap("Pay $84.17");
-                    app.WaitFor("Review payment");
-                    app.Tap(Device.Screen.Views(app.Phone.TopActivity).Last(v => Device.Screen.TextOf(v.View).Any(t => t.StartsWith("Pay $84.17 "))).View);
+                    PayFromReview(app, biller, bill);
                     app.WaitFor(() => global::Android.Support.V4.Hardware.Fingerprint.FingerprintManagerCompat.Touch(false), "the fingerprint check");
 
                     app.Tap(Strings.EnterPin);
@@ -392,6 +377,17 @@ namespace Dorladex.Android.Tests
         {
             app.Phone.Open("dorladex://open/services/" + biller.Id + "/bills/" + bill.Id + "/pay");
             app.WaitFor(() => app.ScreenName == "PayBillController", "the bill's screen");
+        }
+
+        /// <summary>The bill ▸ its options ▸ "Pay $84.17" ▸ the review's "Pay $84.17 …" button.</summary>
+        private static void PayFromReview(AppSession app, Biller biller, Bill bill)
+        {
+            OpenBill(app, biller, bill);
+            app.WaitFor("Visa");
+            app.Tap(Options(app));
+            app.Tap("Pay $84.17");
+            app.WaitFor("Review payment");
+            app.Tap(Device.Screen.Views(app.Phone.TopActivity).Last(v => Device.Screen.TextOf(v.View).Any(t => t.StartsWith("Pay $84.17 "))).View);
         }
 
         /// <summary>The options (gear) button: the rightmost button of the navigation bar.</summary>
