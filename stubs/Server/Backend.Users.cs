@@ -426,14 +426,15 @@ namespace Dorladex.Server
 
         private object CheckVersion(Ctx c)
         {
-            var app = (JObject)catalog["App"];
+            // Read at each check, so the operator's edits of App (a new version, new terms) take effect without a restart.
+            var app = (JObject)Load(dataDirectory, "catalog.json")["App"];
             var version = Version.TryParse(c.S("AppVersion") ?? string.Empty, out var v) ? v : new Version(0, 0);
             return R("Update", O(new
             {
                 AppVersion = (string)app["LatestVersion"],
                 Details = (string)app["Details"],
                 Required = version < Version.Parse((string)app["MinimumVersion"]),
-                TermsVersion = D(started.Date.AddDays(-(int)app["TermsVersionDaysAgo"])),
+                TermsVersion = D(app["TermsVersion"] != null ? (DateTime)app["TermsVersion"] : started.Date.AddDays(-(int)app["TermsVersionDaysAgo"])),
                 TermsDetails = (string)app["TermsDetails"],
             }));
         }

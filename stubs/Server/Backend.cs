@@ -97,6 +97,7 @@ namespace Dorladex.Server
         private readonly Dictionary<string, byte[]> statements = new Dictionary<string, byte[]>();
         private readonly Dictionary<string, Dictionary<string, long>> enums = new Dictionary<string, Dictionary<string, long>>();
         private readonly JObject catalog;
+        private readonly string dataDirectory;
         private readonly JArray sites;
         private readonly DateTime started = DateTime.UtcNow;
         private readonly List<(string Method, string[] Parts, int Auth, Func<Ctx, object> Handler)> routes = new List<(string, string[], int, Func<Ctx, object>)>();
@@ -117,6 +118,7 @@ namespace Dorladex.Server
                     foreach (var m in ((JObject)e.Value).Properties()) members[m.Name] = (long)m.Value;
                 enums[e.Name] = members;
             }
+            this.dataDirectory = dataDirectory;
             catalog = Load(dataDirectory, "catalog.json");
             sites = (JArray)Load(dataDirectory, "billers.json")["Sites"];
             MapRoutes();

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -29,6 +30,45 @@ namespace Dorladex.Android.Tests
                 app.Tap("1111");
                 app.WaitFor(() => app.ScreenName == "AccountController" && app.Shows("Summary") && app.Shows("12/2030") && app.Shows("ALEX VOLT"), "the card's summary");
                 Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
+        public void TermsUpdated_NewTermsAfterTheFirstCard_AreAcceptedOnce_ThenANewVersionOffersTheStore()
+        {
+            var catalog = Path.Combine(AppContext.BaseDirectory, "Data", "catalog.json");
+            var published = File.ReadAllText(catalog);
+            using (var app = AppSession.Start())
+            {
+                try
+                {
+                    AddCardAndRegister(app, "4111111111111111", "Alex Volt", "1230");
+
+                    // The operator publishes new terms and a new version; the app checks at its next start, and shows them at the one after.
+                    var edited = JObject.Parse(published);
+                    edited["App"]["TermsVersion"] = DateTime.UtcNow;
+                    edited["App"]["LatestVersion"] = "9.0.0.0";
+                    File.WriteAllText(catalog, edited.ToString());
+                    app.Restart();
+                    app.WaitFor(() => app.Client.Update?.AppVersion == "9.0.0.0", "the version check");
+                    app.Restart();
+                    app.WaitFor(() => app.ScreenName == "TermsUpdatedController", "the new terms");
+                    app.Tap(Strings.CommandAccept);
+                    app.WaitFor(Strings.TermsUpdatedAcceptTitle);
+                    app.Tap(Strings.CommandAccept);
+                    app.WaitFor(() => app.ScreenName == "HomeScreenController", "Home");
+
+                    // Accepted, the terms stay away; the update screen's Update hands off to the store.
+                    app.Restart();
+                    app.WaitFor(() => app.ScreenName == "UpdateController", "the update screen");
+                    app.Tap(Strings.CommandUpdate);
+                    app.WaitFor(() => app.Phone.TopActivity == null, "the store");
+                    Assert.Empty(app.Phone.Crashes);
+                }
+                finally
+                {
+                    File.WriteAllText(catalog, published);
+                }
             }
         }
 

@@ -21,15 +21,18 @@ namespace Dorladex.Android.Tests
         /// <summary>How long a tap waits for the app to go idle: a screen with a running animation never does.</summary>
         private static readonly TimeSpan Settling = TimeSpan.FromSeconds(2);
 
-        private AppSession(ApiServer server, Phone phone)
+        private readonly string dataFolder;
+
+        private AppSession(ApiServer server, string dataFolder)
         {
             Server = server;
-            Phone = phone;
+            this.dataFolder = dataFolder;
+            Phone = Phone.Boot(dataFolder);
         }
 
         public ApiServer Server { get; }
 
-        public Phone Phone { get; }
+        public Phone Phone { get; private set; }
 
         public DorladexClient Client => DorladexApplication.Current.Client;
 
@@ -39,7 +42,7 @@ namespace Dorladex.Android.Tests
         /// </summary>
         public static AppSession Start(bool newFirstRun = false)
         {
-            var app = new AppSession(ApiServer.Start(), Phone.Boot(Path.Combine(Path.GetTempPath(), "device-test-" + Guid.NewGuid().ToString("N"))));
+            var app = new AppSession(ApiServer.Start(), Path.Combine(Path.GetTempPath(), "device-test-" + Guid.NewGuid().ToString("N")));
             // The last environment is the preview one, the only one that takes a host.
             app.WaitFor("PIB");
             app.Tap("PIB");
@@ -51,6 +54,12 @@ namespace Dorladex.Android.Tests
             app.Tap("Continue");
             app.WaitFor(newFirstRun ? "Get Started!" : Strings.CommandGetStarted);
             return app;
+        }
+
+        /// <summary>A cold start: the app's process ends, and the launcher starts it again on the same data.</summary>
+        public void Restart()
+        {
+            Phone = Phone.Boot(dataFolder);
         }
 
         public string Dump => Screen.Dump(Phone.TopActivity);
