@@ -1,7 +1,7 @@
 // Stands in for a phone with the app installed: `dotnet run --project stubs/Device -- [--data FOLDER]` boots the app
 // (its files and preferences in FOLDER, else in a new temporary folder), runs its main loop, and reads commands from
 // standard input, one a line, each once the app has settled after the one before (its main loop idle for 0.4 s,
-// or 5 s at most):
+// or 5 s at most; 3 s after a push, while its toast is up):
 //   screen            the activity on screen and its visible views: id, type, drawn text; then the notification
 //                     shade, if it has any: a number, title and text for each, newest first
 //   tap ID [X Y]      a tap at the centre of the view, or at X, Y within it (fractions of its width and height)
@@ -29,6 +29,8 @@ namespace Device
     {
         private static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(400);
         private static readonly TimeSpan Limit = TimeSpan.FromSeconds(5);
+
+        private static readonly TimeSpan PushLimit = TimeSpan.FromSeconds(3);
 
         public static int Main(string[] args)
         {
@@ -67,18 +69,22 @@ namespace Device
             phone.OnCrash = ex => Console.Error.WriteLine("crash: " + ex);
             var idleSince = DateTime.UtcNow;
             var lastCommand = DateTime.UtcNow;
+            var limit = Limit;
 
             while (true)
             {
                 if (phone.RunOnce(TimeSpan.FromMilliseconds(10)))
                 {
                     idleSince = DateTime.UtcNow;
-                    continue;
+                    if (limit == Limit || idleSince - lastCommand < limit)
+                    {
+                        continue;
+                    }
                 }
 
                 var now = DateTime.UtcNow;
 
-                if ((now - idleSince < Quiet && now - lastCommand < Limit) || !commands.TryTake(out var command))
+                if ((now - idleSince < Quiet && now - lastCommand < limit) || !commands.TryTake(out var command))
                 {
                     continue;
                 }
@@ -90,6 +96,7 @@ namespace Device
 
                 Console.Out.Flush();
                 idleSince = lastCommand = DateTime.UtcNow;
+                limit = command.StartsWith("push ") ? PushLimit : Limit;
             }
         }
 
