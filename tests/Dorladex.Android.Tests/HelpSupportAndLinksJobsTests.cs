@@ -242,10 +242,13 @@ namespace Dorladex.Android.Tests
                 app.Tap(Strings.CommandSave);
                 app.WaitFor(() => app.Client.Session.ChannelUri != null && app.Client.Session.ChannelUri == Firebase.Iid.FirebaseInstanceId.Instance.Token, "the channel registered");
 
-                // A push in front once the Save toast has gone is toasted.
+                // A push in front once the Save toast has gone is toasted, and a tap on its toast opens its screen.
                 app.WaitFor(() => !app.Shows(Strings.NotificationsUpdatedTitle), "the Save toast gone");
                 app.Phone.Push(new Dictionary<string, string> { ["title"] = "New articles", ["uri"] = "/help", ["user"] = app.Client.Session.UserId });
-                app.WaitFor("New articles");
+                app.Tap("New articles");
+                app.WaitFor(() => app.ScreenName == "HelpController", "the toast's screen");
+                app.Phone.Back();
+                app.WaitFor(() => app.ScreenName == "HomeScreenController", "home");
 
                 app.Phone.Home();
                 app.WaitFor(() => app.Phone.TopActivity == null, "the app in the background");
