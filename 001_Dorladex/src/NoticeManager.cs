@@ -744,7 +744,7 @@ namespace Dorladex
                 return false;
             }
 
-            // Rule: within two days of settings.Created, the register notice shows only in the 24
+            // Rule: within two days of settings.Created, the register notice stays hidden for the 24
             // hours after its last dismissal. After two days it shows whenever no biller is still
             // incomplete, whatever the dismissal time.
             var timeSinceFirstLaunch = DateTime.UtcNow - settings.Created;
@@ -755,10 +755,8 @@ namespace Dorladex
             }
 
             var timeSinceLastDismissed = DateTime.UtcNow - client.LocalSettings.RegisterNoticeLastDismissed;
-            // A 1.5 day gap since the last dismissal gives false, and 0.5 days gives true.
-            // Dismissing the register notice therefore turns this branch on for a day rather than
-            // hiding it.
-            return timeSinceLastDismissed.TotalDays < 1;
+            // A 1.5 day gap since the last dismissal gives true, and 0.5 days gives false.
+            return timeSinceLastDismissed.TotalDays >= 1;
         }
 
         private bool IsVerifyNoticeVisible(bool hasIncompleteBillers)
@@ -771,9 +769,9 @@ namespace Dorladex
             }
 
             // Same 24 hour window as the register notice: a verify dismissal recorded 0.5 days ago
-            // gives true and 1.5 days ago gives false.
+            // gives false and 1.5 days ago gives true.
             var timeSinceLastDismissed = DateTime.UtcNow - client.LocalSettings.VerifyNoticeLastDismissed;
-            return timeSinceLastDismissed.TotalDays < 1;
+            return timeSinceLastDismissed.TotalDays >= 1;
         }
 
         private bool HasIncompleteBillers()
