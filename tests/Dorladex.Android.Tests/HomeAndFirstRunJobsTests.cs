@@ -105,9 +105,19 @@ namespace Dorladex.Android.Tests
             using (var app = AppSession.Start())
             {
                 ToHome(app);
-                // A new user's Home shows the notice "Add your email"; its button opens its Uri, the Email screen. Settings
-                // saved on the way Home re-place its card (a fade), so the tap waits for the card that stays.
+                // A new user's Home shows the notices "Add your email" and, a swipe along the strip away, "Add phone
+                // number". Settings saved on the way Home re-place their cards (a fade), so the taps wait for the cards that stay.
                 app.Phone.Settle(TimeSpan.FromMilliseconds(400), TimeSpan.FromSeconds(5));
+                var register = (ViewGroup)app.ViewWithText(Strings.CommandAddPhoneNumber).Parent;
+                Screen.Swipe(app.Phone, app.Phone.TopActivity, (global::Android.Views.View)register.Parent, "left");
+                // Its button opens its Uri, the sign-up popup; dismissed, it goes (for a day).
+                app.Tap(Strings.CommandAddPhoneNumber);
+                app.WaitFor(Strings.SignUpTitle);
+                app.Tap(Strings.CommandNotNow);
+                app.WaitFor(() => !app.Shows(Strings.CommandNotNow), "the sign-up popup closed");
+                app.Tap(Enumerable.Range(0, register.ChildCount).Select(register.GetChildAt).OfType<MBButton>().Single());
+                app.WaitFor(() => !app.Shows(Strings.CommandAddPhoneNumber), "the register notice gone");
+                // "Add your email"'s button opens its Uri, the Email screen.
                 app.Tap(Strings.CommandAddEmail);
                 app.WaitFor(() => app.ScreenName == "EmailController", "the Email screen");
             }
