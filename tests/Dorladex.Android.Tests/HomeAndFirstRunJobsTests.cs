@@ -117,6 +117,13 @@ namespace Dorladex.Android.Tests
                 app.WaitFor(() => !app.Shows(Strings.CommandNotNow), "the sign-up popup closed");
                 app.Tap(Enumerable.Range(0, register.ChildCount).Select(register.GetChildAt).OfType<MBButton>().Single());
                 app.WaitFor(() => !app.Shows(Strings.CommandAddPhoneNumber), "the register notice gone");
+                // Alone on the strip, "Add your email" is still there after a visit to the Account tab.
+                app.Tap(Strings.HomeScreenTabAccount);
+                app.WaitFor(() => app.Client.Settings.HomeScreenView == Dorladex.Models.HomeScreenView.More, "the Account tab saved");
+                app.Tap(Strings.HomeScreenTabBills);
+                app.WaitFor(() => app.Client.Settings.HomeScreenView == Dorladex.Models.HomeScreenView.Bills, "the Bills tab saved");
+                app.Phone.Settle(TimeSpan.FromMilliseconds(400), TimeSpan.FromSeconds(5));
+                Assert.True(app.Shows(Strings.CommandAddEmail), app.Dump);
                 // "Add your email"'s button opens its Uri, the Email screen.
                 app.Tap(Strings.CommandAddEmail);
                 app.WaitFor(() => app.ScreenName == "EmailController", "the Email screen");

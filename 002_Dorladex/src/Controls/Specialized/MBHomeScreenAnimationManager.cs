@@ -200,6 +200,13 @@ namespace Dorladex.Controls.Specialized
 
         public void AnimateNoticeIn(Action callback = null)
         {
+            // If a request to hide notices is pending, cancel it too: the notices are still showing
+            if (ExecuteQueuedAnimationCallbacks(MBHomeScreenAnimationType.NoticeOut))
+            {
+                InvokeCallback(callback);
+                return;
+            }
+
             // Before the content has appeared, the notice becomes visible together with the
             // content (OnAnimateContentIn fades in Notices when HasNotice is set). The request is
             // therefore acknowledged immediately and never queued.
