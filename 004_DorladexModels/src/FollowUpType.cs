@@ -14,10 +14,10 @@ namespace Dorladex.Models
         HelpTopic,
         Profile,
         EmailAddress,
-        ProfileInformation,
         Rebar,
         Syncing,
         TextPhoneNumber,
+        ProfileInformation = Profile,
         // The view's names for the input kinds the view models ask for.
         Input = InputText,
         NumericInput = InputNumeric,

@@ -54,8 +54,13 @@ namespace Dorladex.Android.Tests
                 Assert.Null(app.Call<ServiceError>(done => app.Client.AcceptExclusivePaymentOptionsTerms(done)));
                 PayFromReview(app, biller, bill);
 
-                // The server needs a name on the profile: the payment asks for it, saves it and is sent again.
+                // The server needs a name on the profile: the payment asks for it, saves it and is sent again; Save
+                // takes no empty name, so no profile is sent.
                 app.WaitFor(Strings.PayBillProfileDescription);
+                var sent = new System.Collections.Concurrent.ConcurrentQueue<string>();
+                app.Server.Log = sent.Enqueue;
+                app.Tap(Strings.CommandSave);
+                Assert.False(app.Phone.RunUntil(() => sent.Any(line => line.Contains("settings/profile")), TimeSpan.FromSeconds(3)), app.Dump);
                 app.Type(Strings.ProfileName, "Alex Rivera");
                 app.Tap(Strings.CommandSave);
                 app.WaitFor(() => app.ScreenName == "ShareController", "the share upsell after the payment");
