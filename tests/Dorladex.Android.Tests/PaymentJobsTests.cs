@@ -71,6 +71,20 @@ namespace Dorladex.Android.Tests
         }
 
         [Fact]
+        public void PayBill_WithTheWelcomeCoupon_TheReviewShowsItAndPays()
+        {
+            using (var app = AppSession.Start())
+            {
+                var (biller, bill, _) = ReadyToPay(app);
+                Assert.Null(app.Call<ServiceError>(done => app.Client.AcceptCouponPaymentTerms(done)));
+                PayFromReview(app, biller, bill, "Welcome credit");
+                app.WaitFor(() => app.ScreenName == "ShareController", "the share upsell after the payment");
+                Assert.Single(app.Client.Billers.GetById(biller.Id).Payments, p => p.BillId == bill.Id);
+                Assert.Empty(app.Phone.Crashes);
+            }
+        }
+
+        [Fact]
         public void PayBill_AnAccountAddedFromTheAccountPicker_IsTheBillsAccount()
         {
             using (var app = AppSession.Start())
@@ -384,14 +398,23 @@ namespace Dorladex.Android.Tests
             app.WaitFor(() => app.ScreenName == "PayBillController", "the bill's screen");
         }
 
-        /// <summary>The bill ▸ its options ▸ "Pay $84.17" ▸ the review's "Pay $84.17 …" button.</summary>
-        private static void PayFromReview(AppSession app, Biller biller, Bill bill)
+        /// <summary>
+        /// The bill (with the coupon, if named, picked in its account picker) ▸ its options ▸ "Pay $84.17" ▸ the review's
+        /// "Pay $84.17 …" button.
+        /// </summary>
+        private static void PayFromReview(AppSession app, Biller biller, Bill bill, string coupon = null)
         {
             OpenBill(app, biller, bill);
             app.WaitFor("Visa");
+            if (coupon != null)
+            {
+                app.Tap("Visa");
+                app.Tap(coupon);
+                app.WaitFor(() => app.ScreenName == "PayBillController" && app.Shows(coupon), "the coupon on the bill");
+            }
             app.Tap(Options(app));
             app.Tap("Pay $84.17");
-            app.WaitFor("Review payment");
+            app.WaitFor(coupon == null ? "Review payment" : string.Format(Strings.PayBillReviewCouponFormat, coupon));
             app.Tap(Device.Screen.Views(app.Phone.TopActivity).Last(v => Device.Screen.TextOf(v.View).Any(t => t.StartsWith("Pay $84.17 "))).View);
         }
 

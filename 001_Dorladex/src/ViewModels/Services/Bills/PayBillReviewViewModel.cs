@@ -147,7 +147,7 @@ namespace Dorladex.ViewModels.Services.Bills
 		{
 			get
 			{
-				if (this.payable != null && this.account != null)
+				if (this.payable != null && this.account != null && this.account.Type != PayableAccountType.Coupon)
 				{
 					string entities = string.Format(
 						Client.Settings.CompanyName == "Contoso Payments, Inc. " ? Strings.PayBillAcceptTermsEntitiesMVB : Strings.PayBillAcceptTermsEntities,
