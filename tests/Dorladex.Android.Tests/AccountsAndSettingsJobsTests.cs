@@ -211,6 +211,7 @@ namespace Dorladex.Android.Tests
                 app.Tap(Strings.ConfirmLinkAccountConfirm);
                 app.WaitFor(() => ServerGet(app, "accounts")["Accounts"].Any(a => (string)a["Number"] == "3987" && (string)a["LinkedAccountId"] != null), "the link");
                 app.Phone.Open("dorladex://open/accounts/" + (string)ServerGet(app, "accounts")["Accounts"].First(a => (string)a["Number"] == "3987")["Id"]);
+                app.WaitFor(string.Format(Strings.AccountLinkedDescription, "Rainy day savings"));
                 app.Tap(Strings.CommandUnlink);
                 app.WaitFor(Strings.AccountUnlinkedTitle);
                 Assert.All(ServerGet(app, "accounts")["Accounts"].Where(a => (string)a["Number"] == "3987" || (string)a["Number"] == "5530"), a => Assert.Null((string)a["LinkedAccountId"]));

@@ -65,20 +65,29 @@ namespace Dorladex.Android.Tests
         }
 
         [Fact]
-        public void Support_ReportAProblemThenWriteAgain_ShowsTheCaseWithBothMessages()
+        public void Support_ReportAProblemAboutAPaydayThenWriteAgain_ShowsTheCaseWithBothMessages()
         {
             using (var app = SignedInOnHome())
             {
+                ReminderAndPaydayJobsTests.AddPayday(app, "Acme job", "1200");
+                app.WaitFor(() => app.ScreenName == "HomeScreenController" && app.Shows("Acme job"), "the payday on Home");
                 app.Phone.Open("dorladex://open/help");
                 app.Tap(Strings.CommandLetUsKnow);
                 app.WaitFor(() => app.ScreenName == "SupportTreeController", "the support questions");
                 app.Tap("Choose a topic");
-                app.Tap("Something else");
+                app.Tap("My payday");
                 app.Tap(Strings.CommandDone);
-                app.Type("Describe the problem", "My bill shows the wrong amount");
+                app.Tap("Choose a payday");
+                app.Tap("Acme job");
+                app.Tap(Strings.CommandDone);
+                // With the text left empty nothing is sent.
                 app.Tap(Strings.CommandSendMessage);
-                app.WaitFor(() => app.ScreenName == "SupportCaseController" && app.Shows("My bill shows the wrong"), "the new case");
-                Assert.Equal("Something else", app.Client.SupportCases.Single().Title);
+                app.Phone.Settle(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(3));
+                Assert.Empty(app.Client.SupportCases);
+                app.Type("Describe the problem", "My paycheck shows the wrong day");
+                app.Tap(Strings.CommandSendMessage);
+                app.WaitFor(() => app.ScreenName == "SupportCaseController" && app.Shows("My paycheck shows the wrong"), "the new case");
+                Assert.Equal("My payday", app.Client.SupportCases.Single().Title);
 
                 app.Tap(Strings.SupportAddMessage);
                 app.Type(Strings.TypeAMessage, "It was charged twice");

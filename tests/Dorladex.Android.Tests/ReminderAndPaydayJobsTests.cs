@@ -290,7 +290,7 @@ namespace Dorladex.Android.Tests
         }
 
         /// <summary>Add sheet ▸ Add payday: weekly, on Fridays (or monthly on the day, tapped on the day grid), with a nickname and an amount.</summary>
-        private static void AddPayday(AppSession app, string nickname, string amount, int? day = null)
+        internal static void AddPayday(AppSession app, string nickname, string amount, int? day = null)
         {
             app.Tap(NavigationButton(app, "Images/command_plus"));
             app.Tap(Strings.CommandAddPayday);

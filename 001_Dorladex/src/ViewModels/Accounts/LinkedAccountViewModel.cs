@@ -44,11 +44,11 @@ namespace Dorladex.ViewModels.Accounts
 				{
 					var balanceName = string.Empty;
 
-					// Without a balance nickname the account name is used; otherwise it reads like
+					// Without a balance nickname the balance name is used; otherwise it reads like
 					// "Name (Nickname)".
 					if (string.IsNullOrEmpty(this.account.BalanceNickname))
 					{
-						balanceName = this.account.Name;
+						balanceName = this.account.BalanceName;
 					}
 					else
 					{
