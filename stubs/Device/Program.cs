@@ -1,7 +1,7 @@
 // Stands in for a phone with the app installed: `dotnet run --project stubs/Device -- [--data FOLDER]` boots the app
 // (its files and preferences in FOLDER, else in a new temporary folder), runs its main loop, and reads commands from
 // standard input, one a line, each once the app has settled after the one before (its main loop idle for 0.4 s,
-// or 5 s at most; 3 s after a push, while its toast is up):
+// or 5 s at most; 3 s after a push, while its toast is up, and a look after it does not add to that):
 //   screen            the activity on screen and its visible views: id, type, drawn text; then the notification
 //                     shade, if it has any: a number, title and text for each, newest first
 //   tap ID [X Y]      a tap at the centre of the view, or at X, Y within it (fractions of its width and height)
@@ -95,8 +95,13 @@ namespace Device
                 }
 
                 Console.Out.Flush();
-                idleSince = lastCommand = DateTime.UtcNow;
-                limit = command.StartsWith("push ") ? PushLimit : Limit;
+
+                // A look after a push keeps the push's pacing, so a tap on the toast it found comes while the toast is up.
+                if (command.Trim() != "screen" || limit != PushLimit)
+                {
+                    idleSince = lastCommand = DateTime.UtcNow;
+                    limit = command.StartsWith("push ") ? PushLimit : Limit;
+                }
             }
         }
 
