@@ -127,10 +127,13 @@ namespace Dorladex.Collections
                     for (int i = 0; i < oldItems.Count; i++)
                     {
                         // The old item is read before SetItem overwrites its slot. It is then
-                        // disposed even when IsDisposeProjectedItemsEnabled is false.
+                        // disposed unless IsDisposeProjectedItemsEnabled is false.
                         U oldItem = this[e.NewStartingIndex + i];
                         this.SetItem(e.NewStartingIndex + i, createCallback.Invoke(newItems[i]));
-                        this.DisposeItem(oldItem);
+                        if (this.isDisposeProjectedItemsEnabled)
+                        {
+                            this.DisposeItem(oldItem);
+                        }
                     }
                     break;
                 case NotifyCollectionChangedAction.Move:
