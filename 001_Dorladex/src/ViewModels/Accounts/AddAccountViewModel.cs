@@ -354,7 +354,7 @@ namespace Dorladex.ViewModels.Accounts
           OnPropertyChanged("CardNumber");
           // The max security code length depends on the card number, so a card change refreshes
           // that binding as well.
-          OnPropertyChanged("SecurityCodeMaxLength");
+          OnPropertyChanged("MaxSecurityCodeLength");
           OnPropertyChanged("TermsOfServiceCard");
         }
       }
