@@ -277,7 +277,8 @@ namespace Dorladex.ViewModels.Accounts
                     return false;
                 }
 
-                if (ownerType == AccountOwnerType.Unknown)
+                if (ownerType == AccountOwnerType.Unknown
+                    || (IsPartial && IsCheckingOrSavings && subtype == AccountSubtype.Unknown))
                 {
                     return false;
                 }
@@ -717,6 +718,11 @@ namespace Dorladex.ViewModels.Accounts
         {
             Action callback = () =>
             {
+                if (IsDisposed)
+                {
+                    return;
+                }
+
                 // Analytics counts this as an added account only when a partial account was
                 // completed.
                 if (partialUpdate)
