@@ -809,6 +809,9 @@ namespace Dorladex.ViewModels.Accounts
 			// settings update. A settings update error is ignored and completion proceeds anyway.
 			Action callback = delegate()
 			{
+				if (this.IsDisposed)
+					return;
+
 				if (this.partialUpdate)
 				{
 					this.Analytics.OnAddAccountCompleted(this.account);
