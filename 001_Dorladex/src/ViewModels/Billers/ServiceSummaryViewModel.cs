@@ -591,11 +591,12 @@ namespace Dorladex.ViewModels.Billers
         #region Event Handlers
 
         /// <summary>
-        /// Change notifications are dropped while a sync was in progress at load, so bindings are
+        /// Change notifications are dropped while a sync is in progress, so bindings are
         /// not refreshed on every intermediate update.
         /// </summary>
         private void OnBillerPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            IsSyncing = biller.GetIsSyncInProgress();
             if (!syncing) OnPropertyChanged();
         }
 
