@@ -152,7 +152,7 @@ namespace Dorladex.ViewModels.Devices
         private void Refresh(bool force)
         {
             // A refresh during a pending removal would query a device that is about to disappear.
-            if (deletePending)
+            if (deletePending || device == null)
             {
                 return;
             }
@@ -183,7 +183,7 @@ namespace Dorladex.ViewModels.Devices
                     delegate { Navigator.SignUp(); }, null);
                 return;
             }
-            if (deletePending)
+            if (deletePending || device == null)
             {
                 return;
             }
