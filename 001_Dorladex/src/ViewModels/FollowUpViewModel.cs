@@ -502,11 +502,13 @@ namespace Dorladex.ViewModels
 				// Clearing the cached list makes PopulateAccounts reload it, so an account added
 				// in the picker can be found.
 				subscriptionAccounts = null;
+				followUp.AccountId = account.Id;
+				OnPropertyChanged("AccountId");
 				PopulateAccounts();
 
 				// This runs right after starting an asynchronous load, so subscriptionAccounts may
 				// still be null here.
-				var selected = subscriptionAccounts.FirstOrDefault(a => a.AccountId == account.Id);
+				var selected = subscriptionAccounts?.FirstOrDefault(a => a.AccountId == account.Id);
 
 				if (selected != null)
 				{
