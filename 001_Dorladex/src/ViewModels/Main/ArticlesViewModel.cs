@@ -61,14 +61,14 @@ namespace Dorladex.ViewModels.Main
 
         public bool IsEmpty
         {
-            // Safe to read Count here only because IsReady being true implies the collection
-            // exists, except when refreshErrored is set before the load finishes.
-            get { return IsReady && articles.Count == 0; }
+            // Count is read only once the collection exists, since an error can make IsReady
+            // true before the load finishes.
+            get { return IsReady && articles != null && articles.Count == 0; }
         }
 
         public bool IsNotEmpty
         {
-            get { return IsReady && articles.Count > 0; }
+            get { return IsReady && articles != null && articles.Count > 0; }
         }
 
         public ObservableCollection<ArticleViewModel> Items
