@@ -848,11 +848,12 @@ namespace Dorladex.ViewModels.Main
                             return;
                         }
 
-                        // Navigating back does not return, so the code below still runs after an
-                        // error.
+                        // Navigating back does not return, so the callback returns explicitly
+                        // after an error.
                         if (error != null)
                         {
                             Navigator.Back();
+                            return;
                         }
 
                         biller = Client.Billers.FirstOrDefault(b => b.Id == serviceId);
@@ -914,6 +915,7 @@ namespace Dorladex.ViewModels.Main
                             if (error != null)
                             {
                                 Navigator.Back();
+                                return;
                             }
 
                             biller = Client.Billers.FirstOrDefault(b => b.Id == serviceId);
@@ -1301,7 +1303,7 @@ namespace Dorladex.ViewModels.Main
 
         /// <summary>
         /// The reminder id is sent only for reminder-type billers. The cancel description depends
-        /// on the mode, and the screen closes whatever error comes back.
+        /// on the mode, and the screen closes only when the cancel succeeds.
         /// </summary>
         private void CancelAutoPay(Boolean cancelCurrentBill)
         {
@@ -1314,6 +1316,12 @@ namespace Dorladex.ViewModels.Main
                 cancelCurrentBill,
                 error =>
                     {
+                        if (error != null)
+                        {
+                            DeferActionError(error, null);
+                            return;
+                        }
+
                         String message = null;
                         if (autoPayType == AutoPayType.Prism)
                         {
@@ -1554,9 +1562,8 @@ namespace Dorladex.ViewModels.Main
 
         /// <summary>
         /// Runs the pre-save checks in a fixed order, each one a step that gets a continuation. The
-        /// order matters. AutoPayValidateBillDue is last because it sets payCurrentBill.
-        /// ProcessingTime and Deadline come before it, so they read payCurrentBill as false on this
-        /// pass, and their pay-now checks only act if something else has already set it.
+        /// order matters. AutoPayValidateBillDue sets payCurrentBill, so it runs before
+        /// ProcessingTime and Deadline, which read payCurrentBill for their pay-now checks.
         /// </summary>
         private void AutoPayValidateConditions()
         {
@@ -1564,10 +1571,10 @@ namespace Dorladex.ViewModels.Main
             validators.Enqueue(AutoPayConfirm);
             validators.Enqueue(AutoPayValidateAccountTerms);
             validators.Enqueue(AutoPayValidateRenamedAccount);
+            validators.Enqueue(AutoPayValidateBillDue);
             validators.Enqueue(AutoPayValidateProcessingTime);
             validators.Enqueue(AutoPayValidateDeadline);
             validators.Enqueue(AutoPayValidateAccountHoldersName);
-            validators.Enqueue(AutoPayValidateBillDue);
 
             Action<Boolean> callback = null;
             // The continuation dequeues the next step, and that step calls this same delegate back
@@ -2047,7 +2054,7 @@ namespace Dorladex.ViewModels.Main
         }
 
         /// <summary>
-        /// The callback's error argument is not checked. Completion always follows the call.
+        /// An error is shown to the user. Completion follows only a successful call.
         /// </summary>
         private void AutoPaySubmit()
         {
@@ -2061,7 +2068,16 @@ namespace Dorladex.ViewModels.Main
                 customAmount,
                 selectedDateType,
                 payCurrentBill,
-                error => AutoPayComplete());
+                error =>
+                {
+                    if (error != null)
+                    {
+                        DeferActionError(error, null);
+                        return;
+                    }
+
+                    AutoPayComplete();
+                });
         }
 
         private void AutoPayCancel()
