@@ -145,6 +145,22 @@ namespace Dorladex.ViewModels.Main
         protected override void OnDisposed()
         {
             // Dropping the lists and the ready flag makes the empty flags read false again.
+            if (autoPaySubServices != null)
+            {
+                foreach (var item in autoPaySubServices)
+                {
+                    item.Dispose();
+                }
+            }
+
+            if (otherSubServices != null)
+            {
+                foreach (var item in otherSubServices)
+                {
+                    item.Dispose();
+                }
+            }
+
             autoPaySubServices = null;
             otherSubServices = null;
             isReady = false;
@@ -239,7 +255,7 @@ namespace Dorladex.ViewModels.Main
 
         //----------------------------------------------------------------------------------
 
-        public Models.BillCategory BillerCategory => subService.BillCategory;
+        public Models.BillCategory BillerCategory => (subService != null) ? subService.BillCategory : default(Models.BillCategory);
 
         //----------------------------------------------------------------------------------
 
