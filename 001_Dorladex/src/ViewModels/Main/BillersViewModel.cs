@@ -135,13 +135,13 @@ namespace Dorladex.ViewModels.Main
 
 		public bool IsEmpty
 		{
-			// IsReady is checked first because billers stays null until LoadBillers calls back.
-			get { return IsReady && billers.Count == 0; }
+			// billers is checked for null because it stays null until LoadBillers calls back.
+			get { return IsReady && billers != null && billers.Count == 0; }
 		}
 
 		public bool IsNotEmpty
 		{
-			get { return IsReady && billers.Count > 0; }
+			get { return IsReady && billers != null && billers.Count > 0; }
 		}
 
 		public bool IsError
