@@ -175,10 +175,10 @@ namespace Dorladex.ViewModels.Main
         void Confirm()
         {
             // With no bills listed, confirm becomes a navigation. LinkBillers is used when there
-            // are no suggestions, and ChooseService when there are.
+            // are suggestions, and ChooseService when there are none.
             if (!HasBills)
             {
-                if (!HasSuggestions)
+                if (HasSuggestions)
                 {
                     Navigator.LinkBillers(null);
                 }
