@@ -649,13 +649,14 @@ namespace Dorladex.ViewModels.Main
             switch (e.Action)
             {
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
-                    // Added items get the current refresh flag and a property handler; the Removed
-                    // handler is attached only by AttachItemEvents.
+                    // Added items get the current refresh flag, a property handler and a Removed
+                    // handler.
                     for (var i = 0; i < e.NewItems.Count; ++i)
                     {
                         var viewModel = (HomeScreenBalanceViewModel)e.NewItems[i];
                         viewModel.IsRefreshCompleted = this.isRefreshCompleted;
                         viewModel.PropertyChanged += OnItemPropertyChanged;
+                        viewModel.Removed += OnItemRemoved;
                     }
                     break;
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
