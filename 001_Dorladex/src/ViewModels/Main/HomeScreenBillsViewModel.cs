@@ -813,10 +813,10 @@ namespace Dorladex.ViewModels.Main
             {
                 if (this.IsDisposed) return;
 
-                // The captured date is compared with the current one. If the selection moved while
-                // the load was in flight, this result belongs to another date and is dropped, so a
-                // slow earlier load cannot overwrite a newer month.
-                if (date != this.selectedDate)
+                // The captured month is compared with the current one. If the selection moved to
+                // another month while the load was in flight, this result is dropped, so a slow
+                // earlier load cannot overwrite a newer month.
+                if (date.GetMonthOf() != this.selectedDate.GetMonthOf())
                 {
                     return;
                 }
@@ -921,13 +921,13 @@ namespace Dorladex.ViewModels.Main
             this.isRefreshing = true;
 
             // The captured date lets the callback ignore a refresh that finishes after the user
-            // has moved to another date.
+            // has moved to another month.
             var date = this.selectedDate;
             this.Client.RefreshBillShardRange(true, this.selectedDate.Year, this.selectedDate.Month, (error, cached) =>
                 {
                     this.isRefreshing = false;
                     if (this.IsDisposed) return;
-                    if (date != this.selectedDate)
+                    if (date.GetMonthOf() != this.selectedDate.GetMonthOf())
                     {
                         return;
                     }
