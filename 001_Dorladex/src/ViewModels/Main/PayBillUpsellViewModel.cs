@@ -181,8 +181,8 @@ namespace Dorladex.ViewModels.Main
             if (!HasBills)
             {
                 // With no bills listed, confirm becomes a navigation. LinkBillers is used when
-                // there are no suggestions, and ChooseService when there are.
-                if (!HasSuggestions)
+                // there are suggestions, and ChooseService when there are none.
+                if (HasSuggestions)
                 {
                     Navigator.LinkBillers(null);
                 }
