@@ -239,7 +239,10 @@ namespace Dorladex.ViewModels.Main
         {
             areHiddenPaydaysVisible = !areHiddenPaydaysVisible;
             // Needed because the filter is not re-run by the flag change alone.
-            paydays.Repopulate();
+            if (paydays != null)
+            {
+                paydays.Repopulate();
+            }
 
             OnPropertyChanged("");
         }
