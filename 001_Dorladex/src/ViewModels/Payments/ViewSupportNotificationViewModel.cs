@@ -54,8 +54,11 @@ namespace Dorladex.ViewModels.Payments
 
         void ViewMessage()
         {
+            // Does nothing until the notification has loaded; before that, notification is null.
+            if (this.notification == null)
+                return;
+
             this.InvokeCancelCallback();
-            // Assumes the notification has loaded; before that, notification is null.
             this.Navigator.ViewSupportCase(new SupportCase { Id = this.notification.CaseId }, false);
         }
 
