@@ -212,6 +212,7 @@ namespace Dorladex.ViewModels.Services.Bills
 				MessageBox.ShowError (error, Cancel);
 			} else {
 				this.payable = payable;
+				isReady = true;
 
 				// Falls back to the amount and date due when nothing is planned yet. Those values
 				// are read with .Value, so the payable needs either a planned value or a due
