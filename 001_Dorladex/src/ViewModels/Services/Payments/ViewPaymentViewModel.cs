@@ -265,7 +265,7 @@ namespace Dorladex.ViewModels.Services.Payments
 						{
 							if(!string.IsNullOrEmpty(account.AccountNumber))
 							{
-								string accountNumber = account.Number;
+								string accountNumber = account.AccountNumber;
 								// Only the masked tail is kept, starting at the last X in either
 								// case. For example, "1234XXXX5678" becomes "X5678". With no X,
 								// the full number is shown.
