@@ -27,7 +27,7 @@ namespace Dorladex.ViewModels.Services
 
         public bool CanSubmit
         {
-            get { return !IsBusy && !HasErrors && !IsDisposed; }
+            get { return IsReady && !IsBusy && !HasErrors && !IsDisposed; }
         }
 
         public bool IsReady
