@@ -492,7 +492,7 @@ namespace Dorladex.ViewModels.Services.SubServices {
 			// getter falls back to its empty value. If the sub-service id is not found, nothing is
 			// subscribed and the screen stays empty.
 			this.Client.LoadService(id, biller => {
-				if (biller != null) {
+				if ((biller != null) && !this.IsDisposed) {
 					this.biller = biller;
 					this.sub = this.biller.GetSubServiceById(subServiceId);
 
