@@ -28,8 +28,6 @@ namespace Dorladex.ViewModels.Settings
 			uploadLogsCommand = new Command(UploadLogs);
 
 			testNotificationCommand = new Command(TestNotifications);
-
-			Notifications.TestNotificationReceived += OnTestNotificationReceived;
 		}
 
 		public ICommand UploadLogsCommand
@@ -84,6 +82,7 @@ namespace Dorladex.ViewModels.Settings
 			// The toggle starts on only when the user has not disabled support screenshots and the
 			// permission is already granted, so a revoked permission shows as off.
 			isScreenshotEnabled = !settings.SupportScreenshotDisabled && Permissions.HasPermission(PermissionType.DetectScreenshot);
+			Notifications.TestNotificationReceived += OnTestNotificationReceived;
 
 			// An empty name raises change for every property, since the field was set directly
 			// without notifying.
@@ -92,6 +91,7 @@ namespace Dorladex.ViewModels.Settings
 
 		protected override void OnDisposed()
 		{
+			Notifications.TestNotificationReceived -= OnTestNotificationReceived;
 			base.OnDisposed();
 		}
 
