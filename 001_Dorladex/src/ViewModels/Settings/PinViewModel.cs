@@ -380,9 +380,9 @@ namespace Dorladex.ViewModels.Settings
 
 					if (e != null)
 					{
-						// On failure this refreshes biometrics rather than the payment value, then
+						// On failure this refreshes the payment value from the stored setting, then
 						// shows a save error.
-						this.RefreshBiometrics();
+						this.RefreshPaymentBiometrics();
 						MessageBox.ShowError(Strings.CouldNotSave);
 					}
 				}
@@ -415,9 +415,9 @@ namespace Dorladex.ViewModels.Settings
 					this.OnPropertyChanged("PinAvailable");
 					break;
 
-				// This listens for a name other than the PaymentBiometricsRequired property that
-				// is read elsewhere.
-				case "PaymentAuthenticationRequired":
+				// This listens for the PaymentBiometricsRequired property that is read
+				// elsewhere.
+				case "PaymentBiometricsRequired":
 					this.RefreshPaymentBiometrics();
 					break;
 			}
