@@ -217,8 +217,11 @@ namespace Dorladex.ViewModels.Settings
       }
       protected override void OnDisposed()
       {
-         settings.PropertyChanged-=OnSettingsPropertyChanged;
-         settings=null;
+         if(settings!=null)
+         {
+            settings.PropertyChanged-=OnSettingsPropertyChanged;
+            settings=null;
+         }
          base.OnDisposed();
       }
       /// <summary>
