@@ -416,8 +416,11 @@ namespace Dorladex.ViewModels.Settings
         {
             Client.Accounts.CollectionChanged -= OnAccountsCollectionChanged;
 
-            settings.PropertyChanged -= OnSettingsPropertyChanged;
-            settings = null;
+            if (settings != null)
+            {
+                settings.PropertyChanged -= OnSettingsPropertyChanged;
+                settings = null;
+            }
 
             accounts = null;
 
@@ -564,7 +567,7 @@ namespace Dorladex.ViewModels.Settings
 
                 // accounts can be null while a reload runs after a collection change. An account
                 // missing from the list is silently ignored.
-                var viewModel = accounts.FirstOrDefault(a => a.AccountId == account.Id);
+                var viewModel = accounts?.FirstOrDefault(a => a.AccountId == account.Id);
 
                 if (viewModel != null)
                 {
