@@ -95,8 +95,8 @@ namespace Dorladex.ViewModels.Start
 
         public bool CanSubmit
         {
-            // Continue needs a non-empty host, whatever environment is selected.
-            get { return !string.IsNullOrEmpty(host); }
+            // Continue needs a non-empty host only when the host field is shown.
+            get { return !IsHostVisible || !string.IsNullOrEmpty(host); }
         }
 
         protected override void OnInitialized()
