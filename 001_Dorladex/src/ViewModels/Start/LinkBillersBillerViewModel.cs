@@ -288,12 +288,14 @@ namespace Dorladex.ViewModels.Start
 
       switch (e.PropertyName)
       {
-        // Details, IsError and IsSynced derive from SyncStatus, so their bindings must be told
-        // separately.
+        // Details, DetailsDisplay, IsError, IsSynced and IsSyncing derive from SyncStatus, so their
+        // bindings must be told separately.
         case "SyncStatus":
           OnPropertyChanged("Details");
+          OnPropertyChanged("DetailsDisplay");
           OnPropertyChanged("IsError");
           OnPropertyChanged("IsSynced");
+          OnPropertyChanged("IsSyncing");
           break;
       }
     }
