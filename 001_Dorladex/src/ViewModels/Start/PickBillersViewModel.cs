@@ -89,6 +89,11 @@ namespace Dorladex.ViewModels.Start
 				IsBusy = false;
 				if (IsDisposed) return;
 				
+				if (error1 != null) {
+					MessageBox.ShowError (error1);
+					return;
+				}
+				
 				IsBusy = true;
 				Client.LoadSuggestedRecords ((records, error2) => {
 					IsBusy = false;
