@@ -615,12 +615,15 @@ namespace Dorladex.ViewModels.StartNew
                 var today = DateTime.Today;
                 var next = this.nextOccurrence.Value;
                 var list = new List<int>();
-                // When the chosen next payday lies in another month, the anchor becomes the last
-                // matching weekday of this month. That keeps the 14-day stepping inside the
+                // When the chosen next payday lies in a later month, the anchor is moved back in
+                // 14-day steps into this month. That keeps the 14-day stepping inside the
                 // current month.
                 if (next.Month != today.Month)
                 {
-                    next = today.GetLastDayOfMonth(this.selectedDayOfWeek.Value.ToDayOfWeek());
+                    while (next > today && next.Month != today.Month)
+                    {
+                        next = next.AddDays(-14);
+                    }
                 }
 
                 // Stepping backward covers the anchor itself and any earlier paydays this month.
