@@ -284,11 +284,14 @@ namespace Dorladex.ViewModels.StartNew
             var dates = new List<int>();
 
             // If the next payday falls in another month, the cycle is anchored on the last
-            // matching weekday of this month.
+            // payday of this month, found by stepping back 14 days at a time.
             if (nextPayDay.Month != now.Month)
             {
                 // the day in this month
-                nextPayDay = now.GetLastDayOfMonth(payday.DayOfWeek.ToDayOfWeek());
+                while (nextPayDay.Month != now.Month && nextPayDay > now)
+                {
+                    nextPayDay = nextPayDay.AddDays(-14);
+                }
             }
 
             var current = nextPayDay;
