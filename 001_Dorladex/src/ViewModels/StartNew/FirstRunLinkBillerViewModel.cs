@@ -269,7 +269,6 @@ namespace Dorladex.ViewModels.StartNew
           OnPropertyChanged("IsError");
           OnPropertyChanged("IsLinked");
           OnPropertyChanged("IsLinking");
-          OnPropertyChanged("SyncStatus");
           break;
       }
     }
