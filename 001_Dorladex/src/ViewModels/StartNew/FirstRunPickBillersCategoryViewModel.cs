@@ -85,7 +85,7 @@ namespace Dorladex.ViewModels.StartNew
 			// via search, are shown too so they can be removed; the Suggested rows are categories.
 			items.AddRange(Client.Billers
 				.Where(b => b.Category == biller.Category && b.Type != BillerType.Manual && b.Type != BillerType.Suggested &&
-				!records.Any(r => r.Id == b.RecordId))
+				!records.Any(r => r.Id == b.RecordId && r.SuggestedCategories.Contains(biller.Category)))
 				.Select(b => new FirstRunPickBillersSuggestionViewModel(b)));
 			if (isSearchLast)
 			{
