@@ -240,8 +240,12 @@ namespace Dorladex.ViewModels.StartNew
 
                     this.Client.SearchRecords(cquery, this.Category, (records, error) =>
                     {
+                        // A response for an older query is dropped; the newer search or the
+                        // cleared query already owns the busy and visibility state.
+                        if (!this.IsDisposed && cquery != this.query) { return; }
+
                         // Cleared before the disposed check so the flag is reset even if the
-                        // result is discarded.
+                        // view model was disposed.
                         this.IsBusy = false;
                         if (this.IsDisposed) { return; }
 
