@@ -533,13 +533,13 @@ namespace Dorladex.ViewModels.StartNew
             {
                 String message = String.Format("Looks like you entered \"{0}\". Did you mean \"{1}\"?", cemail, corrected);
 
-                // Accepting writes the field directly without raising change notifications, and
-                // registration does not proceed; the user must press Next again.
+                // Accepting updates the email address property, and registration does not
+                // proceed; the user must press Next again.
                 MessageBox.ShowConfirmation("Email address", message, "Yes", "No", confirmed =>
                 {
                     if (confirmed)
                     {
-                        this.email = corrected;
+                        this.EmailAddress = corrected;
                     }
                 });
 
