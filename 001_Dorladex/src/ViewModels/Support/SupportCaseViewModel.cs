@@ -226,6 +226,12 @@ namespace Dorladex.ViewModels.Support
 
 		protected override void OnDisposed()
 		{
+			if (this.saveMessageScheduled)
+			{
+				this.saveMessageScheduled = false;
+				Client.UpdateLocalSettings(supportMessage: this.message);
+			}
+
 			if (this.supportCase != null)
 			{
 				this.supportCase.PropertyChanged -= OnSupportCasePropertyChanged;
