@@ -168,8 +168,9 @@ namespace Dorladex
 		{
 			var value = defaultValue;
 			// TryGetValue overwrites value with default(TValue) on a miss, so defaultValue is
-			// never returned and the caller's default is lost.
-			dict.TryGetValue (key, out value);
+			// assigned again in that case.
+			if (!dict.TryGetValue (key, out value))
+				value = defaultValue;
 			return value;
 		}
 	}
