@@ -1163,6 +1163,12 @@ namespace Dorladex.Controllers
             navigationBar.Title = title;
             navigationBar.TitleStep = titleStep;
             navigationBar.TitleSteps = titleSteps;
+            navigationBar.SetLeftButtons(navigationBarButtonsLeft);
+            navigationBar.SetRightButtons(navigationBarButtonsRight);
+            if (contextualButton != null)
+            {
+                page.SetContextualButton(contextualButton);
+            }
             actionSheet = (ActionSheet) page.ActionSheet;
             if (popups.Count > 0)
             {
