@@ -37,7 +37,7 @@ namespace Dorladex.Controllers.StartNew
 
             // Keyboard resizing is disabled while a popup is shown, and stays on otherwise so the
             // zip field and Next remain visible above the keyboard.
-            IsResizeForKeyboardDisabledBinding = new Binding(this, "HasPopup", new InvertBooleanConverter());
+            IsResizeForKeyboardDisabledBinding = new Binding(this, "HasPopup");
 
             // One converter is shared by every logo toggle rendered below; it is created here
             // before the item providers can render anything.
