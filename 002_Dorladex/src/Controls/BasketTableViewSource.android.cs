@@ -188,6 +188,7 @@ namespace Dorladex.Controls
 			DetachCollectionChangeEvent(Items);
 			DetachCollectionChangeEvent(this._suggestedItems);
 
+			this._pendingChanges.Clear();
 			this._combinedItems = null;
 
 			ClearSelectedItems();
@@ -298,7 +299,7 @@ namespace Dorladex.Controls
 						T suggested = FindSuggestionFromItem((T)e.OldItems[0]);
 						// If the removed item's suggestion is no longer matched by any basket
 						// item, the row slides down to the suggestions instead of disappearing.
-						if (suggested != null && FindItemFromSuggestion(suggested) == null)
+						if (suggested != null && FindItemFromSuggestion(suggested) == null && combinedItemsSnapshot.Contains(suggested))
 						{
 							// Suggestion is to be displayed.
 							MoveItemFromBasket(e.OldStartingIndex, suggested, combinedItemsSnapshot);
