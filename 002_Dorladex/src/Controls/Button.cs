@@ -1536,6 +1536,7 @@ namespace Dorladex.Controls
 				{
 					if (textBinding != null)
 					{
+						textBinding.ValidationError -= OnTextValidationError;
 						textBinding.Dispose();
 					}
 
@@ -1544,10 +1545,16 @@ namespace Dorladex.Controls
 					if (textBinding != null)
 					{
 						// Replacing the text binding disposes the old one. Whatever validation
-						// hook the old binding held goes away with it, and the new binding is not
-						// subscribed by this setter.
+						// hook the old binding held goes away with it, and the new binding is
+						// subscribed here when validation is enabled.
 						textBinding.Target = this;
 						textBinding.TargetPath = nameof(Text);
+
+						if (isValidationEnabled)
+						{
+							textBinding.NotifyOnValidationError = true;
+							textBinding.ValidationError += OnTextValidationError;
+						}
 
 						textBinding.UpdateTarget();
 					}
