@@ -82,11 +82,13 @@ namespace Dorladex.Controls
         public NavigationBarButton ToNavigationBarButton()
         {
             // The same binding objects are handed to the new button, not copies.
+            var binding = this.imageBinding;
+            this.imageBinding = null;
             return new NavigationBarImageButton()
             {
                 Command = this.Command,
 				Image = this.Image,
-				ImageBinding = this.ImageBinding,
+				ImageBinding = binding,
 				IsVisible = this.IsVisible,
 				IsVisibleBinding = this.IsVisibleBinding
             };
