@@ -500,7 +500,10 @@ namespace Dorladex.Controls
             {
                 backgroundImage.Dispose();
                 backgroundImage = null;
-                view.Background = null;
+                if (view != null)
+                {
+                    view.Background = null;
+                }
             }
 
             // These go through the setters, which dispose each binding. Most of them also raise
