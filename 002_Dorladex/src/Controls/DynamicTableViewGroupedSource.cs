@@ -715,7 +715,7 @@ namespace Dorladex.Controls
     protected override void OnBeforeReload()
     {
       InitializeSections();
-      base.OnAfterReload();
+      base.OnBeforeReload();
     }
 
     protected override void OnShadowItemsReloaded()
