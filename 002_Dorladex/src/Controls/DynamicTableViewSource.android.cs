@@ -97,7 +97,7 @@ namespace Dorladex.Controls
 						if (newItems.Count == 1)
 						{
 							T item = (T)newItems[0];
-							if (IsSameItem(item, selected))
+							if (this._pendingMove != null && IsSameItem(item, selected))
 							{
 								// Item moved, not added.
 								if (this._pendingMove.OldStartingIndex == e.NewStartingIndex)
