@@ -1100,9 +1100,7 @@ namespace Dorladex.Controls
 
 		/// <summary>
 		/// Setting each binding to null through its setter disposes it, and for TextBinding also
-		/// detaches the validation handler. The list is not every binding on the control:
-		/// BorderFocusColor, BorderStyle, PlaceholderTextFlow and PlaceholderTextMaxLines are
-		/// absent.
+		/// detaches the validation handler. The list covers every binding on the control.
 		/// </summary>
 		protected override void OnDisposed()
 		{
@@ -1110,6 +1108,8 @@ namespace Dorladex.Controls
 			this.AdornerPressColorBinding = null;
 			this.BackgroundPressColorBinding = null;
 			this.BorderColorBinding = null;
+			this.BorderFocusColorBinding = null;
+			this.BorderStyleBinding = null;
 			this.CommandBinding = null;
 			this.ErrorAppearenceBinding = null;
 			this.ErrorBackgroundColorBinding = null;
@@ -1125,6 +1125,8 @@ namespace Dorladex.Controls
 			this.IsEnabledBinding = null;
 			this.PlaceholderTextBinding = null;
 			this.PlaceholderTextColorBinding = null;
+			this.PlaceholderTextFlowBinding = null;
+			this.PlaceholderTextMaxLinesBinding = null;
 			this.SubtitleBinding = null;
 			this.SubtitleColorBinding = null;
 			this.SubtitleFontBinding = null;
