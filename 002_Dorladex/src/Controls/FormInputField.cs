@@ -1519,6 +1519,8 @@ namespace Dorladex.Controls
 			PlaceholderTextBinding = null;
 			PlaceholderTextColorBinding = null;
 			PlaceholderTextFocusColorBinding = null;
+			PlaceholderTextFlowBinding = null;
+			PlaceholderTextMaxLinesBinding = null;
 			ReturnKeyTypeBinding = null;
 			// Going through the TextBinding setter rather than the field also removes
 			// OnValidationError from the binding before it is disposed.
