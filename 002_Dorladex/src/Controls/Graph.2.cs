@@ -508,6 +508,9 @@ namespace Dorladex.Controls
             // Axis Min and Max are the first and last axis values, not the data extremes.
             float xrange = this.x.Max - this.x.Min;
             float yrange = this.y.Max - this.y.Min;
+            // A zero-width range, for example a single point, maps every value to the axis start.
+            xrange = xrange != 0 ? xrange : 1;
+            yrange = yrange != 0 ? yrange : 1;
 
             // Avoids overdraw
             canvas.SaveState();
