@@ -195,10 +195,11 @@ namespace Dorladex.Controls {
         }
 
         /// <summary>
-        /// Populated cells bypass AddControl, unlike cells added through OnAdd and OnInsert.
+        /// Populated cells go through AddControl, like cells added through OnAdd and OnInsert.
         /// </summary>
         private void PopulateProviderItems() {
             foreach (Control item in this.provider.GetItems()) {
+                AddControl(item);
                 this.View.Add(new MBGridCell(this.provider.Sizing, this.provider.Alignment, this.provider.Size, this.provider.Margin, item.UIView));
             }
         }
