@@ -269,6 +269,7 @@ namespace Dorladex.Controls
             // Assigning null through the setters disposes each binding before the base class tears
             // down.
             ImageBinding = null;
+            ImageColorBinding = null;
             ImagePathBinding = null;
             OverlayBinding = null;
             base.OnDisposed();
