@@ -149,9 +149,9 @@ namespace Dorladex.Controls
                 if (value != this.View.TextFlow)
                 {
                     this.View.TextFlow = value;
-                    // Notifies under the name "TextWrapping" and not under TextFlow, so listeners
-                    // on TextFlow get no notice.
-                    this.OnPropertyChanged("TextWrapping");
+                    // Notifies under the name TextFlow, so listeners
+                    // on TextFlow get notice.
+                    this.OnPropertyChanged(nameof(this.TextFlow));
                 }
             }
         }
