@@ -123,7 +123,9 @@ namespace Dorladex.Controls
 
         protected virtual void ReinitializeItems()
         {
+            var current = items;
             DisposeItems();
+            items = current;
             InitializeItems();
         }
 
@@ -141,7 +143,7 @@ namespace Dorladex.Controls
                 collection.CollectionChanged -= OnCollectionChanged;
             }
 
-            // Clears the field, so calling this alone leaves Items null; reinitializing afterwards
+            // Clears the field, so calling this alone leaves Items null; initializing afterwards
             // only reloads an empty source.
             items = null;
         }
