@@ -68,9 +68,9 @@ namespace Dorladex.Controls
             {
                 var child = GetChildAt(0);
                 var measured = child.Measure(size);
-                // The child gets the full width at its own measured height. That height can exceed
-                // the frame, because OnMeasure capped this item's height but not the child's.
-                child.SetFrame(new MBRectangleF(0f, 0f, size.Width, measured.Height), false);
+                // The child gets the full width at its own measured height, kept within the frame,
+                // because OnMeasure capped this item's height and taller content must scroll.
+                child.SetFrame(new MBRectangleF(0f, 0f, size.Width, Math.Min(size.Height, measured.Height)), false);
             }
         }
 
