@@ -153,7 +153,7 @@ namespace Dorladex.Controls
 					scheduled[frame] = false;
 					// Loads a tenth of the frames ahead, at least one: 45 frames gives 4.
 					var count = Math.Max(1, (int)(frames / 10f));					
-					for (int i = 1, j = frame + 1; i <= count && j < frames; i ++, j ++)
+					for (int i = 0, j = frame; i <= count && j < frames; i ++, j ++)
 					{
 						if (this.images[j] == null)
 						{
