@@ -108,7 +108,7 @@ namespace Dorladex.Controls
 					// Start the loop if we must
 					if (value && !playing)
 					{
-						StartAnimation();
+						Start();
 					}
 				}
 			}
@@ -253,8 +253,11 @@ namespace Dorladex.Controls
 			MBRectangleF rect = GetRelativeFrame();
 
 			// Draw the current frame if we can
-			image.SetBounds(rect);
-			image.Draw(playingFrame, canvas);
+			if (image != null)
+			{
+				image.SetBounds(rect);
+				image.Draw(playingFrame, canvas);
+			}
 		}
 
 		/// <summary>
@@ -266,6 +269,12 @@ namespace Dorladex.Controls
 			if (!IsAttachedToWindow)
 			{
 				return;
+			}
+
+			if (anim != null)
+			{
+				anim.Cancel();
+				anim = null;
 			}
 
 			anim = MBAnimation.Custom(this, (progress) =>
