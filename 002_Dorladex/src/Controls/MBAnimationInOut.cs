@@ -131,6 +131,7 @@ namespace Dorladex.Controls
 
             if (fromQueue)
             {
+                animatingIn = true;
                 Scheduler.Defer(queueDelay, () => AnimateInExecute(callback, callbackCancel));
                 return;
             }
