@@ -170,6 +170,8 @@ namespace Dorladex.Controls
                     }
                     else
                     {
+                        if (!isSyncing)
+                            buttonSync.Opacity = 1.0f;
                         buttonSync.SetVisibility(!isSyncing);
                     }
                 }
