@@ -177,6 +177,7 @@ namespace Dorladex.Controls
                     navigation.SetVisibility(isNavigationVisible);
                     buttonBack.SetVisibility(isNavigationVisible);
                     buttonForward.SetVisibility(isNavigationVisible);
+                    titleLabel.SetVisibility(IsTitleVisible);
 
                     // A layout pass is requested because the navigation field and title share the
                     // same slot in the bar.
@@ -199,8 +200,8 @@ namespace Dorladex.Controls
                     title = value;
 
                     titleLabel.Text = title;
-                    // Visibility is only recomputed when the title changes, so toggling
-                    // IsNavigationVisible alone leaves the title label's visibility as it was.
+                    // Visibility is recomputed when the title changes and when
+                    // IsNavigationVisible changes.
                     titleLabel.SetVisibility(IsTitleVisible);
                 }
             }
