@@ -968,7 +968,7 @@ namespace Dorladex.Controls
 			width += this.padding.ScaledWidth;
 
 			if (this.image != null) {
-				width += this.image.IntrinsicWidth;
+				width += rectImage.Width;
 				width += this.imagePadding.ScaledWidth;
 			}
 
