@@ -70,7 +70,7 @@ namespace Dorladex.Controls
                 this.month.SetFrame(new MBRectangleF(0, 0, size.Width, size.Height), false);
                 AddSubview(this.month);
             }
-            else if (this.month.Month != month)
+            else if (!isAnimating && this.month.Month != month)
             {
                 MBCalendarMonth next = CreateMonthView(month);
                 next.Opacity = 0;
@@ -89,13 +89,15 @@ namespace Dorladex.Controls
                     MBAnimation.FadeInView(next, duration),
                     MBAnimation.FadeOutView(this.month, duration) });
                 // The old grid is disposed only after the animation, and isAnimating stays true
-                // until then, so layout does not jump the views and new moves are dropped.
+                // until then, so layout does not jump the views and new moves are dropped; the grid
+                // then catches up with a month or date the calendar took meanwhile.
                 set.Execute(() => {
                     isAnimating = false;
                     this.month.SelectedDateChanged -= OnSelectedDateChanged;
                     this.month.RemoveFromSuperview();
                     this.month.Dispose();
                     this.month = next;
+                    MoveToDate(calendar.SelectedMonth);
                 }, null);
             }
         }
