@@ -114,8 +114,8 @@ namespace Dorladex.Controls
 			{
 				if (duration != value)
 				{
-					// Any change, including setting zero, cancels the running animation and
-					// restarts from 0; zero draws a near-empty arc instead.
+					// Any change, including setting zero, cancels the running animation and in timer
+					// mode restarts from 0; zero draws a near-empty arc instead.
 					duration = value;
 
 					// (re)start timer
@@ -125,7 +125,8 @@ namespace Dorladex.Controls
 						anim = null;
 					}
 
-					StartTimer();
+					if (timer)
+						StartTimer();
 				}
 			}
 		}
@@ -191,6 +192,17 @@ namespace Dorladex.Controls
 				if (timer != value)
 				{
 					timer = value;
+
+					if (timer && GetVisibility())
+					{
+						StartTimer();
+					}
+					else if (anim != null)
+					{
+						anim.Cancel();
+						anim = null;
+					}
+
 					SetNeedsDisplay();
 				}
 			}
