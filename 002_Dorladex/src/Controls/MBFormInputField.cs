@@ -1233,7 +1233,7 @@ namespace Dorladex.Controls
                     }
                     else
                     {
-                        if (!input.HasFocus)
+                        if (!input.HasFocus || string.IsNullOrEmpty(errorText))
                         {
                             // Without focus the error text is never drawn; Hidden still colours
                             // the field and border as an error, while None removes all error
