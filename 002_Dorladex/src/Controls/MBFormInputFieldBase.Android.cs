@@ -603,6 +603,11 @@ namespace Dorladex.Controls
 				type = type | InputTypes.TextVariationPassword;
 			}
 
+			if (isMultiline && (type & InputTypes.MaskClass) == InputTypes.ClassText)
+			{
+				type = type | InputTypes.TextFlagMultiLine;
+			}
+
 			InputType = type;
 		}
 

@@ -17,6 +17,7 @@ namespace Android.Text
         ClassNumber = 2,
         ClassPhone = 3,
         ClassDatetime = 4,
+        MaskClass = 15,
         TextVariationEmailAddress = 32,
         TextVariationUri = 16,
         TextVariationPassword = 128,
