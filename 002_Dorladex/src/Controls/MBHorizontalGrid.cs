@@ -79,8 +79,8 @@ namespace Dorladex.Controls {
 
                     sizes.Add(cellSize);
                 } else {
-                    // View-less Auto cells add no size entry, so sizes can be shorter than cells
-                    // and the indexes in later loops would no longer match.
+                    // View-less cells still add a size entry, so sizes stays as long as cells
+                    // and the indexes in later loops match.
                     switch (cell.Sizing) {
                         case MBGridSizing.Fixed:
                         case MBGridSizing.FixedOverflow: {
@@ -96,7 +96,7 @@ namespace Dorladex.Controls {
                         } break;
 
                         default: {
-                            // Do nothing.
+                            sizes.Add(MBSizeF.Empty);
                         } break;
                     }
                 }
