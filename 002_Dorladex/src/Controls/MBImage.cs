@@ -308,7 +308,9 @@ namespace Dorladex.Controls {
 
 			// My solution is to clear out the rendering components when resizing.
 			if (bitmap != null) {
-				bitmap.Dispose ();
+				if (disposeBitmap) {
+					bitmap.Dispose ();
+				}
 				bitmap = null;
 			}
 			if (drawable != null) {
@@ -424,7 +426,7 @@ namespace Dorladex.Controls {
 		}
 
 		/// <summary>
-		/// Renders into an offscreen bitmap, then XORs away everything outside a rounded path. Zero
+		/// Renders into an offscreen bitmap, then clears everything outside a rounded path. Zero
 		/// radius or no corners falls back to a plain draw.
 		/// </summary>
 		protected virtual void OnDraw (MBCanvas canvas, MBRectangleF rect, float cornerRadius, MBCorners corners, bool scale) {
@@ -467,9 +469,9 @@ namespace Dorladex.Controls {
 						renderer.Draw(new MBCanvas(c));
 
 						var paint = new Paint (PaintFlags.AntiAlias);
-						// XOR with the mask clears the image pixels lying outside the rounded
-						// path, leaving the corners transparent.
-						paint.SetXfermode (new PorterDuffXfermode (PorterDuff.Mode.Xor));
+						// Drawing the mask with DstOut clears the image pixels lying outside the
+						// rounded path, leaving the corners transparent.
+						paint.SetXfermode (new PorterDuffXfermode (PorterDuff.Mode.DstOut));
 						c.DrawBitmap (bitmapRoundedMask, 0, 0, paint);
 					}
 					canvas.AndroidDrawBitmap (bitmap, rect.X, rect.Y, null);
@@ -491,11 +493,8 @@ namespace Dorladex.Controls {
 														InJustDecodeBounds = true
 													};
 					BitmapFactory.DecodeResource (Application.Context.Resources, drawableId, options);
-					// With InJustDecodeBounds the reported size is already density-scaled. This
-					// ratio re-applies any remaining density factor, and it divides by zero when
-					// InDensity is zero.
-					float density = (float) options.InTargetDensity / (options.InDensity);
-					size = new MBSizeF (options.OutWidth * density, options.OutHeight * density);
+					// With InJustDecodeBounds the reported size is already density-scaled.
+					size = new MBSizeF (options.OutWidth, options.OutHeight);
 				}
 			}
 		}
