@@ -160,6 +160,7 @@ namespace Dorladex.Controls
                     }
 
                     overlay = value;
+                    this.SetNeedsLayoutOnSuperviews();
                     SetNeedsDisplay();
                 }
             }
