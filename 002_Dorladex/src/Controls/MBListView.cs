@@ -92,6 +92,10 @@ namespace Dorladex.Controls
         {
             if (IsSourceNullOrEmpty())
             {
+                RemoveAllItems();
+                panningY = 0;
+                isFlinging = false;
+                AdjustPanningAtBottom();
                 return;
             }
 
