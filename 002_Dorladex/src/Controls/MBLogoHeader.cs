@@ -182,6 +182,7 @@ namespace Dorladex.Controls
             var nameHeight = 0f;
             var detailsHeight = 0f;
             var logoSize = MBSizeF.Empty;
+            var logoGap = 0f;
 
             if (logo.GetVisibility())
             {
@@ -192,7 +193,8 @@ namespace Dorladex.Controls
                     nameWidth += logoSize.Width;
                     // The gap between logo and name must match the offset used for labelName's
                     // frame below, or the centred row would not fit its measured width.
-                    nameWidth += MBMetrics.Scale(10);
+                    logoGap = MBMetrics.Scale(10);
+                    nameWidth += logoGap;
                     nameHeight = logoSize.Height;
                 }
             }
@@ -219,7 +221,7 @@ namespace Dorladex.Controls
             {
                 var nameX = IntExtensions.Center(size.Width, nameWidth);
                 logo.SetFrame(new MBRectangleF(nameX, IntExtensions.Center(nameHeight, logoSize.Height), logoSize.Width, logoSize.Height));
-                labelName.SetFrame(new MBRectangleF(nameX + logoSize.Width + MBMetrics.Scale(10), IntExtensions.Center(nameHeight, nSize.Height), nSize.Width, nSize.Height));
+                labelName.SetFrame(new MBRectangleF(nameX + logoSize.Width + logoGap, IntExtensions.Center(nameHeight, nSize.Height), nSize.Width, nSize.Height));
                 // Details start directly under the name row and are centred on their own measured
                 // width.
                 labelDetails.SetFrame(new MBRectangleF(IntExtensions.Center(size.Width, detailsWidth), nameHeight, detailsWidth, detailsHeight));
