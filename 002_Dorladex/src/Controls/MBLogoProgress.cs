@@ -146,7 +146,7 @@ namespace Dorladex.Controls
 		{
 			// Falls back to 102 x 51 when no logo is set.
 			MBSizeF logoSize = new MBSizeF(102.0f, 51.0f);
-			MBSizeF overlaySize = overlay.IntrinsicSize;
+			MBSizeF overlaySize = (overlay != null) ? overlay.IntrinsicSize : new MBSizeF(0.0f, 0.0f);
 
 			if (logo != null)
 			{
@@ -178,7 +178,7 @@ namespace Dorladex.Controls
 			if (logo != null)
 			{
 				MBSizeF logoSize = logo.IntrinsicSize;
-				MBSizeF overlaySize = overlay.IntrinsicSize;
+				MBSizeF overlaySize = (overlay != null) ? overlay.IntrinsicSize : new MBSizeF(0.0f, 0.0f);
 
 				// The logo is offset by half the overlay so the overlay can sit over its top-right
 				// corner.
@@ -193,8 +193,11 @@ namespace Dorladex.Controls
 				// quarter turn counter-clockwise.
 				canvas.SetRotation(-90f + this.rotation, overlayCx, overlayCy);
 
-				overlay.SetBounds(new MBRectangleF(rect.Right - overlaySize.Width, 0, overlaySize.Width, overlaySize.Height));
-				overlay.Draw(canvas);
+				if (overlay != null)
+				{
+					overlay.SetBounds(new MBRectangleF(rect.Right - overlaySize.Width, 0, overlaySize.Width, overlaySize.Height));
+					overlay.Draw(canvas);
+				}
 			}
 		}
 
