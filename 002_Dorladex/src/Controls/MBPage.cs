@@ -70,7 +70,7 @@ namespace Dorladex.Controls
         {
             get
             {
-                if (actionSheet.IsActionSheetShown)
+                if (actionSheet != null && actionSheet.IsActionSheetShown)
                 {
                     return false;
                 }
@@ -361,6 +361,8 @@ namespace Dorladex.Controls
                 chain.Execute(() =>
                 {
                     overlay.IsAnimatingIn = false;
+                    Action animatingInCallback = overlay.IsAnimatingInCallback;
+                    overlay.IsAnimatingInCallback = null;
 
                     for (int i = 0; i < oldOverlays.Length; i++)
                     {
@@ -377,8 +379,9 @@ namespace Dorladex.Controls
 
                     // The callback passed here runs after the old overlays are settled. An
                     // IsAnimatingInCallback stored by a second ShowOverlay call while this overlay
-                    // was animating in is not invoked on this path.
+                    // was animating in runs after it.
                     callback?.Invoke();
+                    animatingInCallback?.Invoke();
                 });
             }
             else if (overlay.IsAnimatingIn)
