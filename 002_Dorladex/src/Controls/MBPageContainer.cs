@@ -266,7 +266,8 @@ namespace Dorladex.Controls
 
         public void OnDisappearing()
         {
-            this.bar.OnDisappearing();
+            if (this.bar != null)
+                this.bar.OnDisappearing();
         }
 
         /// <summary>
@@ -526,7 +527,7 @@ namespace Dorladex.Controls
 
                 float offsetY = 0;
 
-                if (!this.bar.IsHidden && !this.bar.IsTransparent)
+                if (this.bar != null && !this.bar.IsHidden && !this.bar.IsTransparent)
                     offsetY += MBNavigationBar.NavigationBarHeight;
 
                 if (!this.isStatusBarTransparent)
