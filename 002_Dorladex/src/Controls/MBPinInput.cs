@@ -279,6 +279,7 @@ namespace Dorladex.Controls {
             canvas.SetFillColor(dotBorderColor);
 
             for (var i = 0; i < pinCount; i++) {
+                canvas.SetFillColor(i < pinused ? dotFillColor : dotBorderColor);
                 canvas.FillEllipseInRect(dot);
 
                 // Dots for digits already entered stay solid. The rest are hollowed to a 1-point
