@@ -2,7 +2,7 @@ using System;
 
 namespace Dorladex.Controls {
   /// <summary>
-  /// Flags for a resize animation. Redraw is 5, MoveSiblingsVertical|ResizeBottomChild.
+  /// Flags for a resize animation. Redraw is 8, a bit of its own.
   /// </summary>
   [Flags]
   internal enum MBResizeAnimationOptions {
@@ -10,6 +10,6 @@ namespace Dorladex.Controls {
     MoveSiblingsVertical = 1,
     MoveSiblingsHorizontal = 2,
     ResizeBottomChild = 4,
-    Redraw = 5
+    Redraw = 8
   }
 }
