@@ -56,7 +56,7 @@ namespace Dorladex.Controls
             get => this.bounces;
             set
             {
-                if(bounces != value)
+                if(bounces != value || OverScrollMode != (value ? OverScrollMode.Always : OverScrollMode.Never))
                 {
                     bounces = value;
                     OverScrollMode = value ? OverScrollMode.Always : OverScrollMode.Never;
