@@ -190,10 +190,12 @@ namespace Dorladex.Controls
             {
                 // Boxed content is measured narrower by the horizontal padding, and the padding
                 // height is then added back.
-                if (this.isContentBoxed)
-                    size.Width -= this.padding.ScaledWidth;
+                MBSizeF contentAvailable = size;
 
-				contentSize = this.GetBaseChildAt(1).Measure(size);
+                if (this.isContentBoxed)
+                    contentAvailable = new MBSizeF(size.Width - this.padding.ScaledWidth, size.Height);
+
+				contentSize = this.GetBaseChildAt(1).Measure(contentAvailable);
 
                 if (this.isContentBoxed)
                     contentSize.Height += this.padding.ScaledHeight;
