@@ -335,7 +335,7 @@ namespace Dorladex.Controls
 					// because the comparison is strict.
 					var intervalWidth = this.rectTrack.Width / intervalCount;
 
-					if (intervalWidth < xAbs)
+					if (intervalWidth > 0 && intervalWidth < xAbs)
 					{
 						// The value is clamped to the range, but the step point still advances, so
 						// dragging past an end does not build up steps.
