@@ -14,7 +14,7 @@ namespace Dorladex.Controls
 		/// <summary>
 		/// Queue of actions
 		/// </summary>
-		private Queue<Action> queue;
+		private Queue<Action> queue = new Queue<Action>();
 
 		/// <summary>
 		/// Selected index
@@ -69,9 +69,8 @@ namespace Dorladex.Controls
 		public MBSwipePanel()
 			: base()
 		{
-			// Only this constructor sets up the queue and theme defaults; the handle constructor
-			// leaves the queue null, so AddPanel, RemovePanel or UpdatePanels on such an instance
-			// would throw when they reach the queue.
+			// Only this constructor sets up the theme defaults; the queue is created by its field
+			// initializer for both constructors.
 			InitializeTheme();
 		}
 
@@ -316,6 +315,8 @@ namespace Dorladex.Controls
 							{
 								old[i].RemoveFromSuperviewAndDispose();
 							}
+
+							index = 0;
 						},
 						null);
 
@@ -784,7 +785,6 @@ namespace Dorladex.Controls
 
 			// Initialize fields
 			index = 0;
-			queue = new Queue<Action>();
 
 			// Set theme
 			indicatorHeight = MBMetrics.Scale(20);
