@@ -826,7 +826,7 @@ namespace Dorladex.Controls
 
     public float GetFirstFullyVisibleOffset()
     {
-      for (int index = this.views.Count - 1; index >= 0; --index)
+      for (int index = 0; index < this.views.Count; ++index)
       {
         MBView view = this.views[index];
         if (view.Top > 0)
@@ -839,10 +839,9 @@ namespace Dorladex.Controls
     {
       if (position >= this.positionFirst && position <= this.positionLast)
       {
-        // This compares position with the view count and passes the raw position as index into
-        // views, unlike elsewhere, where the index is position minus positionFirst.
-        if (position < this.views.Count)
-          this.SmoothScrollToViewFromTopInternal((MBTableViewCell) this.views[position], offset, duration, callback);
+        // The index into views is position minus positionFirst, as elsewhere.
+        if (position - this.positionFirst < this.views.Count)
+          this.SmoothScrollToViewFromTopInternal((MBTableViewCell) this.views[position - this.positionFirst], offset, duration, callback);
         else
           this.InvokeCallback(callback);
       }
@@ -855,15 +854,15 @@ namespace Dorladex.Controls
         int fullyVisiblePosition = this.GetFirstFullyVisiblePosition();
         if (position < this.positionFirst)
         {
-          // GetHeightOfRange sums from start to end inclusive, and fullyVisiblePosition is above
-          // position here, so the call gives 0 and only the offsets count.
-          delta = this.GetHeightOfRange(fullyVisiblePosition, position);
-          delta -= fullyVisibleOffset;
-          delta += offset;
+          // GetHeightOfRange sums from start to end inclusive, so the rows from position up to
+          // fullyVisiblePosition are counted and the content moves down by their height.
+          delta = -this.GetHeightOfRange(position, fullyVisiblePosition - 1);
+          delta += fullyVisibleOffset;
+          delta -= offset;
         }
         else if (position > this.positionLast)
         {
-          delta = this.GetHeightOfRange(position, fullyVisiblePosition);
+          delta = this.GetHeightOfRange(fullyVisiblePosition, position - 1);
           delta += fullyVisibleOffset;
           delta -= offset;
         }
@@ -1587,11 +1586,13 @@ namespace Dorladex.Controls
       float targetOffset = this.panningY;
       float top = 0.0f;
       // Finds the first position whose bottom reaches panningY; e.g. rows of 50 and panningY 120
-      // give position 2 with top 100, placed at Y -20. Every position is counted here, including
-      // hidden headers and rows below a collapse.
+      // give position 2 with top 100, placed at Y -20. Hidden headers, hidden collapse footers and
+      // rows below a collapse add no height, as in ComputeVerticalScrollRange.
       for (int position = 0; position < count; ++position)
       {
-        float viewHeight = this.GetViewHeight(position);
+        float viewHeight = 0.0f;
+        if ((!this.source.GetIsHeader(position) || this.source.GetIsHeaderViewVisible(position)) && (!this.source.GetIsCollapseAndExpandFooter(position) || this.source.GetIsCollapseAndExpandFooterViewVisible(position)) && !this.source.GetIsItemBelowCollapse(position))
+          viewHeight = this.GetViewHeight(position);
         if ((double) viewHeight + (double) top >= (double) targetOffset)
         {
           this.positionFirst = position;
@@ -1627,14 +1628,13 @@ namespace Dorladex.Controls
     protected void FillFromExisting(bool adjustFrame = true)
     {
       int sourceCount = this.source.Count;
-      if (sourceCount < this.views.Count)
+      if (sourceCount < this.positionFirst + this.views.Count)
       {
-        // Trims from the end until no more views than source items remain.
-        while (sourceCount < this.views.Count)
+        // Trims from the end until no live view holds a position past the end of the source.
+        while (this.views.Count > 0 && sourceCount < this.positionFirst + this.views.Count)
           this.ReturnView(this.views[this.views.Count - 1]);
-        // positionLast is set to positionFirst plus the view count, one more than the last live
-        // position.
-        this.positionLast = this.positionFirst + this.views.Count;
+        // positionLast is set to the last live position.
+        this.positionLast = this.positionFirst + this.views.Count - 1;
       }
       int viewCount = this.views.Count;
       for (int index = 0; index < sourceCount && index < viewCount; ++index)
@@ -1681,10 +1681,9 @@ namespace Dorladex.Controls
         top = y;
       }
       MBView view = this.GetOrCreateView(position, true);
-      // Height and width are read for positionLast, the position just after the old last one, and
-      // not for the inserted position.
-      float viewHeight = this.GetViewHeight(this.positionLast);
-      float viewWidth = this.GetViewWidth(this.positionLast);
+      // Height and width are read for the inserted position.
+      float viewHeight = this.GetViewHeight(position);
+      float viewWidth = this.GetViewWidth(position);
       this.AddSubviewInLayout(view, position - this.positionFirst, viewWidth, viewHeight);
       view.SetFrame(new MBRectangleF(0.0f, top, viewWidth, viewHeight), false);
       // GetOrCreateView appended the view at the end of views; it is moved to its list slot so
