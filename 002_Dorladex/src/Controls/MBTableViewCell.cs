@@ -697,7 +697,7 @@ namespace Dorladex.Controls
 					}
 
 					this.adornerImage = value;
-					this.UpdateContent(false, false);
+					this.UpdateContent(true, false);
 				}
 			}
 		}
@@ -747,7 +747,7 @@ namespace Dorladex.Controls
 				if (this.isAdornerImageVisible != value)
 				{
 					this.isAdornerImageVisible = value;
-					this.UpdateContent(false, false);
+					this.UpdateContent(true, false);
 				}
 			}
 		}
@@ -1224,7 +1224,7 @@ namespace Dorladex.Controls
 				if (value != this.isAdornerTextVisible)
 				{
 					this.isAdornerTextVisible = value;
-					this.UpdateContent(false, false);
+					this.UpdateContent(true, false);
 				}
 			}
 		}
@@ -1889,11 +1889,11 @@ namespace Dorladex.Controls
 			// The extra text starts at the adorner text's right edge, 1 scaled unit lower.
 			this.rectAdornerExtra = new MBRectangleF(this.rectAdorner.Right, this.rectAdorner.Y + MBMetrics.Scale(1), extraTextSize.Width, extraTextSize.Height);
 			// The label is centred under the combined width of the text and its extra text.
-			this.rectAdornerLabel = new MBRectangleF(right - (textSize.Width + extraTextSize.Width).Center(labelTextSize.Width), this.rectAdorner.Bottom, labelTextSize.Width, labelTextSize.Height);
+			this.rectAdornerLabel = new MBRectangleF(this.rectAdorner.X + (textSize.Width + extraTextSize.Width).Center(labelTextSize.Width), this.rectAdorner.Bottom, labelTextSize.Width, labelTextSize.Height);
 
 			this.rectSecondaryAdorner = new MBRectangleF(right - secondaryTextSize.Width, this.rectAdornerLabel.Bottom + MBTableViewCell.SecondaryAdornerTextSpacing, secondaryTextSize.Width, secondaryTextSize.Height);
 			this.rectSecondaryAdornerExtra = new MBRectangleF(this.rectSecondaryAdorner.Right, this.rectSecondaryAdorner.Y + MBMetrics.Scale(1), secondaryExtraTextSize.Width, secondaryExtraTextSize.Height);
-			this.rectSecondaryAdornerLabel = new MBRectangleF((right - (secondaryTextSize.Width + secondaryExtraTextSize.Width).Center(secondaryLabelTextSize.Width)), this.rectSecondaryAdorner.Bottom, secondaryLabelTextSize.Width, secondaryLabelTextSize.Height);
+			this.rectSecondaryAdornerLabel = new MBRectangleF((this.rectSecondaryAdorner.X + (secondaryTextSize.Width + secondaryExtraTextSize.Width).Center(secondaryLabelTextSize.Width)), this.rectSecondaryAdorner.Bottom, secondaryLabelTextSize.Width, secondaryLabelTextSize.Height);
 			
 			// Reserves the wider text column, plus the wider extra text, plus spacing. Example:
 			// primary 50 wide with extra 12, secondary 40 wide with no extra, gives 50 + 12 +
