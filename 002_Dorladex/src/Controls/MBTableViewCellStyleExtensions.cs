@@ -17,7 +17,7 @@ namespace Dorladex.Controls
         public static bool IsSpecial(this MBTableViewCellStyle style)
         {
             // Any other value, including one not declared in the enum, counts as special.
-            return style != MBTableViewCellStyle.Palette && style != MBTableViewCellStyle.Default;
+            return !style.IsPalette() && style != MBTableViewCellStyle.Default;
         }
     }
 }
