@@ -358,6 +358,7 @@ namespace Dorladex.Controls
                         paragraphOffset= 0;
                         markerIndex= paragraph.IndexOfAny(MarkerRichText);
                         int measureCount= lineCount;
+                        MBFont paragraphFont= font;
                         float measureY= lineY,
                             measureX= lineX;
                         while(paragraphOffset < paragraph.Length)
@@ -379,6 +380,7 @@ namespace Dorladex.Controls
                         }
 
                         // reset it
+                        font= paragraphFont;
                         paragraphOffset= 0;
                         markerIndex= paragraph.IndexOfAny(MarkerRichText);
                     }
@@ -461,7 +463,7 @@ namespace Dorladex.Controls
                     if(alignment == MBTextAlignment.Center)
                         lineX= (float)Math.Floor(rect.X + ((rect.Width - lineWidths[lineCount]) / 2.0f));
                     else if(alignment == MBTextAlignment.Right)
-                        lineX= rect.Right - textEnd;
+                        lineX= rect.Right - lineWidths[lineCount];
                 }
 
                 canvas.AndroidDrawText(text,
@@ -591,7 +593,7 @@ namespace Dorladex.Controls
             float[] characterWidths= canvas.AndroidGetTextWidths(text, textOffset, textLength);
 
             // ensure our line width array has enough lines
-            if(lineWidths.Count <= lineCount)
+            while(lineWidths.Count <= lineCount)
                 lineWidths.Add(0.0f);
 
             int textEnd,
