@@ -78,8 +78,8 @@ namespace Dorladex.Controls {
 
                     sizes.Add(cellSize);
                 } else {
-                    // View-less Auto cells add nothing to sizes, which shifts the indexes later
-                    // loops use.
+                    // View-less Auto cells add an empty size, which keeps the indexes later
+                    // loops use aligned with cells.
                     switch (cell.Sizing) {
                         case MBGridSizing.Fixed:
                         case MBGridSizing.FixedOverflow: {
@@ -96,7 +96,7 @@ namespace Dorladex.Controls {
 
 
                         default: {
-                            // Do nothing.
+                            sizes.Add(MBSizeF.Empty);
                         } break;
                     }
                 }
