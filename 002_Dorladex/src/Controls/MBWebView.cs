@@ -249,7 +249,7 @@ namespace Dorladex.Controls
 					view.OnNavigate(url);
 					return true;
 				}
-				else if (url.StartsWith("mailto://"))
+				else if (url.StartsWith("mailto:"))
 				{
 					// Mail safe to open natively
 					DorladexApplication.Current.Navigator.Launch(url.Replace("mailto://", "mailto:"));
