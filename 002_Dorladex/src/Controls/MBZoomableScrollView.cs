@@ -65,7 +65,7 @@ namespace Dorladex.Controls
             get { return bounces; }
             set
             {
-                if (bounces != value)
+                if (bounces != value || OverScrollMode != (value ? OverScrollMode.Always : OverScrollMode.Never))
                 {
                     bounces = value;
                     // Never also switches off the edge glow, so the tinting only shows while
@@ -151,7 +151,7 @@ namespace Dorladex.Controls
             {
                 var child = GetChildAt(0);
                 child.Measure(widthMeasureSpec, heightMeasureSpec);
-                LayoutParameters.Height = child.Height;
+                LayoutParameters.Height = child.MeasuredHeight;
                 SetMeasuredDimension(widthMeasureSpec.GetActualSize(), heightMeasureSpec.GetActualSize());
             }
             else
