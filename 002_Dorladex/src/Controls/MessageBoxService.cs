@@ -264,6 +264,8 @@ namespace Dorladex.Controls
                                     () => this.OnAction(info.CancelCallback),
                                     () => this.OnHidden());
             }
+            else
+                this.OnHidden();
         }
 
         private void OnAction(Action callback)
