@@ -138,9 +138,11 @@ namespace Dorladex.Controls.Popups
                 }
             }
 
-            // The card height follows the prompt after each layout, so a relayout during or after
-            // a transition resets the card to the prompt's size.
-            this.height = this.viewPrompt.Height;
+            // The card height follows the currently shown panel after each layout.
+            this.height = isSupportVisible ? this.viewSupport.Height
+                : isSatisfiedVisible ? this.viewSatisfied.Height
+                : isUnsatisfiedVisible ? this.viewUnsatisfied.Height
+                : this.viewPrompt.Height;
 
             SetNeedsDisplay();
         }
@@ -156,7 +158,7 @@ namespace Dorladex.Controls.Popups
         {
             // The card extends CornerRadius beyond the panel above and below so the rounded
             // corners do not clip panel content.
-            var rContainer = new MBRectangleF(Margin, rect.Height.Center(height + CornerRadius), rect.Width - Margin * 2, height + CornerRadius * 2);
+            var rContainer = new MBRectangleF(Margin, rect.Height.Center(height + CornerRadius * 2), rect.Width - Margin * 2, height + CornerRadius * 2);
 
             var mPath = canvas.CreateRoundedPath(rContainer, CornerRadius, MBCorners.All, false);
             canvas.SetFillColor(Colors.White);
