@@ -301,6 +301,11 @@ namespace Dorladex.Controls.Popups
             this.close.Dispose();
             this.close = null;
          }
+         if (this.image != null)
+         {
+            this.image.Dispose();
+            this.image = null;
+         }
          base.OnDisposed();
       }
             
