@@ -194,12 +194,12 @@ namespace Dorladex.Controls.Popups
 
         protected override void OnDisposed()
         {
-            // Nulling each binding runs its setter, disposing it before the view goes away;
-            // IsCloseVisibleBinding is not cleared here.
+            // Nulling each binding runs its setter, disposing it before the view goes away.
             HeaderBackgroundColorBinding = null;
             ImageBinding = null;
             IsImageVisibleBinding = null;
             TitleBinding = null;
+            IsCloseVisibleBinding = null;
 
             View.Closed -= OnClosed;
 
