@@ -648,7 +648,7 @@ namespace Dorladex.Controls.Specialized
 				{
 					PlaceholderText = Strings.ReminderAmount,
 					TabIndex = 3,
-					AmountBinding = new Data.Binding(this, "AmountDue", Data.BindingMode.TwoWay)
+					TextBinding = new Data.Binding(this, "AmountDueString", Data.BindingMode.TwoWay)
 				});
 
 			this.AddControl(grid);
