@@ -24,6 +24,7 @@ namespace Dorladex.Controls.Specialized
 		private ObservableCollection<HomeScreenBillViewModel> items;
 		private Binding itemsBinding;
 		private BillShardPalette palette;
+		private readonly List<HomeScreenBillViewModel> attachedItems = new List<HomeScreenBillViewModel>();
 
 		public BillShardCalendar() : base(new MBBillShardCalendar())
 		{
@@ -338,6 +339,7 @@ namespace Dorladex.Controls.Specialized
 			foreach (var item in items)
 			{
 				item.PropertyChanged += OnItemPropertyChanged;
+				attachedItems.Add(item);
 			}
 		}
 
@@ -346,11 +348,12 @@ namespace Dorladex.Controls.Specialized
 			foreach (var item in items)
 			{
 				item.PropertyChanged -= OnItemPropertyChanged;
+				attachedItems.Remove(item);
 			}
 		}
 
 		/// <summary>
-		/// Only Add and Remove change item handlers. Every action rebuilds the calendar.
+		/// Add, Remove, Replace and Reset change item handlers. Every action rebuilds the calendar.
 		/// </summary>
 		private void OnItemsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
@@ -361,6 +364,14 @@ namespace Dorladex.Controls.Specialized
 					break;
 				case NotifyCollectionChangedAction.Remove:
 					DetachItemEvents(e.OldItems.Cast<HomeScreenBillViewModel>());
+					break;
+				case NotifyCollectionChangedAction.Replace:
+					DetachItemEvents(e.OldItems.Cast<HomeScreenBillViewModel>());
+					AttachItemEvents(e.NewItems.Cast<HomeScreenBillViewModel>());
+					break;
+				case NotifyCollectionChangedAction.Reset:
+					DetachItemEvents(attachedItems.ToList());
+					AttachItemEvents((IEnumerable<HomeScreenBillViewModel>)sender);
 					break;
 			}
 			UpdateCalendar();
