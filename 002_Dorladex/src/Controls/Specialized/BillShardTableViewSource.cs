@@ -1304,7 +1304,7 @@ namespace Dorladex.Controls.Specialized
 			// CreateHeader only produces that type and the checklist header.
 			var hdr = (BillShardTableViewSectionHeader)h;
 
-			if (IsCalendarVisible)
+			if (IsCalendarVisible && (grp.Text == SectionDefaultV1 || grp.Text == SectionDefaultV2))
 			{
 				// With the calendar shown, the default section is titled by the selected date
 				// instead of its key, and its Date is set so the header can show that date.
