@@ -971,12 +971,13 @@ namespace Dorladex.Controls.Specialized
 		/// </summary>
 		protected override void OnDisposed()
 		{
-			// ImageCenteredBinding is not in this list.
+			// Every binding property is in this list.
 			ActionPositionBinding = null;
 			ActionTextColorBinding = null;
 			ActionTextPressColorBinding = null;
 			ImageBinding = null;
 			ImageColorBinding = null;
+			ImageCenteredBinding = null;
 			IsItemBoxedBinding = null;
 			IsItemVisibleBinding = null;
 			IsPrimaryActionVisibleBinding = null;
