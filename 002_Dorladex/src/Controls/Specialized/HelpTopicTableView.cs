@@ -61,6 +61,9 @@ namespace Dorladex.Controls.Specialized
                 {
                     type = value;
 
+                    // Grouping depends on Type, so the source is reloaded as well.
+                    Source.Reload();
+
                     OnPropertyChanged("Type");
                 }
             }
