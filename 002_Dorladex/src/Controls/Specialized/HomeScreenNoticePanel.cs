@@ -65,6 +65,8 @@ namespace Dorladex.Controls.Specialized
                         {
                             notice.PropertyChanged += OnNoticePropertyChanged;
                         }
+
+                        watched = new List<HomeScreenNoticeViewModel>(notices);
                     }
 
                     UpdatePanels();
@@ -131,8 +133,7 @@ namespace Dorladex.Controls.Specialized
 
         void OnNoticeCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Only Add and Remove are handled. Reset, Replace and Move leave the panels as they
-            // are until Notices is reassigned.
+            // Add, Remove and Replace update single panels; Move and Reset rebuild all panels.
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
@@ -162,7 +163,46 @@ namespace Dorladex.Controls.Specialized
                     }
 
                     break;
+
+                case NotifyCollectionChangedAction.Replace:
+                    foreach (HomeScreenNoticeViewModel notice in e.OldItems)
+                    {
+                        RemovePanel(notice);
+                        notice.PropertyChanged -= OnNoticePropertyChanged;
+                    }
+
+                    foreach (HomeScreenNoticeViewModel notice in e.NewItems)
+                    {
+                        if (notice.IsVisible)
+                        {
+                            AddPanel(notice);
+                        }
+
+                        notice.PropertyChanged += OnNoticePropertyChanged;
+                    }
+
+                    break;
+
+                case NotifyCollectionChangedAction.Move:
+                    UpdatePanels();
+                    break;
+
+                case NotifyCollectionChangedAction.Reset:
+                    foreach (HomeScreenNoticeViewModel notice in watched)
+                    {
+                        notice.PropertyChanged -= OnNoticePropertyChanged;
+                    }
+
+                    foreach (HomeScreenNoticeViewModel notice in notices)
+                    {
+                        notice.PropertyChanged += OnNoticePropertyChanged;
+                    }
+
+                    UpdatePanels();
+                    break;
             }
+
+            watched = new List<HomeScreenNoticeViewModel>(notices);
         }
 
         void OnNoticePropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -257,5 +297,6 @@ namespace Dorladex.Controls.Specialized
         ObservableCollection<HomeScreenNoticeViewModel> notices;
         Dorladex.Data.Binding noticesBinding;
         Dictionary<string, HomeScreenNotice> panels;
+        List<HomeScreenNoticeViewModel> watched = new List<HomeScreenNoticeViewModel>();
     }
 }
