@@ -300,7 +300,7 @@ namespace Dorladex.Controls.Specialized
             buttonDelete.SetVisibility(false);
             AddSubview(buttonDelete);
 
-            // The spinner is added without being hidden, so it counts as visible when MeasureViews
+            // The spinner starts hidden, so only IsDeleting makes it count when MeasureViews
             // checks the button row.
             progress = new MBProgressCircle
                 {
@@ -308,6 +308,7 @@ namespace Dorladex.Controls.Specialized
                     ColorEnd = textColor.Transparent(0.25f),
                     SquareSize = (40).Scale(),
                 };
+            progress.SetVisibility(false);
             AddSubview(progress);
         }
 
