@@ -245,8 +245,8 @@ namespace Dorladex.Controls.Specialized
         protected override void OnLayout(bool changed)
         {
             var frame = this.GetRelativeFrame();
-            // The track and middle point are cached by width. A change to the amounts alone does
-            // not move the middle point until the width changes.
+            // The track and middle point are cached by width. A change to the amounts moves the
+            // middle point through UpdateSliderConfiguration.
             if (frame.Width != this.cachedWidth)
             {
                 this.rectTrack = this.GetTrackRect(frame);
@@ -429,6 +429,7 @@ namespace Dorladex.Controls.Specialized
 
             this.intervalMinMid = this.GetContinuousInterval(this.valueMinMid);
             this.intervalMidMax = this.GetContinuousInterval(this.valueMidMax);
+            this.midPoint = this.GetMidPoint();
         }
 
         /// <summary>
@@ -619,7 +620,7 @@ namespace Dorladex.Controls.Specialized
                 {
                     interval = this.intervalMidMax;
                     itemValue = this.valueMidMax;
-                    itemWidth = rect.Width - this.midPoint;
+                    itemWidth = rect.Width - (this.midPoint - rect.X);
                 }
 
                 // With a zero-length segment (middle amount equal to min or max) itemValue is 0,
