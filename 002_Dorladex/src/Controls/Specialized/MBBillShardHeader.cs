@@ -198,13 +198,19 @@ namespace Dorladex.Controls.Specialized
 
 			pivot.SetFrame(new MBRectangleF(0f, 0f, pivotSize.Width, pivotSize.Height));
 
-			// Both the bar and the timeline are measured here, so both must have been added before
-			// layout runs. The guard above lets through the case where only one of them exists.
-			MBSizeF barSize = bar.Measure(frame.Size);
-			bar.SetFrame(new MBRectangleF(0f, pivotSize.Height, barSize.Width, barSize.Height));
+			// The bar and the timeline are each measured here only if they have been added. The
+			// guard above lets through the case where only one of them exists.
+			if (bar != null)
+			{
+				MBSizeF barSize = bar.Measure(frame.Size);
+				bar.SetFrame(new MBRectangleF(0f, pivotSize.Height, barSize.Width, barSize.Height));
+			}
 
-			MBSizeF timelineSize = timeline.Measure(frame.Size);
-			timeline.SetFrame(new MBRectangleF(0f, pivotSize.Height, timelineSize.Width, timelineSize.Height));
+			if (timeline != null)
+			{
+				MBSizeF timelineSize = timeline.Measure(frame.Size);
+				timeline.SetFrame(new MBRectangleF(0f, pivotSize.Height, timelineSize.Width, timelineSize.Height));
+			}
 
 			calendar.SetFrame(new MBRectangleF(0f, pivotSize.Height, calendarSize.Width, calendarSize.Height));
 		}
