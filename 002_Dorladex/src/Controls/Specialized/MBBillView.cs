@@ -637,6 +637,12 @@ namespace Dorladex.Controls.Specialized
                 }
 
                 var buttonMarginTop = containerSize.Height + SpacingPayButton;
+
+                if (!isButtonTestV2 && learnMore != null && learnMore.GetVisibility())
+                {
+                    // Outside the V2 layout, learn-more sits above the button with spacing on both sides.
+                    buttonMarginTop += learnMore.Measure(bounds).Height + SpacingLearnMore * 2 - SpacingPayButton;
+                }
                 
                 // When the content leaves room, the button is pinned to the bottom margin instead
                 // of following the content. In the V2 layout, learn-more sits under the button.
@@ -741,11 +747,14 @@ namespace Dorladex.Controls.Specialized
                 }
 
                 container.OnAnimateBillOut();
-                // Unlike bill-in, this callback has no disposal check.
+                // As with bill-in, the callback checks IsDisposed first.
                 animationSet.Execute(() =>
                     {
-                        isAnimating = false;
-                        container.OnAnimateBillOutCompleted();
+                        if (IsDisposed == false)
+                        {
+                            isAnimating = false;
+                            container.OnAnimateBillOutCompleted();
+                        }
                     });
             }
         }
