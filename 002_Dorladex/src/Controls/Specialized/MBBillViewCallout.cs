@@ -307,9 +307,12 @@ namespace Dorladex.Controls.Specialized
                 size.Width -= sizeIcon.Width;
                 size.Width -= space;
 
-                // Text width here leaves out the action button, while layout subtracts it, so
-                // measured height can be lower than the height the laid-out text needs once it
-                // wraps.
+                MBSizeF sizeAction = action.Measure(size);
+                size.Width -= sizeAction.Width;
+                size.Width -= space;
+
+                // Text width here takes off the action button and one spacing, as layout does, so
+                // measured height matches the height the laid-out text needs once it wraps.
                 var textSize = MeasureText(text, Fonts.FontSmall, size.Width, textFlow);
 
                 return (new MBSizeF(outSize.Width, Math.Max(sizeIcon.Height, textSize.Height) + pad3));
