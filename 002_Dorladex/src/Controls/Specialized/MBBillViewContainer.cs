@@ -538,7 +538,11 @@ namespace Dorladex.Controls.Specialized
                     if ((visiblePickers == 0) || (visibleCallouts > 0))
                     {
                         if (position)
+                        {
                             spacer.SetFrame(new MBRectangleF(x, y, size.Width, SpacingTearNoPickers));
+                            imageTearTop.SetFrame(MBRectangleF.Empty);
+                            imageTearBottom.SetFrame(MBRectangleF.Empty);
+                        }
                         y += SpacingTearNoPickers;
                     }
                     else
@@ -551,7 +555,11 @@ namespace Dorladex.Controls.Specialized
                 else
                 {
                     if (position)
+                    {
                         spacer.SetFrame(MBRectangleF.Empty);
+                        imageTearTop.SetFrame(MBRectangleF.Empty);
+                        imageTearBottom.SetFrame(MBRectangleF.Empty);
+                    }
                 }
             }
         }
