@@ -53,6 +53,7 @@ namespace Dorladex.Controls.Specialized
         public MBBillViewFooter(IntPtr ptr, JniHandleOwnership ownership)
             : base(ptr, ownership)
         {
+            this.InitializeTheme();
             
         }
 
@@ -221,7 +222,7 @@ namespace Dorladex.Controls.Specialized
         protected override MBSizeF OnMeasure(MBSizeF size)
         {
             // The tear height is the base of every branch, so imageTear must be loaded before the
-            // first measure; only the parameterless constructor loads it.
+            // first measure; both constructors load it.
             float height = imageTear.IntrinsicHeight;
 
             // The body is laid out unless this is a button-test footer that is also hidden.
@@ -367,7 +368,7 @@ namespace Dorladex.Controls.Specialized
             // The tear is drawn whatever the hidden state, as OnMeasure always reserves room for
             // it.
             this.DrawTear(rect, canvas);
-            if (this.isImageStampVisible)
+            if (this.isImageStampVisible && (!isButtonTest || isFooterVisible))
             {
                 // The stamp is drawn after the tear so it appears on top of the torn edge.
                 this.DrawPaidStamp(rect, canvas);
@@ -401,7 +402,7 @@ namespace Dorladex.Controls.Specialized
         /// </summary>
         private void DrawBackground(MBRectangleF rect, MBCanvas canvas)
         {
-            if (this.isImageStampVisible)
+            if (this.isImageStampVisible && (!isButtonTest || isFooterVisible))
             {
                 rect.Height -= this.rectPaid.Height * 0.25f;
             }
@@ -477,7 +478,7 @@ namespace Dorladex.Controls.Specialized
             // The tear sits at the bottom. With a stamp, it is raised by the same quarter-stamp
             // height as the background, so it lines up with the white fill.
             var y = rect.Height - img.IntrinsicHeight;
-            if (this.isImageStampVisible)
+            if (this.isImageStampVisible && (!isButtonTest || isFooterVisible))
             {
                 y -= this.rectPaid.Height*0.25f;
             }
