@@ -46,10 +46,11 @@ namespace Dorladex.Controls.Specialized
 
         /// <summary>
         /// The runtime uses this constructor to wrap an existing native object. InitializeTheme
-        /// does not run here, so no adorner, background or border colour is set.
+        /// runs here too, so the adorner, background and border colour are set.
         /// </summary>
         public MBBillViewPicker(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership)
         {
+            InitializeTheme();
         }
 
         public event EventHandler Clicked;
@@ -284,8 +285,9 @@ namespace Dorladex.Controls.Specialized
             }
 
             // Texts
-            MBTextSizeF titleSize = MeasureText(title, Fonts.FontNormal, frameSize.Width, MBTextFlow.Truncate);
-            MBTextSizeF detailsSize = MeasureText(details, Fonts.FontExtraExtraSmall, frameSize.Width, MBTextFlow.Truncate);
+            float textWidth = frameSize.Width - (left - PaddingWidth);
+            MBTextSizeF titleSize = MeasureText(title, Fonts.FontNormal, textWidth, MBTextFlow.Truncate);
+            MBTextSizeF detailsSize = MeasureText(details, Fonts.FontExtraExtraSmall, textWidth, MBTextFlow.Truncate);
             rectTitle = new MBRectangleF(left, top.Center(titleSize.Height + detailsSize.Height), titleSize.Width, titleSize.Height);
             rectDetails = new MBRectangleF(left, rectTitle.Bottom, detailsSize.Width, detailsSize.Height);
         }
