@@ -49,7 +49,7 @@ namespace Dorladex.Controls.Specialized
 
     /// <summary>
     /// Set when completion is requested mid follow-up animation, so the completed panel is shown
-    /// once the follow-up out-animation finishes.
+    /// once the follow-up animation finishes.
     /// </summary>
     bool                animCompletedQueued;
 
@@ -61,12 +61,13 @@ namespace Dorladex.Controls.Specialized
     }
 
     /// <summary>
-    /// JNI activation constructor; it skips InitializeTheme, so the animation and sound fields stay
-    /// null on an instance built this way.
+    /// JNI activation constructor; it runs InitializeTheme too, so the animation and sound fields
+    /// are set on an instance built this way.
     /// </summary>
     public MBFollowUpOverlay( IntPtr ptr, Android.Runtime.JniHandleOwnership ownership )
       : base( ptr, ownership )
     {
+      InitializeTheme();
     }
 
     /// <summary>
@@ -76,7 +77,13 @@ namespace Dorladex.Controls.Specialized
     public override void Show( bool animated, Action callback )
     {
       this.contentCompleted.Opacity = 0;
+      this.contentCompleted.SetVisibility( false );
       this.contentPending.Opacity = 1;
+
+      if ( this.footer != null )
+      {
+        this.footer.Opacity = 1;
+      }
 
       base.Show( animated, callback );
     }
@@ -130,6 +137,12 @@ namespace Dorladex.Controls.Specialized
 
         contentFollowUp = contentFollowUpNext;
         contentFollowUpNext = null;
+
+        if ( animCompletedQueued )
+        {
+          animCompletedQueued = false;
+          ShowCompletedContent();
+        }
       } );
     }
 
