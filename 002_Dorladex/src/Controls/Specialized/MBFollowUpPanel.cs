@@ -218,8 +218,8 @@ namespace Dorladex.Controls.Specialized
             if (footer != null)
             {
                 // The footer top sits 1.5 footer heights above the bottom, leaving half a footer
-                // height under it. A 40-high footer starts at Bottom minus 60, with 20 below.
-                float y = myFrame.Bottom - (contentFooter.Height * 1.5f);
+                // height under it. A 40-high footer starts 60 above the bottom, with 20 below.
+                float y = mySize.Height - (contentFooter.Height * 1.5f);
                 footer.SetFrame(new MBRectangleF(0, y, mySize.Width, contentFooter.Height));
             }
         }
