@@ -762,12 +762,12 @@ namespace Dorladex.Controls.Specialized
         {
             var a = from.GetTabOrder();
             var b = to.GetTabOrder();
-            // When the tab order is equal, nothing animates and the callback is not invoked. A
-            // caller waiting on the callback receives nothing, and the ContentTo queue is not
-            // advanced.
+            // When the tab order is equal, nothing animates and the callback is invoked at once,
+            // so the caller is notified and the ContentTo queue is advanced.
             if (a == b)
             {
                 // no animation required, if both tabs are the same
+                InvokeCallback(callback);
                 return;
             }
 
