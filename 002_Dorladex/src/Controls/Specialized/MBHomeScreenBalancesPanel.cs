@@ -99,9 +99,10 @@ namespace Dorladex.Controls.Specialized
 						progress.SetVisibility(true);
 					}, 350L);
 
-					// The ready branch checks animations for null but this branch does not, so
-					// AnimationManager must be set before IsReady is first set to false.
-					animations.AnimateBalancesOut();
+					// Both branches check animations for null, since AnimationManager may not be
+					// set yet.
+					if (animations != null)
+						animations.AnimateBalancesOut();
 				}
 				else if (animations != null)
 				{
