@@ -78,8 +78,9 @@ namespace Dorladex.Controls.Specialized
 						progress.SetVisibility(true);
 					}, 350L);
 
-					// animations is used here without a null check, unlike the ready branch.
-					animations.AnimateBillsOut();
+					// animations is checked for null here, as in the ready branch.
+					if (animations != null)
+						animations.AnimateBillsOut();
 				}
 				else if (animations != null)
 				{
