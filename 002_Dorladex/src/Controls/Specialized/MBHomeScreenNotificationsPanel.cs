@@ -84,9 +84,12 @@ namespace Dorladex.Controls.Specialized
                                     }
                                 }
                             }, 350);
-                        // Unlike the true branch, this does not check animations for null, so
-                        // going not-ready before a manager is set would throw.
-                        animations.AnimateNotificationsOut();
+                        // Like the true branch, the out animation only runs once a manager
+                        // has been set.
+                        if (animations != null)
+                        {
+                            animations.AnimateNotificationsOut();
+                        }
                     }
                 }
             }
