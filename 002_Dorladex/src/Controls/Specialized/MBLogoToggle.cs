@@ -77,6 +77,8 @@ namespace Dorladex.Controls.Specialized
                 if (details != value)
                 {
                     this.details = value;
+                    this.SetNeedsLayoutOnSuperviews();
+                    SetNeedsDisplay();
                 }
             }
         }
