@@ -83,9 +83,9 @@ namespace Dorladex.Controls.Specialized
             {
                 return;
             }
-            // With no previous panel there is nothing to slide from; the new one is placed
-            // directly.
-            if ((panelOld == null))
+            // With no previous or no new panel there is nothing to slide between; the views are
+            // placed directly.
+            if (((panelOld == null) || (panelNew == null)))
             {
                 PositionViews();
                 return;
