@@ -334,10 +334,10 @@ namespace Dorladex.Controls.Specialized
                 },
 				() =>
                 {
-					// This out branch makes buttonSearch visible at zero opacity while it fades in
-					// buttonBack.
-					buttonSearch.Opacity = 0f;
-					buttonSearch.SetVisibility(true);
+					// This out branch makes buttonBack visible at zero opacity while it fades it
+					// in.
+					buttonBack.Opacity = 0f;
+					buttonBack.SetVisibility(true);
 					var transitionTime = TimeSpan.FromMilliseconds(250f);
 					var set = new MBAnimationSet();
 					set.Add(MBAnimation.FadeInView(buttonBack, transitionTime));
