@@ -55,7 +55,7 @@ namespace Dorladex.Controls.Specialized
 
                     // The first selection snaps into place; later changes animate from the old
                     // position.
-                    if (previousSelectedItem != null)
+                    if (previousSelectedItem != null && value != null)
                     {
                         MoveToItem(value);
                     }
