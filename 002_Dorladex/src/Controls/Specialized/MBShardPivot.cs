@@ -86,7 +86,7 @@ namespace Dorladex.Controls.Specialized
 
 		bool IMBGestureDetectorListener.OnTouchFling(float velocityX, float velocityY)
 		{
-			if (!this.faded)
+			if (!this.faded && this.items.Count > 0)
 			{
 				MBRectangleF relativeFrame = this.GetRelativeFrame();
 				MBRectangleF rect = this.items[0].Rect;
@@ -116,7 +116,7 @@ namespace Dorladex.Controls.Specialized
 
 		bool IMBGestureDetectorListener.OnTouchScroll(float x, float y, float distanceX, float distanceY)
 		{
-			if (!this.faded)
+			if (!this.faded && this.items.Count > 0)
 			{
 				distanceX = -distanceX;
 				MBRectangleF relativeFrame = this.GetRelativeFrame();
@@ -139,8 +139,8 @@ namespace Dorladex.Controls.Specialized
 					if (num3 < num2)
 					{
 						float num4 = -rect2.Right + num2;
+						this.panningCurrentX += num4 - this.panningX;
 						this.panningX = num4;
-						this.panningCurrentX = num4;
 					}
 					else
 					{
