@@ -72,7 +72,11 @@ namespace Dorladex.Controls.Specialized {
 				if (this.isInputVisible != value) {
 					this.isInputVisible = value;
 
-					// Only a relayout is requested, since this changes the space left for the
+					if (this.input != null) {
+						this.input.SetVisibility(value);
+					}
+
+					// A relayout is requested, since this changes the space left for the
 					// messages and the empty view.
 					this.SetNeedsLayout();
 				}
