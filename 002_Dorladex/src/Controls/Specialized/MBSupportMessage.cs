@@ -447,8 +447,8 @@ namespace Dorladex.Controls.Specialized
             MBRectangleF bar = new MBRectangleF(this.rectContainer.X, this.rectContainer.Y, BarWidth, this.rectContainer.Height);
 
             canvas.SaveState();
-            // Bar colour depends on IsIncoming; IsRead is not used here.
-            if (this.isIncoming)
+            // Bar colour depends on IsIncoming and IsRead.
+            if (this.isIncoming && !this.isRead)
             {
                 canvas.SetFillColor(Colors.SupportMessageUnread);
             }
