@@ -66,7 +66,7 @@ namespace Dorladex.Controls.Specialized {
 			// step.
 			float backStackHeight = topImage.IntrinsicHeight + centerImage.IntrinsicHeight + MBMetrics.Scale(80);
 			backStackHeight += MeasureText(WelcomeV2Title, Fonts.FontMediumBold).Height + MBMetrics.Scale(10);
-			backStackHeight += MeasureText(WelcomeV2MainText, Fonts.FontSmall).Height + margin;
+			backStackHeight += MeasureText(WelcomeV2MainText, Fonts.FontSmall, size.Width - MBMetrics.Scale(60), MBTextFlow.WordWrap).Height + margin;
 			backStackHeight += MeasureText(WelcomeV2AddMoreBills, Fonts.FontSmallBold).Height + margin;
 			backStackHeight += MeasureText(WelcomeV2CustomizeTheme, Fonts.FontSmallBold).Height + margin;
 			backStackHeight += MeasureText(WelcomeV2PayBill, Fonts.FontSmallBold).Height + margin;
@@ -161,6 +161,11 @@ namespace Dorladex.Controls.Specialized {
 				payBillButton.Clicked -= OnBillButtonClicked;
 				payBillButton.RemoveFromSuperviewAndDispose();
 				payBillButton = null;
+			}
+
+			if (astronautAnimation != null) {
+				astronautAnimation.RemoveFromSuperviewAndDispose();
+				astronautAnimation = null;
 			}
 		}
 
