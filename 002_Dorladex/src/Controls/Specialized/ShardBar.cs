@@ -278,6 +278,18 @@ namespace Dorladex.Controls.Specialized
                   this.itemsCopy.Remove(item);
                }
                break;
+            case NotifyCollectionChangedAction.Replace:
+               foreach (T item in e.OldItems)
+               {
+                  item.PropertyChanged -= this.OnItemPropertyChanged;
+                  this.itemsCopy.Remove(item);
+               }
+               foreach (T item in e.NewItems)
+               {
+                  item.PropertyChanged += this.OnItemPropertyChanged;
+                  this.itemsCopy.Add(item);
+               }
+               break;
             case NotifyCollectionChangedAction.Reset:
                foreach (T item in this.itemsCopy)
                {
