@@ -832,11 +832,12 @@ namespace Dorladex.Controls.Specialized
         #region Methods
         /// <summary>
         /// Every value binding is set to null, which disposes it through its setter, so no source
-        /// can keep writing into a disposed control. BillerIssueBinding is not in this list, and
-        /// the command properties hold plain references with no binding to release.
+        /// can keep writing into a disposed control. The command properties hold plain references
+        /// with no binding to release.
         /// </summary>
         protected override void OnDisposed()
         {
+            BillerIssueBinding = null;
             DescriptionBinding = null;
             HelpTopicsBinding = null;
             InputMaxLengthBinding = null;
@@ -845,6 +846,7 @@ namespace Dorladex.Controls.Specialized
             IsCompletedBinding = null;
             IsFinalBinding = null;
             IsSubmitEnabledBinding = null;
+            IsSupportMessageEnabledBinding = null;
             IsSubmitVisibleBinding = null;
             NavigationTextBinding = null;
             PickerPlaceholderBinding = null;
