@@ -93,6 +93,11 @@ namespace Dorladex.Controls.Specialized
         {
             this.StepsBinding = null;
 
+            if (this.steps != null)
+            {
+                this.steps.CollectionChanged -= new NotifyCollectionChangedEventHandler(OnStepsCollectionChanged);
+            }
+
             base.OnDisposed();
         }
 
