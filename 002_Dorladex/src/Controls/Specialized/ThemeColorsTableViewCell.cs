@@ -64,12 +64,13 @@ namespace Dorladex.Controls.Specialized
 		public MBThemeColorsTableViewCell()
 		{
 			// Starts as an empty array so DrawPalette can read Length without a null check; the
-			// JNI constructor does not set it.
+			// JNI constructor sets it too.
 			palette = new MBColor[0];
 		}
 
 		public MBThemeColorsTableViewCell(IntPtr ptr, Android.Runtime.JniHandleOwnership ownership) : base(ptr, ownership)
 		{
+			palette = new MBColor[0];
 		}
 
 		public MBColor[] Palette {
