@@ -3479,6 +3479,8 @@ namespace Dorladex.Controls
 			BorderStyleBinding = null;
 
 			DetailsTextBinding = null;
+			DetailsTextColorBinding = null;
+			DetailsTextPressColorBinding = null;
 
 			ImageBinding = null;
 			ImageColorBinding = null;
@@ -3492,7 +3494,7 @@ namespace Dorladex.Controls
 			IsEnabledBinding = null;
 			IsGrayedOutBinding = null;
 			IsImageVisibleBinding = null;
-			IsImageVisibleBinding = null;
+			IsBorderVisibleBinding = null;
 			IsProgressVisibleBinding = null;
 
 			ProgressStyleBinding = null;
