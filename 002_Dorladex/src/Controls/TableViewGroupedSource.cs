@@ -279,7 +279,7 @@ namespace Dorladex.Controls
 			// Sections are rebuilt before the table is told the source changed, so it reads fresh
 			// positions.
 			InitializeSections();
-			base.OnAfterReload();
+			base.OnBeforeReload();
 		}
 		protected override void OnShadowItemsReloaded()
 		{
