@@ -576,10 +576,11 @@ namespace Dorladex.Controls
         
         /// <summary>
         /// Every binding setter disposes the binding it replaces, so assigning null here disposes
-        /// each live binding. CommandBinding is not in this list.
+        /// each live binding.
         /// </summary>
         protected override void OnDisposed()
         {
+            CommandBinding = null;
             ImageBinding = null;
             ImageColorBinding = null;
             ImagePressColorBinding = null;
