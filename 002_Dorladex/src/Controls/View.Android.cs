@@ -51,11 +51,11 @@ namespace Dorladex.Controls
                 {
                     try
                     {
-                        var fieldClass = Java.Lang.Class.ForName("android.widget.ScrollView");
+                        var fieldClass = Java.Lang.Class.ForName("android.widget.HorizontalScrollView");
                         if (fieldClass != null)
                         {
-                            //TOP
-                            var mEdgeGlowTop = fieldClass.GetDeclaredField("mEdgeGlowTop");
+                            //LEFT
+                            var mEdgeGlowTop = fieldClass.GetDeclaredField("mEdgeGlowLeft");
                             if (mEdgeGlowTop != null)
                             {
                                 var value = new EdgeEffect(this.BaseContext);
@@ -64,8 +64,8 @@ namespace Dorladex.Controls
                                 mEdgeGlowTop.Accessible = true;
                                 mEdgeGlowTop.Set(scroll, value);
                             }
-                            //BOTTOM
-                            var mEdgeGlowBottom = fieldClass.GetDeclaredField("mEdgeGlowBottom");
+                            //RIGHT
+                            var mEdgeGlowBottom = fieldClass.GetDeclaredField("mEdgeGlowRight");
                             if (mEdgeGlowBottom != null)
                             {
                                 var value = new EdgeEffect(this.BaseContext);
@@ -193,7 +193,7 @@ namespace Dorladex.Controls
         }
 
         private GestureDetectorCompat detector;
-        private bool bounces;
+        private bool bounces = true;
         private bool requestedChildFocus;
 
         public MBHorizontalScrollView() : this((Color)Colors.Theme)
