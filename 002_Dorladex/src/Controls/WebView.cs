@@ -269,7 +269,7 @@ namespace Dorladex.Controls
 					originalMarkup = value;
 					// The markup must be rewritten before LoadHtml runs, since LoadHtml reads the
 					// field.
-					markup = UpdateMarkup(value);
+					markup = value == null ? null : UpdateMarkup(value);
 					LoadHtml();
 
 					OnPropertyChanged(nameof(Markup));
@@ -307,7 +307,7 @@ namespace Dorladex.Controls
 					text = value;
 					// Text and Markup share the markup field, so whichever of the two was set last
 					// is the one shown.
-					markup = UpdateMarkupFromText(value);
+					markup = value == null ? null : UpdateMarkupFromText(value);
 					LoadHtml();
 
 					OnPropertyChanged(nameof(Text));
