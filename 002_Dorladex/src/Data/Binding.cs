@@ -311,6 +311,7 @@ namespace Dorladex.Data
 				ConverterParameter = ConverterParameter,
 				FallbackValue = FallbackValue,
 				Mode = Mode,
+				SourcePath = SourcePath,
 				Target = Target,
 				TargetPath = TargetPath
 			};
@@ -510,7 +511,7 @@ namespace Dorladex.Data
 			INotifyDataErrorInfo errorNotifier = source as INotifyDataErrorInfo;
 			if (errorNotifier != null && NotifyOnValidationError)
 			{
-				var errors = errorNotifier.GetErrors(SourcePath).Cast<string>().ToArray();
+				var errors = (errorNotifier.GetErrors(SourcePath) ?? Enumerable.Empty<string>()).Cast<string>().ToArray();
 				OnValidationError(new ValidationErrorEventArgs(errors));
 			}
 		}
@@ -542,7 +543,7 @@ namespace Dorladex.Data
 			else
 			{
 				var type = property.PropertyType;
-				if (type.IsGenericTypeDefinition)
+				if (type.IsGenericType)
 				{
 					if (type.GetGenericTypeDefinition() == typeof(Nullable<>))
 					{
