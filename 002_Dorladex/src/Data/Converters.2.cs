@@ -657,10 +657,10 @@ namespace Dorladex.Data {
                         // by 1397.
                         var scale = ( float ) DeviceInfo.PhysicalScreenWidth / ( float ) page.Width;
 
-                        // Argb4444 stores 2 bytes per pixel, half of Argb8888, so every page of a
-                        // long bill costs less memory, at some loss of colour depth. The (int)
+                        // Argb8888 stores 4 bytes per pixel and is the format the page renderer
+                        // accepts. The (int)
                         // cast truncates the scaled height.
-                        var bitmap = Bitmap.CreateBitmap( DeviceInfo.PhysicalScreenWidth, ( int ) ( page.Height * scale ), Bitmap.Config.Argb4444 );
+                        var bitmap = Bitmap.CreateBitmap( DeviceInfo.PhysicalScreenWidth, ( int ) ( page.Height * scale ), Bitmap.Config.Argb8888 );
 
                         // PdfRenderer allows only one open page at a time, so each page is
                         // rendered and closed before the next OpenPage call.
