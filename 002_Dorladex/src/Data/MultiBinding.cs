@@ -100,11 +100,10 @@ namespace Dorladex.Data
 		/// </summary>
 		public override BindingBase Clone()
 		{
-			// The clone gets the same Bindings instance; assigning Bindings on either copy later
-			// disposes the children the other copy still uses.
+			// The clone gets its own copy of each child binding, so the copies share no children.
 			return new MultiBinding
 			{
-				Bindings = Bindings,
+				Bindings = Bindings == null ? null : Bindings.Select(b => b.Clone()).ToList(),
 				Converter = Converter,
 				ConverterParameter = ConverterParameter,
 				FallbackValue = FallbackValue,
