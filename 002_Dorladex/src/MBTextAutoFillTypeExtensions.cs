@@ -35,6 +35,7 @@ namespace Dorladex
 			if (DeviceInfo.IsLevelOreo) {
 				switch (type) {
 				// These types have no mapping and fall through to a null return.
+				case MBTextAutoFillType.None:
 				case MBTextAutoFillType.NewPassword:
 				case MBTextAutoFillType.OneTimeCode:
 					break;
@@ -55,7 +56,7 @@ namespace Dorladex
 					return "postalCode";
 
 				default:
-					// None and any other unlisted value throw on Oreo and later, but return null
+					// Any other unlisted value throws on Oreo and later, but returns null
 					// before it.
 					throw new ArgumentOutOfRangeException (nameof (type));
 				}
