@@ -19,12 +19,13 @@ namespace Dorladex.Messaging.Amazon
 		private static PowerManager.WakeLock wakeLock;
 		private readonly IBinder binder;
 		private DorladexLogger logger;
-		private Queue<Intent> queue;
-		private bool registered;
+		private static Queue<Intent> queue;
+		private static bool registered;
 
 		static AmazonDeviceMessagingProvider()
 		{
 			AmazonDeviceMessagingProvider.syncRoot = new object();
+			AmazonDeviceMessagingProvider.queue = new Queue<Intent>();
 		}
 
 		public AmazonDeviceMessagingProvider()
@@ -32,7 +33,6 @@ namespace Dorladex.Messaging.Amazon
 		{
 			this.binder = new MessagingProviderBinder(this);
 			this.logger = DorladexApplication.Current.Client.Logger;
-			this.queue = new Queue<Intent>();
 		}
 
 		public event EventHandler<MessagingRegisteredEventArgs> Registered;
@@ -138,19 +138,19 @@ namespace Dorladex.Messaging.Amazon
 
 		private void OnUnregistered()
 		{
-			this.registered = false;
+			AmazonDeviceMessagingProvider.registered = false;
 
 			// Messages queued before registration are dropped when the device is unregistered.
 			if (queue.Count > 0)
 			{
-				logger.LogInfo("AmazonDeviceMessagingProvider", "OnUnregistered(), emptying queue. Count={0}", this.queue.Count);
+				logger.LogInfo("AmazonDeviceMessagingProvider", "OnUnregistered(), emptying queue. Count={0}", queue.Count);
 				queue.Clear();
 			}
 		}
 
 		private void OnRegistered(string registrationId, string error)
 		{
-			this.registered = true;
+			AmazonDeviceMessagingProvider.registered = true;
 
 			MessagingRegisteredEventArgs args = new MessagingRegisteredEventArgs(registrationId, error);
 			EventHandler<MessagingRegisteredEventArgs> handler = Registered;
@@ -159,7 +159,7 @@ namespace Dorladex.Messaging.Amazon
 
 			if (queue.Count > 0)
 			{
-				logger.LogInfo("AmazonDeviceMessagingProvider", "OnRegistered(), emptying queue. Count={0}", this.queue.Count);
+				logger.LogInfo("AmazonDeviceMessagingProvider", "OnRegistered(), emptying queue. Count={0}", queue.Count);
 			
 				while (queue.Count > 0)
 				{
