@@ -41,7 +41,7 @@ namespace Dorladex.Messaging
 			{
 				args.CampaignId = map.GetValueOrDefault("mp_campaign_id");
 				args.External = true;
-				args.MessageId = map.GetValueOrDefault("mb_message_id");
+				args.MessageId = map.GetValueOrDefault("mp_message_id");
 				// Indexer is safe here because the key was just checked.
 				args.Title = map["mp_message"];
 			}
