@@ -214,7 +214,7 @@ namespace Dorladex.Navigation
 
 				var emailIntent = new Intent(Intent.ActionSend);
 				emailIntent.SetType("message/rfc822");
-				emailIntent.PutExtra(Intent.ExtraEmail, emailAddress);
+				emailIntent.PutExtra(Intent.ExtraEmail, new[] { emailAddress });
 				emailIntent.PutExtra(Intent.ExtraSubject, subject);
 				Application.Controller.StartActivity(Intent.CreateChooser(emailIntent, "Send Email"));
 			}
