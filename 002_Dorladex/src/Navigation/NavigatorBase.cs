@@ -153,9 +153,9 @@ namespace Dorladex.Navigation {
             if (ShowNavigationUrl()) {
                 ClearStack();
                 hasSeenHomeScreen = true;
-                // Opened with refresh off. The pending field is not cleared here, so the next
-                // EntryPoint can open the same link again.
+                // Opened with refresh off. The pending field is cleared once the link is opened.
                 ViewNavigationUri(navigationUrl, false, true);
+                navigationUrl = null;
                 // The link pointed at a popup that could not open yet. EntryPoint reaches the home
                 // screen, which receives popupUrl.
                 if (popupUrl != null) {
@@ -165,6 +165,7 @@ namespace Dorladex.Navigation {
                 ClearStack();
                 hasSeenHomeScreen = true;
                 ViewNavigationUri(deepLinkUrl, false, true);
+                deepLinkUrl = null;
                 if (popupUrl != null) {
                     EntryPoint();
                 }
