@@ -128,6 +128,9 @@ namespace Dorladex.Notifications
                 this.analytics.OnNotificationsRegisterFailed(error);
             }
 
+            this.registered = false;
+            this.registeredSuccess = false;
+
             if (this.registerCallback != null)
             {
                 this.registerCallback();
