@@ -158,6 +158,7 @@ namespace Dorladex.Backup
             
             // -1 == restore request denied, has not received an an IBackupTransport
             // -1000 == restore error, actual result code from Android
+            bool succeeded = true;
             if ((result != 0)
                 && (result != 1)
                 && (result != -1)
@@ -166,6 +167,7 @@ namespace Dorladex.Backup
                 // Codes 0, 1, -1 and -1000 are not reported as errors. Any other code is added to
                 // the client's errors.
                 this.client.AddError(string.Format("Restore failed. Error={0}", result));
+                succeeded = false;
             }
     
             // The list is copied and cleared before the callbacks run. A callback that calls
@@ -177,9 +179,9 @@ namespace Dorladex.Backup
     
             foreach (var callback in callbacks)
             {
-                // Every waiter receives true whatever the result code, including the codes
-                // reported as errors above.
-                callback(true);
+                // Every waiter receives false for the codes reported as errors above, and true
+                // otherwise.
+                callback(succeeded);
             }
         }
     
