@@ -272,6 +272,8 @@ namespace Dorladex
 			logger.LogInfo("CacheFile", "Loaded file. File={0} Exists={1} Duration={2} Failed={3}", file, item != null, (DateTime.UtcNow - start).ToString(@"mm\:ss\.fff"), ex != null);
 			// Set before OnLoad so code run from OnLoad sees the file as loaded.
 			loaded = true;
+			if (ex != null)
+				OnLoadFailed(string.Format("Failed to load file. File={0} Exception={1}", file, ex.ToString()));
 			if (item != null)
 				OnLoad(item);
 		}
