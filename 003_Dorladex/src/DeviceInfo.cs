@@ -411,7 +411,7 @@ namespace Dorladex
             }
             // Counts /sys entries whose path matches cpuN. This is null if the directory cannot be
             // read.
-            int? cpuCores = SafeGetValue<int?>(() => System.IO.Directory.EnumerateFiles("/sys/devices/system/cpu/")
+            int? cpuCores = SafeGetValue<int?>(() => System.IO.Directory.EnumerateDirectories("/sys/devices/system/cpu/")
                     .Count(f => RegexUtility.IsMatch(f, "cpu[0-9]+")));
 
             // From API 24 the ICU classes are used; older levels use java.util. A locale without a
@@ -547,8 +547,8 @@ namespace Dorladex
                     lowMemory = dalvik,
                     totalMemory = memoryInfo.TotalMem,
                     uptime = SystemClock.UptimeMillis() / 1000L,
-                    storageAvailable = DeviceInfo.IsLevelJellybeanMr2 ? (statfs.AvailableBlocksLong * statfs.BlockSizeLong) : (statfs.AvailableBlocks * statfs.BlockSize),
-                    storageTotal = DeviceInfo.IsLevelJellybeanMr2 ? (statfs.BlockCountLong * statfs.BlockSizeLong) : (statfs.BlockCount * statfs.BlockSize),
+                    storageAvailable = DeviceInfo.IsLevelJellybeanMr2 ? (statfs.AvailableBlocksLong * statfs.BlockSizeLong) : ((long)statfs.AvailableBlocks * statfs.BlockSize),
+                    storageTotal = DeviceInfo.IsLevelJellybeanMr2 ? (statfs.BlockCountLong * statfs.BlockSizeLong) : ((long)statfs.BlockCount * statfs.BlockSize),
                 },
             });
         }
