@@ -658,7 +658,7 @@ namespace Dorladex
             }
 
             // The entry is removed before the request is sent, not after it succeeds. If the send
-            // fails, the queued amount and date are dropped rather than kept for a later commit.
+            // fails, the queued amount and date are put back for a later commit.
             // Edits made while the request is in flight start a fresh entry.
             pendingPlannedUpdates.Remove(shard.Id);
 
@@ -675,14 +675,20 @@ namespace Dorladex
             };
 
             // Completion always reaches the caller's callback, but no error is passed on. A failed
-            // send only skips the cache update, so the caller cannot tell that the change was
-            // lost.
+            // send skips the cache update and queues the change again for the next commit.
             UpdateBill(request, error =>
             {
                 // The cached shard is written back only on success. On failure the cache keeps its
                 // previous copy, while the in-memory shard still shows the local edit.
                 if (error == null)
                     cache.UpdateShard(range, shard);
+                else if (!pendingPlannedUpdates.TryGetValue(shard.Id, out BillPlannedUpdate newer))
+                    pendingPlannedUpdates[shard.Id] = update;
+                else
+                {
+                    newer.PlannedAmount = newer.PlannedAmount ?? update.PlannedAmount;
+                    newer.PlannedDate = newer.PlannedDate ?? update.PlannedDate;
+                }
                 callback();
             });
         }
