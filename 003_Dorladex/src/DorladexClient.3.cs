@@ -314,8 +314,8 @@ namespace Dorladex
                             // A forwarded suggestion may come back as a new invite or as an update
                             // to an existing one; added invites win. If both lists are empty the
                             // callback gets a null invite with a null error.
-                            var invite = response.InvitesAdded.FirstOrDefault()
-                                         ?? response.InvitesUpdated.FirstOrDefault();
+                            var invite = (response.InvitesAdded != null ? response.InvitesAdded.FirstOrDefault() : null)
+                                         ?? (response.InvitesUpdated != null ? response.InvitesUpdated.FirstOrDefault() : null);
                             callback(invite, null);
                         }
                     });
