@@ -561,7 +561,7 @@ namespace Dorladex
 				ZipCode    = zipCode,
 				State      = state,
 				OverrideNameVerification = overrideNameVerification,
-				SocialSecurityNumber     = ssn != null ? "000000000" : null
+				SocialSecurityNumber     = ssn
 			};
 			Execute(onResponse => service.UpdateProfile(Session, request, onResponse), response => {
 				UpdateFromResponse(response);
