@@ -289,7 +289,7 @@ namespace Dorladex
                 Username = username,
                 Password = password,
                 EmailAddress = emailAddress,
-                SocialSecurityNumber = "000000000",
+                SocialSecurityNumber = ssn,
                 DeviceSecurityCodeKey = Session.DeviceSecurityCodeKey,
                 DontSendVerifyCode = !sendVerificationCode,
             };
