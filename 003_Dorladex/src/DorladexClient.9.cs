@@ -30,13 +30,18 @@ namespace Dorladex
 					UpdateFromResponse(response);
 					var error = response.Error;
 					// If the server no longer knows the session, clear the cache and report the
-					// removal. The queued items are neither run nor failed here.
+					// removal. The queued items are then failed with the token response.
 					if (error != null && error.Code == "ResourceNotFound" && !signingOut)
 					{
+						var queuedItems = ListExtensions.Reset(workItems);
 						cache.Clear(() =>
 						{
 							UpdateStatus();
 							OnSessionRemoved(error.Message);
+							foreach (var queuedItem in queuedItems)
+							{
+								queuedItem.Fail(response);
+							}
 						});
 						return;
 					}
