@@ -757,7 +757,7 @@ namespace Dorladex.ViewModels.Services.Bills
 				return null;
 			if (string.IsNullOrEmpty(account.AccountNumber))
 				return string.Format(Strings.ViewBillPaidWithFormat, account.DisplayName);
-			var number = account.Number;
+			var number = account.AccountNumber;
 			var i = number.LastIndexOf("X", StringComparison.InvariantCultureIgnoreCase);
 			return string.Format(Strings.ViewBillPaidWithNumberFormat, account.DisplayName, i != -1 ? number.Substring(i) : number);
 		}
