@@ -149,12 +149,12 @@ namespace Dorladex.ViewModels.Main
 
 		public bool IsEmpty
 		{
-			get { return IsReady && accounts.Count == 0; }
+			get { return IsReady && accounts != null && accounts.Count == 0; }
 		}
 
 		public bool IsNotEmpty
 		{
-			get { return IsReady && accounts.Count > 0; }
+			get { return IsReady && accounts != null && accounts.Count > 0; }
 		}
 
 		public bool IsError
@@ -186,7 +186,7 @@ namespace Dorladex.ViewModels.Main
 		{
 			// Search appears once there are more than 10 visible accounts, and stays while
 			// searching so a query that matches 10 or fewer can still be edited.
-			get { return IsReady && (isSearching || accounts.Count > 10); }
+			get { return IsReady && (isSearching || (accounts != null && accounts.Count > 10)); }
 		}
 
 		public string Query
