@@ -97,14 +97,14 @@ namespace Dorladex.ViewModels.Help
 		
 		public bool IsEmpty
 		{
-			// Callers rely on IsReady being false before the first load, since items is still null
-			// then.
-			get { return this.IsReady && this.items.Count == 0; }
+			// items is checked for null because a failed refresh makes IsReady true before the
+			// first load has built it.
+			get { return this.IsReady && this.items != null && this.items.Count == 0; }
 		}
 		
 		public bool IsNotEmpty
 		{
-			get { return this.IsReady && this.items.Count > 0; }
+			get { return this.IsReady && this.items != null && this.items.Count > 0; }
 		}
 		
 		public ObservableCollection<HelpTopicsItemViewModel> Items
