@@ -10,6 +10,7 @@ using Dorladex.Marketing;
 using Dorladex.Navigation;
 using Dorladex.Notifications;
 using Dorladex.Permissions;
+using Dorladex.ViewModels.Accounts;
 using Dorladex.ViewModels.Passwords;
 using Xunit;
 
@@ -72,6 +73,21 @@ namespace Dorladex.Tests
 
             model.Dispose();
             Assert.False(model.CanSubmit);
+        }
+
+        [Fact]
+        public void AddCard_AnAmexNumberTellsTheFormItsFourDigitSecurityCodeLimit()
+        {
+            ApplicationHost.Application = new NoServicesApplication();
+            var model = new AddAccountViewModel();
+            Assert.Equal(3, model.MaxSecurityCodeLength);
+            var changed = new List<string>();
+            model.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+            // The security code field reads its limit through a binding that follows this change.
+            model.CardNumber = "378282246310005";
+            Assert.Contains(nameof(AddAccountViewModel.MaxSecurityCodeLength), changed);
+            Assert.Equal(4, model.MaxSecurityCodeLength);
         }
 
         [Fact]
