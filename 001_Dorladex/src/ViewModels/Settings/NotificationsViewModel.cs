@@ -298,8 +298,11 @@ namespace Dorladex.ViewModels.Settings
 		{
 			// This must be detached, or the shared settings object keeps this view model alive and
 			// keeps calling it.
-			settings.PropertyChanged -= OnSettingsPropertyChanged;
-			settings = null;
+			if (settings != null)
+			{
+				settings.PropertyChanged -= OnSettingsPropertyChanged;
+				settings = null;
+			}
 
 			base.OnDisposed();
 		}
