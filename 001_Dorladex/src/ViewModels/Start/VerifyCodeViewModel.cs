@@ -153,8 +153,11 @@ namespace Dorladex.ViewModels.Start
 
         protected override void OnDisposed()
         {
-            settings.PropertyChanged -= OnSettingsPropertyChanged;
-            settings = null;
+            if (settings != null)
+            {
+                settings.PropertyChanged -= OnSettingsPropertyChanged;
+                settings = null;
+            }
             base.OnDisposed();
         }
 
