@@ -91,8 +91,11 @@ namespace Dorladex.ViewModels.Settings
       Client.LocalSettings.PropertyChanged -= OnLocalSettingsPropertyChanged;
 
       // Disposing the projection is assumed to release the item view models it created.
-      devices.Dispose();
-      devices = null;
+      if (devices != null)
+      {
+        devices.Dispose();
+        devices = null;
+      }
 
       isReady = false;
       refreshCompleted = false;
