@@ -42,7 +42,7 @@ namespace Dorladex.ViewModels.Services.SubServices
 
         public bool CanSubmit
         {
-            get { return !IsBusy && !HasErrors && !IsDisposed; }
+            get { return sub is not null && !IsBusy && !HasErrors && !IsDisposed; }
         }
 
         public string? Nickname
