@@ -357,12 +357,14 @@ namespace Dorladex.ViewModels.Billers
                 return;
 
             IsBusy = true;
+            var q = query;
             // A null category searches across all categories.
-            Client.SearchRecords(query, null, (Record[] records, ServiceError error) =>
+            Client.SearchRecords(q, null, (Record[] records, ServiceError error) =>
             {
                 IsBusy = false;
 
-                if (IsDisposed == true)
+                // A response for an older query is dropped.
+                if (IsDisposed == true || q != query)
                     return;
 
                 if (error != null)
