@@ -381,11 +381,13 @@ namespace Dorladex.ViewModels.Billers
                 return;
 
             IsBusy = true;
-            Client.SearchRecords(query, category, (Record[] records, ServiceError error) =>
+            var q = query;
+            Client.SearchRecords(q, category, (Record[] records, ServiceError error) =>
             {
                 IsBusy = false;
 
-                if (IsDisposed == true)
+                // A response for an older query is dropped.
+                if (IsDisposed == true || q != query)
                     return;
 
                 // On error the result set is kept but emptied, so IsSearchEmpty and IsSearchError
