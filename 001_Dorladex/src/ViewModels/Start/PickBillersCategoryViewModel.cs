@@ -467,15 +467,17 @@ namespace Dorladex.ViewModels.Start
                 return;
 
             IsBusy = true;
+            var query = searchQuery;
 
-            Client.SearchRecords(searchQuery, biller.Category, (records, error) =>
+            Client.SearchRecords(query, biller.Category, (records, error) =>
             {
                 IsBusy = false;
                 // Loading flags are cleared before the disposed check so they never remain set
                 // after the view model goes away.
                 IsSearchLoading = false;
 
-                if (IsDisposed)
+                // A response for an older query is dropped.
+                if (IsDisposed || query != searchQuery)
                     return;
 
                 // Earlier results are disposed before being replaced, whether or not the new
