@@ -126,7 +126,7 @@ public class SubServiceBalanceTrendViewModel : ViewModel
         var subServiceId = GetParameter("SubServiceID");
         Client.LoadService(serviceId!, biller =>
         {
-            if (biller is not null)
+            if (biller is not null && !IsDisposed)
             {
                 this.biller = biller;
                 this.biller.PropertyChanged += OnBillerPropertyChanged;
