@@ -134,7 +134,7 @@ namespace Dorladex.ViewModels.Services.SubServices
 
 			Client.LoadService(billerId, biller =>
 			{
-				if (biller != null)
+				if (biller != null && !IsDisposed)
 				{
 					this.biller = biller;
 
