@@ -221,7 +221,7 @@ namespace Dorladex.ViewModels.Services.SubServices
 
 			Client.LoadService(billerId, (biller) =>
 			{
-				if (biller != null)
+				if (biller != null && !IsDisposed)
 				{
 					this.biller = biller;
 					this.sub = biller.GetSubServiceById(this.GetParameter("SubServiceID"));
