@@ -67,7 +67,7 @@ public class SubServiceContactViewModel : ViewModel
         // If the service is not found, Items stays null and nothing is raised.
         Client.LoadService(serviceId!, biller =>
         {
-            if (biller is not null)
+            if (biller is not null && !IsDisposed)
             {
                 this.biller = biller;
                 this.biller.PropertyChanged += OnBillerPropertyChanged;
