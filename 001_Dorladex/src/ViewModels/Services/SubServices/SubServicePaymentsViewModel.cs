@@ -147,7 +147,7 @@ namespace Dorladex.ViewModels.Services.SubServices
 
             Client.LoadService(serviceId, biller =>
             {
-                if (biller != null)
+                if (biller != null && !IsDisposed)
                 {
                     this.biller = biller;
                     // When the sub-service is missing, no handlers or collection are created, so
