@@ -155,7 +155,7 @@ namespace Dorladex.ViewModels.Services.SubServices
 
 			Client.LoadService(serviceId, biller =>
 			{
-				if (biller != null)
+				if (biller != null && !IsDisposed)
 				{
 					this.biller = biller;
 					this.sub = biller.GetSubServiceById(GetParameter("SubServiceID"));
