@@ -12,6 +12,8 @@ using Dorladex.Notifications;
 using Dorladex.Permissions;
 using Dorladex.ViewModels.Accounts;
 using Dorladex.ViewModels.Passwords;
+using Dorladex.ViewModels.Services;
+using Dorladex.ViewModels.Start;
 using Xunit;
 
 namespace Dorladex.Tests
@@ -88,6 +90,37 @@ namespace Dorladex.Tests
             model.CardNumber = "378282246310005";
             Assert.Contains(nameof(AddAccountViewModel.MaxSecurityCodeLength), changed);
             Assert.Equal(4, model.MaxSecurityCodeLength);
+        }
+
+        [Fact]
+        public void ServiceNickname_WhileTheServiceStillLoads_CannotSubmit()
+        {
+            ApplicationHost.Application = new NoServicesApplication();
+            var model = new ServiceNicknameViewModel();
+
+            // Until the load's callback there is no biller to rename; a tap reaches the command only while CanSubmit.
+            if (model.CanSubmit)
+            {
+                model.SubmitCommand.Execute(null);
+            }
+            Assert.False(model.CanSubmit);
+        }
+
+        [Fact]
+        public void Environment_TheDefaultOneContinuesWithoutAHost_ThePreviewOneNeedsIt()
+        {
+            ApplicationHost.Application = new NoServicesApplication();
+            var model = new EnvironmentViewModel();
+            model.Initialize(new Dictionary<string, string>());
+
+            Assert.False(model.IsHostVisible);
+            Assert.True(model.CanSubmit);
+
+            model.SelectedEnvironment = model.Environments.Last();
+            Assert.True(model.IsHostVisible);
+            Assert.False(model.CanSubmit);
+            model.Host = "127.0.0.1:5080";
+            Assert.True(model.CanSubmit);
         }
 
         [Fact]
