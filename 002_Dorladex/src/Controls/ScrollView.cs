@@ -23,10 +23,11 @@ namespace Dorladex.Controls {
 		public bool IsBounceEnabled {
 			get { return View.Bounces; }
 			set {
-				if (View.Bounces != value) {
-					View.Bounces = value;
+				bool changed = View.Bounces != value;
+				// Handed on even when equal: a new view's flag is false while its overscroll is on.
+				View.Bounces = value;
+				if (changed)
 					OnPropertyChanged ("Bounces");
-				}
 			}
 		}
 
