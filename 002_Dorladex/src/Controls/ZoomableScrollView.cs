@@ -42,11 +42,11 @@ namespace Dorladex.Controls
             }
             set
             {
-                if (View.Bounces != value)
-                {
-                    View.Bounces = value;
+                bool changed = View.Bounces != value;
+                // Handed on even when equal: a new view's flag is false while its overscroll is on.
+                View.Bounces = value;
+                if (changed)
                     OnPropertyChanged("Bounces");
-                }
             }
         }
 
