@@ -51,6 +51,20 @@ namespace Dorladex.Client.Tests
 		}
 
 		[Fact]
+		public void RegistrationSendsTheSocialSecurityNumberTheUserEntered()
+		{
+			using (var server = new ScriptedServer(r => ScriptedServer.Json(r.Line == "POST /users/create" ? SignUpReply : "{}")))
+			using (var loop = new MainLoop())
+			{
+				var client = SignedUpClient(loop, server);
+
+				Assert.Null(loop.Run<ServiceError>(done => client.RegisterUser("casey@example.com", "secret12", "casey@example.com", "123-45-6789", false, done)));
+				var register = Assert.Single(server.Requests, r => r.Line == "POST /users/register");
+				Assert.Contains("\"SocialSecurityNumber\":\"123-45-6789\"", register.Body);
+			}
+		}
+
+		[Fact]
 		public void CacheAnswersLoadsAndUnforcedRefreshesInsideTheWindow_ForceAlwaysAsksTheServer()
 		{
 			using (var server = new ScriptedServer(r => ScriptedServer.Json(r.Line == "POST /users/create" ? SignUpReply : "{\"Billers\":[{\"Id\":\"b1\",\"Detailed\":true}]}")))
@@ -145,12 +159,13 @@ namespace Dorladex.Client.Tests
 			{
 				var client = SignedUpClient(loop, server);
 
+				string removed = null;
 				var message = loop.Run<string>(done =>
 				{
-					client.SessionRemoved += (sender, e) => done(e.Message);
-					client.RefreshSettings(true, e => done("called back: " + e?.Code));
+					client.SessionRemoved += (sender, e) => removed = e.Message;
+					client.RefreshSettings(true, e => done(removed + " Then called back: " + e?.Code));
 				});
-				Assert.Equal("This device was removed.", message);
+				Assert.Equal("This device was removed. Then called back: ResourceNotFound", message);
 				Assert.Equal(DorladexClientStatus.SessionRemoved, client.Status);
 				Assert.Null(client.Session.UserId);
 			}
