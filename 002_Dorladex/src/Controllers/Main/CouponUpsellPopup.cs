@@ -58,8 +58,8 @@ namespace Dorladex.Controllers.Main
             
             // Fixed 20-unit spacer between the bills area and the button row.
             root.Add(MBGridSizing.Fixed, 20);
-            // The button row is a fixed 40 high, so the 40-unit top and bottom padding on the
-            // buttons grid is counted inside that fixed height.
+            // The button row is a fixed 40 high; the buttons grid's 40-unit padding is on its
+            // left and right (MBThickness takes top, left, bottom, right).
             root.Add(MBGridSizing.Fixed, 40, buttons);
 
             var overlay = new ThemedPopupOverlay

@@ -127,8 +127,8 @@ namespace Dorladex.Controllers.StartNew
 			rootGrid.Add (MBGridSizing.Fixed, DeviceInfo.IsSmall ? 10 : 15);
 
 			// A fixed 6-high rounded bar forms the timeline line. CornerRadius 3 is half its
-			// height, which gives the ends a full round. The 15 margins above and below eat into
-			// the row, so changing either value changes how thick the line looks.
+			// height, which gives the ends a full round. Its 15 margins are on the left and right
+			// (MBThickness takes top, left, bottom, right).
 			rootGrid.Add (MBGridSizing.Fixed, 6, new Border () {
 				BackgroundColor = Colors.White,
 				BorderThickness = MBThickness.Empty,
