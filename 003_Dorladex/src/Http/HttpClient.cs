@@ -53,8 +53,8 @@ namespace Dorladex.Http {
             }
 
             // Captured on the calling thread so the callback runs back on that context. A thread
-            // with no SynchronizationContext gets null here, and the Post inside would then fail.
-            var ctx = SynchronizationContext.Current;
+            // with no SynchronizationContext uses the default one, which posts to the thread pool.
+            var ctx = SynchronizationContext.Current ?? new SynchronizationContext();
 
             // execute callback in the main thread
             ThreadPool.QueueUserWorkItem(new WaitCallback((state) => {
