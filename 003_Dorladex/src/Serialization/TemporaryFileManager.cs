@@ -100,10 +100,10 @@ namespace Dorladex.Serialization
             // handle threading internally, in which case the callback *may* not be
             // executed on the captured synchronization context! It depends 100% on
             // the synchronization context callback implementation.
-            var syncCtx = SynchronizationContext.Current;
+            var syncCtx = SynchronizationContext.Current ?? new SynchronizationContext();
 
-            // Posting throws on the pool thread when the calling thread had no synchronization
-            // context, because syncCtx is then null.
+            // When the calling thread had no synchronization context, the default context
+            // runs the callback on a pool thread.
             ThreadPool.QueueUserWorkItem((state) =>
             {
                 // Save the serialized data on the background thread.
@@ -131,7 +131,7 @@ namespace Dorladex.Serialization
             // handle threading internally, in which case the callback *may* not be
             // executed on the captured synchronization context! It depends 100% on
             // the synchronization context callback implementation.
-            var syncCtx = SynchronizationContext.Current;
+            var syncCtx = SynchronizationContext.Current ?? new SynchronizationContext();
 
             ThreadPool.QueueUserWorkItem((state) =>
             {
@@ -191,8 +191,8 @@ namespace Dorladex.Serialization
         }
 
         /// <summary>
-        /// Same threading rules as SaveAsync: the caller needs a synchronization context for the
-        /// callback to be delivered.
+        /// Same threading rules as SaveAsync: without a synchronization context the callback
+        /// runs on a pool thread.
         /// </summary>
         public void DeleteAsync(string fileName, Action<bool, Exception> callback)
         {
@@ -201,7 +201,7 @@ namespace Dorladex.Serialization
             // handle threading internally, in which case the callback *may* not be
             // executed on the captured synchronization context! It depends 100% on
             // the synchronization context callback implementation.
-            var syncCtx = SynchronizationContext.Current;
+            var syncCtx = SynchronizationContext.Current ?? new SynchronizationContext();
 
             ThreadPool.QueueUserWorkItem((state) =>
             {
