@@ -130,7 +130,15 @@ namespace Dorladex
     
                         // The callback must run before Complete. Otherwise the next queued
                         // operation could start before the caller has seen this result.
-                        callback(filePath);
+                        try
+                        {
+                            callback(filePath);
+                        }
+                        catch (Exception callbackEx)
+                        {
+                            this.logger.LogException("TemporaryCache", callbackEx, "Load callback threw exception.");
+                        }
+
                         // Complete has to be reached on every path. If it is skipped, executing
                         // stays true and every later operation waits in the queue forever.
                         this.Complete();
@@ -185,7 +193,14 @@ namespace Dorladex
     
                     // The callback runs whether or not the save succeeded. Failure is reported
                     // only through the OperationFailed event.
-                    callback();
+                    try
+                    {
+                        callback();
+                    }
+                    catch (Exception callbackEx)
+                    {
+                        this.logger.LogException("TemporaryCache", callbackEx, "Save callback threw exception.");
+                    }
                     
                     this.Complete();
                 });
