@@ -241,9 +241,9 @@ namespace Dorladex.Utilities
                 case JsonTokenType.Date:
                     return token.Value<DateTime>();
                 case JsonTokenType.Double:
-                    // JSON doubles are read as float, so values beyond about seven significant
-                    // digits lose precision even when the target is double.
-                    return token.Value<float>();
+                    // JSON doubles are read as double and narrowed later by ChangeType when the
+                    // target is float.
+                    return token.Value<double>();
                 case JsonTokenType.Integer:
                     // Integers become long and must fit its range; ChangeType then narrows them
                     // and throws on overflow.
