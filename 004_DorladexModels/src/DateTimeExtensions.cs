@@ -297,9 +297,9 @@ namespace Dorladex.Models
 				return false;
 				}
 
-			// Unlike the sibling checks, this always converts to local time, including for
-			// midnight values.
-			dateTime = dateTime.ToLocalTime();
+			// Like the sibling checks, this converts to local time only for values with a time
+			// part.
+			dateTime = dateTime.ToDisplayTime();
 			return dateTime.Date == DateTime.Today.AddDays(-1);
 			}
 
@@ -1303,10 +1303,10 @@ namespace Dorladex.Models
 				end,
 				CalendarWeekRule.FirstDay,
 				DayOfWeek.Sunday);
-			// Without adding 1 this returns the number of week boundaries crossed. A month lying
-			// entirely in one Sunday-start week gives 0. The week of year restarts in January, so
+			// Adding 1 counts weeks rather than week boundaries crossed. A month lying
+			// entirely in one Sunday-start week gives 1. The week of year restarts in January, so
 			// a month whose end falls into the next year's numbering is not handled.
-			return endWeek - start;
+			return endWeek - start + 1;
 			}
 
 		/// <summary>
