@@ -410,8 +410,7 @@ namespace Dorladex.Models
         }
 
         /// <summary>
-        /// Two devices with null Ids compare equal here. GetHashCode is not overridden to match, so
-        /// hash-based collections may not agree with this.
+        /// Two devices with null Ids compare equal here. GetHashCode is derived from Id to match.
         /// </summary>
         public bool Equals(Device other)
         {
@@ -420,6 +419,11 @@ namespace Dorladex.Models
                 return false;
             }
             return string.Equals(Id, other.Id);
+        }
+
+        public override int GetHashCode()
+        {
+            return Id == null ? 0 : Id.GetHashCode();
         }
     }
 }
