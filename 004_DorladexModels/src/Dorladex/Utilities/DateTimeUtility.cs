@@ -25,7 +25,7 @@ namespace Dorladex.Utilities
         {
             // AssumeUniversal reads text without an offset as UTC, while invariant culture keeps
             // parsing independent of the device settings.
-            return DateTime.ParseExact(value, format, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal);
+            return DateTime.ParseExact(value, format, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
         }
 
 #endregion Public methods
