@@ -264,15 +264,15 @@ namespace Dorladex.Models {
 
             // Set to the minimum if it falls below it
             if (this.MinimumApplicableAmount != null)
-                if (feesPaid < this.MinimumApplicableAmount && this.MinimumApplicableAmount.HasValue)
-                    feesPaid = this.MinimumApplicableAmount.Value;
+                if (amountPaid < this.MinimumApplicableAmount && this.MinimumApplicableAmount.HasValue)
+                    feesPaid = totalPaid - this.MinimumApplicableAmount.Value;
             
             // Set to the maximum if it exceeds it
             if (this.MaximumApplicableAmount != null)
-                if (feesPaid > this.MaximumApplicableAmount && this.MaximumApplicableAmount.HasValue)
-                    feesPaid = this.MaximumApplicableAmount.Value;
+                if (amountPaid > this.MaximumApplicableAmount && this.MaximumApplicableAmount.HasValue)
+                    feesPaid = totalPaid - this.MaximumApplicableAmount.Value;
 
-            // Rounding after the clamp means a ceiling fee can end above MaximumApplicableAmount;
+            // Rounding after the clamp can move the amount paid off the bound it was set to;
             // the amount paid is then derived from the rounded fee, so the two always add up to
             // totalPaid.
             if (this.Ceiling)
