@@ -91,7 +91,7 @@ namespace Dorladex.Models {
 			// Merge copies the reference to Data, so the next line swaps in a separate copy of the
 			// bytes to keep the clone independent.
 			other.Merge(this);
-            other.Data = other.Data.ClonePrimitive<byte>();
+            other.data = other.data.ClonePrimitive<byte>();
 			return other;
 		}
 
