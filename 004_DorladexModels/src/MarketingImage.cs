@@ -63,7 +63,7 @@ namespace Dorladex.Models
             clone.Merge(this);
             // Merge shares the source's byte array, so the clone gets its own copy to keep edits
             // from reaching the original.
-            clone.Data = ArrayUtility.ClonePrimitive(clone.Data);
+            clone.data = ArrayUtility.ClonePrimitive(clone.data);
             return clone;
         }
 
