@@ -20,6 +20,7 @@ namespace Dorladex.Models
 				case PaymentDeadline.Local9pm:
 				case PaymentDeadline.Local10pm:
 				case PaymentDeadline.Local11pm:
+				case PaymentDeadline.Local12am:
 					return true;
 				default:
 					return false;
