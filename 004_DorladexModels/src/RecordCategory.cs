@@ -90,13 +90,15 @@ namespace Dorladex.Models
         #region Public Methods
 
         /// <summary>
-        /// Relies on the timestamp check in Merge, so a source whose LastUpdated is MinValue leaves
-        /// the clone's records empty. Category is not copied.
+        /// Copies Category and LastUpdated, and combines the records into the clone through
+        /// RecordCollection.Merge regardless of the timestamp.
         /// </summary>
         public RecordCategory Clone()
         {
             var clone = new RecordCategory();
-            clone.Merge(this);
+            clone.Category = Category;
+            clone.LastUpdated = LastUpdated;
+            clone.Records.Merge(Records);
             return clone;
         }
 
