@@ -783,6 +783,7 @@ namespace Dorladex.Models {
 				ReminderId = update.ReminderId;
 				SubServiceId = update.SubServiceId;
 				PaydayId = update.PaydayId;
+				PaystubId = update.PaystubId;
 				SuggestionId = update.SuggestionId;
 				BillId = update.BillId;
 				Uri = update.Uri;
