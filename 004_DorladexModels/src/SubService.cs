@@ -215,7 +215,7 @@ namespace Dorladex.Models {
 
     public BillCategory BillCategory {
       get { return billCategory; }
-      set { if (billCategory != value) { billCategory = value; OnPropertyChanged("Category"); } }
+      set { if (billCategory != value) { billCategory = value; OnPropertyChanged("BillCategory"); } }
     }
 
     /// <summary>
