@@ -137,7 +137,7 @@ namespace Dorladex.Serialization
             // handle threading internally, in which case the callback *may* not be
             // executed on the captured synchronization context! It depends 100% on
             // the synchronization context callback implementation.
-            var syncCtx = SynchronizationContext.Current;
+            var syncCtx = SynchronizationContext.Current ?? new SynchronizationContext();
 
             ThreadPool.QueueUserWorkItem((state) =>
             {
@@ -188,7 +188,7 @@ namespace Dorladex.Serialization
             // handle threading internally, in which case the callback *may* not be
             // executed on the captured synchronization context! It depends 100% on
             // the synchronization context callback implementation.
-            var syncCtx = SynchronizationContext.Current;
+            var syncCtx = SynchronizationContext.Current ?? new SynchronizationContext();
 
             // Pre-serialize data on current thread to avoid issues with the object
             // changing on a different thread. We can also elect to clone the object
