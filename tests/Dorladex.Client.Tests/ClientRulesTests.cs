@@ -51,6 +51,20 @@ namespace Dorladex.Client.Tests
 		}
 
 		[Fact]
+		public void AmountsInAReplyKeepEveryDigit()
+		{
+			using (var server = new ScriptedServer(r => ScriptedServer.Json(r.Line == "POST /users/create" ? SignUpReply
+				: "{\"Billers\":[{\"Id\":\"b1\",\"LastPaidAmount\":123456.78,\"Detailed\":true}]}")))
+			using (var loop = new MainLoop())
+			{
+				var client = SignedUpClient(loop, server);
+
+				Assert.Null(loop.Run<ServiceError>(done => client.RefreshBillers(true, done)));
+				Assert.Equal(123456.78m, Assert.Single(client.Billers).LastPaidAmount);
+			}
+		}
+
+		[Fact]
 		public void RegistrationSendsTheSocialSecurityNumberTheUserEntered()
 		{
 			using (var server = new ScriptedServer(r => ScriptedServer.Json(r.Line == "POST /users/create" ? SignUpReply : "{}")))
