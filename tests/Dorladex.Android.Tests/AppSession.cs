@@ -56,9 +56,13 @@ namespace Dorladex.Android.Tests
             return app;
         }
 
-        /// <summary>A cold start: the app's process ends, and the launcher starts it again on the same data.</summary>
+        /// <summary>
+        /// A cold start: the app's process ends, and the launcher starts it again on the same data. The old process
+        /// first runs what its main loop still holds, as it would before the user leaves it, so its queued file saves land.
+        /// </summary>
         public void Restart()
         {
+            Phone.Settle(TimeSpan.FromMilliseconds(400), Settling);
             Phone = Phone.Boot(dataFolder);
         }
 
