@@ -1876,7 +1876,7 @@ namespace Dorladex.Models
                 if (emailInformationalEnabled != value)
                 {
                     emailInformationalEnabled = value;
-                    OnPropertyChanged("EmailInformationalEnabled");
+                    OnPropertyChanged("EmailInformationEnabled");
                 }
             }
         }
@@ -2569,9 +2569,6 @@ namespace Dorladex.Models
 				this.EmailBillerProblemsEnabled = update.EmailBillerProblemsEnabled;
 				this.EmailRegistered = update.EmailRegistered;
 				this.EmailDigestDismissed = update.EmailDigestDismissed;
-				// The setter for EmailInformationEnabled raises "EmailInformationalEnabled", a
-				// name that differs from the property name. Listeners keyed on the property name
-				// will not match it, but the tracker still counts the change.
 				this.EmailInformationEnabled = update.EmailInformationEnabled;
 				this.PayAnytimeAvailable = update.PayAnytimeAvailable;
 				this.CardPaymentsAvailable = update.CardPaymentsAvailable;
