@@ -319,9 +319,7 @@ namespace Dorladex.ViewModels
 					followUp.Profile.SocialSecurityNumber = value;
 
 					Validate("ProfileSocialSecurityNumber", value, User.IsSocialSecurityNumberValid);
-					// Raised under a name other than the property's, so a binding on
-					// ProfileSocialSecurityNumber is not refreshed here; CanSubmit still is.
-					OnPropertyChanged("SocialSecurityNumber");
+					OnPropertyChanged("ProfileSocialSecurityNumber");
 				}
 			}
 		}
