@@ -171,17 +171,8 @@ namespace Dorladex.Controls.Specialized
                         notice.PropertyChanged -= OnNoticePropertyChanged;
                     }
 
-                    foreach (HomeScreenNoticeViewModel notice in e.NewItems)
-                    {
-                        if (notice.IsVisible)
-                        {
-                            AddPanel(notice);
-                        }
-
-                        notice.PropertyChanged += OnNoticePropertyChanged;
-                    }
-
-                    break;
+                    // The new items are taken in as Add takes them.
+                    goto case NotifyCollectionChangedAction.Add;
 
                 case NotifyCollectionChangedAction.Move:
                     UpdatePanels();
