@@ -284,12 +284,7 @@ namespace Dorladex.Controls.Specialized
                   item.PropertyChanged -= this.OnItemPropertyChanged;
                   this.itemsCopy.Remove(item);
                }
-               foreach (T item in e.NewItems)
-               {
-                  item.PropertyChanged += this.OnItemPropertyChanged;
-                  this.itemsCopy.Add(item);
-               }
-               break;
+               goto case NotifyCollectionChangedAction.Add;
             case NotifyCollectionChangedAction.Reset:
                foreach (T item in this.itemsCopy)
                {
