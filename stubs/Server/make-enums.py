@@ -1,10 +1,10 @@
 #!/usr/bin/env python3
 # Stands in for the backend's knowledge of the app's enum numbering: rewrites Data/enums.json with the members and
-# values of each enum it names, read from 004_DorladexModels/src (run again when those enums change).
+# values of each enum it names, read from Dorladex.Models/src (run again when those enums change).
 import collections, json, os, re, sys
 
 here = os.path.dirname(os.path.abspath(__file__))
-models = os.path.join(here, '..', '..', '004_DorladexModels', 'src')
+models = os.path.join(here, '..', '..', 'Dorladex.Models', 'src')
 path = os.path.join(here, 'Data', 'enums.json')
 table = json.load(open(path), object_pairs_hook=collections.OrderedDict)
 named = {'int.MinValue': -2**31, 'Int32.MinValue': -2**31, 'int.MaxValue': 2**31 - 1, 'Int32.MaxValue': 2**31 - 1, 'uint.MaxValue': 2**32 - 1, 'UInt32.MaxValue': 2**32 - 1}
@@ -19,7 +19,7 @@ sources = re.sub(r'/\*.*?\*/', '', re.sub(r'//.*', '', sources), flags=re.S)
 for name in [n for n in table if n != '_']:
     found = re.search(r'\benum\s+' + name + r'\b[^{]*\{(.*?)\}', sources, re.S)
     if not found:
-        sys.exit('004 has no enum ' + name)
+        sys.exit('Dorladex.Models has no enum ' + name)
     body = found.group(1)
     members, value = collections.OrderedDict(), -1
     for item in (re.sub(r'\[[^\]]*\]', '', x).strip() for x in body.split(',')):

@@ -1,4 +1,4 @@
-// Stand-in for the TinyJson fork's JSONParser, which Dorladex.Utilities.JsonUtility (003) calls to read JSON; the
+// Stand-in for the TinyJson fork's JSONParser, which Dorladex.Utilities.JsonUtility (Dorladex.Client) calls to read JSON; the
 // parsing itself is handed on to Newtonsoft.Json.
 using System;
 using System.Collections;

@@ -1,4 +1,4 @@
-// Stand-in for the TinyJson fork's JSONWriter, which Dorladex.Utilities.JsonUtility (003) calls to write JSON; the
+// Stand-in for the TinyJson fork's JSONWriter, which Dorladex.Utilities.JsonUtility (Dorladex.Client) calls to write JSON; the
 // writing itself is handed on to Newtonsoft.Json.
 using System.Reflection;
 using Newtonsoft.Json;

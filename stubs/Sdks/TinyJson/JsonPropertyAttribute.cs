@@ -1,4 +1,4 @@
-// Stand-in for the TinyJson fork's JsonPropertyAttribute, which renames a property on the wire (004's Service and Fee).
+// Stand-in for the TinyJson fork's JsonPropertyAttribute, which renames a property on the wire (Service and Fee of Dorladex.Models).
 using System;
 
 namespace TinyJson

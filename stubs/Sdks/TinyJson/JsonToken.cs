@@ -1,4 +1,4 @@
-// Stand-in for the TinyJson fork's JsonToken: one parsed JSON value, as Dorladex.Utilities.JsonUtility (003) reads it.
+// Stand-in for the TinyJson fork's JsonToken: one parsed JSON value, as Dorladex.Utilities.JsonUtility (Dorladex.Client) reads it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Stand-in for the TinyJson fork's JsonTokenType, which Dorladex.Utilities.JsonUtility (003) switches on.
+// Stand-in for the TinyJson fork's JsonTokenType, which Dorladex.Utilities.JsonUtility (Dorladex.Client) switches on.
 namespace TinyJson
 {
 	/// <summary>
