@@ -15,12 +15,12 @@ namespace Dorladex
         {
             var ver = new AssemblyName(typeof(AppInfo).GetTypeInfo().Assembly.FullName).Version;
 
-            var day = ver.Revision / 100;
-            var month = ver.Revision % 100;
+            var month = ver.Revision / 100;
+            var day = ver.Revision % 100;
 
             version = ver.ToString();
             versionNum = ver.Major.ToString("d1") + ver.Minor.ToString("d2") + ver.Build.ToString("d3");
-            date = new DateTime(Year, day, month);
+            date = new DateTime(Year, month, day);
         }
 
         public static bool IsDebug

@@ -26,8 +26,8 @@ namespace Dorladex
         private void UpdateFromResponse(ServiceResponse response)
         {
             DateTime now = DateTime.UtcNow;
-            DateTime? jan;
-            jan = null;
+            DateTime? unchanged;
+            unchanged = null;
             DateTime reset = DateTime.MinValue;
             // Per-item timestamps are written to a clone and stored in one step, so LocalSettings
             // is never seen half-updated.
@@ -116,35 +116,35 @@ namespace Dorladex
             }
             // A section the response left out stays null and is passed on as null; a present
             // section is stamped with now.
-            DateTime? accounts = response.Accounts != null ? now : jan;
-            DateTime? articles = response.Articles != null ? now : jan;
-            DateTime? billers = response.Billers != null ? now : jan;
-            DateTime? devices = response.Devices != null ? now : jan;
-            DateTime? invites = response.Invites != null ? now : jan;
-            DateTime? messages = response.Messages != null ? now : jan;
-            DateTime? notifications = response.Notifications != null ? now : jan;
-            DateTime? helpTopics = response.HelpTopics != null ? now : jan;
-            DateTime? paydays = response.Paydays != null ? now : jan;
-            DateTime? records = response.ServiceRecords != null ? now : jan;
-            DateTime? services = response.Services != null ? now : jan;
-            DateTime? session = response.Session != null ? now : jan;
-            DateTime? settings = response.Settings != null ? now : jan;
-            DateTime? supportTree = response.SupportTree != null ? now : jan;
-            DateTime? suggestedRecords = response.SuggestedRecords != null ? now : jan;
+            DateTime? accounts = response.Accounts != null ? now : unchanged;
+            DateTime? articles = response.Articles != null ? now : unchanged;
+            DateTime? billers = response.Billers != null ? now : unchanged;
+            DateTime? devices = response.Devices != null ? now : unchanged;
+            DateTime? invites = response.Invites != null ? now : unchanged;
+            DateTime? messages = response.Messages != null ? now : unchanged;
+            DateTime? notifications = response.Notifications != null ? now : unchanged;
+            DateTime? helpTopics = response.HelpTopics != null ? now : unchanged;
+            DateTime? paydays = response.Paydays != null ? now : unchanged;
+            DateTime? records = response.ServiceRecords != null ? now : unchanged;
+            DateTime? services = response.Services != null ? now : unchanged;
+            DateTime? session = response.Session != null ? now : unchanged;
+            DateTime? settings = response.Settings != null ? now : unchanged;
+            DateTime? supportTree = response.SupportTree != null ? now : unchanged;
+            DateTime? suggestedRecords = response.SuggestedRecords != null ? now : unchanged;
             // An invalidation flag maps to MinValue, which forces a refetch of every shard range,
             // while no flag leaves the stored time untouched.
-            DateTime? shardsInvalidated = response.ShardsInvalidated ? reset : jan;
-            DateTime? balanceShardsInvalidated = response.BalanceShardsInvalidated ? reset : jan;
-            DateTime? supportCases = response.SupportCases != null ? now : jan;
-            DateTime? receipts = response.Receipts != null ? now : jan;
-            DateTime? billerIssues = response.BillerIssues != null ? now : jan;
-            DateTime? coupons = response.Coupons != null ? now : jan;
+            DateTime? shardsInvalidated = response.ShardsInvalidated ? reset : unchanged;
+            DateTime? balanceShardsInvalidated = response.BalanceShardsInvalidated ? reset : unchanged;
+            DateTime? supportCases = response.SupportCases != null ? now : unchanged;
+            DateTime? receipts = response.Receipts != null ? now : unchanged;
+            DateTime? billerIssues = response.BillerIssues != null ? now : unchanged;
+            DateTime? coupons = response.Coupons != null ? now : unchanged;
             // A summary-only session must not extend the session refresh time, since
             // IsTokenExpired counts token lifetime from that time.
             if (response.Session != null &&
                 !response.Session.Detailed)
             {
-                session = jan;
+                session = unchanged;
             }
             // A zip code change makes location-based records and suggestions stale; they are reset
             // and cleared before the cache merge below stores the new data.
