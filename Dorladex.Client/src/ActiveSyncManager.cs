@@ -380,7 +380,7 @@ namespace Dorladex
                     {
                         return TimeSpan.FromSeconds(30);
                     }
-                    else if (duration.TotalSeconds >= 70)
+                    else if (duration >= SyncTimeout)
                     {
                         return TimeSpan.FromSeconds(5);
                     }

@@ -2,6 +2,7 @@ namespace Dorladex
 {
     using System;
     using System.Collections.Generic;
+    using System.Net;
     using Http;
     using Logging;
     using Models;
@@ -1225,7 +1226,7 @@ namespace Dorladex
             var start = DateTime.UtcNow;
             Log("POST", url);
 
-            httpClient.Post(url, headers, "application/json", request, timeout, (httpResponse, ex) =>
+            httpClient.Post(url, headers, HttpContentType.Json, request, timeout, (httpResponse, ex) =>
             {
                 var serviceResponse = GetServiceResponse(httpResponse, ex);
                 Log("POST", url, start, serviceResponse, ex);
@@ -1247,7 +1248,7 @@ namespace Dorladex
             var start = DateTime.UtcNow;
             Log("POST", url);
 
-            httpClient.Post(url, headers, "application/json", null, timeout, (httpResponse, ex) =>
+            httpClient.Post(url, headers, HttpContentType.Json, null, timeout, (httpResponse, ex) =>
             {
                 var serviceResponse = GetServiceResponse(httpResponse, ex);
                 Log("POST", url, start, serviceResponse, ex);
@@ -1348,7 +1349,7 @@ namespace Dorladex
             // Runs after the exception mapping on purpose: an HTTP 404 status overrides whatever
             // the exception produced, so a not-found reply is reported as ResourceNotFound even if
             // the exception status was, for example, a timeout.
-            if (httpResponse != null && (int)httpResponse.StatusCode == 404)
+            if (httpResponse != null && httpResponse.StatusCode == HttpStatusCode.NotFound)
             {
                 error = ServiceError.ResourceNotFound();
             }

@@ -15,7 +15,7 @@ namespace Dorladex.Http {
 
         public void Post(string url, Dictionary<string, string> headers, string contentType,
                          object entity, TimeSpan? timeout, Action<HttpResponse, Exception> callback) {
-            var request = new HttpRequest(this.GetUrl(url), "POST",
+            var request = new HttpRequest(this.GetUrl(url), HttpMethod.Post,
                                           headers, contentType, entity, timeout);
 
             this.Execute(request, callback);
@@ -24,7 +24,7 @@ namespace Dorladex.Http {
         public void PostSync(string url, Dictionary<string, string> headers, string contentType,
                          object entity, TimeSpan? timeout, Action<HttpResponse, Exception> callback)
         {
-            var request = new HttpRequest(this.GetUrl(url), "POST",
+            var request = new HttpRequest(this.GetUrl(url), HttpMethod.Post,
                                           headers, contentType, entity, timeout);
 
             this.ExecuteSync(request, callback);
@@ -32,14 +32,14 @@ namespace Dorladex.Http {
 
         public void Get(string url, Dictionary<string, string> headers,
                         TimeSpan? timeout, Action<HttpResponse, Exception> callback) {
-            var request = new HttpRequest(this.GetUrl(url), "GET", headers, timeout);
+            var request = new HttpRequest(this.GetUrl(url), HttpMethod.Get, headers, timeout);
 
             this.Execute(request, callback);
         }
 
         public void Delete(string url, Dictionary<string, string> headers,
                            TimeSpan? timeout, Action<HttpResponse, Exception> callback) {
-            var request = new HttpRequest(this.GetUrl(url), "DELETE", headers, timeout);
+            var request = new HttpRequest(this.GetUrl(url), HttpMethod.Delete, headers, timeout);
 
             this.Execute(request, callback);
         }
