@@ -51,7 +51,7 @@ namespace Dorladex
 
         public void LoadAccounts(Action<ServiceError> callback)
         {
-            cache.LoadAccounts(new Action(() =>
+            cache.LoadAccounts(() =>
             {
                 // MinValue means the accounts have never been refreshed. Once any refresh time is
                 // stored, this path reports success from the cache without checking its age;
@@ -70,7 +70,7 @@ namespace Dorladex
                         callback(error);
                     }));
                 }
-            }));
+            });
         }
 
         public void RefreshAccounts(Action<ServiceError> callback)
@@ -82,7 +82,7 @@ namespace Dorladex
         {
             // The cache is loaded first so that AccountsLastRefreshed and the cached accounts are
             // in place before the validity check reads them.
-            cache.LoadAccounts(new Action(() =>
+            cache.LoadAccounts(() =>
             {
                 // With force false, a valid transient cache ends the call with a null error and no
                 // service request; force always goes to the service.
@@ -101,7 +101,7 @@ namespace Dorladex
                             callback(response.Error);
                         });
                 }
-            }));
+            });
         }
 
         public void RefreshSuggestion(string suggestionId, Action<ServiceError> callback)
@@ -113,7 +113,7 @@ namespace Dorladex
         {
             // Billers are loaded from the cache before IsCachedBillerValid looks the id up, so the
             // check sees stored data and not an empty set.
-            cache.LoadBillers(new Action(() =>
+            cache.LoadBillers(() =>
             {
                 if (!force && IsCachedBillerValid(suggestionId))
                 {
@@ -128,7 +128,7 @@ namespace Dorladex
                             callback(response.Error);
                         });
                 }
-            }));
+            });
         }
 
         public void RefreshReminder(string reminderId, Action<ServiceError> callback)
@@ -140,7 +140,7 @@ namespace Dorladex
         {
             // Reminders use the same biller cache and validity check as suggestions; only the
             // service call differs.
-            cache.LoadBillers(new Action(() =>
+            cache.LoadBillers(() =>
             {
                 if (!force && IsCachedBillerValid(reminderId))
                 {
@@ -155,7 +155,7 @@ namespace Dorladex
                             callback(response.Error);
                         });
                 }
-            }));
+            });
         }
 
         public void RemoveUser(string message, Action<ServiceError> callback)
