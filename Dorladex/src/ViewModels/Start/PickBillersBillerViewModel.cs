@@ -175,10 +175,8 @@ namespace Dorladex.ViewModels.Start
         {
             IsBusy = true;
 
-            // The casts pick the callback overload of RemoveSuggestion and AddSuggestion that
-            // matches these handler signatures.
             Client.RemoveSuggestion(biller, 
-                (Action<ServiceError>)OnRemoveSuggestionCompleted);
+                OnRemoveSuggestionCompleted);
         }
 
         private void SelectSuggestion()
@@ -186,7 +184,7 @@ namespace Dorladex.ViewModels.Start
             IsBusy = true;
 
             Client.AddSuggestion(suggestion, category, 
-                (Action<Biller, ServiceError>)OnAddSuggestionCompleted);
+                OnAddSuggestionCompleted);
         }
 
         private void OnRemoveSuggestionCompleted(ServiceError error)

@@ -77,7 +77,7 @@ namespace Dorladex.ViewModels.Services.SubServices {
 		public string CreateMigratedAccountUrl {
 			get {
 				return this.biller == null
-					? (string)null
+					? null
 					: this.biller.MigratedRecordCreateAccountUrl;
 			}
 		}
