@@ -51,8 +51,7 @@ namespace Dorladex.ViewModels.Billers
         protected override void OnInitialized()
         {
             // Without an initial value the picker starts at 1 January 1980, UTC.
-            var initialValue = GetParameterAsDateTime("InitialValue") ?? DateTimeUtility.CreateUtc(1980, 1, 1);
-            date = initialValue;
+            date = GetParameterAsDateTime("InitialValue") ?? DateTimeUtility.CreateUtc(1980, 1, 1);
             OnPropertyChanged("Date");
         }
 

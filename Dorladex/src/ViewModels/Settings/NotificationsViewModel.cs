@@ -240,9 +240,7 @@ namespace Dorladex.ViewModels.Settings
 			{
 				// This is true only when the switch itself, transactions and notifications are all
 				// on.
-				var result = this.paymentConfirmationsEnabled && this.TransactionsEnabledDisplay;
-
-				return result;
+				return this.paymentConfirmationsEnabled && this.TransactionsEnabledDisplay;
 			}
 		}
 

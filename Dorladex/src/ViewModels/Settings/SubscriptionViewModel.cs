@@ -633,9 +633,7 @@ namespace Dorladex.ViewModels.Settings
                     return;
                 }
 
-                var viewModels = Client.Accounts.Where(a => a.Status != AccountStatus.Deleted).Select(a => new SubscriptionAccountViewModel(a)).ToArray();
-
-                accounts = viewModels;
+                accounts = Client.Accounts.Where(a => a.Status != AccountStatus.Deleted).Select(a => new SubscriptionAccountViewModel(a)).ToArray();
 
                 // The selection is restored from the account stored on the subscription. A blank
                 // id leaves the current selection unchanged.
@@ -659,9 +657,7 @@ namespace Dorladex.ViewModels.Settings
 		/// </summary>
 		private void ChangeDuration()
 		{
-            var length = subscriptionLength == SubscriptionLength.Monthly ? SubscriptionLength.Yearly : SubscriptionLength.Monthly;
-            
-            subscriptionLength = length;
+            subscriptionLength = subscriptionLength == SubscriptionLength.Monthly ? SubscriptionLength.Yearly : SubscriptionLength.Monthly;
 
 			OnPropertyChanged(NoProperty);
 		}

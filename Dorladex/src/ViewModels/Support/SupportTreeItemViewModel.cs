@@ -1001,8 +1001,7 @@ namespace Dorladex.ViewModels.Support
                     // The picker returns display text, so the choice is found again by formatting
                     // each description the same way. If two choices format to the same text, the
                     // first one wins.
-                    SupportTreeItemChoice choice = this.choices.FirstOrDefault(c => this.Format(c.Description) == desc);
-                    this.selectedChoice = choice;
+                    this.selectedChoice = this.choices.FirstOrDefault(c => this.Format(c.Description) == desc);
                     this.Submit();
                     this.OnPropertyChanged(string.Empty);
                 },
