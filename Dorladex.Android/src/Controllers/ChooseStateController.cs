@@ -19,8 +19,8 @@ namespace Dorladex.Controllers
         protected override void OnInitialized()
         {
             ChooseStateViewModel viewModel = GetViewModel<ChooseStateViewModel>();
-            CancelCommand = ((PickerViewModel<State>) viewModel).CancelCommand;
-            DoneCommand = ((PickerViewModel<State>) viewModel).DoneCommand;
+            CancelCommand = viewModel.CancelCommand;
+            DoneCommand = viewModel.DoneCommand;
             // No source given, so each item is the source and its Value is shown as text.
             ItemTitleBinding = new Binding
             {

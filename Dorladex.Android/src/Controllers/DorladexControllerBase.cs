@@ -1153,7 +1153,7 @@ namespace Dorladex.Controllers
             page.IsStatusBarHidden = isStatusBarHidden;
             page.StatusBarColor = statusBarColor;
             page.PassiveMessageDelay = passiveMessageDelay;
-            navigationBar = (NavigationBar) page.NavigationBar;
+            navigationBar = page.NavigationBar;
             navigationBar.IsBackEnabled = isBackEnabled;
             navigationBar.IsHidden = isNavigationBarHidden;
             navigationBar.IsLogoEnabled = isLogoEnabled;
@@ -1169,7 +1169,7 @@ namespace Dorladex.Controllers
             {
                 page.SetContextualButton(contextualButton);
             }
-            actionSheet = (ActionSheet) page.ActionSheet;
+            actionSheet = page.ActionSheet;
             if (popups.Count > 0)
             {
                 foreach (var popup in popups)

@@ -15,7 +15,7 @@ namespace Dorladex.Controllers.Help
     {
         private WebView web;
 
-        public HelpTopicPopup() : base((ViewModel)new HelpTopicViewModel())
+        public HelpTopicPopup() : base(new HelpTopicViewModel())
         {
         }
 

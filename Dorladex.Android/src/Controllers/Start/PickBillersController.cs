@@ -20,7 +20,7 @@ namespace Dorladex.Controllers.Start
     {
         private PickBillersCategoryPanelContainer container;
 
-        public PickBillersController() : base((ViewModel)new PickBillersViewModel())
+        public PickBillersController() : base(new PickBillersViewModel())
         {
             // Turned off so deep-link or notification popups cannot interrupt first-run setup.
             base.CanShowDeepLinkOrNotificationPopup = false;

@@ -18,7 +18,7 @@ namespace Dorladex.Controllers.Start
         private FormInputFieldAutoComplete suggestPhone;
         private FormInputFieldAutoComplete suggestEmail;
 
-        public SignUpPopup() : base((ViewModel)new SignUpViewModel())
+        public SignUpPopup() : base(new SignUpViewModel())
         {
         }
 

@@ -14,7 +14,7 @@ namespace Dorladex.Controllers.Start
     /// </summary>
     internal class VerifyCodePopup : DorladexPopup
     {
-        public VerifyCodePopup() : base((ViewModel)new VerifyCodeViewModel())
+        public VerifyCodePopup() : base(new VerifyCodeViewModel())
         {
         }
 

@@ -68,10 +68,10 @@ namespace Dorladex.Controllers.Services.Bills
 
             content.Add(MBGridSizing.Auto, new Label
             {
-                Font = (MBFont)Dorladex.Controls.Fonts.FontSmall,
+                Font = Dorladex.Controls.Fonts.FontSmall,
                 Text = Strings.CouponPaymentTermsDescription,
                 TextAlignment = MBTextAlignment.Center,
-                TextColor = (MBColor)Dorladex.Controls.Colors.DarkGrayText,
+                TextColor = Dorladex.Controls.Colors.DarkGrayText,
                 TextFlow = MBTextFlow.WordWrap
             });
 
@@ -86,8 +86,8 @@ namespace Dorladex.Controllers.Services.Bills
 
             Border termsBorder = new Border
             {
-                BackgroundColor = (MBColor)Dorladex.Controls.Colors.ThemeExtraExtraLight,
-                BorderColor = (MBColor)Dorladex.Controls.Colors.Theme,
+                BackgroundColor = Dorladex.Controls.Colors.ThemeExtraExtraLight,
+                BorderColor = Dorladex.Controls.Colors.Theme,
                 BorderThickness = new MBThickness(1, 1, 1, 1),
                 Corners = MBCorners.All,
                 Padding = new MBThickness(10, 13, 10, 13)
@@ -97,10 +97,10 @@ namespace Dorladex.Controllers.Services.Bills
 
             termsGrid.Add(MBGridSizing.Auto, new Label
             {
-                Font = (MBFont)Dorladex.Controls.Fonts.FontExtraExtraSmall,
+                Font = Dorladex.Controls.Fonts.FontExtraExtraSmall,
                 Text = Strings.CouponPaymentTermsAccept,
                 TextAlignment = MBTextAlignment.Center,
-                TextColor = (MBColor)Dorladex.Controls.Colors.Theme,
+                TextColor = Dorladex.Controls.Colors.Theme,
                 TextFlow = MBTextFlow.WordWrap
             });
 
@@ -109,7 +109,7 @@ namespace Dorladex.Controllers.Services.Bills
             termsGrid.Add(MBGridSizing.Auto, MBGridAlignment.Center, new TextButton
             {
                 Command = model.ViewTermsCommand,
-                Font = (MBFont)Dorladex.Controls.Fonts.FontExtraExtraSmallBold,
+                Font = Dorladex.Controls.Fonts.FontExtraExtraSmallBold,
                 Text = Strings.CommandViewTermsOfService
             });
 
@@ -124,7 +124,7 @@ namespace Dorladex.Controllers.Services.Bills
             actionsGrid.Add(MBGridSizing.Star, 1, new Button(MBButtonStyle.Theme)
             {
                 Command = model.AcceptTermsCommand,
-                TextFont = (MBFont)Dorladex.Controls.Fonts.FontMediumNarrowBold,
+                TextFont = Dorladex.Controls.Fonts.FontMediumNarrowBold,
                 Padding = MBThickness.Empty,
                 Text = Strings.CommandAccept
             });
@@ -134,7 +134,7 @@ namespace Dorladex.Controllers.Services.Bills
             actionsGrid.Add(MBGridSizing.Star, 1, new Button(MBButtonStyle.Gray)
             {
                 Command = model.RejectTermsCommand,
-                TextFont = (MBFont)Dorladex.Controls.Fonts.FontMediumNarrowBold,
+                TextFont = Dorladex.Controls.Fonts.FontMediumNarrowBold,
                 Padding = MBThickness.Empty,
                 Text = Strings.CommandNoThanks
             });
@@ -179,7 +179,7 @@ namespace Dorladex.Controllers.Services.Bills
 
             content.Add(MBGridSizing.Auto, new Label
             {
-                Font = (MBFont)Dorladex.Controls.Fonts.FontMediumLargeNarrowBold,
+                Font = Dorladex.Controls.Fonts.FontMediumLargeNarrowBold,
                 Text = Strings.ErrorTitle,
                 TextAlignment = MBTextAlignment.Center
             });
@@ -188,7 +188,7 @@ namespace Dorladex.Controllers.Services.Bills
 
             content.Add(MBGridSizing.Auto, new Label
             {
-                Font = (MBFont)Dorladex.Controls.Fonts.FontNormal,
+                Font = Dorladex.Controls.Fonts.FontNormal,
                 TextAlignment = MBTextAlignment.Center,
                 TextBinding = new Binding(model, "ErrorMessage")
             });
@@ -198,7 +198,7 @@ namespace Dorladex.Controllers.Services.Bills
             content.Add(MBGridSizing.Fixed, 40, new Button(MBButtonStyle.Theme)
             {
                 Command = model.ErrorCommand,
-                TextFont = (MBFont)Dorladex.Controls.Fonts.FontMediumNarrowBold,
+                TextFont = Dorladex.Controls.Fonts.FontMediumNarrowBold,
                 Text = Strings.CommandOkay,
             });
 
@@ -221,7 +221,7 @@ namespace Dorladex.Controllers.Services.Bills
                 new ImageView
                 {
                     Image = new MBImage("Images/cell_icon_check_small"),
-                    ImageColor = (MBColor)Dorladex.Controls.Colors.ThemeGreen
+                    ImageColor = Dorladex.Controls.Colors.ThemeGreen
                 }
             );
 
@@ -232,7 +232,7 @@ namespace Dorladex.Controllers.Services.Bills
                 1,
                 new Label
                 {
-                    Font = (MBFont)Dorladex.Controls.Fonts.FontSmallBold,
+                    Font = Dorladex.Controls.Fonts.FontSmallBold,
                     Text = text,
                     TextFlow = MBTextFlow.WordWrap
                 }

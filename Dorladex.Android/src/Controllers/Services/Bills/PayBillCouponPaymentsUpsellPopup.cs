@@ -35,7 +35,7 @@ namespace Dorladex.Controllers.Services.Bills
 
             content.Add(MBGridSizing.Auto, new Label
             {
-                Font = (MBFont)Dorladex.Controls.Fonts.FontNormal,
+                Font = Dorladex.Controls.Fonts.FontNormal,
                 TextAlignment = MBTextAlignment.Center,
                 TextBinding = new Binding(model, "Description")
             });
@@ -45,7 +45,7 @@ namespace Dorladex.Controllers.Services.Bills
             content.Add(MBGridSizing.Auto, MBGridAlignment.Center, new TextButton
             {
                 Command = model.ChooseAccountCommand,
-                Font = (MBFont)Dorladex.Controls.Fonts.FontNormalBold,
+                Font = Dorladex.Controls.Fonts.FontNormalBold,
                 Text = Strings.CommandTakeMeThere
             });
 

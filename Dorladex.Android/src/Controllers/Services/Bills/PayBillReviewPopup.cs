@@ -37,14 +37,14 @@ namespace Dorladex.Controllers.Services.Bills
             HorizontalGrid accountHorizontalGrid = new HorizontalGrid();
             accountHorizontalGrid.Add(MBGridSizing.Auto, new Label
             {
-                Font = (MBFont)Dorladex.Controls.Fonts.FontExtraSmall,
+                Font = Dorladex.Controls.Fonts.FontExtraSmall,
                 Text = Strings.PayBillReviewAccount
             });
             accountHorizontalGrid.Add(MBGridSizing.Fixed, 10);
             accountHorizontalGrid.Add(MBGridSizing.Auto, new TextButton
             {
                 Command = model.ChangeAccountCommand,
-                Font = (MBFont)Dorladex.Controls.Fonts.FontExtraSmallBold,
+                Font = Dorladex.Controls.Fonts.FontExtraSmallBold,
                 Text = Strings.CommandChange
             });
             content.Add(MBGridSizing.Auto, accountHorizontalGrid);
@@ -53,7 +53,7 @@ namespace Dorladex.Controllers.Services.Bills
             // formatting and span lines.
             content.Add(MBGridSizing.Auto, new Label
             {
-                Font = (MBFont)Dorladex.Controls.Fonts.FontMedium,
+                Font = Dorladex.Controls.Fonts.FontMedium,
                 TextBinding = new Binding(model, "Account"),
                 TextFlow = MBTextFlow.WordWrap,
                 TextFormat = MBTextFormat.Markdown
@@ -63,14 +63,14 @@ namespace Dorladex.Controllers.Services.Bills
             HorizontalGrid dateHorizontalGrid = new HorizontalGrid();
             dateHorizontalGrid.Add(MBGridSizing.Auto, new Label
             {
-                Font = (MBFont)Dorladex.Controls.Fonts.FontExtraSmall,
+                Font = Dorladex.Controls.Fonts.FontExtraSmall,
                 Text = Strings.PayBillReviewDate
             });
             dateHorizontalGrid.Add(MBGridSizing.Fixed, 10);
             dateHorizontalGrid.Add(MBGridSizing.Auto, new TextButton
             {
                 Command = model.ChangeDateCommand,
-                Font = (MBFont)Dorladex.Controls.Fonts.FontExtraSmallBold,
+                Font = Dorladex.Controls.Fonts.FontExtraSmallBold,
                 Text = Strings.CommandChange
             });
             // A 15-unit gap is placed before each section after the first; the first only has the
@@ -80,7 +80,7 @@ namespace Dorladex.Controllers.Services.Bills
             content.Add(MBGridSizing.Fixed, 2);
             content.Add(MBGridSizing.Auto, new Label
             {
-                Font = (MBFont)Dorladex.Controls.Fonts.FontMediumBold,
+                Font = Dorladex.Controls.Fonts.FontMediumBold,
                 TextBinding = new Binding(model, "Date")
             });
 
@@ -88,14 +88,14 @@ namespace Dorladex.Controllers.Services.Bills
             HorizontalGrid amountHorizontalGrid = new HorizontalGrid();
             amountHorizontalGrid.Add(MBGridSizing.Auto, new Label
             {
-                Font = (MBFont)Dorladex.Controls.Fonts.FontExtraSmall,
+                Font = Dorladex.Controls.Fonts.FontExtraSmall,
                 Text = Strings.PayBillReviewAmount
             });
             amountHorizontalGrid.Add(MBGridSizing.Fixed, 10);
             amountHorizontalGrid.Add(MBGridSizing.Auto, new TextButton
             {
                 Command = model.ChangeAmountCommand,
-                Font = (MBFont)Dorladex.Controls.Fonts.FontExtraSmallBold,
+                Font = Dorladex.Controls.Fonts.FontExtraSmallBold,
                 Text = Strings.CommandChange
             });
             content.Add(MBGridSizing.Fixed, 15);
@@ -103,7 +103,7 @@ namespace Dorladex.Controllers.Services.Bills
             content.Add(MBGridSizing.Fixed, 2);
             content.Add(MBGridSizing.Auto, new Label
             {
-                Font = (MBFont)Dorladex.Controls.Fonts.FontMediumBold,
+                Font = Dorladex.Controls.Fonts.FontMediumBold,
                 TextBinding = new Binding(model, "Amount")
             });
 
@@ -111,10 +111,10 @@ namespace Dorladex.Controllers.Services.Bills
             content.Add(MBGridSizing.Fixed, 25);
             content.Add(MBGridSizing.Auto, new Label
             {
-                Font = (MBFont)Dorladex.Controls.Fonts.FontExtraExtraSmall,
+                Font = Dorladex.Controls.Fonts.FontExtraExtraSmall,
                 TextAlignment = MBTextAlignment.Center,
                 TextBinding = new Binding(model, "Terms"),
-                TextColor = (MBColor)Dorladex.Controls.Colors.GrayText
+                TextColor = Dorladex.Controls.Colors.GrayText
             });
 
             // Submit
@@ -126,7 +126,7 @@ namespace Dorladex.Controllers.Services.Bills
                 Command = model.SubmitCommand,
                 IsProgressVisibleBinding = new Binding(model, "IsBusy"),
                 TextBinding = new Binding(model, "SubmitCommandText"),
-                TextFont = (MBFont)Dorladex.Controls.Fonts.FontNormalBold
+                TextFont = Dorladex.Controls.Fonts.FontNormalBold
             });
 
             // Popup

@@ -39,7 +39,7 @@ namespace Dorladex.Controllers.Services.Bills
             RootGrid content = new RootGrid();
             content.Add(MBGridSizing.Auto, new Label
             {
-                Font = (MBFont)Dorladex.Controls.Fonts.FontNormal,
+                Font = Dorladex.Controls.Fonts.FontNormal,
                 Text = Strings.BillUpdateBankAutomaticDescription,
                 TextAlignment = MBTextAlignment.Center
             });

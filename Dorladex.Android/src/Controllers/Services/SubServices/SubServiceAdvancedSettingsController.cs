@@ -57,7 +57,7 @@ namespace Dorladex.Controllers.Services.SubServices
                 MBGridSizing.Auto,
                 new Label
                 {
-                    Font = (MBFont)Dorladex.Controls.Fonts.FontNormal,
+                    Font = Dorladex.Controls.Fonts.FontNormal,
                     Padding = new MBThickness(0, 20, 0, Paddings.PageRight),
                     Text = Strings.SubServicePaidBillNotificationsDescription,
                     TextAlignment = MBTextAlignment.Center
@@ -92,7 +92,7 @@ namespace Dorladex.Controllers.Services.SubServices
                 MBGridSizing.Auto,
                 new Label
                 {
-                    Font = (MBFont)Dorladex.Controls.Fonts.FontNormal,
+                    Font = Dorladex.Controls.Fonts.FontNormal,
                     Padding = new MBThickness(0, 20, 0, Paddings.PageRight),
                     Text = Strings.SubServiceBankAutomaticPaymentDescription,
                     TextAlignment = MBTextAlignment.Center
@@ -104,7 +104,7 @@ namespace Dorladex.Controllers.Services.SubServices
             grid.Add(MBGridSizing.Auto, MBGridAlignment.Center, new TextButton
             {
                 Text = Strings.CommandLearnMore,
-                Font = (MBFont)Dorladex.Controls.Fonts.FontNormalBold,
+                Font = Dorladex.Controls.Fonts.FontNormalBold,
                 Command = model.BankAutomaticHelpCommand
             });
 
