@@ -204,7 +204,7 @@ namespace Dorladex.Controllers.Accounts
             });
             // Account number and its confirmation are password-style number fields with no reveal
             // button.
-            var field1 = new FormInputField
+            var accountNumberField = new FormInputField
             {
                 IsPassword = true,
                 IsPasswordRevealVisible = false,
@@ -215,7 +215,7 @@ namespace Dorladex.Controllers.Accounts
                 TabIndex = 3,
                 TextBinding = new Binding(model, "AccountNumber", BindingMode.TwoWay)
             };
-            var field2 = new FormInputField
+            var accountNumberConfirmField = new FormInputField
             {
                 IsPassword = true,
                 IsPasswordRevealVisible = false,
@@ -228,11 +228,11 @@ namespace Dorladex.Controllers.Accounts
             };
             // Each field is masked while the other one has focus, so only the field being edited
             // shows its digits.
-            field1.IsPasswordMaskedBinding = new Binding(field2, "HasFocus");
-            field2.IsPasswordMaskedBinding = new Binding(field1, "HasFocus");
+            accountNumberField.IsPasswordMaskedBinding = new Binding(accountNumberConfirmField, "HasFocus");
+            accountNumberConfirmField.IsPasswordMaskedBinding = new Binding(accountNumberField, "HasFocus");
 
-            content.Add(MBGridSizing.Auto, field1);
-            content.Add(MBGridSizing.Auto, field2);
+            content.Add(MBGridSizing.Auto, accountNumberField);
+            content.Add(MBGridSizing.Auto, accountNumberConfirmField);
 
             content.Add(MBGridSizing.Fixed, 15f);
             // Command is bound rather than set, so the model may replace it later.

@@ -178,13 +178,13 @@ namespace Dorladex.Controllers.Services
                 );
                 // The virtual card logo is scaled into a 39 by 24 box so it fits the boxed row,
                 // unlike the biller logo, which uses the converter's default size.
-                LogoToImageConverter converter2 = new LogoToImageConverter(new MBSizeF(39f, 24f));
+                LogoToImageConverter virtualCardLogoConverter = new LogoToImageConverter(new MBSizeF(39f, 24f));
                 bill.AddItem(
                     new Dorladex.Controls.Specialized.BillViewItem
                     {
                         ActionTextColor = Colors.BillItemBoxedButton,
                         ActionTextPressColor = Colors.BillItemBoxedButtonPress,
-                        ImageBinding = new Binding(model, "VirtualCardLogo", converter2),
+                        ImageBinding = new Binding(model, "VirtualCardLogo", virtualCardLogoConverter),
                         ImageColor = Colors.Transparent,
                         IsItemBoxed = true,
                         BoxBackgroundColor = Colors.BillItemBoxedBackground,
