@@ -55,24 +55,24 @@ namespace Dorladex.Controls
                         if (fieldClass != null)
                         {
                             //LEFT
-                            var mEdgeGlowTop = fieldClass.GetDeclaredField("mEdgeGlowLeft");
-                            if (mEdgeGlowTop != null)
+                            var mEdgeGlowLeft = fieldClass.GetDeclaredField("mEdgeGlowLeft");
+                            if (mEdgeGlowLeft != null)
                             {
                                 var value = new EdgeEffect(this.BaseContext);
                                 value.SetColor(this.color);
 
-                                mEdgeGlowTop.Accessible = true;
-                                mEdgeGlowTop.Set(scroll, value);
+                                mEdgeGlowLeft.Accessible = true;
+                                mEdgeGlowLeft.Set(scroll, value);
                             }
                             //RIGHT
-                            var mEdgeGlowBottom = fieldClass.GetDeclaredField("mEdgeGlowRight");
-                            if (mEdgeGlowBottom != null)
+                            var mEdgeGlowRight = fieldClass.GetDeclaredField("mEdgeGlowRight");
+                            if (mEdgeGlowRight != null)
                             {
                                 var value = new EdgeEffect(this.BaseContext);
                                 value.SetColor(this.color);
 
-                                mEdgeGlowBottom.Accessible = true;                                
-                                mEdgeGlowBottom.Set(scroll, value);
+                                mEdgeGlowRight.Accessible = true;                                
+                                mEdgeGlowRight.Set(scroll, value);
                             }
                         }
                     }
