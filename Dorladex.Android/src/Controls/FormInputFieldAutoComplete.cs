@@ -52,7 +52,7 @@ namespace Dorladex.Controls
 		public bool IsPassword {
 			get
 			{
-				return((bool)isPassword);
+				return(isPassword);
 			}
 			set
 			{
@@ -99,7 +99,7 @@ namespace Dorladex.Controls
 		public bool IsPasswordMasked {
 			get
 			{
-				return((bool)isPasswordMasked);
+				return(isPasswordMasked);
 			}
 			set
 			{

@@ -18,11 +18,11 @@ namespace Dorladex.Controls
         /// Paddings are scaled for screen density; 25 is used below the buttons when any short item
         /// shows, 5 otherwise.
         /// </summary>
-        private static readonly float PaddingPanelTop = (float)MBMetrics.Scale(5);
+        private static readonly float PaddingPanelTop = MBMetrics.Scale(5);
 
-        private static readonly float PaddingPanelBottom = (float)MBMetrics.Scale(5);
+        private static readonly float PaddingPanelBottom = MBMetrics.Scale(5);
 
-        private static readonly float PaddingBottomItems = (float)MBMetrics.Scale(25);
+        private static readonly float PaddingBottomItems = MBMetrics.Scale(25);
 
         private string description;
 

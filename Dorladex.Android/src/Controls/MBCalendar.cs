@@ -61,8 +61,8 @@ namespace Dorladex.Controls
         public MBCalendar(IntPtr ptr, JniHandleOwnership ownership) : base(ptr, ownership)
         {
         }
-        private DateTime? maxDate = (DateTime?) null;
-        private DateTime? minDate = (DateTime?) null;
+        private DateTime? maxDate = null;
+        private DateTime? minDate = null;
         private DateTime selectedDate;
         private DateTime selectedMonth;
         private MBCalendarArrowButton buttonLeft;

@@ -568,15 +568,15 @@ namespace Dorladex.Controls
 		// fields
 		// ------------------------------------------------------------------------------------
 
-		private static readonly float PivotHeight = ((float)MBMetrics.Scale(50));
-		private static readonly float PivotPaddingHeight = ((float)MBMetrics.Scale(10));
+		private static readonly float PivotHeight = MBMetrics.Scale(50);
+		private static readonly float PivotPaddingHeight = MBMetrics.Scale(10);
 
 		private static readonly float ItemCornerRadius = 15;
-		private static readonly float ItemSpacing = ((float)MBMetrics.Scale(8));
+		private static readonly float ItemSpacing = MBMetrics.Scale(8);
 		private static readonly float ItemHeight = PivotHeight - PivotPaddingHeight * 2;
-		private static readonly float ItemPaddingWidth = ((float)MBMetrics.Scale(10));
+		private static readonly float ItemPaddingWidth = MBMetrics.Scale(10);
 
-		private static readonly float TapSlop = ((float)MBMetrics.Scale(10));
+		private static readonly float TapSlop = MBMetrics.Scale(10);
 
 		private bool flinging;
 		private MBAnimation fling;

@@ -77,7 +77,7 @@ namespace Dorladex.Controls {
 		{
 			// This returns 0 when there is no controller or page, or when the platform dimension
 			// is not found.
-			var controller = DorladexApplication.Current.Controller as DorladexController;
+			var controller = DorladexApplication.Current.Controller;
 			
 
 			if (controller != null) {

@@ -5,7 +5,7 @@ namespace Dorladex.Controls
 	/// </summary>
 	internal class MBDynamicTableViewCellAction
 	{
-		private static readonly float Spacing = ((float)MBMetrics.Scale(5f));
+		private static readonly float Spacing = MBMetrics.Scale(5f);
 
 		private string id;
 		private MBImage image;

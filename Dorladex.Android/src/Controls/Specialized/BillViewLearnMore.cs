@@ -81,7 +81,7 @@ namespace Dorladex.Controls.Specialized
 					{
 						// TargetPath must match the public property name exactly, or the binding
 						// writes to nothing.
-						this.commandTextBinding.Target = (object)( (BillViewLearnMore)this );
+						this.commandTextBinding.Target = this;
 						this.commandTextBinding.TargetPath = "CommandText";
 						this.commandTextBinding.UpdateTarget();
 					}
@@ -99,7 +99,7 @@ namespace Dorladex.Controls.Specialized
 			{
 				// MBImage.Equals is used instead of reference comparison, so two equal images do
 				// not trigger a redundant view update or notification.
-				if ( !MBImage.Equals( (MBImage)(this.View.Image), (MBImage)value ) )
+				if ( !MBImage.Equals( this.View.Image, value ) )
 				{
 					this.View.Image = value;
 					this.OnPropertyChanged( "Image" );
@@ -123,7 +123,7 @@ namespace Dorladex.Controls.Specialized
 					this.imageBinding = value;
 					if ( this.imageBinding != null )
 					{
-						this.imageBinding.Target = (object)( (BillViewLearnMore)this );
+						this.imageBinding.Target = this;
 						this.imageBinding.TargetPath = "Image";
 						this.imageBinding.UpdateTarget();
 					}
@@ -163,7 +163,7 @@ namespace Dorladex.Controls.Specialized
 					this.isBoxedBinding = value;
 					if ( this.isBoxedBinding != null )
 					{
-						this.isBoxedBinding.Target = (object)( (BillViewLearnMore)this );
+						this.isBoxedBinding.Target = this;
 						this.isBoxedBinding.TargetPath = "IsBoxed";
 						this.isBoxedBinding.UpdateTarget();
 					}
@@ -203,7 +203,7 @@ namespace Dorladex.Controls.Specialized
 					this.isImageVisibleBinding = value;
 					if ( this.isImageVisibleBinding != null )
 					{
-						this.isImageVisibleBinding.Target = (object)( (BillViewLearnMore)this );
+						this.isImageVisibleBinding.Target = this;
 						this.isImageVisibleBinding.TargetPath = "IsImageVisible";
 						this.isImageVisibleBinding.UpdateTarget();
 					}
@@ -243,7 +243,7 @@ namespace Dorladex.Controls.Specialized
 					this.messageBinding = value;
 					if ( this.messageBinding != null )
 					{
-						this.messageBinding.Target = (object)( (BillViewLearnMore)this );
+						this.messageBinding.Target = this;
 						this.messageBinding.TargetPath = "Message";
 						this.messageBinding.UpdateTarget();
 					}
@@ -283,7 +283,7 @@ namespace Dorladex.Controls.Specialized
 					this.textAlignmentBinding = value;
 					if ( this.textAlignmentBinding != null )
 					{
-						this.textAlignmentBinding.Target = (object)( (BillViewLearnMore)this );
+						this.textAlignmentBinding.Target = this;
 						this.textAlignmentBinding.TargetPath = "TextAlignment";
 						this.textAlignmentBinding.UpdateTarget();
 					}
@@ -323,7 +323,7 @@ namespace Dorladex.Controls.Specialized
 					this.fontBinding = value;
 					if ( this.fontBinding != null )
 					{
-						this.fontBinding.Target = (object)( (BillViewLearnMore)this );
+						this.fontBinding.Target = this;
 						this.fontBinding.TargetPath = "Font";
 						this.fontBinding.UpdateTarget();
 					}

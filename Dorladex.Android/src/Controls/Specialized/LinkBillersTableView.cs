@@ -17,7 +17,7 @@ namespace Dorladex.Controls.Specialized
         /// </summary>
         protected override TableViewSource<LinkBillersBillerViewModel> CreateSource()
         {
-            return (LinkBillersTableViewSource)(new LinkBillersTableViewSource(this));
+            return new LinkBillersTableViewSource(this);
         }
     }
 }

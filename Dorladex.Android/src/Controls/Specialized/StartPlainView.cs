@@ -66,7 +66,7 @@ namespace Dorladex.Controls.Specialized
 					this.canSubmitBinding = value;
 					if ( this.canSubmitBinding != null )
 					{
-						this.canSubmitBinding.Target = (object)( (StartPlainView)this );
+						this.canSubmitBinding.Target = this;
 						this.canSubmitBinding.TargetPath = "CanSubmit";
 						this.canSubmitBinding.UpdateTarget();
 					}
@@ -138,7 +138,7 @@ namespace Dorladex.Controls.Specialized
 					this.zipCodeBinding = value;
 					if ( this.zipCodeBinding != null )
 					{
-						this.zipCodeBinding.Target = (object)( (StartPlainView)this );
+						this.zipCodeBinding.Target = this;
 						this.zipCodeBinding.TargetPath = "ZipCode";
 						this.zipCodeBinding.UpdateTarget();
 					}
@@ -178,7 +178,7 @@ namespace Dorladex.Controls.Specialized
 					this.isKeyboardVisibleBinding = value;
 					if ( this.isKeyboardVisibleBinding != null )
 					{
-						this.isKeyboardVisibleBinding.Target = (object)( (StartPlainView)this );
+						this.isKeyboardVisibleBinding.Target = this;
 						this.isKeyboardVisibleBinding.TargetPath = "IsKeyboardVisible";
 						this.isKeyboardVisibleBinding.UpdateTarget();
 					}
@@ -218,7 +218,7 @@ namespace Dorladex.Controls.Specialized
 					this.isOperationPendingBinding = value;
 					if ( this.isOperationPendingBinding != null )
 					{
-						this.isOperationPendingBinding.Target = (object)( (StartPlainView)this );
+						this.isOperationPendingBinding.Target = this;
 						this.isOperationPendingBinding.TargetPath = "IsOperationPending";
 						this.isOperationPendingBinding.UpdateTarget();
 					}
@@ -258,7 +258,7 @@ namespace Dorladex.Controls.Specialized
 					this.maxLengthBinding = value;
 					if ( this.maxLengthBinding != null )
 					{
-						this.maxLengthBinding.Target = (object)( (StartPlainView)this );
+						this.maxLengthBinding.Target = this;
 						this.maxLengthBinding.TargetPath = "MaxLength";
 						this.maxLengthBinding.UpdateTarget();
 					}
@@ -286,37 +286,37 @@ namespace Dorladex.Controls.Specialized
 				, 30.0f );
 			verticalGrid.Add( MBGridSizing.Auto
 				, MBGridAlignment.Center
-				, (Control)( new ImageView( "Images/logo_start_small" ) ) );
+				, new ImageView( "Images/logo_start_small" ) );
 			verticalGrid.Add( MBGridSizing.Fixed
 				, 15.0f );
 			// The description is hidden while the keyboard is up, which frees vertical space for
 			// the input field.
 			verticalGrid.Add( MBGridSizing.Auto
-				, (Control)( new Label() {
+				, new Label() {
 					Font = Fonts.FontMediumLarge,
-						IsVisibleBinding = new Binding( (object)( (StartPlainView)this )
+						IsVisibleBinding = new Binding( this
 						, "IsKeyboardVisible"
-						, (IValueConverter)( new InvertBooleanConverter() ) ),
+						, new InvertBooleanConverter() ),
 					Text = Strings.StartDescription,
 					TextAlignment = MBTextAlignment.Center,
 					TextColor = Colors.White
-				} ) );
+				} );
 			VerticalGrid productDescriptionGrid = new VerticalGrid();
 			productDescriptionGrid.Add( MBGridSizing.Star
 				, 1.0f
-				, (Control)( verticalGrid ) );
+				, verticalGrid );
 			// The progress circle and actionGrid bind to the same flag with opposite senses, so
 			// exactly one of them is visible at a time.
 			ProgressCircle actionProgress = new ProgressCircle() {
 				ColorEnd = Colors.ProgressCircleWhiteEnd,
 					ColorStart = Colors.ProgressCircleWhiteStart,
-					IsVisibleBinding = new Binding( (object)( (StartPlainView)this ), "IsOperationPending" ),
+					IsVisibleBinding = new Binding( this, "IsOperationPending" ),
 					SquareSize = MBMetrics.Scale( 50.0f )
 			};
 			VerticalGrid actionGrid = new VerticalGrid() {
-				IsVisibleBinding = new Binding( (object)(StartPlainView)this
+				IsVisibleBinding = new Binding( this
 					, "IsOperationPending"
-					, (IValueConverter)(new InvertBooleanConverter()) )
+					, new InvertBooleanConverter() )
 			};
 			actionGrid.Add( MBGridSizing.Fixed
 				, 10.0f );
@@ -325,79 +325,79 @@ namespace Dorladex.Controls.Specialized
 			// is left to whoever sets CanSubmit.
 			actionGrid.Add( MBGridSizing.Auto
 				, MBGridAlignment.Stretch
-				, (Control)( new FormZipCodeInputField() {
-					ActionCommandBinding = new Binding( (object)( (StartPlainView)this )
+				, new FormZipCodeInputField() {
+					ActionCommandBinding = new Binding( this
 						, "SignUpCommand" ),
-					ActionImage = new MBImage( (string)( "Images/command_next" ) ),
+					ActionImage = new MBImage( "Images/command_next" ),
 					ActionImageColor = Colors.ButtonWhiteOutlineBorder,
 					ActionImagePressColor = Colors.ButtonWhiteOutlinePressBorder,
 					BackgroundColor = Colors.White.Transparent( 0.35f ),
 					BorderColor = Colors.White,
 					Font = Fonts.FontMediumLargeBold,
-					IsActionVisibleBinding = new Binding( (object)( (StartPlainView)this ), "CanSubmit" ),
+					IsActionVisibleBinding = new Binding( this, "CanSubmit" ),
 					IsCaretHidden = true,
 					IsClearHidden = true,
 					IsValidationEnabled = false,
-					MaxLengthBinding = new Binding( (object)( (StartPlainView)this ), "MaxLength" ),
+					MaxLengthBinding = new Binding( this, "MaxLength" ),
 					PlaceholderMode = MBFormPlaceholderMode.Classic,
 					PlaceholderText = Strings.SignUpZipCode,
 					PlaceholderTextColor = Colors.WhiteText,
 					TextAlignment = MBTextAlignment.Center,
-					TextBinding = new Binding( (object)( (StartPlainView)this )
+					TextBinding = new Binding( this
 						, "ZipCode"
 						, BindingMode.TwoWay ),
 					TextColor = Colors.WhiteText
-				} ) );
+				} );
 			actionGrid.Add( MBGridSizing.Fixed
 				, 10.0f );
 			actionGrid.Add( MBGridSizing.Auto
-				, (Control)( new Label() {
+				, new Label() {
 					Font = Fonts.FontNormal,
 					Text = Strings.StartZipCodeDescription,
 					TextAlignment = MBTextAlignment.Center,
 					TextColor = Colors.WhiteText
-				} ) );
+				} );
 			// The footer is visible only when the keyboard is hidden and no operation is pending.
 			// Both flags are inverted and then ANDed together.
 			VerticalGrid footerGrid = new VerticalGrid() {
-				IsVisibleBinding = new MultiBinding( (IEnumerable< BindingBase >)(new Binding[] {
+				IsVisibleBinding = new MultiBinding( new Binding[] {
 								new Binding(
-									(object)this,
+									this,
 									"IsKeyboardVisible",
-									(IValueConverter)(new InvertBooleanConverter())),
+									new InvertBooleanConverter()),
 									new Binding(
-										(object)this,
+										this,
 										"IsOperationPending",
-										(IValueConverter)(new InvertBooleanConverter()))}),
-							(IMultiValueConverter)(new MultiBooleanAndToBooleanConverter()))
+										new InvertBooleanConverter())},
+							new MultiBooleanAndToBooleanConverter())
 			};
 			footerGrid.Add( MBGridSizing.Star
 				, 1.0f );
 			footerGrid.Add( MBGridSizing.Auto
-				, (Control)( new Label() {
+				, new Label() {
 					Font = Fonts.FontMedium,
 					Text = Strings.StartAlreadyHaveAnAccount,
 					TextAlignment = MBTextAlignment.Center,
 					TextColor = Colors.WhiteText
-				} ) );
+				} );
 			footerGrid.Add( MBGridSizing.Fixed
 				, 3.0f );
 			footerGrid.Add( MBGridSizing.Auto
 				, MBGridAlignment.Center
-				, (Control)( new TextButton() {
-					CommandBinding = new Binding( (object)( (StartPlainView)this )
+				, new TextButton() {
+					CommandBinding = new Binding( this
 						, "SignInCommand" ),
 					Font = Fonts.FontMediumBold,
 					Text = Strings.CommandSignIn,
 					TextColor = Colors.WhiteText,
 					TextPressColor = Colors.WhiteTransparentText
-				} ) );
+				} );
 			footerGrid.Add( MBGridSizing.Fixed
 				, 20.0f );
 			VerticalGrid actionsGrid = new VerticalGrid();
 			actionsGrid.Add( MBGridSizing.Star
 				, 1.0f
-				, (Control)( footerGrid ) );
+				, footerGrid );
 			// The rows share leftover height in a 1.5 : 1 ratio between the description area and
 			// the footer area. For example, 500 spare points give 300 to the description and 200
 			// to the footer, after the auto-sized progress and input rows are laid out.
@@ -406,15 +406,15 @@ namespace Dorladex.Controls.Specialized
 			};
 			grid.Add( MBGridSizing.Star
 				, 1.5f
-				, (Control)( productDescriptionGrid ) );
+				, productDescriptionGrid );
 			grid.Add( MBGridSizing.Auto
 				, MBGridAlignment.Center
-				, (Control)( actionProgress ) );
+				, actionProgress );
 			grid.Add( MBGridSizing.Auto
-				, (Control)( actionGrid ) );
+				, actionGrid );
 			grid.Add( MBGridSizing.Star
 				, 1.0f
-				, (Control)( actionsGrid ) );
+				, actionsGrid );
 			// The whole layout is built once in the constructor, so every binding above already
 			// exists before any outside binding is assigned.
 			this.AddControlView( grid );
