@@ -386,7 +386,7 @@ namespace Dorladex.Controls
 			}
 			set {
 				if (isPressed != value) {
-					bool flag = isPressed;
+					bool wasPressed = isPressed;
 					isPressed = value;
 					// PressChanged fires before FieldTouchDown or FieldTouchUp, and the redraw
 					// comes after both handlers have run.
@@ -401,7 +401,7 @@ namespace Dorladex.Controls
 					}
 					// This is true only when pressing, so a redraw with layout is requested on
 					// touch down and a plain redraw on release.
-					bool needsLayout = value && value != flag;
+					bool needsLayout = value && value != wasPressed;
 					SetNeedsDisplay(needsLayout);
 				}
 			}
@@ -923,11 +923,11 @@ namespace Dorladex.Controls
 			}
 			// In Bottom style no top edge is drawn, and separators always span the full width
 			// instead of starting after the left padding.
-			bool flag = borderStyle == MBFormBorderStyle.Bottom;
+			bool isBottomStyle = borderStyle == MBFormBorderStyle.Bottom;
 			// The rect argument is changed in place for each edge, so the untouched frame is kept
 			// here for widths and the bottom offset.
 			MBRectangleF mBRectangleF = rect;
-			if (!flag && position.HasFlag(MBFormGridFieldPosition.Top)) {
+			if (!isBottomStyle && position.HasFlag(MBFormGridFieldPosition.Top)) {
 				rect.X = 0f;
 				rect.Y = 0f;
 				rect.Height = borderThickness.ScaledTop;
@@ -937,7 +937,7 @@ namespace Dorladex.Controls
 				// The separator at the top is inset by the left padding. It runs full width while
 				// this field or the field above is pressed, so the pressed background meets the
 				// edge.
-				rect.X = (isPressed || isPreviousSiblingPressed | flag) ? 0 : padding.ScaledLeft;
+				rect.X = (isPressed || isPreviousSiblingPressed | isBottomStyle) ? 0 : padding.ScaledLeft;
 				rect.Y = 0f;
 				rect.Height = borderThickness.ScaledTop;
 				rect.Width = mBRectangleF.Width - rect.X;
@@ -952,11 +952,11 @@ namespace Dorladex.Controls
 					rect.Height = borderThickness.ScaledTop;
 					// In Bottom style, a focused field above is shown by making this top separator
 					// four times as thick in the focus colour.
-					if (flag && isPreviousSiblingFocused) {
+					if (isBottomStyle && isPreviousSiblingFocused) {
 						rect.Height *= 4f;
 						canvas.SetFillColor(borderFocusColor);
 					}
-					rect.X = (isPressed || isPreviousSiblingPressed | flag) ? 0 : padding.ScaledLeft;
+					rect.X = (isPressed || isPreviousSiblingPressed | isBottomStyle) ? 0 : padding.ScaledLeft;
 					rect.Y = 0f;
 					rect.Width = mBRectangleF.Width - rect.X;
 					canvas.FillRect(rect);

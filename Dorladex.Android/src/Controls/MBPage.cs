@@ -978,9 +978,9 @@ namespace Dorladex.Controls
             set.Add(MBAnimation.FadeInView(messageBoxBackground, durationBackground));
             set.Add(MBAnimation.FadeInView(messageBox, duration));
 
-            MBAnimation animCrew = MBAnimation.Zoom(messageBox, 1, duration);
-            animCrew.Interpolator = new MBDecelerateInterpolator(1.25f);
-            set.Add(animCrew);
+            MBAnimation animZoom = MBAnimation.Zoom(messageBox, 1, duration);
+            animZoom.Interpolator = new MBDecelerateInterpolator(1.25f);
+            set.Add(animZoom);
 
             return set;
         }
