@@ -1623,8 +1623,7 @@ namespace Dorladex.Models
 				return dateTime.GetNowOrSoonString();
 			}
 
-			var dateString = dateTime.ToLongMonthString() + " " + dateTime.Day.ToOrdinal();
-			return dateString;
+			return dateTime.ToLongMonthString() + " " + dateTime.Day.ToOrdinal();
 		}
 		/// <summary>
 		/// Converts the specified date/time into a date display format
