@@ -633,7 +633,9 @@ namespace Dorladex.ViewModels.Settings
                     return;
                 }
 
-                accounts = Client.Accounts.Where(a => a.Status != AccountStatus.Deleted).Select(a => new SubscriptionAccountViewModel(a)).ToArray();
+                var viewModels = Client.Accounts.Where(a => a.Status != AccountStatus.Deleted).Select(a => new SubscriptionAccountViewModel(a)).ToArray();
+
+                accounts = viewModels;
 
                 // The selection is restored from the account stored on the subscription. A blank
                 // id leaves the current selection unchanged.
@@ -657,7 +659,9 @@ namespace Dorladex.ViewModels.Settings
 		/// </summary>
 		private void ChangeDuration()
 		{
-            subscriptionLength = subscriptionLength == SubscriptionLength.Monthly ? SubscriptionLength.Yearly : SubscriptionLength.Monthly;
+            var length = subscriptionLength == SubscriptionLength.Monthly ? SubscriptionLength.Yearly : SubscriptionLength.Monthly;
+            
+            subscriptionLength = length;
 
 			OnPropertyChanged(NoProperty);
 		}
