@@ -89,14 +89,14 @@ namespace Dorladex.Controls.Specialized
 			if (!this.faded && this.items.Count > 0)
 			{
 				MBRectangleF relativeFrame = this.GetRelativeFrame();
-				MBRectangleF rect = this.items[0].Rect;
-				MBRectangleF rect2 = this.items[this.items.Count - 1].Rect;
-				float value = relativeFrame.Width.Center(rect.Width);
-				float num = relativeFrame.Width.Center(rect2.Width) + rect2.Width;
+				MBRectangleF firstRect = this.items[0].Rect;
+				MBRectangleF lastRect = this.items[this.items.Count - 1].Rect;
+				float firstCenteredX = relativeFrame.Width.Center(firstRect.Width);
+				float lastCenteredRight = relativeFrame.Width.Center(lastRect.Width) + lastRect.Width;
 				// The fling may travel at most 1.5 frame widths either way, and never past the
 				// offset that centers the first item (upper bound) or the last item (lower bound).
-				float xa = Math.Min(this.panningX + relativeFrame.Width * 1.5f, -rect.X + value);
-				float xb = Math.Max(this.panningX - relativeFrame.Width * 1.5f, -rect2.Right + num);
+				float xa = Math.Min(this.panningX + relativeFrame.Width * 1.5f, -firstRect.X + firstCenteredX);
+				float xb = Math.Max(this.panningX - relativeFrame.Width * 1.5f, -lastRect.Right + lastCenteredRight);
 				this.flinging = true;
 				this.fling = MBAnimation.Fling(this, (int)this.panningX, (int)velocityX, (int)xb, (int)xa, delegate(int offset)
 				{
@@ -120,27 +120,27 @@ namespace Dorladex.Controls.Specialized
 			{
 				distanceX = -distanceX;
 				MBRectangleF relativeFrame = this.GetRelativeFrame();
-				MBRectangleF rect = this.items[0].Rect;
-				rect.X += (int)this.panningX;
-				float num = relativeFrame.Width.Center(rect.Width);
+				MBRectangleF firstRect = this.items[0].Rect;
+				firstRect.X += (int)this.panningX;
+				float firstCenteredX = relativeFrame.Width.Center(firstRect.Width);
 				// Clamp the drag so the first item can't go right of its centered spot and the
 				// last item can't go left of its centered spot. Both offsets move by the same
 				// amount.
-				if (rect.X + distanceX > num)
+				if (firstRect.X + distanceX > firstCenteredX)
 				{
-					this.panningX -= rect.X - num;
-					this.panningCurrentX -= rect.X - num;
+					this.panningX -= firstRect.X - firstCenteredX;
+					this.panningCurrentX -= firstRect.X - firstCenteredX;
 				}
 				else
 				{
-					MBRectangleF rect2 = this.items[this.items.Count - 1].Rect;
-					float num2 = relativeFrame.Width.Center(rect2.Width) + rect2.Width;
-					float num3 = rect2.Right + this.panningX + distanceX;
-					if (num3 < num2)
+					MBRectangleF lastRect = this.items[this.items.Count - 1].Rect;
+					float lastCenteredRight = relativeFrame.Width.Center(lastRect.Width) + lastRect.Width;
+					float lastRight = lastRect.Right + this.panningX + distanceX;
+					if (lastRight < lastCenteredRight)
 					{
-						float num4 = -rect2.Right + num2;
-						this.panningCurrentX += num4 - this.panningX;
-						this.panningX = num4;
+						float minPanningX = -lastRect.Right + lastCenteredRight;
+						this.panningCurrentX += minPanningX - this.panningX;
+						this.panningX = minPanningX;
 					}
 					else
 					{
@@ -168,15 +168,15 @@ namespace Dorladex.Controls.Specialized
 				{
 					// Hit testing uses the touch-down x, not the tap position. Tapping the already
 					// selected item only redraws.
-					foreach (MBShardPivot.MBShardPivotItem mbshardPivotItem in this.items)
+					foreach (MBShardPivot.MBShardPivotItem pivotItem in this.items)
 					{
-						if (mbshardPivotItem.IsPressed(this.pressedX, (int)this.panningX))
+						if (pivotItem.IsPressed(this.pressedX, (int)this.panningX))
 						{
-							if (this.selectedItem != mbshardPivotItem.Value)
+							if (this.selectedItem != pivotItem.Value)
 							{
 								// Only user taps play the sound and raise SelectedItemChanged; the
 								// SelectedItem setter and SetItems do neither.
-								this.SetSelectedItem(mbshardPivotItem.Value);
+								this.SetSelectedItem(pivotItem.Value);
 								this.OnSelectedItemChanged();
 								break;
 							}
@@ -255,10 +255,10 @@ namespace Dorladex.Controls.Specialized
 		protected override void OnDraw(MBCanvas canvas)
 		{
 			MBRectangleF relativeFrame = this.GetRelativeFrame();
-			int num = (int)this.panningX;
+			int offset = (int)this.panningX;
 			foreach (MBShardPivot.MBShardPivotItem item in this.items)
 			{
-				if (item.IsInView(relativeFrame, num))
+				if (item.IsInView(relativeFrame, offset))
 				{
 					this.DrawItem(canvas, item);
 				}
@@ -270,13 +270,13 @@ namespace Dorladex.Controls.Specialized
 		{
 			MBRectangleF rect = item.Rect;
 			rect.X += (int)this.panningX;
-			MBColor value = Colors.ShardPivotText;
-			MBFont value2 = Fonts.FontSmall;
+			MBColor textColor = Colors.ShardPivotText;
+			MBFont font = Fonts.FontSmall;
 			if (item.IsSelected)
 			{
 				this.DrawItemBackground(canvas, rect, Colors.ShardPivotSelectedBackground);
-				value = Colors.ShardPivotSelectedText;
-				value2 = Fonts.FontSmallBold;
+				textColor = Colors.ShardPivotSelectedText;
+				font = Fonts.FontSmallBold;
 			}
 			else if (this.pressed && item.IsPressed(this.pressedX, (int)this.panningX))
 			{
@@ -285,7 +285,7 @@ namespace Dorladex.Controls.Specialized
 			// Text is centered vertically in the full pivot height; the background uses the fixed
 			// ItemHeight below the top padding.
 			rect.Y = MBShardPivot.PivotHeight.Center(rect.Height);
-			this.DrawText(canvas, item.Text, value2, value, rect, MBTextAlignment.Center, MBTextFlow.Truncate);
+			this.DrawText(canvas, item.Text, font, textColor, rect, MBTextAlignment.Center, MBTextFlow.Truncate);
 		}
 
 		private void DrawItemBackground(MBCanvas canvas, MBRectangleF rect, MBColor color)
@@ -302,17 +302,17 @@ namespace Dorladex.Controls.Specialized
 		{
 			if (this.selectedItem != null)
 			{
-				MBShardPivotItem mbshardPivotItem = this.items.FirstOrDefault((MBShardPivotItem i) => i.Value.Equals(this.selectedItem));
-				if (mbshardPivotItem != null)
+				MBShardPivotItem previousItem = this.items.FirstOrDefault((MBShardPivotItem i) => i.Value.Equals(this.selectedItem));
+				if (previousItem != null)
 				{
-					mbshardPivotItem.IsSelected = false;
+					previousItem.IsSelected = false;
 				}
 			}
 			this.selectedItem = item;
-			MBShardPivotItem mbshardPivotItem2 = this.items.FirstOrDefault((MBShardPivotItem i) => i.Value.Equals(item));
-			if (mbshardPivotItem2 != null)
+			MBShardPivotItem newItem = this.items.FirstOrDefault((MBShardPivotItem i) => i.Value.Equals(item));
+			if (newItem != null)
 			{
-				mbshardPivotItem2.IsSelected = true;
+				newItem.IsSelected = true;
 			}
 			// Once rects exist they are not rebuilt; a new selection only scrolls panningX to it.
 			if (this.itemsMap.Count > 0)
@@ -366,36 +366,36 @@ namespace Dorladex.Controls.Specialized
 			{
 				return;
 			}
-			MBShardPivotItem mbshardPivotItem = this.items.FirstOrDefault((MBShardPivotItem p) => p.IsSelected);
-			if (mbshardPivotItem == null)
+			MBShardPivotItem selectedPivotItem = this.items.FirstOrDefault((MBShardPivotItem p) => p.IsSelected);
+			if (selectedPivotItem == null)
 			{
 				return;
 			}
-			MBTextSizeF buttonSize = this.GetButtonSize(mbshardPivotItem.Text);
-			float num = relativeFrame.Width.Center(buttonSize.Width);
-			float num2 = num;
-			int num3 = this.items.IndexOf(mbshardPivotItem);
-			int i = num3;
+			MBTextSizeF buttonSize = this.GetButtonSize(selectedPivotItem.Text);
+			float selectedX = relativeFrame.Width.Center(buttonSize.Width);
+			float x = selectedX;
+			int selectedIndex = this.items.IndexOf(selectedPivotItem);
+			int i = selectedIndex;
 			int count = this.items.Count;
 			while (i < count)
 			{
-				MBShardPivotItem mbshardPivotItem2 = this.items[i];
-				MBTextSizeF buttonSize2 = this.GetButtonSize(mbshardPivotItem2.Text);
-				mbshardPivotItem2.Rect = new MBRectangleF(num2, MBShardPivot.PivotPaddingHeight, buttonSize2.Width, buttonSize2.Height);
-				this.itemsMap[mbshardPivotItem2.Value] = mbshardPivotItem2;
-				num2 += buttonSize2.Width;
-				num2 += MBShardPivot.ItemSpacing;
+				MBShardPivotItem pivotItem = this.items[i];
+				MBTextSizeF itemSize = this.GetButtonSize(pivotItem.Text);
+				pivotItem.Rect = new MBRectangleF(x, MBShardPivot.PivotPaddingHeight, itemSize.Width, itemSize.Height);
+				this.itemsMap[pivotItem.Value] = pivotItem;
+				x += itemSize.Width;
+				x += MBShardPivot.ItemSpacing;
 				i++;
 			}
-			num2 = num;
-			for (int j = num3 - 1; j >= 0; j--)
+			x = selectedX;
+			for (int j = selectedIndex - 1; j >= 0; j--)
 			{
-				MBShardPivotItem mbshardPivotItem3 = this.items[j];
-				MBTextSizeF buttonSize3 = this.GetButtonSize(mbshardPivotItem3.Text);
-				num2 -= buttonSize3.Width;
-				num2 -= MBShardPivot.ItemSpacing;
-				mbshardPivotItem3.Rect = new MBRectangleF(num2, MBShardPivot.PivotPaddingHeight, buttonSize3.Width, buttonSize3.Height);
-				this.itemsMap[mbshardPivotItem3.Value] = mbshardPivotItem3;
+				MBShardPivotItem pivotItem = this.items[j];
+				MBTextSizeF itemSize = this.GetButtonSize(pivotItem.Text);
+				x -= itemSize.Width;
+				x -= MBShardPivot.ItemSpacing;
+				pivotItem.Rect = new MBRectangleF(x, MBShardPivot.PivotPaddingHeight, itemSize.Width, itemSize.Height);
+				this.itemsMap[pivotItem.Value] = pivotItem;
 			}
 		}
 
@@ -426,11 +426,11 @@ namespace Dorladex.Controls.Specialized
 				return;
 			}
 			float deltaForSelectedItem = this.GetDeltaForSelectedItem();
-			float num = Math.Abs(deltaForSelectedItem);
-			if (num > 0f)
+			float distance = Math.Abs(deltaForSelectedItem);
+			if (distance > 0f)
 			{
 				// Scroll takes 1 ms per physical pixel of travel.
-				TimeSpan duration = TimeSpan.FromMilliseconds((double)MBMetrics.GetPhysicalPixels(num));
+				TimeSpan duration = TimeSpan.FromMilliseconds((double)MBMetrics.GetPhysicalPixels(distance));
 				MBAnimation.Scroll(this, (int)this.panningX, deltaForSelectedItem, delegate(int offset)
 				{
 					this.panningX = (float)offset;
@@ -454,24 +454,24 @@ namespace Dorladex.Controls.Specialized
 			MBRectangleF relativeFrame = this.GetRelativeFrame();
 			MBRectangleF rect = this.itemsMap[this.selectedItem].Rect;
 			rect.X += (int)this.panningX;
-			float value = relativeFrame.Width.Center(rect.Width);
-			MBRectangleF rect2 = this.items[0].Rect;
-			MBRectangleF rect3 = this.items[this.items.Count - 1].Rect;
-			float num = relativeFrame.Width.Center(rect2.Width);
-			float num2 = relativeFrame.Width.Center(rect3.Width) + rect3.Width;
-			float num3 = -rect2.X + num;
-			float num4 = -rect3.Right + num2;
-			float num5 = value - rect.X;
-			float num6 = (int)this.panningX + num5;
-			if (num6 > num3)
+			float centeredX = relativeFrame.Width.Center(rect.Width);
+			MBRectangleF firstRect = this.items[0].Rect;
+			MBRectangleF lastRect = this.items[this.items.Count - 1].Rect;
+			float firstCenteredX = relativeFrame.Width.Center(firstRect.Width);
+			float lastCenteredRight = relativeFrame.Width.Center(lastRect.Width) + lastRect.Width;
+			float maxPanningX = -firstRect.X + firstCenteredX;
+			float minPanningX = -lastRect.Right + lastCenteredRight;
+			float delta = centeredX - rect.X;
+			float newPanningX = (int)this.panningX + delta;
+			if (newPanningX > maxPanningX)
 			{
-				num5 += num3 - num6;
+				delta += maxPanningX - newPanningX;
 			}
-			else if (num6 < num4)
+			else if (newPanningX < minPanningX)
 			{
-				num5 -= num6 - num4;
+				delta -= newPanningX - minPanningX;
 			}
-			return num5;
+			return delta;
 		}
 
 		private void InitializeTheme()
