@@ -760,51 +760,51 @@ namespace Dorladex.Controls
 		/// </summary>
 		public virtual MBSizeF PositionViews(MBSizeF size, bool position)
 		{
-			MBSizeF mBSizeF = size;
-			mBSizeF.Width -= padding.ScaledWidth;
-			MBRectangleF mBRectangleF = MBRectangleF.Empty;
-			float num = padding.ScaledLeft;
+			MBSizeF availableSize = size;
+			availableSize.Width -= padding.ScaledWidth;
+			MBRectangleF imageRect = MBRectangleF.Empty;
+			float textX = padding.ScaledLeft;
 			if (image != null) {
 				MBSizeF intrinsicSize = image.IntrinsicSize;
-				mBRectangleF = new MBRectangleF(padding.ScaledLeft, size.Height.Center(intrinsicSize.Height), intrinsicSize.Width, intrinsicSize.Height);
-				// The image and its gap are taken from the text width, and num moves the text
+				imageRect = new MBRectangleF(padding.ScaledLeft, size.Height.Center(intrinsicSize.Height), intrinsicSize.Width, intrinsicSize.Height);
+				// The image and its gap are taken from the text width, and textX moves the text
 				// start past them. The adorner below takes only its own width, with no gap.
-				mBSizeF.Width -= mBRectangleF.Width;
-				mBSizeF.Width -= SpacingImage;
-				num += intrinsicSize.Width;
-				num += SpacingImage;
+				availableSize.Width -= imageRect.Width;
+				availableSize.Width -= SpacingImage;
+				textX += intrinsicSize.Width;
+				textX += SpacingImage;
 				if (position) {
-					rectImage = mBRectangleF;
+					rectImage = imageRect;
 				}
 			}
-			MBRectangleF mBRectangleF2 = MBRectangleF.Empty;
+			MBRectangleF adornerRect = MBRectangleF.Empty;
 			if (isAdornerVisible && adornerImage != null) {
-				MBSizeF intrinsicSize2 = adornerImage.IntrinsicSize;
-				mBRectangleF2 = new MBRectangleF(size.Width - padding.ScaledRight - intrinsicSize2.Width, size.Height.Center(intrinsicSize2.Height), intrinsicSize2.Width, intrinsicSize2.Height);
-				mBSizeF.Width -= mBRectangleF2.Width;
+				MBSizeF adornerSize = adornerImage.IntrinsicSize;
+				adornerRect = new MBRectangleF(size.Width - padding.ScaledRight - adornerSize.Width, size.Height.Center(adornerSize.Height), adornerSize.Width, adornerSize.Height);
+				availableSize.Width -= adornerRect.Width;
 				if (position) {
-					rectAdorner = mBRectangleF2;
+					rectAdorner = adornerRect;
 				}
 			}
 			// An empty value is measured as a single space, so an empty field still reserves one
 			// line of value height and does not collapse when only the placeholder shows.
 			string text = string.IsNullOrEmpty(this.text) ? " " : this.text;
-			MBTextSizeF mBTextSizeF = MeasureText(text, textFont, mBSizeF.Width);
-			mBTextSizeF.Width = mBSizeF.Width;
-			MBTextSizeF mBTextSizeF2 = mBTextSizeF;
-			MBTextSizeF mBTextSizeF3 = MBTextSizeF.Empty;
+			MBTextSizeF textSize = MeasureText(text, textFont, availableSize.Width);
+			textSize.Width = availableSize.Width;
+			MBTextSizeF placeholderSize = textSize;
+			MBTextSizeF subtitleSize = MBTextSizeF.Empty;
 			if (!string.IsNullOrEmpty(subtitle)) {
-				mBTextSizeF3 = MeasureText(subtitle, subtitleFont, mBSizeF.Width, subtitleTextFlow);
+				subtitleSize = MeasureText(subtitle, subtitleFont, availableSize.Width, subtitleTextFlow);
 			}
-			float num2 = mBTextSizeF.Height + mBTextSizeF3.Height + padding.ScaledHeight;
+			float height = textSize.Height + subtitleSize.Height + padding.ScaledHeight;
 			if (placeholderTextFlow.HasFlag(MBTextFlow.WordWrap)) {
-				mBTextSizeF2 = MeasureText(placeholderText, textFont, mBSizeF.Width, placeholderTextFlow, placeholderTextMaxLines);
+				placeholderSize = MeasureText(placeholderText, textFont, availableSize.Width, placeholderTextFlow, placeholderTextMaxLines);
 				// A wrapped placeholder taller than two lines of the value font is measured again
 				// with the smaller font, and DrawText reads isPlaceholderLargeFontSmaller to draw
 				// it with that font. For example, with a 20-point line height, a three-line
 				// placeholder of 60 exceeds 40 and switches to the smaller font.
-				if (mBTextSizeF2.Height > textFont.GetLineHeight() * 2f) {
-					mBTextSizeF2 = MeasureText(placeholderText, textFont.AsSmaller(), mBSizeF.Width, placeholderTextFlow, placeholderTextMaxLines);
+				if (placeholderSize.Height > textFont.GetLineHeight() * 2f) {
+					placeholderSize = MeasureText(placeholderText, textFont.AsSmaller(), availableSize.Width, placeholderTextFlow, placeholderTextMaxLines);
 					isPlaceholderLargeFontSmaller = true;
 				} else {
 					isPlaceholderLargeFontSmaller = false;
@@ -812,25 +812,25 @@ namespace Dorladex.Controls
 				// A wrapped placeholder uses only a third of the vertical padding. The height is
 				// the larger of this and the one-line value height, so a short placeholder never
 				// shrinks the field.
-				num2 = Math.Max(num2, mBTextSizeF3.Height + mBTextSizeF2.Height + padding.ScaledHeight / 3f);
+				height = Math.Max(height, subtitleSize.Height + placeholderSize.Height + padding.ScaledHeight / 3f);
 			}
 			if (position) {
 				if (string.IsNullOrEmpty(this.text)) {
-					rectPlaceholder = new MBRectangleF(num, size.Height.Center(mBTextSizeF2.Height), mBTextSizeF2.Width, mBTextSizeF2.Height);
+					rectPlaceholder = new MBRectangleF(textX, size.Height.Center(placeholderSize.Height), placeholderSize.Width, placeholderSize.Height);
 					rectText = MBRectangleF.Empty;
 				} else {
 					// This height must be measured with the same font that DrawText uses for the
 					// label, or the value would be placed too high or too low.
-					mBTextSizeF2 = MeasureText(placeholderText, Fonts.FontExtraExtraSmallBold, mBSizeF.Width, placeholderTextFlow, placeholderTextMaxLines);
-					float num3 = mBTextSizeF2.Height + mBTextSizeF.Height + mBTextSizeF3.Height;
-					rectPlaceholder = new MBRectangleF(num, size.Height.Center(num3), mBTextSizeF2.Width, mBTextSizeF2.Height);
-					rectText = new MBRectangleF(num, rectPlaceholder.Bottom, mBTextSizeF.Width, mBTextSizeF.Height);
+					placeholderSize = MeasureText(placeholderText, Fonts.FontExtraExtraSmallBold, availableSize.Width, placeholderTextFlow, placeholderTextMaxLines);
+					float contentHeight = placeholderSize.Height + textSize.Height + subtitleSize.Height;
+					rectPlaceholder = new MBRectangleF(textX, size.Height.Center(contentHeight), placeholderSize.Width, placeholderSize.Height);
+					rectText = new MBRectangleF(textX, rectPlaceholder.Bottom, textSize.Width, textSize.Height);
 				}
 				if (!string.IsNullOrEmpty(subtitle)) {
-					rectSubtitle = new MBRectangleF(num, Math.Max(rectText.Bottom, rectPlaceholder.Bottom), mBTextSizeF3.Width, mBTextSizeF3.Height);
+					rectSubtitle = new MBRectangleF(textX, Math.Max(rectText.Bottom, rectPlaceholder.Bottom), subtitleSize.Width, subtitleSize.Height);
 				}
 			}
-			return new MBSizeF(size.Width, num2);
+			return new MBSizeF(size.Width, height);
 		}
 
 		public void Focus()
@@ -868,16 +868,16 @@ namespace Dorladex.Controls
 
 		protected override MBSizeF OnMeasure(MBSizeF size, MBMeasureMode modeWidth, MBMeasureMode modeHeight)
 		{
-			MBSizeF mBSizeF = size;
+			MBSizeF availableSize = size;
 			// An unspecified mode is treated as unbounded by using 65535. The result is then
 			// clamped to the given size for AtMost, or replaced by it for Exactly.
 			if (modeWidth != MBMeasureMode.AtMost && modeWidth != MBMeasureMode.Exactly) {
-				mBSizeF.Width = 65535f;
+				availableSize.Width = 65535f;
 			}
 			if (modeHeight != MBMeasureMode.AtMost && modeHeight != MBMeasureMode.Exactly) {
-				mBSizeF.Height = 65535f;
+				availableSize.Height = 65535f;
 			}
-			MBSizeF result = PositionViews(mBSizeF, false);
+			MBSizeF result = PositionViews(availableSize, false);
 			if (modeWidth == MBMeasureMode.Exactly) {
 				result.Width = size.Width;
 			} else if (modeWidth == MBMeasureMode.AtMost) {
@@ -926,7 +926,7 @@ namespace Dorladex.Controls
 			bool isBottomStyle = borderStyle == MBFormBorderStyle.Bottom;
 			// The rect argument is changed in place for each edge, so the untouched frame is kept
 			// here for widths and the bottom offset.
-			MBRectangleF mBRectangleF = rect;
+			MBRectangleF frame = rect;
 			if (!isBottomStyle && position.HasFlag(MBFormGridFieldPosition.Top)) {
 				rect.X = 0f;
 				rect.Y = 0f;
@@ -940,13 +940,13 @@ namespace Dorladex.Controls
 				rect.X = (isPressed || isPreviousSiblingPressed | isBottomStyle) ? 0 : padding.ScaledLeft;
 				rect.Y = 0f;
 				rect.Height = borderThickness.ScaledTop;
-				rect.Width = mBRectangleF.Width - rect.X;
+				rect.Width = frame.Width - rect.X;
 				canvas.FillRect(rect);
 			}
 			if (position.HasFlag(MBFormGridFieldPosition.Bottom)) {
 				rect.Height = borderThickness.ScaledBottom;
 				rect.X = 0f;
-				rect.Y = mBRectangleF.Height - rect.Height;
+				rect.Y = frame.Height - rect.Height;
 				canvas.FillRect(rect);
 				if (!position.HasFlag(MBFormGridFieldPosition.Top)) {
 					rect.Height = borderThickness.ScaledTop;
@@ -958,7 +958,7 @@ namespace Dorladex.Controls
 					}
 					rect.X = (isPressed || isPreviousSiblingPressed | isBottomStyle) ? 0 : padding.ScaledLeft;
 					rect.Y = 0f;
-					rect.Width = mBRectangleF.Width - rect.X;
+					rect.Width = frame.Width - rect.X;
 					canvas.FillRect(rect);
 				}
 			}
@@ -976,23 +976,23 @@ namespace Dorladex.Controls
 
 		private void DrawText(MBRectangleF rect, MBCanvas canvas)
 		{
-			MBColor mBColor = placeholderTextColor;
+			MBColor labelColor = placeholderTextColor;
 			MBColor color = subtitleColor;
-			MBColor color2 = textColor;
+			MBColor valueColor = textColor;
 			// An error overrides the label, subtitle and value colours, and it takes priority over
 			// the pressed state. Pressing changes only the label and subtitle colours; the value
 			// keeps textColor.
 			if (!string.IsNullOrEmpty(errorText)) {
-				MBColor color3 = color2 = (color = (mBColor = errorTextColor));
+				MBColor color3 = valueColor = (color = (labelColor = errorTextColor));
 			} else if (isPressed) {
-				mBColor = textPressColor;
+				labelColor = textPressColor;
 				color = subtitlePressColor;
 			}
 			if (string.IsNullOrEmpty(text)) {
-				DrawText(canvas, placeholderText, isPlaceholderLargeFontSmaller ? textFont.AsSmaller() : textFont, mBColor, rectPlaceholder, MBTextAlignment.Left, placeholderTextFlow, placeholderTextMaxLines);
+				DrawText(canvas, placeholderText, isPlaceholderLargeFontSmaller ? textFont.AsSmaller() : textFont, labelColor, rectPlaceholder, MBTextAlignment.Left, placeholderTextFlow, placeholderTextMaxLines);
 			} else {
-				DrawText(canvas, placeholderText, Fonts.FontExtraExtraSmallBold, mBColor, rectPlaceholder, MBTextAlignment.Left, placeholderTextFlow, placeholderTextMaxLines);
-				DrawText(canvas, text, textFont, color2, rectText);
+				DrawText(canvas, placeholderText, Fonts.FontExtraExtraSmallBold, labelColor, rectPlaceholder, MBTextAlignment.Left, placeholderTextFlow, placeholderTextMaxLines);
+				DrawText(canvas, text, textFont, valueColor, rectText);
 			}
 			if (!string.IsNullOrEmpty(subtitle)) {
 				DrawText(canvas, subtitle, subtitleFont, color, rectSubtitle, MBTextAlignment.Left, subtitleTextFlow);
@@ -1002,28 +1002,28 @@ namespace Dorladex.Controls
 		private void DrawAdornerImage(MBRectangleF rect, MBCanvas canvas)
 		{
 			if (isAdornerVisible) {
-				MBImage mBImage = adornerImage;
-				if (mBImage != null) {
+				MBImage adorner = adornerImage;
+				if (adorner != null) {
 					// In the error state the adorner is tinted with errorTextColor. The leading
 					// image is never given an error tint.
 					if (!string.IsNullOrEmpty(errorText)) {
-						mBImage.AddMask(errorTextColor);
+						adorner.AddMask(errorTextColor);
 					} else {
-						mBImage.AddMask(isPressed ? adornerPressColor : adornerColor);
+						adorner.AddMask(isPressed ? adornerPressColor : adornerColor);
 					}
-					mBImage.SetBounds(rectAdorner);
-					mBImage.Draw(canvas);
+					adorner.SetBounds(rectAdorner);
+					adorner.Draw(canvas);
 				}
 			}
 		}
 
 		private void DrawImage(MBRectangleF rect, MBCanvas canvas)
 		{
-			MBImage mBImage = image;
-			if (mBImage != null) {
-				mBImage.AddMask(isPressed ? imagePressColor : imageColor);
-				mBImage.SetBounds(rectImage);
-				mBImage.Draw(canvas);
+			MBImage leadingImage = image;
+			if (leadingImage != null) {
+				leadingImage.AddMask(isPressed ? imagePressColor : imageColor);
+				leadingImage.SetBounds(rectImage);
+				leadingImage.Draw(canvas);
 			}
 		}
 
