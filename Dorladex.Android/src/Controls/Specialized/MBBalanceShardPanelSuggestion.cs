@@ -158,21 +158,21 @@ namespace Dorladex.Controls.Specialized
             panelSize.Width -= ContentPaddingWidth;
             
             var labelSize = label.Measure(panelSize);
-            var size2 = base.MeasureViews(size);
-            size2.Height += labelSize.Height;
+            var measuredSize = base.MeasureViews(size);
+            measuredSize.Height += labelSize.Height;
 
             // Progress counts here too, so the row keeps its height while IsDeleting swaps the
             // buttons for the spinner.
             if (buttonConnect.GetVisibility() || buttonDelete.GetVisibility() || progress.GetVisibility())
             {
-                size2.Height += ButtonsHeight;
+                measuredSize.Height += ButtonsHeight;
             }
             else
             {
-                size2.Height += ButtonsHiddenSpacing;
+                measuredSize.Height += ButtonsHiddenSpacing;
             }
 
-            return size2;
+            return measuredSize;
         }
 
         /// <summary>

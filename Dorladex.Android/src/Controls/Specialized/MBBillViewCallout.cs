@@ -298,8 +298,8 @@ namespace Dorladex.Controls.Specialized
             {
                 MBSizeF outSize = size;
 
-                var pad2 = PaddingHorizontal + PaddingHorizontal; size.Width -= pad2;
-                var pad3 = PaddingVertical + PaddingVertical;
+                var paddingWidth = PaddingHorizontal + PaddingHorizontal; size.Width -= paddingWidth;
+                var paddingHeight = PaddingVertical + PaddingVertical;
                 var space = Spacing;
 
                 // measure icon
@@ -315,7 +315,7 @@ namespace Dorladex.Controls.Specialized
                 // measured height matches the height the laid-out text needs once it wraps.
                 var textSize = MeasureText(text, Fonts.FontSmall, size.Width, textFlow);
 
-                return (new MBSizeF(outSize.Width, Math.Max(sizeIcon.Height, textSize.Height) + pad3));
+                return (new MBSizeF(outSize.Width, Math.Max(sizeIcon.Height, textSize.Height) + paddingHeight));
             }
 
             return MBSizeF.Empty;
@@ -336,28 +336,28 @@ namespace Dorladex.Controls.Specialized
                 MBSizeF bounds = rect.Size;
                 MBSizeF rsize = bounds;
 
-                var pad2 = pad + pad;
-                var pad3 = space;
+                var paddingWidth = pad + pad;
+                var gap = space;
 
                 // get the image size
                 MBSizeF isize = icon.IntrinsicSize;
-                bounds.Width -= pad2;
+                bounds.Width -= paddingWidth;
                 bounds.Width -= isize.Width;
-                bounds.Width -= pad3;
+                bounds.Width -= gap;
 
                 MBSizeF asize = action.Measure(bounds);
 
                 // position the action
                 action.SetFrame(new MBRectangleF(rsize.Width - pad - asize.Width, bounds.Height.Center(asize.Height), asize.Width, asize.Height), false);
                 bounds.Width -= asize.Width;
-                bounds.Width -= pad3;
+                bounds.Width -= gap;
 
                 MBTextSizeF tsize = MeasureText(text, Fonts.FontSmall, bounds.Width, textFlow);
 
                 rectIcon = new MBRectangleF(pad, bounds.Height.Center(isize.Height), isize.Width, isize.Height);
                 // Text starts one spacing after the icon. Example: padding 15, icon 24 and spacing
                 // 8 put the text at x = 47 before scaling.
-                rectText = new MBRectangleF(rectIcon.Right + pad3, bounds.Height.Center(tsize.Height), tsize.Width, tsize.Height);
+                rectText = new MBRectangleF(rectIcon.Right + gap, bounds.Height.Center(tsize.Height), tsize.Width, tsize.Height);
             }
         }
 

@@ -1057,14 +1057,14 @@ namespace Dorladex.Controls.Specialized
                 {
                     var duration = TimeSpan.FromMilliseconds(300);
 
-                    var animation2 = MBAnimation.ResizeView(header, headerRect.Size, MBResizeAnimationOptions.MoveSiblingsVertical, duration);
-                    animation2.Interpolator = new MBDecelerateInterpolator();
+                    var headerAnimation = MBAnimation.ResizeView(header, headerRect.Size, MBResizeAnimationOptions.MoveSiblingsVertical, duration);
+                    headerAnimation.Interpolator = new MBDecelerateInterpolator();
 
                     // animate the calendar
                     var calendarAnimation = MBAnimation.FadeInView(calendar, duration);
 
                     var result = new MBAnimationSet();
-                    result.Add(animation2);
+                    result.Add(headerAnimation);
                     result.Add(calendarAnimation);
 
                     if (headerBar != null && !header.IsTimelineVisible)
@@ -1153,14 +1153,14 @@ namespace Dorladex.Controls.Specialized
                 {
                     var duration = TimeSpan.FromMilliseconds(300);
 
-                    var animation2 = MBAnimation.ResizeView(header, headerRect.Size, MBResizeAnimationOptions.MoveSiblingsVertical, duration);
-                    animation2.Interpolator = new MBDecelerateInterpolator();
+                    var headerAnimation = MBAnimation.ResizeView(header, headerRect.Size, MBResizeAnimationOptions.MoveSiblingsVertical, duration);
+                    headerAnimation.Interpolator = new MBDecelerateInterpolator();
 
                     // animate the calendar
                     var calendarAnimation = MBAnimation.FadeOutView(header.Calendar, duration);
 
                     var result = new MBAnimationSet();
-                    result.Add(animation2);
+                    result.Add(headerAnimation);
                     result.Add(calendarAnimation);
 
                     if (headerBar != null && !header.IsTimelineVisible)

@@ -107,14 +107,14 @@ namespace Dorladex.Controls.Specialized
 				PayBillAccountViewModel item = this.GetItem(position);
 				// Row height is 65 plus 15 per line break in DetailsPicker, so one break gives 80;
 				// a null DetailsPicker keeps 65.
-				int num = 65;
+				int height = 65;
 				string text = item.DetailsPicker;
 				if (text != null)
 				{
-					int num2 = text.Count('\n');
-					num += num2 * 15;
+					int lineBreaks = text.Count('\n');
+					height += lineBreaks * 15;
 				}
-				return num;
+				return height;
 			}
 
 			protected override TableViewSectionHeader CreateHeader()
