@@ -533,10 +533,10 @@ namespace Dorladex.Controls
         // hooks still show it with no items.
         if (parent.Items.Length == 1)
         {
-          var parentView2 = parent.AsEmpty();
-          if (this.GetIsHeaderViewVisible(parentView2))
+          var emptyParent = parent.AsEmpty();
+          if (this.GetIsHeaderViewVisible(emptyParent))
           {
-            parentViewHeightNew = GetHeaderViewHeight(parentView2);
+            parentViewHeightNew = GetHeaderViewHeight(emptyParent);
             if (parentViewHeight != parentViewHeightNew)
               parentViewMoveBehavior = MBDynamicTableViewMoveOperationHeaderBehavior.Resize;
           }
@@ -579,10 +579,10 @@ namespace Dorladex.Controls
           // before, so its header appears or resizes.
           if (oldParent.Text != parent.Text && oldParent.Items.Length == 1)
           {
-            var oldParentView2 = oldParent.AsEmpty();
-            if (this.GetIsHeaderViewVisible(oldParentView2))
+            var emptyOldParent = oldParent.AsEmpty();
+            if (this.GetIsHeaderViewVisible(emptyOldParent))
             {
-              oldParentViewHeight = GetHeaderViewHeight(oldParentView2);
+              oldParentViewHeight = GetHeaderViewHeight(emptyOldParent);
               if (oldParentViewHeight != oldParentViewHeightNew)
                 oldParentViewMoveBehavior = MBDynamicTableViewMoveOperationHeaderBehavior.Resize;
             }
@@ -797,7 +797,7 @@ namespace Dorladex.Controls
         foreach (var group in groupedItems)
         {
           var key = group.Key;
-          var items2 = group.Value.ToArray();
+          var groupItems = group.Value.ToArray();
           var collapseLimit = 0;
           var collapsed = true;
           // Sections missing from GetCollapsableGroups get a limit of 0, which makes them not
@@ -808,7 +808,7 @@ namespace Dorladex.Controls
           if (collapseSettings != null && !collapseSettings.TryGetValue(key, out collapsed))
             collapsed = true;
 
-          groups.Add(CreateGroup(index++, key, items2, collapseLimit, collapsed));
+          groups.Add(CreateGroup(index++, key, groupItems, collapseLimit, collapsed));
         }
       }
 
