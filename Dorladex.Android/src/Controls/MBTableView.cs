@@ -223,7 +223,7 @@ namespace Dorladex.Controls
           // on.
           this.progressView.RemoveFromSuperview();
           this.progressView.Dispose();
-          this.progressView = (MBTableViewProgress) null;
+          this.progressView = null;
         }
       }
     }
@@ -457,7 +457,7 @@ namespace Dorladex.Controls
         if ((double) this.panningY < -(double) MBTableView.RefreshHeight)
           this.OnRefresh();
         else if ((double) this.panningY < 0.0)
-          this.SmoothScrollByInternal(-this.panningY, 500, (Action) null);
+          this.SmoothScrollByInternal(-this.panningY, 500, null);
       }
       // Touch ownership ends on release so OnLayout can run again and the parent may intercept the
       // next gesture.
@@ -609,7 +609,7 @@ namespace Dorladex.Controls
         if (this.isPressed)
         {
           this.isPressed = false;
-          this.pressedView = (MBTableViewCell) null;
+          this.pressedView = null;
         }
         if (!this.isStandalone)
           this.SetNeedsLayoutOnSuperviews();
@@ -620,7 +620,7 @@ namespace Dorladex.Controls
         if (this.isRefreshing)
         {
           this.isRefreshing = false;
-          this.refreshToken = (object) null;
+          this.refreshToken = null;
           this.progressView.Value = 0.0f;
           this.progressView.IsIndeterminate = false;
           this.UpdateProgress();
@@ -631,7 +631,7 @@ namespace Dorladex.Controls
           if (this.fling != null)
           {
             this.fling.Dispose();
-            this.fling = (MBScroller) null;
+            this.fling = null;
           }
         }
         this.SetNeedsLayout();
@@ -660,12 +660,12 @@ namespace Dorladex.Controls
         this.highlightOverlay = new MBTableViewHighlightOverlay();
         this.highlightOverlay.DismissText = this.highlightDismissText;
         this.highlightOverlay.Description = this.highlightDescription;
-        this.highlightOverlay.Target = (MBTableViewCell) highlightedView;
+        this.highlightOverlay.Target = highlightedView;
         this.highlightOverlay.Title = this.highlightTitle;
         this.highlightOverlay.Dismissed += new EventHandler<MBGenericEventArgs<bool>>(this.OnHighlightOverlayDismissed);
-        superview.AddOverlay((MBPageOverlay) this.highlightOverlay);
+        superview.AddOverlay(this.highlightOverlay);
       }
-      this.highlightOverlay.Show(true, (Action) null);
+      this.highlightOverlay.Show(true, null);
       if (string.IsNullOrEmpty(this.highlightId))
         return;
       DorladexApplication.Current.Analytics.OnCoachmarkShown(this.highlightId);
@@ -693,7 +693,7 @@ namespace Dorladex.Controls
         this.pressedView = childAtLocation;
         // Source position is positionFirst plus the view's index, which relies on views holding
         // positions in order.
-        this.source.OnViewHighlighted(this.positionFirst + this.views.IndexOf((MBView) childAtLocation), (MBTableViewCell) childAtLocation);
+        this.source.OnViewHighlighted(this.positionFirst + this.views.IndexOf(childAtLocation), childAtLocation);
       }
       else
       {
@@ -713,9 +713,9 @@ namespace Dorladex.Controls
         return;
       this.isPressed = false;
       if (this.GetVisibility() && !this.IsSourceNullOrEmpty() && this.pressedView != null)
-        this.source.OnViewUnhighlighted(this.positionFirst + this.views.IndexOf((MBView) this.pressedView), (MBTableViewCell) this.pressedView);
-      this.pressedView = (MBTableViewCell) null;
-      this.pressedCollapseFooterView = (MBTableViewSectionCollapseFooter) null;
+        this.source.OnViewUnhighlighted(this.positionFirst + this.views.IndexOf(this.pressedView), this.pressedView);
+      this.pressedView = null;
+      this.pressedCollapseFooterView = null;
     }
 
     /// <summary>
@@ -733,21 +733,21 @@ namespace Dorladex.Controls
         {
           if (this.pressedView.IsEnabled)
           {
-            int position = this.positionFirst + this.views.IndexOf((MBView) this.pressedView);
-            this.source.OnViewUnhighlighted(position, (MBTableViewCell) this.pressedView);
-            this.source.OnViewTapped(position, (MBTableViewCell) this.pressedView);
+            int position = this.positionFirst + this.views.IndexOf(this.pressedView);
+            this.source.OnViewUnhighlighted(position, this.pressedView);
+            this.source.OnViewTapped(position, this.pressedView);
           }
         }
         else if (this.pressedCollapseFooterView != null)
         {
-          int position = this.positionFirst + this.views.IndexOf((MBView) this.pressedCollapseFooterView);
-          this.source.OnCollapseAndExpandFooterViewTapped(position, (MBTableViewSectionCollapseFooter) this.pressedCollapseFooterView);
+          int position = this.positionFirst + this.views.IndexOf(this.pressedCollapseFooterView);
+          this.source.OnCollapseAndExpandFooterViewTapped(position, this.pressedCollapseFooterView);
         }
         else
           this.source.OnListTapped();
       }
-      this.pressedView = (MBTableViewCell) null;
-      this.pressedCollapseFooterView = (MBTableViewSectionCollapseFooter) null;
+      this.pressedView = null;
+      this.pressedCollapseFooterView = null;
     }
 
     protected override bool AwakenScrollBars()
@@ -791,7 +791,7 @@ namespace Dorladex.Controls
     {
       if (!this.isScrollEnabled)
         return;
-      this.SmoothScrollToViewFromTopInternal(view, offset, duration, (Action) null);
+      this.SmoothScrollToViewFromTopInternal(view, offset, duration, null);
     }
 
     public void SmoothScrollBy(float delta, int duration, Action callback = null)
@@ -943,7 +943,7 @@ namespace Dorladex.Controls
         this.AwakenScrollBars();
         this.UpdateProgress();
         this.FillFromScroll(stepDelta, true);
-      }), TimeSpan.FromMilliseconds((double) duration)).Execute((Action) (() => this.InvokeCallback(callback)), (Action) null);
+      }), TimeSpan.FromMilliseconds((double) duration)).Execute(() => this.InvokeCallback(callback), null);
       }
       else
         this.InvokeCallback(callback);
@@ -1034,20 +1034,20 @@ namespace Dorladex.Controls
       float relativeOffset = heightAbove - frame.Y;
       // Skip uses operation.Position as the index into views, so it assumes the live list starts
       // at position 0.
-      MBView[] movingViews = Enumerable.ToArray<MBView>(Enumerable.Skip<MBView>((IEnumerable<MBView>) this.Views, operation.Position));
+      MBView[] movingViews = Enumerable.ToArray<MBView>(Enumerable.Skip<MBView>(this.Views, operation.Position));
       TimeSpan duration = TimeSpan.FromMilliseconds(250.0);
       int scrollRange = this.ComputeVerticalScrollRange();
       MBAnimationSet animationSet = new MBAnimationSet(new IMBExecutable[0]);
       animationSet.Add(MBAnimation.MoveViews(this, movingViews, new MBPointF(0.0f, relativeOffset), duration));
       animationSet.Add(MBAnimation.ResizeView((Android.Views.View) this, new MBSizeF((float) relativeFrame.Width, (float) scrollRange), MBResizeAnimationOptions.None, duration));
       animationSet.Add(MBAnimation.Custom((Android.Views.View) this, (Action<float>) (progress => this.SetNeedsLayoutOnSuperviews()), duration));
-      animationSet.Execute((Action) (() =>
+      animationSet.Execute(() =>
       {
       this.IsFrozen = false;
       this.isGroupSizeChanging = false;
       this.FillReset();
       this.InvokeCallback(operation.ExpandedCallback);
-    }), (Action) null);
+    }, null);
       // Frozen after the animation starts, which blocks measure, layout and source changes until
       // the completion unfreezes it and replays a queued source change.
       this.IsFrozen = true;
@@ -1059,23 +1059,23 @@ namespace Dorladex.Controls
       {
         this.progressView.RemoveFromSuperview();
         this.progressView.Dispose();
-        this.progressView = (MBTableViewProgress) null;
+        this.progressView = null;
       }
       if (this.detector != null)
       {
         this.detector.Dispose();
-        this.detector = (MBDirectionalGestureDetector) null;
+        this.detector = null;
       }
       if (this.highlightOverlay != null)
       {
         this.highlightOverlay.Dismissed -= new EventHandler<MBGenericEventArgs<bool>>(this.OnHighlightOverlayDismissed);
         MBPage parent = this.highlightOverlay.Parent as MBPage;
         if (parent != null)
-          parent.RemoveOverlay((MBPageOverlay) this.highlightOverlay);
+          parent.RemoveOverlay(this.highlightOverlay);
         else
           this.highlightOverlay.RemoveFromSuperview();
         this.highlightOverlay.Dispose();
-        this.highlightOverlay = (MBTableViewHighlightOverlay) null;
+        this.highlightOverlay = null;
       }
       base.OnDisposed();
     }
@@ -1463,7 +1463,7 @@ namespace Dorladex.Controls
       int count = this.source.Count;
       float maxViewHeight = this.GetMaximumViewHeight();
       float fillLimit = (float) this.Height + maxViewHeight;
-      MBView lastVisibleView = (MBView) null;
+      MBView lastVisibleView = null;
       MBRectangleF frame = MBRectangleF.Empty;
       for (int index = this.views.Count - 1; index >= 0; --index)
       {
@@ -1786,8 +1786,8 @@ namespace Dorladex.Controls
         }
         // append true puts the view at the end of views (filling downward), false at the front
         // (filling upward).
-        this.UpdateViewList((MBView) headerView, append);
-        return (MBView) headerView;
+        this.UpdateViewList(headerView, append);
+        return headerView;
       }
       if (this.source.GetIsCollapseAndExpandFooter(position))
       {
@@ -1805,15 +1805,15 @@ namespace Dorladex.Controls
           collapseFooterView.Opacity = 0.0f;
           collapseFooterView.SetVisibility(false);
         }
-        this.UpdateViewList((MBView) collapseFooterView, append);
-        return (MBView) collapseFooterView;
+        this.UpdateViewList(collapseFooterView, append);
+        return collapseFooterView;
       }
       MBTableViewCell scrapCellView = this.recycler.CheckoutView();
       MBTableViewCell cellView = this.source.GetView(position, scrapCellView);
       if (scrapCellView != cellView)
         this.recycler.AddView(cellView);
-      this.UpdateViewList((MBView) cellView, append);
-      return (MBView) cellView;
+      this.UpdateViewList(cellView, append);
+      return cellView;
     }
 
     /// <summary>
@@ -1920,7 +1920,7 @@ namespace Dorladex.Controls
       // The scroll amount is |panningY| - RefreshHeight; e.g. a pull to -90 with a band of 75
       // scrolls by 15, to -75. SmoothScrollByInternal skips its clamping here because isRefreshing
       // is already set.
-      this.SmoothScrollByInternal(Math.Abs(this.panningY) - MBTableView.RefreshHeight, 250, (Action) null);
+      this.SmoothScrollByInternal(Math.Abs(this.panningY) - MBTableView.RefreshHeight, 250, null);
       this.progressView.IsIndeterminate = true;
       this.source.OnRefresh();
       // The token lets a later source change or a new refresh make this delayed completion a
@@ -1936,12 +1936,12 @@ namespace Dorladex.Controls
         return;
       // Scrolls the band back out; isRefreshing stays true until the animation ends so touches and
       // clamping keep treating the list as refreshing.
-      this.SmoothScrollByInternal(MBTableView.RefreshHeight, 350, (Action) (() =>
+      this.SmoothScrollByInternal(MBTableView.RefreshHeight, 350, () =>
       {
       this.refreshCompletedSound.Play();
       this.isRefreshing = false;
       this.progressView.IsIndeterminate = false;
-    }));
+    });
     }
 
     /// <summary>
@@ -2086,8 +2086,8 @@ namespace Dorladex.Controls
         if (scrap.Count > 0)
         {
           T obj = scrap.Dequeue();
-          ((MBView) obj).Opacity = 1f;
-          ((MBView) obj).SetVisibility(true);
+          obj.Opacity = 1f;
+          obj.SetVisibility(true);
           ((Android.Views.View) obj).TranslationX = 0.0f;
           ((Android.Views.View) obj).TranslationY = 0.0f;
           outstanding.Add(obj);
@@ -2102,7 +2102,7 @@ namespace Dorladex.Controls
         // a view cannot land in scrap twice.
         if (!outstanding.Remove(view))
           return;
-        ((MBView) view).RemoveFromSuperview();
+        view.RemoveFromSuperview();
         scrap.Enqueue(view);
       }
     }
