@@ -107,7 +107,7 @@ namespace Dorladex.Controls.Specialized
             {
                 this.animating = false;
                 PositionViews();
-            }, ((Action)(null)));
+            }, null);
         }
     }
 }
