@@ -28,16 +28,16 @@ namespace Dorladex
         {
             // Set when at least one article was really removed, so a batch naming only unknown
             // items causes no save.
-            var flag = false;
+            var changed = false;
             foreach (var article in articles)
             {
                 if (Item.Remove(article))
                 {
-                    flag = true;
+                    changed = true;
                 }
             }
 
-            if (flag)
+            if (changed)
             {
                 SaveAsync();
             }
@@ -45,14 +45,14 @@ namespace Dorladex
 
         protected override void OnAddOrUpdate(ICollection<Article> articles)
         {
-            var flag = false;
+            var changed = false;
             foreach (var article in articles)
             {
                 var other = Item.GetById(article.Id);
                 if (other == null)
                 {
                     Item.Add(article);
-                    flag = true;
+                    changed = true;
                 }
                 else
                 {
@@ -68,12 +68,12 @@ namespace Dorladex
                             Item.Remove(other);
                             Item.Add(other);
                         }
-                        flag = true;
+                        changed = true;
                     }
                 }
             }
 
-            if (flag)
+            if (changed)
             {
                 SaveAsync();
             }

@@ -28,7 +28,7 @@ namespace Dorladex
 
         protected override void OnAddOrUpdate(ICollection<BalanceShardRange> ranges)
         {
-            var flag = false;
+            var changed = false;
             foreach (var range in ranges)
             {
                 // There is at most one range per Type, so an incoming range either replaces the
@@ -37,7 +37,7 @@ namespace Dorladex
                 if (other == null)
                 {
                     Item.Add(range);
-                    flag = true;
+                    changed = true;
                 }
                 else
                 {
@@ -49,12 +49,12 @@ namespace Dorladex
                             Item.Remove(other);
                             Item.Add(other);
                         }
-                        flag = true;
+                        changed = true;
                     }
                 }
             }
 
-            if (flag)
+            if (changed)
             {
                 SaveAsync();
             }

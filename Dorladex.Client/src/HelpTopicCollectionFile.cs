@@ -23,16 +23,16 @@ namespace Dorladex
 
         protected override void OnRemove(ICollection<HelpTopic> topics)
         {
-            var flag = false;
+            var changed = false;
             foreach (var topic in topics)
             {
                 if (Item.Remove(topic))
                 {
-                    flag = true;
+                    changed = true;
                 }
             }
 
-            if (flag)
+            if (changed)
             {
                 SaveAsync();
             }
@@ -44,14 +44,14 @@ namespace Dorladex
         /// </summary>
         protected override void OnAddOrUpdate(ICollection<HelpTopic> topics)
         {
-            var flag = false;
+            var changed = false;
             foreach (var topic in topics)
             {
                 var other = Item.GetById(topic.Id);
                 if (other == null)
                 {
                     Item.Add(topic);
-                    flag = true;
+                    changed = true;
                 }
                 else
                 {
@@ -66,12 +66,12 @@ namespace Dorladex
                             Item.Remove(other);
                             Item.Add(other);
                         }
-                        flag = true;
+                        changed = true;
                     }
                 }
             }
 
-            if (flag)
+            if (changed)
             {
                 SaveAsync();
             }

@@ -23,16 +23,16 @@ namespace Dorladex
 
         protected override void OnRemove(ICollection<Message> messages)
         {
-            var flag = false;
+            var changed = false;
             foreach (var message in messages)
             {
                 if (Item.Remove(message))
                 {
-                    flag = true;
+                    changed = true;
                 }
             }
 
-            if (flag)
+            if (changed)
             {
                 SaveAsync();
             }
@@ -44,14 +44,14 @@ namespace Dorladex
         /// </summary>
         protected override void OnAddOrUpdate(ICollection<Message> messages)
         {
-            var flag = false;
+            var changed = false;
             foreach (var message in messages)
             {
                 var other = Item.GetById(message.Id);
                 if (other == null)
                 {
                     Item.Add(message);
-                    flag = true;
+                    changed = true;
                 }
                 else
                 {
@@ -67,12 +67,12 @@ namespace Dorladex
                             Item.Remove(other);
                             Item.Add(other);
                         }
-                        flag = true;
+                        changed = true;
                     }
                 }
             }
 
-            if (flag)
+            if (changed)
             {
                 SaveAsync();
             }

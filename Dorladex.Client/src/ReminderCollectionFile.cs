@@ -23,35 +23,35 @@ namespace Dorladex
 
         protected override void OnRemove(ICollection<Reminder> reminders)
         {
-            var flag = false;
+            var changed = false;
             foreach (var reminder in reminders)
             {
                 if (Item.Remove(reminder))
                 {
-                    flag = true;
+                    changed = true;
                 }
             }
 
-            if (flag)
+            if (changed)
             {
                 SaveAsync();
             }
         }
 
         /// <summary>
-        /// An empty batch, or one whose merges change nothing, leaves the flag false and skips the
+        /// An empty batch, or one whose merges change nothing, leaves changed false and skips the
         /// save.
         /// </summary>
         protected override void OnAddOrUpdate(ICollection<Reminder> reminders)
         {
-            var flag = false;
+            var changed = false;
             foreach (var reminder in reminders)
             {
                 var other = Item.GetById(reminder.Id);
                 if (other == null)
                 {
                     Item.Add(reminder);
-                    flag = true;
+                    changed = true;
                 }
                 else
                 {
@@ -67,12 +67,12 @@ namespace Dorladex
                             Item.Remove(other);
                             Item.Add(other);
                         }
-                        flag = true;
+                        changed = true;
                     }
                 }
             }
 
-            if (flag)
+            if (changed)
             {
                 SaveAsync();
             }

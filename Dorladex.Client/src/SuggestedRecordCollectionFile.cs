@@ -16,16 +16,16 @@ namespace Dorladex
 
         protected override void OnRemove(ICollection<SuggestedRecord> records)
         {
-            var flag = false;
+            var changed = false;
             foreach (var record in records)
             {
                 if (Item.Remove(record))
                 {
-                    flag = true;
+                    changed = true;
                 }
             }
 
-            if (flag)
+            if (changed)
             {
                 SaveAsync();
             }
@@ -41,14 +41,14 @@ namespace Dorladex
 
         protected override void OnAddOrUpdate(ICollection<SuggestedRecord> records)
         {
-            var flag = false;
+            var changed = false;
             foreach (var record in records)
             {
                 var other = Item.GetById(record.Id);
                 if (other == null)
                 {
                     Item.Add(record);
-                    flag = true;
+                    changed = true;
                 }
                 else
                 {
@@ -62,12 +62,12 @@ namespace Dorladex
                             Item.Remove(other);
                             Item.Add(other);
                         }
-                        flag = true;
+                        changed = true;
                     }
                 }
             }
 
-            if (flag)
+            if (changed)
             {
                 SaveAsync();
             }
