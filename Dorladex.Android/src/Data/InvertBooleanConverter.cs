@@ -10,10 +10,10 @@ namespace Dorladex.Data
     {
         public Object Convert(Object value, Type targetType, Object parameter, CultureInfo culture)
         {
-            var flag = (Boolean?)value;
-            if (flag == null)
+            var boolValue = (Boolean?)value;
+            if (boolValue == null)
                 return null;
-            return !flag.Value;
+            return !boolValue.Value;
         }
 
         public Object ConvertBack(Object value, Type targetType, Object parameter, CultureInfo culture)

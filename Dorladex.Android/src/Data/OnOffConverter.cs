@@ -14,10 +14,10 @@ namespace Dorladex.Data
 
         public Object Convert(Object value, Type targetType, Object parameter, CultureInfo culture)
         {
-            var flag = (Boolean?)value;
-            if (flag == null)
+            var boolValue = (Boolean?)value;
+            if (boolValue == null)
                 return null;
-            return flag.Value != Invert ? Strings.On : Strings.Off;
+            return boolValue.Value != Invert ? Strings.On : Strings.Off;
         }
 
         public Object ConvertBack(Object value, Type targetType, Object parameter, CultureInfo culture)
