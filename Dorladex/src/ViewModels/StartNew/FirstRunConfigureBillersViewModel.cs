@@ -238,32 +238,32 @@ namespace Dorladex.ViewModels.StartNew
             switch (payday.DayOfMonth)
             {
                 case PaydayDayOfMonth.FirstBusinessDayOfMonth:
-                    var date1 = firstOfMonth.GetFirstBusinessDayOfMonth();
-                    return new int[] { date1.Day };
+                    var firstBusinessDay = firstOfMonth.GetFirstBusinessDayOfMonth();
+                    return new int[] { firstBusinessDay.Day };
 
                 case PaydayDayOfMonth.LastBusinessDayOfMonth:
-                    var date2 = firstOfMonth.GetLastBusinessDayOfMonth();
-                    return new int[] { date2.Day };
+                    var lastBusinessDay = firstOfMonth.GetLastBusinessDayOfMonth();
+                    return new int[] { lastBusinessDay.Day };
 
                 case PaydayDayOfMonth.FirstFriday:
-                    var date3 = firstOfMonth.GetNextDayOfWeek(DayOfWeek.Friday);
-                    return new int[] { date3.Day };
+                    var firstFriday = firstOfMonth.GetNextDayOfWeek(DayOfWeek.Friday);
+                    return new int[] { firstFriday.Day };
 
                 case PaydayDayOfMonth.LastFriday:
-                    var date4 = firstOfMonth.GetLastDayOfMonth(DayOfWeek.Friday);
-                    return new int[] { date4.Day };
+                    var lastFriday = firstOfMonth.GetLastDayOfMonth(DayOfWeek.Friday);
+                    return new int[] { lastFriday.Day };
 
                 case PaydayDayOfMonth.SecondWednesday:
-                    var date5 = firstOfMonth.GetNthDayOfMonth(DayOfWeek.Wednesday, 2);
-                    return new int[] { date5.Day };
+                    var secondWednesday = firstOfMonth.GetNthDayOfMonth(DayOfWeek.Wednesday, 2);
+                    return new int[] { secondWednesday.Day };
 
                 case PaydayDayOfMonth.ThirdWednesday:
-                    var date6 = firstOfMonth.GetNthDayOfMonth(DayOfWeek.Wednesday, 3);
-                    return new int[] { date6.Day };
+                    var thirdWednesday = firstOfMonth.GetNthDayOfMonth(DayOfWeek.Wednesday, 3);
+                    return new int[] { thirdWednesday.Day };
 
                 case PaydayDayOfMonth.FourthWednesday:
-                    var date7 = firstOfMonth.GetNthDayOfMonth(DayOfWeek.Wednesday, 4);
-                    return new int[] { date7.Day };
+                    var fourthWednesday = firstOfMonth.GetNthDayOfMonth(DayOfWeek.Wednesday, 4);
+                    return new int[] { fourthWednesday.Day };
 
                 case PaydayDayOfMonth.Specified:
                     return new int[] { payday.DayOfMonth1.Value };
