@@ -1118,17 +1118,17 @@ namespace Dorladex.ViewModels.Main
         /// model is disposed. Null entries are skipped, so callers can pass fields that were never
         /// built.
         /// </summary>
-        private void DisposeObjects(bool force = false, params IDisposable[] obj)
+        private void DisposeObjects(bool force = false, params IDisposable[] objects)
         {
             if (this.selectedBill != null && !force)
             {
-                this.queuedDisposal.AddRange(obj);
+                this.queuedDisposal.AddRange(objects);
             }
             else
             {
-                for (var i = 0; i < obj.Length; i++)
+                for (var i = 0; i < objects.Length; i++)
                 {
-                    var o = obj[i];
+                    var o = objects[i];
                     if (o != null)
                     {
                         o.Dispose();
