@@ -436,14 +436,14 @@ namespace Dorladex.Controllers {
 					cell.TextBinding = new MultiBinding(
 						bm.Bindings.Select<BindingBase, BindingBase>(
 								b => {
-									Binding b1;
-									if ((b1 = b as Binding) != null) {
-										return new Binding(item, b1.SourcePath);
+									Binding binding;
+									if ((binding = b as Binding) != null) {
+										return new Binding(item, binding.SourcePath);
 									}
 
-									ValueBinding b3;
-									if ((b3 = b as ValueBinding) != null) {
-										return new ValueBinding(b3.Value);
+									ValueBinding valueBinding;
+									if ((valueBinding = b as ValueBinding) != null) {
+										return new ValueBinding(valueBinding.Value);
 									}
 
 									// Parts that are neither Binding nor ValueBinding become null
