@@ -193,19 +193,19 @@ namespace Dorladex.ViewModels.StartNew
 
         private void InitializeSuggestedRecords()
         {
-            this.Client.LoadSuggestedRecords((records, error2) =>
+            this.Client.LoadSuggestedRecords((records, error) =>
             {
                 // Cleared before the disposed check so a stale busy flag never outlives the
                 // request, even when the result is discarded.
                 this.IsBusy = false;
                 if (this.IsDisposed) { return; }
 
-                if (error2 != null)
+                if (error != null)
                 {
                     // After a failure the update command must reappear so the user can retry with
                     // the same or another zip code.
                     this.OnPropertyChanged("IsUpdateZipCodeCommandVisible");
-                    MessageBox.ShowError(error2);
+                    MessageBox.ShowError(error);
                 }
                 else
                 {
