@@ -983,7 +983,7 @@ namespace Dorladex.Controls
 			// the pressed state. Pressing changes only the label and subtitle colours; the value
 			// keeps textColor.
 			if (!string.IsNullOrEmpty(errorText)) {
-				MBColor color3 = valueColor = (color = (labelColor = errorTextColor));
+				valueColor = color = labelColor = errorTextColor;
 			} else if (isPressed) {
 				labelColor = textPressColor;
 				color = subtitlePressColor;
