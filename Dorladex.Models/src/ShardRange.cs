@@ -161,9 +161,8 @@ namespace Dorladex.Models
                 }
             }
 
-            // Every type below this point is excluded from past ranges, so the rules in
-            // IsPastAllowed are not applied here.
-            if (this.IsPast)
+            // A past range keeps only the types that IsPastAllowed lets stay in a past month.
+            if (this.IsPast && !shard.Type.IsPastAllowed (shard.BillPaidPaymentPendingConfirmed))
             {
                 return false;
             }
