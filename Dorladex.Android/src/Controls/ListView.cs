@@ -5,8 +5,8 @@ using Dorladex.Data;
 namespace Dorladex.Controls
 {
 	/// <summary>
-	/// Control showing an observable collection through a source made by CreateSource. Items may
-	/// only be set once that source exists, and only the parameterless constructor creates it.
+	/// Control showing an observable collection through a source made by CreateSource, which both
+	/// constructors create.
 	/// </summary>
 	abstract class ListView<T>: Control<MBListView>
 	{
@@ -18,13 +18,13 @@ namespace Dorladex.Controls
 		public ListView()
 			: this(new MBListView())
 		{
-			// CreateSource is called from the base constructor, so a subclass override runs before
-			// the subclass's own constructor body.
-			InitializeTheme();
 		}
 
 		protected ListView(MBListView view): base(view)
 		{
+			// CreateSource is called from the base constructor, so a subclass override runs before
+			// the subclass's own constructor body.
+			InitializeTheme();
 		}
 
 		public bool IsStuckAtBottom
