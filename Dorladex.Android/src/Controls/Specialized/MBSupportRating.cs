@@ -122,11 +122,8 @@ namespace Dorladex.Controls.Specialized
       var starIndex = Array.IndexOf(stars, star);
 
       rating = starIndex + 1;
+      // UpdateStars raises RatingChanged, once per tap.
       UpdateStars();
-
-      // UpdateStars has already raised RatingChanged, so a tap notifies handlers twice.
-      if (RatingChanged != null)
-        RatingChanged(this, EventArgs.Empty);
     }
 
     private void UpdateStars()
