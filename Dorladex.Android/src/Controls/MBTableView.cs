@@ -1047,6 +1047,7 @@ namespace Dorladex.Controls
       this.isGroupSizeChanging = false;
       this.FillReset();
       this.InvokeCallback(operation.ExpandedCallback);
+      this.InvokeCallback(callback);
     }, null);
       // Frozen after the animation starts, which blocks measure, layout and source changes until
       // the completion unfreezes it and replays a queued source change.
