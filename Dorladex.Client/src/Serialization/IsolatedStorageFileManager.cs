@@ -1,12 +1,12 @@
 using System;
 using Dorladex.Logging;
 
-#if __ANDROID__
-using Android.App;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Threading;
 using Dorladex.Models;
+#if __ANDROID__
+using Android.App;
 #endif
 
 namespace Dorladex.Serialization
