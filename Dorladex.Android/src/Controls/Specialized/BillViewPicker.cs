@@ -335,8 +335,8 @@ namespace Dorladex.Controls.Specialized
 		// Event Handlers
 		void OnPickerClicked(object sender, EventArgs e)
 		{
-			// The command runs with a null parameter and without a CanExecute check. Whether
-			// clicks arrive when IsEnabled is false depends on the native view.
+			// The command runs with a null parameter and without a CanExecute check. Clicks do not
+			// arrive while IsEnabled is false.
 			command?.Execute(null);
 		}
 

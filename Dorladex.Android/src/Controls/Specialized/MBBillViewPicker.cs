@@ -331,10 +331,11 @@ namespace Dorladex.Controls.Specialized
         protected override void OnClicked(Object sender, EventArgs e)
         {
             // The delegate is copied first, so a handler removed between the check and the call
-            // cannot leave it null. The sender passed on is always this picker.
+            // cannot leave it null. The sender passed on is always this picker, and a disabled
+            // picker raises nothing.
             EventHandler clicked = Clicked;
 
-            if (clicked != null)
+            if (isEnabled && clicked != null)
             {
                 clicked(this, EventArgs.Empty);
             }
