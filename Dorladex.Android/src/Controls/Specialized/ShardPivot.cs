@@ -240,11 +240,15 @@ namespace Dorladex.Controls.Specialized
         }
 
         /// <summary>
-        /// GetNext must reach maxValue exactly from minValue. If it passes over maxValue, or
-        /// minValue is after it, this loop never ends. When min equals max, one item is produced.
+        /// GetNext must reach maxValue exactly from minValue. If it passes over maxValue, this loop
+        /// never ends. While minValue is after maxValue, as when one bound is set before the other,
+        /// the items are left as they are. When min equals max, one item is produced.
         /// </summary>
         protected virtual void UpdateItems()
         {
+            if (Comparer<T>.Default.Compare(minValue, maxValue) > 0)
+                return;
+
             var items = new List<MBShardPivot.MBShardPivotItem>();
             if (startValue.HasValue)
                 items.Add(new MBShardPivot.MBShardPivotItem(startValue.Value, GetText(startValue.Value), GetIsSelected(startValue.Value)));
