@@ -129,12 +129,12 @@ public class SubServiceBalanceTrendViewModel : ViewModel
             if (biller is not null && !IsDisposed)
             {
                 this.biller = biller;
-                this.biller.PropertyChanged += OnBillerPropertyChanged;
-                this.biller.Balances.CollectionChanged += OnBalancesCollectionChanged;
 
                 subService = this.biller.GetSubServiceById(subServiceId);
                 if (subService is not null)
                 {
+                    this.biller.PropertyChanged += OnBillerPropertyChanged;
+                    this.biller.Balances.CollectionChanged += OnBalancesCollectionChanged;
                     subService.PropertyChanged += OnSubServicePropertyChanged;
                     if (this.biller.Detailed)
                     {
