@@ -252,6 +252,8 @@ namespace Dorladex.Android.Tests
             app.Type(Strings.AccountSecurityCodeConfirm, "123");
             app.Type(Strings.AccountSecurityCode, "123");
             app.Type(Strings.AddressAddress1, "1 Main St");
+            // Focus has moved on to the address, so neither security code shows.
+            Assert.False(Shows(app, "123"), app.Dump);
             app.Phone.Back();
             app.Tap(Strings.AccountAccountType);
             app.Tap(Strings.AccountCardOwnerTypePersonal);

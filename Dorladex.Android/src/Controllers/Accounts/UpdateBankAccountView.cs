@@ -226,10 +226,10 @@ namespace Dorladex.Controllers.Accounts
                 TabIndex = 4,
                 TextBinding = new Binding(model, "AccountNumberConfirm", BindingMode.TwoWay)
             };
-            // Each field is masked while the other one has focus, so only the field being edited
+            // Each field is masked unless it has focus itself, so only the field being edited
             // shows its digits.
-            accountNumberField.IsPasswordMaskedBinding = new Binding(accountNumberConfirmField, "HasFocus");
-            accountNumberConfirmField.IsPasswordMaskedBinding = new Binding(accountNumberField, "HasFocus");
+            accountNumberField.IsPasswordMaskedBinding = new Binding(accountNumberField, "HasFocus", new InvertBooleanConverter());
+            accountNumberConfirmField.IsPasswordMaskedBinding = new Binding(accountNumberConfirmField, "HasFocus", new InvertBooleanConverter());
 
             content.Add(MBGridSizing.Auto, accountNumberField);
             content.Add(MBGridSizing.Auto, accountNumberConfirmField);

@@ -263,10 +263,10 @@ namespace Dorladex.Controllers.Accounts
             };
 
             // IsPasswordMasked
-            viewSecurityCode.IsPasswordMaskedBinding = new Binding(viewSecurityCodeConfirm, "HasFocus");
-            // Each code field is masked while the other one has focus. Only the field being typed
+            viewSecurityCode.IsPasswordMaskedBinding = new Binding(viewSecurityCode, "HasFocus", new InvertBooleanConverter());
+            // Each code field is masked unless it has focus itself. Only the field being typed
             // in can reveal its text, and reveal is turned off either way.
-            viewSecurityCodeConfirm.IsPasswordMaskedBinding = new Binding(viewSecurityCode, "HasFocus");
+            viewSecurityCodeConfirm.IsPasswordMaskedBinding = new Binding(viewSecurityCodeConfirm, "HasFocus", new InvertBooleanConverter());
 
             content.Add(MBGridSizing.Auto, viewSecurityCode);
             content.Add(MBGridSizing.Auto, viewSecurityCodeConfirm);

@@ -934,10 +934,10 @@ namespace Dorladex.Controls.Specialized
                 TextBindingBinding = new Binding(this, nameof(SecurityCodeConfirmBinding))
             };
 
-            // Each security code field is masked while the other one has focus. The value being
+            // Each security code field is masked unless it has focus itself. The value being
             // typed is visible, and the other is hidden, so both codes are never shown at once.
-            security.IsPasswordMaskedBinding = new Binding(confirm, "HasFocus");
-            confirm.IsPasswordMaskedBinding = new Binding(security, "HasFocus");
+            security.IsPasswordMaskedBinding = new Binding(security, "HasFocus", new InvertBooleanConverter());
+            confirm.IsPasswordMaskedBinding = new Binding(confirm, "HasFocus", new InvertBooleanConverter());
 
             grid.Add(MBGridSizing.Auto, security);
             grid.Add(MBGridSizing.Auto, confirm);
