@@ -278,6 +278,8 @@ namespace Dorladex.Android.Tests
             app.Type(Strings.AccountAccountNumber, number);
             app.Type(Strings.AccountAccountNumberConfirm, number);
             app.Type(Strings.AddressAddress1, "1 Market St");
+            // Focus has moved on to the address, so neither account number shows.
+            Assert.False(Shows(app, number), app.Dump);
             app.Phone.Back();
         }
 

@@ -709,13 +709,13 @@ namespace Dorladex.Controls.Specialized
                 TabIndex = 4,
                 TextBindingBinding = new Binding(this, "AccountNumberConfirmBinding")
             };
-            // Each account-number field is masked only while the other one has focus. So typing
-            // into the confirm field hides the first entry, and the reverse. The user therefore
-            // can't copy the first value by sight into the confirm field.
-            accountNumberInput.IsPasswordMaskedBinding = new Binding(accountNumberConfirmInput, "HasFocus");
+            // Each account-number field is masked unless it has focus itself. So typing into the
+            // confirm field hides the first entry, and the reverse, and neither shows once focus
+            // moves on. The user therefore can't copy the first value by sight into the confirm field.
+            accountNumberInput.IsPasswordMaskedBinding = new Binding(accountNumberInput, "HasFocus", new InvertBooleanConverter());
             // This mirrors the binding above. The two bindings must be set together, or only one
             // field would mask while its partner is being edited.
-            accountNumberConfirmInput.IsPasswordMaskedBinding = new Binding(accountNumberInput, "HasFocus");
+            accountNumberConfirmInput.IsPasswordMaskedBinding = new Binding(accountNumberConfirmInput, "HasFocus", new InvertBooleanConverter());
             grid.Add(MBGridSizing.Auto, accountNumberInput);
             grid.Add(MBGridSizing.Auto, accountNumberConfirmInput);
             // A fixed 15-unit gap separates the inputs from the security button.
