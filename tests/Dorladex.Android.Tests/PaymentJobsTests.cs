@@ -369,6 +369,11 @@ namespace Dorladex.Android.Tests
                         app.Tap(Device.Screen.Views(app.Phone.TopActivity).Last(v => Device.Screen.TextOf(v.View).SequenceEqual(new[] { digit })).View);
                     app.WaitFor(() => app.ScreenName == "ShareController", "the share upsell after the payment");
                     Assert.Equal(paid + 1, app.Client.Billers.GetById(biller.Id).Payments.Count(p => p.BillId == bill.Id));
+                    // The PIN ended the fingerprint scan: a later touch of the sensor finds none, and the screen stays.
+                    var scanning = global::Android.Support.V4.Hardware.Fingerprint.FingerprintManagerCompat.Touch(true);
+                    app.Phone.Settle(TimeSpan.FromMilliseconds(400), TimeSpan.FromSeconds(3));
+                    Assert.Equal("ShareController", app.ScreenName);
+                    Assert.False(scanning);
                     Assert.Empty(app.Phone.Crashes);
                 }
             }

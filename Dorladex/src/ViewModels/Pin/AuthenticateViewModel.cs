@@ -170,13 +170,15 @@ namespace Dorladex.ViewModels.Pin
         }
 
         /// <summary>
-        /// A successful PIN invokes the caller's callback from here, while this screen stays open;
-        /// cancelling the PIN cancels this whole authentication.
+        /// A successful PIN stops the platform authentication still running, so a later match cannot
+        /// report success again, then invokes the caller's callback from here; cancelling the PIN
+        /// cancels this whole authentication.
         /// </summary>
         private void Fallback()
         {
             Navigator.ViewEnterPinPopup(Strings.PinPopupTitle, callback: delegate
             {
+                Authentication.CancelAuthentication(true);
                 InvokeCallback();
             },
             callbackCancel: delegate
